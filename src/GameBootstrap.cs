@@ -1,0 +1,585 @@
+using System.Text;
+
+public class GameBootstrap
+{
+    public static void InitializeAll()
+    {
+        // Profile values are read first so later steps see the stored player data; each loader
+        // only reads preferences and sets statics, so nothing here depends on the server.
+        PrefsStore.LoadAll();
+        // Parses the bundled language table and raises a language-changed message, so any listener
+        // for that message must already be able to handle it at this point.
+        Localization.Initialize();
+        // Missing toggle keys default to 1, so a fresh install starts with music, sound and
+        // vibration on.
+        ToggleSettings.LoadToggles();
+        // Each cached address is read and then written straight back through its setter, so this
+        // step saves preferences once per URL.
+        ServerConfig.LoadCachedUrls();
+    }
+
+    /// <summary>
+    /// Static mirror of player and session values kept in PlayerPrefs. Every persisted setter
+    /// writes the key and calls Save at once, so a batch of assignments costs one disk flush each.
+    /// </summary>
+    public class PrefsStore
+    {
+        /// <summary>
+        /// Missing keys come back as empty strings or zero, so callers must treat empty as "not
+        /// set" and not as null.
+        /// </summary>
+        public static void LoadAll()
+        {
+            playerName = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.vpxnnlnpqwt, string.Empty);
+            displayName = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.xlmuusrjvqr, string.Empty);
+            levelIndex = UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.vvyvjuqurnx, 0);
+            accountToken = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.jqtkruuuyys, string.Empty);
+            refreshToken = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.yoorrjuktkk, string.Empty);
+            extraData = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.mwuotwsmxpr, string.Empty);
+            sessionId = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.twkusolttvv, string.Empty);
+            // Balances are stored as floats, which hold whole numbers exactly only up to
+            // 16,777,216; a stored 123,456,789 reads back as 123,456,792, so large balances drift
+            // after a save and reload.
+            goldBalance = (long)UnityEngine.PlayerPrefs.GetFloat(okprpsplvjk.klupsoxntkj, 0);
+            chipBalance = (long)UnityEngine.PlayerPrefs.GetFloat(okprpsplvjk.svntxttonsq, 0);
+            // The same float storage applies here, so large tick or epoch values lose their low
+            // digits.
+            sessionStartTime = (long)UnityEngine.PlayerPrefs.GetFloat(okprpsplvjk.mllomujwroj, 0);
+            retryCount = UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.pxwktoyvtuw, 0);
+            lastRoomId = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.wwuusjjunqw, string.Empty);
+            lastServerHost = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.xjnxttnrskj, string.Empty);
+            tableSeat = UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.qotrxnrmqrs, 0);
+            lastRegion = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.ytrkltvxprr, string.Empty);
+            deviceId = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.ppwqrotkpwp, string.Empty);
+            facebookId = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.vyltjxyoxkk, string.Empty);
+            profileImageUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.vmvmjxknrjv, string.Empty);
+            inviteCode = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.stwmknvknxr, string.Empty);
+            pendingGiftId = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.nrtsljstlnj, string.Empty);
+            lastChatMessage = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.kmqrnklpwku, string.Empty);
+            storedCounter = UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.xtjlyjulxqn, 0);
+            pushToken = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.wmnmptmwurv, string.Empty);
+            // The public setters run here, so each of these two values is written back and saved
+            // during loading.
+            TutorialStep = UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.uomjklpnjul, 0);
+            DailyBonusDay = UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.pjtwtunyovn, 0);
+        }
+
+        private static string playerName = string.Empty;
+        public static string PlayerName
+        {
+            get
+            {
+                return playerName;
+            }
+            set
+            {
+                playerName = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.vpxnnlnpqwt, playerName);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static string displayName = string.Empty;
+        public static string DisplayName
+        {
+            // An empty or null display name falls back to the player name, so clearing it shows
+            // the player name and not a blank.
+            get
+            {
+                return displayName == null || displayName.Length == 0 ? playerName : displayName;
+            }
+            set
+            {
+                displayName = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.xlmuusrjvqr, displayName);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static long sessionStartTime = 0;
+        public static long SessionStartTime
+        {
+            get
+            {
+                return sessionStartTime;
+            }
+            set
+            {
+                sessionStartTime = value;
+                // Narrowed to float before saving; see the precision note in LoadAll.
+                UnityEngine.PlayerPrefs.SetFloat(okprpsplvjk.mllomujwroj, (float)sessionStartTime);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static int levelIndex = 0;
+        public static int LevelIndex
+        {
+            get
+            {
+                return levelIndex;
+            }
+            set
+            {
+                levelIndex = value;
+                UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.vvyvjuqurnx, levelIndex);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static string accountToken = string.Empty;
+        public static string AccountToken
+        {
+            get
+            {
+                return accountToken;
+            }
+            set
+            {
+                accountToken = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.jqtkruuuyys, accountToken);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static string refreshToken = string.Empty;
+        public static string RefreshToken
+        {
+            get
+            {
+                return refreshToken;
+            }
+            set
+            {
+                refreshToken = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.yoorrjuktkk, refreshToken);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        /// <summary>
+        /// Loaded from preferences but never written back by its setter, so changes last only until
+        /// the process ends unless another path saves them.
+        /// </summary>
+        private static string extraData = string.Empty;
+
+
+        private static string sessionId = string.Empty;
+        public static string SessionId
+        {
+            get
+            {
+                return sessionId;
+            }
+            // Only SaveAll and ClearSession inside this class can change the session id.
+            private set
+            {
+                sessionId = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.twkusolttvv, sessionId);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static long goldBalance = 0;
+        public static long GoldBalance
+        {
+            get
+            {
+                return goldBalance;
+            }
+            set
+            {
+                goldBalance = value;
+                // Saved as float, so balances above 2^24 lose precision when they are reloaded.
+                UnityEngine.PlayerPrefs.SetFloat(okprpsplvjk.klupsoxntkj, (float)goldBalance);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static long chipBalance = 0;
+        public static long ChipBalance
+        {
+            get
+            {
+                return chipBalance;
+            }
+            set
+            {
+                chipBalance = value;
+                UnityEngine.PlayerPrefs.SetFloat(okprpsplvjk.svntxttonsq, (float)chipBalance);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static int retryCount = 0;
+        public static int RetryCount
+        {
+            get
+            {
+                return retryCount;
+            }
+            set
+            {
+                retryCount = value;
+                UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.pxwktoyvtuw, retryCount);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        /// <summary>
+        /// LoadAll never reads this value, so it stays 0 after a restart until something sets it.
+        /// </summary>
+        private static int musicVolume;
+        public static int MusicVolume
+        {
+            get
+            {
+                return musicVolume;
+            }
+            set
+            {
+                musicVolume = value;
+                UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.ukyklvoumnx, musicVolume);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static string lastRoomId = string.Empty;
+        public static string LastRoomId
+        {
+            get
+            {
+                return lastRoomId;
+            }
+            set
+            {
+                lastRoomId = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.wwuusjjunqw, lastRoomId);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static string lastServerHost = string.Empty;
+        public static string LastServerHost
+        {
+            get
+            {
+                return lastServerHost;
+            }
+            set
+            {
+                lastServerHost = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.xjnxttnrskj, lastServerHost);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static int tableSeat = 0;
+        public static int TableSeat
+        {
+            get
+            {
+                return tableSeat;
+            }
+            set
+            {
+                tableSeat = value;
+                UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.qotrxnrmqrs, tableSeat);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static string lastRegion = string.Empty;
+        public static string LastRegion
+        {
+            get
+            {
+                return lastRegion;
+            }
+            set
+            {
+                lastRegion = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.ytrkltvxprr, lastRegion);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        public static string ExtraData
+        {
+            get
+            {
+                return extraData;
+            }
+            set
+            {
+                extraData = value;
+            }
+        }
+
+        private static bool isFirstLaunch = false;
+        /// <summary>
+        /// Held in memory only and never persisted, so it always starts false on launch.
+        /// </summary>
+        public static bool IsFirstLaunch
+        {
+            get
+            {
+                return isFirstLaunch;
+            }
+            set
+            {
+                isFirstLaunch = value;
+            }
+        }
+
+
+        private static string deviceId = string.Empty;
+        public static string DeviceId
+        {
+            get
+            {
+                return deviceId;
+            }
+            set
+            {
+                deviceId = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.ppwqrotkpwp, deviceId);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static string facebookId = string.Empty;
+        public static string FacebookId
+        {
+            get
+            {
+                return facebookId;
+            }
+            set
+            {
+                facebookId = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.vyltjxyoxkk, facebookId);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static string profileImageUrl = string.Empty;
+        public static string ProfileImageUrl
+        {
+            get
+            {
+                return profileImageUrl;
+            }
+            set
+            {
+                profileImageUrl = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.vmvmjxknrjv, profileImageUrl);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static string inviteCode = string.Empty;
+        public static string InviteCode
+        {
+            get
+            {
+                return inviteCode;
+            }
+            set
+            {
+                inviteCode = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.stwmknvknxr, inviteCode);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static string pendingGiftId = string.Empty;
+        public static string PendingGiftId
+        {
+            get
+            {
+                return pendingGiftId;
+            }
+            set
+            {
+                pendingGiftId = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.nrtsljstlnj, pendingGiftId);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static string lastChatMessage = string.Empty;
+        public static string LastChatMessage
+        {
+            get
+            {
+                return lastChatMessage;
+            }
+            set
+            {
+                lastChatMessage = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.kmqrnklpwku, lastChatMessage);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static int storedCounter = 0;
+        public static int StoredCounter
+        {
+            get
+            {
+                return storedCounter;
+            }
+            set
+            {
+                storedCounter = value;
+                UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.xtjlyjulxqn, storedCounter);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static string pushToken = string.Empty;
+        public static string PushToken
+        {
+            get
+            {
+                return pushToken;
+            }
+            set
+            {
+                pushToken = value;
+                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.wmnmptmwurv, pushToken);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static int tutorialStep = 0;
+        public static int TutorialStep
+        {
+            get
+            {
+                return tutorialStep;
+            }
+            set
+            {
+                tutorialStep = value;
+                UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.uomjklpnjul, tutorialStep);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        private static int dailyBonusDay = 0;
+        public static int DailyBonusDay
+        {
+            get
+            {
+                return dailyBonusDay;
+            }
+            set
+            {
+                dailyBonusDay = value;
+                UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.pjtwtunyovn, dailyBonusDay);
+                UnityEngine.PlayerPrefs.Save();
+            }
+        }
+
+        /// <summary>
+        /// Overwrites the whole session in one call at the cost of nine separate saves; extraValue
+        /// goes straight to the field and is not persisted.
+        /// </summary>
+        public static void SaveAll(string playerName, string displayName, string refreshToken, string accountToken, string sessionId,
+            long goldBalance, long chipBalance, int retryCount, string lastRoomId, string extraValue)
+        {
+            PlayerName = playerName;
+            DisplayName = displayName;
+            RefreshToken = refreshToken;
+            AccountToken = accountToken;
+            SessionId = sessionId;
+            GoldBalance = goldBalance;
+            ChipBalance = chipBalance;
+            RetryCount = retryCount;
+            LastRoomId = lastRoomId;
+            extraData = extraValue;
+        }
+
+        /// <summary>
+        /// Keeps PlayerName, so DisplayName then falls back to it. The device id, Facebook id and
+        /// push token survive a logout as well.
+        /// </summary>
+        public static void ClearSession()
+        {
+            DisplayName = string.Empty;
+            RefreshToken = string.Empty;
+            AccountToken = string.Empty;
+            SessionId = string.Empty;
+            GoldBalance = 0L;
+            ChipBalance = 0L;
+            RetryCount = 0;
+            LastRoomId = string.Empty;
+            ExtraData = string.Empty;
+            IsFirstLaunch = false;
+        }
+
+    }
+
+    public class Localization
+    {
+        private static Newtonsoft.Json.Linq.Sboy.JObject languageTable;
+
+        private static bool isInitialized;
+
+        /// <summary>
+        /// Runs only once. A missing "res_langs" asset or malformed JSON throws here and leaves the
+        /// flag unset, so the next call tries again.
+        /// </summary>
+        public static void Initialize()
+        {
+            if (!isInitialized)
+            {
+                UnityEngine.TextAsset textAsset = UnityEngine.Resources.Load("res_langs") as UnityEngine.TextAsset;
+                languageTable = Newtonsoft.Json.Linq.Sboy.JObject.Parse(textAsset.text);
+                // A saved language wins; otherwise "vn" is used, not DefaultLanguage.
+                CurrentLanguage = !string.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString(okprpsplvjk.ryjqtssojll)) ? UnityEngine.PlayerPrefs.GetString(okprpsplvjk.ryjqtssojll) : FallbackLanguage;
+                isInitialized = true;
+            }
+        }
+
+        public static readonly string DefaultLanguage = "en";
+        public static readonly string FallbackLanguage = "vn";
+        private static string currentLanguage = FallbackLanguage;
+        public static string CurrentLanguage
+        {
+            get { return currentLanguage; }
+            // Every assignment sends LangChanged, even when the value has not changed.
+            set
+            {
+                currentLanguage = value;
+                var evt = 1;
+                jvproxymlyn.lmvrlxwwqsm.uxrqypmypkx(ssvxqvjlnyx.APP, AppMessage.LangChanged, evt);
+            }
+        }
+
+        /// <summary>
+        /// When a key has no text, the result is "key-lang", for example "btn_ok-vn", so missing
+        /// entries show up visibly in the UI. An unknown language code still throws, because its
+        /// table lookup returns null.
+        /// </summary>
+        public static string Translate(string key)
+        {
+            var entry = languageTable[currentLanguage][key];
+            string str = entry != null ? entry.ToString() : null;
+            if (string.IsNullOrEmpty(str))
+                return key + "-" + currentLanguage;
+            return str;
+        }
+
+        /// <summary>
+        /// Has no fallback: a missing language or key throws instead of returning a marker.
+        /// </summary>
+        public static string Translate(string language, string key)
+        {
+            string str = languageTable[language][key].ToString();
+            return str;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+
+public class GoldTransaction {
+
+
+	internal int Id { get; set; }
+
+	internal int Kind { get; set; }
+
+	internal string Reason { get; set; }
+
+	internal string Note { get; set; }
+
+	internal bool IsIncome { get; set; }
+
+	string createDate;
+	internal string Date {
+		get { 
+			return createDate; 
+		}
+		// The value is milliseconds since 1970 as text, stored as a local "dd/MM/yyyy" date; e.g.
+		// "86400000" gives 02/01/1970 in UTC. Non-numeric text throws.
+		set {
+			double timeS =  double.Parse(value);
+			var dtDateTime = new DateTime(1970,1,1).ToLocalTime();
+			dtDateTime = dtDateTime.AddMilliseconds( timeS);
+			createDate = dtDateTime.ToString ("dd/MM/yyyy");
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ItemHelpHuUI : MonoBehaviour
+{
+    [SerializeField]
+    Text txt_bet;
+    [SerializeField]
+    Text txt_score;
+    [SerializeField]
+    Text txt_gold;
+
+    public void ShowHelpData(TimestampSet helpData)
+    {
+        // All three values are shown in the same USD money format.
+        this.txt_bet.text = MoneyFormatter.convertMoneyRedUSD(helpData.FirstValue);
+        this.txt_score.text = MoneyFormatter.convertMoneyRedUSD(helpData.SecondValue);
+        this.txt_gold.text = MoneyFormatter.convertMoneyRedUSD(helpData.ThirdValue);
+    }
+}

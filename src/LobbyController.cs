@@ -1,0 +1,34 @@
+using UnityEngine;
+using Us.Mobile.CoreUnity;
+using Us.Mobile.CoreBase;
+using Newtonsoft.Json;
+using Us.Mobile.CoreBase.Controller;
+using Newtonsoft.Json.Linq.Selvimex;
+using LitJson;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+public class LobbyController : BaseAppController
+{
+    public LobbyController(Interface.IView baseView)
+        : base(baseView)
+    { }
+
+
+    public override void StartController()
+    {
+        base.StartController();
+    }
+
+    [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
+    void SendRefreshRequest(params object[] arg)
+    {
+        // Sends the invite-list refresh; "T" = "0" marks a list request, while ItemInviteUI sends
+        // "1" with a target id to invite one player.
+        JObject jobject = new JObject();
+        jobject["evt"] = "ivp";
+        jobject["T"] = "0";
+        jobject["AG"] = GameConfig.lastSyncTicks;
+        GameControl.instance.cubeia.sendService(jobject);
+    }
+}

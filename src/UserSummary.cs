@@ -1,0 +1,13 @@
+/// <summary>
+/// Short summary of a user's id, name, balance and level.
+/// </summary>
+public class UserSummary {
+	
+	internal int Id {get; set; }
+	
+	internal string Name {get; set; }
+	
+	internal long Balance {get; set; }
+	
+	internal int Level {get; set; }
+}

@@ -1,0 +1,388 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Shared process-wide constants and mutable static state; nothing here is saved except UserId.
+/// </summary>
+public class GameConfig
+{
+    public GameConfig() { }
+
+    internal const int ConnectionPortPrimary = 4123;
+    internal const int ConnectionPortSecondary = 5200;
+
+    /// <summary>
+    /// Every assignment saves to preferences, but nothing shown reads it back on startup, so it
+    /// starts empty.
+    /// </summary>
+    internal static string UserId
+    {
+        get
+        {
+            return userId;
+        }
+        set
+        {
+            userId = value;
+            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.nwjokrvqjxk, userId);
+            UnityEngine.PlayerPrefs.Save();
+        }
+    }
+
+    /// <summary>
+    /// Index order is meaningful, from weakest to strongest hand, so reordering changes which name
+    /// a rank index shows.
+    /// </summary>
+    internal static string[] HandRankNames = new string[]
+    {
+        "Mậu Thầu", "Đôi", "Thú", "Sám Cô",
+        "Sảnh", "Thùng", "Cù Lũ", "Tứ Quý", "Thùng Phá Sảnh"
+    };
+    internal static string[] SpecialHandNames = new string[]
+    {
+        "3 Sảnh", "3 Thùng", "6 Đôi", "Đồng Hoa", "Sảnh Rồng", "Rồng Cuốn"
+    };
+    internal static string[] menuLabels;
+
+    /// <summary>
+    /// Placing labels, index-aligned with EmoteNames.effectNames; both arrays have 7 entries and
+    /// must stay in step.
+    /// </summary>
+    internal static string[] PlaceNames = new string[]
+    {
+        "Ù", "Nhất", "Nhì", "Ba",
+        "Bét", "Móm", "Đền Làng"
+    };
+    internal static UnityEngine.Texture2D[] avatarTextures;
+
+    internal static string pendingSessionKey = string.Empty;
+    internal static string avatarUrlBase = string.Empty;
+    internal static UnityEngine.Texture2D defaultAvatar;
+    internal static string apiSalt = "<API_SALT>";
+    internal static string cachedConfig = string.Empty;
+    internal static string cachedUrl = string.Empty;
+    internal static string lastRegionCache = string.Empty;
+    internal static int retryAttempts = 0;
+    internal static int sessionCounter = 0;
+    internal static int loginStep = 0;
+    internal static System.Collections.Generic.Dictionary<string, string>
+        stringCache = new System.Collections.Generic.Dictionary<string, string>();
+    internal static System.Collections.Generic.Dictionary<string, bool>
+        flagCache = new System.Collections.Generic.Dictionary<string, bool>();
+    internal static int eventIndex = 0;
+    internal static long lastSyncTicks = 0L;
+    internal static System.Collections.Generic.Dictionary<string, string>
+        localeMap = new System.Collections.Generic.Dictionary<string, string>();
+    internal static System.Collections.Generic.Dictionary<string, string>
+        nameMap = new System.Collections.Generic.Dictionary<string, string>();
+    internal static System.Collections.Generic.Dictionary<string, string>
+        idMap = new System.Collections.Generic.Dictionary<string, string>();
+    internal static System.Collections.Generic.List<long>
+        pendingRoomIds = new System.Collections.Generic.List<long>();
+    internal static bool isLoggedIn = false;
+    internal static bool isConnecting = false;
+    internal static bool isReconnecting = false;
+    internal static bool isPaused = false;
+    internal static bool isMuted = false;
+    internal static bool soundEnabled = true;
+    internal static bool isDebug = false;
+    internal static bool showTutorial = true;
+    internal static bool showChat = true;
+    internal static bool showEmotes = true;
+    internal static bool showAvatars = true;
+    internal static bool autoSort = true;
+    internal static bool vibrateOn = true;
+    internal static bool showTimer = true;
+    internal static bool allowSpectators = true;
+    internal static System.Collections.Generic.List<string>
+        chatHistory = new System.Collections.Generic.List<string>();
+    internal static int maxNameLength = 36;
+    internal static int maxPlayers = 4;
+    private static string userId = string.Empty;
+    internal static string platformId = "unityv2_android_offical";
+    internal static string appKey = "<APP_KEY>";
+    internal static string clientGuid = "<CLIENT_GUID>";
+    internal static string senderId = "<SENDER_ID>";
+    internal static string projectNumber = "<PROJECT_NUMBER>";
+    internal static int buildIndex = 0;
+    internal static string okLabel = "OK";
+    internal static string cancelLabel = "Hủy bỏ";
+    internal static string pendingNotice = string.Empty;
+    internal static string errorMessage = string.Empty;
+    internal static string statusText = string.Empty;
+}
+public class AssetFolders
+{
+    internal const string FolderPrefabs = "prefabs";
+    internal const string FolderUi = "ui";
+    internal const string FolderChip = "chip";
+    internal const string FolderDice = "dice";
+    internal const string FolderEmotions = "emotions";
+    public AssetFolders() { }
+
+}
+public class TransportQueues
+{
+    internal static System.Collections.Generic.List<
+        com.cubeia.firebase.io.protocol.ServiceTransportPacket>
+        serviceOutbox = new System.Collections.Generic.List
+        <com.cubeia.firebase.io.protocol.ServiceTransportPacket>();
+    internal static System.Collections.Generic.List<
+        com.cubeia.firebase.io.protocol.GameTransportPacket>
+        gameOutbox = new System.Collections.Generic.List
+        <com.cubeia.firebase.io.protocol.GameTransportPacket>();
+}
+/// <summary>
+/// Default endpoints plus cached service addresses; each property setter saves as soon as it is
+/// set.
+/// </summary>
+public class ServerConfig
+{
+    internal static string configLinksUrl = "http://config.example/config_links.json";
+    internal static string cdnBaseUrl = "http://cdn.example:8081/unity/";
+    internal static string avatarBaseUrl = "http://203.0.113.10:6600/avatar/";
+    internal static string clientBaseUrl = "http://203.0.113.20:3000/clientsiam";
+    /// <summary>
+    /// Fixed at five slots, and every slot is null until filled.
+    /// </summary>
+    internal static string[] serverHosts = new string[5];
+    internal static string[] backupHosts = new string[5];
+    
+    private static string reportUrl = string.Empty;
+
+
+    private static string paymentUrl = string.Empty;
+
+
+    private static string cdnUrl = string.Empty;
+
+
+    private static string avatarUrl = string.Empty;
+
+
+    private static string socketUrl = string.Empty;
+
+
+    private static string chatUrl = string.Empty;
+    internal static string configJson;
+    internal static string fallbackUrl;
+
+
+    private static string configUrl = string.Empty;
+
+
+    private static string apiUrl = string.Empty;
+    internal static string ConfigUrl
+    {
+        get
+        {
+            return configUrl;
+        }
+        set
+        {
+            configUrl = value;
+            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.rmqkmjypjjj, configUrl);
+            UnityEngine.PlayerPrefs.Save();
+        }
+    }
+    internal static string ApiUrl
+    {
+        get
+        {
+            return apiUrl;
+        }
+        set
+        {
+            apiUrl = value;
+            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.xvmqpjvtrmo, apiUrl);
+            UnityEngine.PlayerPrefs.Save();
+        }
+    }
+    internal static string CdnUrl
+    {
+        get
+        {
+            return cdnUrl;
+        }
+        set
+        {
+            cdnUrl = value;
+            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.snxoxjuqokn, cdnUrl);
+            UnityEngine.PlayerPrefs.Save();
+        }
+    }
+    internal static string AvatarUrl
+    {
+        get
+        {
+            return avatarUrl;
+        }
+        set
+        {
+            avatarUrl = value;
+            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.qxortlxtxwn, avatarUrl);
+            UnityEngine.PlayerPrefs.Save();
+        }
+    }
+    internal static string SocketUrl
+    {
+        get
+        {
+            return socketUrl;
+        }
+        set
+        {
+            socketUrl = value;
+            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.wnnxmnjpkyv, socketUrl);
+            UnityEngine.PlayerPrefs.Save();
+        }
+    }
+    internal static string ChatUrl
+    {
+        get
+        {
+            return chatUrl;
+        }
+        set
+        {
+            chatUrl = value;
+            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.rjuulxwmuro, chatUrl);
+            UnityEngine.PlayerPrefs.Save();
+        }
+    }
+
+
+    internal static string ReportUrl
+    {
+        get
+        {
+            return reportUrl;
+        }
+        set
+        {
+            reportUrl = value;
+            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.qompnqxuvro, reportUrl);
+            UnityEngine.PlayerPrefs.Save();
+        }
+    }
+
+
+    internal static string PaymentUrl
+    {
+        get
+        {
+            return paymentUrl;
+        }
+        set
+        {
+            paymentUrl = value;
+            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.uoqtjyktyvk, paymentUrl);
+            UnityEngine.PlayerPrefs.Save();
+        }
+    }
+    /// <summary>
+    /// Keys that were never stored load as empty strings, which are then written back, so an empty
+    /// value can't tell "never cached" from "cleared".
+    /// </summary>
+    internal static void LoadCachedUrls()
+    {
+        ConfigUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.rmqkmjypjjj);
+        ApiUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.xvmqpjvtrmo);
+        CdnUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.snxoxjuqokn);
+        AvatarUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.qxortlxtxwn);
+        SocketUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.wnnxmnjpkyv);
+        ChatUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.rjuulxwmuro);
+        ReportUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.qompnqxuvro);
+        PaymentUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.uoqtjyktyvk);
+    }
+}
+
+/// <summary>
+/// Flags are stored as 0/1 ints; only exactly 1 counts as enabled.
+/// </summary>
+public class ToggleSettings
+{
+    private static int musicFlag;
+
+    private static int soundFlag;
+
+    private static int vibrationFlag;
+
+    internal static bool MusicEnabled
+    {
+        get
+        {
+            return musicFlag == 1;
+        }
+        set
+        {
+            musicFlag = value ? 1 : 0;
+            UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.mlxnrkrruuj, musicFlag);
+            UnityEngine.PlayerPrefs.Save();
+        }
+    }
+
+    internal static bool SoundEnabled
+    {
+        get
+        {
+            return soundFlag == 1;
+        }
+        set
+        {
+            soundFlag = value ? 1 : 0;
+            UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.jvvxyynlwnv, soundFlag);
+            UnityEngine.PlayerPrefs.Save();
+        }
+    }
+
+    internal static bool VibrationEnabled
+    {
+        get
+        {
+            return vibrationFlag == 1;
+        }
+        set
+        {
+            vibrationFlag = value ? 1 : 0;
+            UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.rsvjpxltwsv, vibrationFlag);
+            UnityEngine.PlayerPrefs.Save();
+        }
+    }
+
+    internal static void LoadToggles()
+    {
+        MusicEnabled = (UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.mlxnrkrruuj, 1) == 1);
+        SoundEnabled = (UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.jvvxyynlwnv, 1) == 1);
+        VibrationEnabled = (UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.rsvjpxltwsv, 1) == 1);
+    }
+}
+public class PlayerState
+{
+    internal static int roomCount = 0;
+    internal static int seatCount = 0;
+    internal static System.Collections.Generic.List<long>
+        joinedRoomIds = new System.Collections.Generic.List<long>();
+    internal static System.Collections.Generic.List<int>
+        recentScores = new System.Collections.Generic.List<int>();
+}
+
+public class EmoteNames
+{
+    public EmoteNames() { }
+    /// <summary>
+    /// Index-aligned with GameConfig.PlaceNames, so keep the same order and length.
+    /// </summary>
+    internal static string[] effectNames = new string[]
+    {
+        "ef_u", "ef_nhat", "ef_nhi", "ef_ba", "ef_bet", "ef_mom", "ef_den_lang"
+    };
+    internal static string orangeTheme = "orange";
+    internal static string whiteTheme = "white";
+    internal static string BoomEmote = "Boom";
+    internal static string BeerEmote = "Beer";
+    internal static string TomatoEmote = "Tomato";
+    internal static string HandshakeEmote = "Handshake";
+    internal static string FlowerEmote = "Flower";
+    internal static string KissEmote = "Kiss";
+    internal static string WaterEmote = "Water";
+}
