@@ -550,7 +550,7 @@ public class ArrayCard : MonoBehaviour
 		if (isShowStart)
 		{
 			AlignHand();
-			SoundControl.instance.PlaySoundOnce("chiabai2", false);
+			SoundControl.instance.PlaySound("chiabai2", false);
 		}
 		else
 		{
@@ -1076,7 +1076,7 @@ public class ArrayCard : MonoBehaviour
 		if (isShowStart)
 		{
 			AlignHand();
-			SoundControl.instance.PlaySoundOnce("chiabai2", false);
+			SoundControl.instance.PlaySound("chiabai2", false);
 		}
 		else
 		{
@@ -1126,7 +1126,7 @@ public class ArrayCard : MonoBehaviour
 		if (isShowStart)
 		{
 			AlignHand();
-			SoundControl.instance.PlaySoundOnce("chiabai2", false);
+			SoundControl.instance.PlaySound("chiabai2", false);
 		}
 		else
 		{
@@ -1432,7 +1432,7 @@ public class ArrayCard : MonoBehaviour
 		// are placed directly and the rest go through DealCardToPlayer.
 		idChiaBai = -1;
 		AlignHand();
-		SoundControl.instance.PlaySoundOnce("chiabai2", false);
+		SoundControl.instance.PlaySound("chiabai2", false);
 		idChiaBai = 1;
 		for (int i = 0; i < listCardHand.Count; i++)
 		{

@@ -46,7 +46,7 @@ public class ArrayChip : MonoBehaviour
 
     public void AddBetChips(long _money, bool isAllIn = false)
     {
-        SoundControl.instance.Play_SFX("move_chip", false);
+        SoundControl.instance.PlaySound("move_chip", false);
         base.gameObject.transform.parent.gameObject.SetActive(true);
         base.StartCoroutine(AddChipsCoroutine(_money, isAllIn));
     }

@@ -1,4 +1,3 @@
-using TNetSdk;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
@@ -7,9 +6,8 @@ using DG.Tweening;
 using Interface;
 using System;
 using UnityEngine.SceneManagement;
-using UnityEngine.SocialPlatforms;
 using Us.Mobile.CoreBase;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 
 public class BanhViewScript : BaseAppScript
 {
@@ -61,7 +59,7 @@ public class BanhViewScript : BaseAppScript
 
     private void OnEnable()
     {
-        txt_chip.text = MoneyFormatter.GetMoneyByFiveNumber(GameBootstrap.PrefsStore.ChipBalance);
+        txt_chip.text = MoneyFormatter.FormatInteger(GameBootstrap.PrefsStore.ChipBalance);
         // While RetryCount is below seatCount, the transfer and safe toggles are disabled and
         // their overlay buttons are shown in their place. This check runs on every enable.
         if (GameBootstrap.PrefsStore.RetryCount < PlayerState.seatCount)
@@ -407,7 +405,7 @@ public class BanhViewScript : BaseAppScript
             OnClickRutKetSat(item.Gold, item.Id);
             sum += item.Gold;
         }
-        txt_sum_ket.text = "Tổng " + MoneyFormatter.GetMoneyByFiveNumber(sum);
+        txt_sum_ket.text = "Tổng " + MoneyFormatter.FormatInteger(sum);
         // Sends another "SendUAGRequest" after every safe update.
         RequestSafeGoldUpdate();
     }
@@ -443,7 +441,7 @@ public class BanhViewScript : BaseAppScript
         {
             RoomViewScripts.instance.UpdateMoney();
         }
-        txt_chip.text = MoneyFormatter.GetMoneyByFiveNumber(GameBootstrap.PrefsStore.ChipBalance);
+        txt_chip.text = MoneyFormatter.FormatInteger(GameBootstrap.PrefsStore.ChipBalance);
     }
     
     public void RequestSafeGoldUpdate()
@@ -513,7 +511,7 @@ public class PanelRut : MonoBehaviour
     }
     public void ClickOk()
     {
-        Logger.LogDebug("=======   " + count_rut_ve, null);
+        Logger.LogMessage("=======   " + count_rut_ve, null);
         // A count of zero sends nothing, but the dialog still closes.
         if (count_rut_ve > 0)
         {
@@ -529,7 +527,7 @@ public class PanelRut : MonoBehaviour
             }
             JArray arr_money_send = JArray.FromObject(arr);
             data["Arr"] = arr_money_send;
-            Logger.LogDebug(data.ToString(), null);
+            Logger.LogMessage(data.ToString(), null);
             GameControl.instance.cubeia.send(data);
         }
         GetComponent<UIPopUp>().HideDialog();

@@ -214,7 +214,7 @@ public class BetChipInTable : MonoBehaviour
                         catch (IndexOutOfRangeException)
                         {
 
-                            Logger.LogError("Out of range /n col:" + PosX + " row:" + PosY, null);
+                            Logger.LogErrorMessage("Out of range /n col:" + PosX + " row:" + PosY, null);
 
                         }
                     }
@@ -303,7 +303,7 @@ public class BetChipInTable : MonoBehaviour
             {
                 yield return new WaitForSeconds(0.05f);
                 currentValue += Mathf.Max(1, Mathf.RoundToInt(amountChange));
-                chipTxt.text = "$" + MoneyFormatter.TransformAsMoneyType(currentValue);
+                chipTxt.text = "$" + MoneyFormatter.FormatAbbreviated(currentValue);
             }
         }
         else
@@ -312,11 +312,11 @@ public class BetChipInTable : MonoBehaviour
             {
                 yield return new WaitForSeconds(0.05f);
                 currentValue -= Mathf.Max(1, Mathf.RoundToInt(amountChange));
-                chipTxt.text = "$" + MoneyFormatter.TransformAsMoneyType(currentValue);
+                chipTxt.text = "$" + MoneyFormatter.FormatAbbreviated(currentValue);
             }
         }
 
-        chipTxt.text = "$ " + MoneyFormatter.TransformAsMoneyType(value);
+        chipTxt.text = "$ " + MoneyFormatter.FormatAbbreviated(value);
         if (value == 0)
         {
             // An empty pot shows no text.

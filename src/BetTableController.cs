@@ -3,13 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using Interface;
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 using Styx;
-using UI;
 using UnityEngine;
 using Us.Mobile.CoreBase.Controller;
-using Us.Mobile.SupperCore.SupperEventHandler;
-using Us.Mobile.Utilities;
 using com.cubeia.firebase.io.protocol;
 using com.cubeia.firebase.io.protocol.Enums;
 using Us.Mobile.CoreBase;
@@ -352,7 +349,7 @@ public class BetTableController : BaseAppController
                 HandleFinish(message);
                 break;
             default:
-                Logger.Log("Case chua su dung " + message.ToString());
+                Logger.LogMessage("Case chua su dung " + message.ToString());
                 break;
         }
     }
@@ -386,7 +383,7 @@ public class BetTableController : BaseAppController
 
     private void HandleChat(JObject message)
     {
-        Logger.Log(message.ToString());
+        Logger.LogMessage(message.ToString());
         try
         {
             // Indexing a missing key gives null and ToString then throws; the empty catch makes

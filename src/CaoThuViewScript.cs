@@ -1,6 +1,6 @@
 using DG.Tweening;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -184,7 +184,7 @@ public class CaoThuViewScript : BaseAppScript
         WWW request = new WWW(URL);
         yield return request;
         JArray resultArr = JArray.Parse(request.text.Trim());
-        Logger.pjwtxjopwlu("-=-=-=-=-=    " + resultArr.ToString(), null);
+        Logger.LogMessage("-=-=-=-=-=    " + resultArr.ToString(), null);
 
         // An empty array only hides the loading popup, and the list stays empty.
         if (resultArr.Count <= 0)

@@ -306,11 +306,11 @@ public class CardHandEvaluator
             }
         }
         int xam = 0;
-        // xam reaches 13 only when every rank checked is present. That gives the 13-rank specials,
-        // which outrank a plain single-suit hand.
+        // xam reaches 13 only when every rank from 2 to 14 is present. That gives the 13-rank
+        // specials, which outrank a plain single-suit hand.
         for (int i = 0; i < 13; i++)
         {
-            if (ContainsRank(cards, i + 3))
+            if (ContainsRank(cards, i + 2))
             {
                 xam++;
             }
@@ -801,7 +801,7 @@ public class CardHandEvaluator
 
         // Splits the rank-sorted cards into runs of consecutive ranks. Only runs of five or more
         // are kept as straights. Ace-low wheels are not matched here, because the ace has rank 14.
-        var allCards = SequenceSplitter.Pipeline(groupCards.Distinct().OrderBy(n => GetRank(n)), (previous, next) =>
+        var allCards = SequenceSplitter.GroupConsecutive(groupCards.Distinct().OrderBy(n => GetRank(n)), (previous, next) =>
                   GetRank(previous) + 1 == GetRank(next)).Distinct();
         List<int[]> retgroups = new List<int[]>();
         foreach (var item in allCards)

@@ -87,7 +87,7 @@ public class CardHintEngine
         }
         catch (Exception ex)
         {
-            Logger.wtrywlrysyk(ex, null);
+            Logger.LogException(ex, null);
         }
 
         return suggestions.ToArray();
@@ -104,7 +104,7 @@ public class CardHintEngine
             if (TablePlayedValues.Count <= 0) // Khong có cai nào tren ban ca
             {
                 var reactCard = FindCard(cardValue, cards);
-                reactCard.lysmotwoyup = !reactCard.lysmotwoyup;
+                reactCard.isSelectCard = !reactCard.isSelectCard;
                 return;
             }
 
@@ -114,9 +114,9 @@ public class CardHintEngine
                 var card = cards[i];
 
                 // Tapping a card that is already selected deselects only that card.
-                if (card.lysmotwoyup && card.tmwuwwvymsq == cardValue && card.isBatHayChua)
+                if (card.isSelectCard && card.id_Card == cardValue && card.isBatHayChua)
                 {
-                    card.lysmotwoyup = false;
+                    card.isSelectCard = false;
                     return;
                 }
             }
@@ -128,10 +128,10 @@ public class CardHintEngine
 
                 // If another card of the same rank is already selected, the tapped card joins the
                 // selection instead of rebuilding it.
-                if (card.lysmotwoyup && RankOf(card.tmwuwwvymsq) == RankOf(cardValue) && card.isBatHayChua)
+                if (card.isSelectCard && RankOf(card.id_Card) == RankOf(cardValue) && card.isBatHayChua)
                 {
                     var reactCard = FindCard(cardValue, cards);
-                    reactCard.lysmotwoyup = true;
+                    reactCard.isSelectCard = true;
                     return;
                 }
             }
@@ -239,7 +239,7 @@ public class CardHintEngine
         }
         catch (Exception ex)
         {
-            Logger.wtrywlrysyk(ex, null);
+            Logger.LogException(ex, null);
         }
     }
 
@@ -279,7 +279,7 @@ public class CardHintEngine
         }
         catch (Exception e)
         {
-            Logger.wtrywlrysyk(e, null);
+            Logger.LogException(e, null);
         }
     }
 
@@ -289,12 +289,12 @@ public class CardHintEngine
         {
             for (int i = 0; i < cards.Length; i++)
             {
-                cards[i].lysmotwoyup = false;
+                cards[i].isSelectCard = false;
             }
         }
         catch (Exception e)
         {
-            Logger.wtrywlrysyk(e, null);
+            Logger.LogException(e, null);
         }
     }
 
@@ -845,7 +845,7 @@ public class CardHintEngine
 
         lSortValue.Sort();
 
-        Logger.pjwtxjopwlu("lSortValue:   " + lSortValue.Count, null);
+        Logger.LogMessage("lSortValue:   " + lSortValue.Count, null);
 
         List<Int32[]> sanhTimSuToiDa = new List<Int32[]>();
         int runIndex = 0;
@@ -894,7 +894,7 @@ public class CardHintEngine
         for (int i = 0; i < lArrIntTemp.Count; i++)
         {
             Int32[] cache3 = BuildSequenceBeat(sortedTable, SortByRank(lArrIntTemp[i]));
-            Logger.pjwtxjopwlu("=-=-=-=-=     " + cache3.Length, null);
+            Logger.LogMessage("=-=-=-=-=     " + cache3.Length, null);
             for (int index = 0; index < cache3.Length; index++)
             {
                 if (!ret1.Contains(cache3[index]))
@@ -995,7 +995,7 @@ public class CardHintEngine
             }
         }
 
-        Logger.pjwtxjopwlu("lTemp    " + cache.Count, null);
+        Logger.LogMessage("lTemp    " + cache.Count, null);
         List<Int32> ret = new List<Int32>();
 
         Int32 lowestIndex = 0;
@@ -1007,7 +1007,7 @@ public class CardHintEngine
         for (int i = cache.Count - 1; i >= 0; i--)
         {
             Int32 cache1 = RankOf(cache[i]);
-            Logger.pjwtxjopwlu(highestRank + "   =-=-===   " + cache1, null);
+            Logger.LogMessage(highestRank + "   =-=-===   " + cache1, null);
 
             if (cache1 >= highestRank)
             {
@@ -1033,10 +1033,10 @@ public class CardHintEngine
             rankCount--;
         }
 
-        Logger.pjwtxjopwlu(rankCount + " indexForced    " + lowestIndex, null);
+        Logger.LogMessage(rankCount + " indexForced    " + lowestIndex, null);
         Int32[] extended = ExtendSequence(rankCount, lowestIndex, cache, tableValues.Length);
 
-        Logger.pjwtxjopwlu("sanh theo do dai:   " + extended.Length, null);
+        Logger.LogMessage("sanh theo do dai:   " + extended.Length, null);
 
         for (int i = 0; i < extended.Length; i++)
         {
@@ -1060,12 +1060,12 @@ public class CardHintEngine
 
         Int32 ssaMax52 = candidates[startIndex];
         Int32 cache2 = count;
-        Logger.pjwtxjopwlu("do dai sanh     " + length, null);
+        Logger.LogMessage("do dai sanh     " + length, null);
 
         for (int i = startIndex; i >= 0; i--)
         {
             Int32 cache = RankOf(candidates[i]);
-            Logger.pjwtxjopwlu((cache2) + "   vlllll   " + (cache), null);
+            Logger.LogMessage((cache2) + "   vlllll   " + (cache), null);
             if (RankOf(ssaMax52) == cache)
             {
                 if (!sanhquetn.Contains(candidates[i]))
@@ -1179,7 +1179,7 @@ public class CardHintEngine
         }
         catch (Exception e)
         {
-            Logger.wtrywlrysyk(e, null);
+            Logger.LogException(e, null);
         }
 
         // Needs at least two cards for each group and enough groups. For example, three pairs need
@@ -1243,7 +1243,7 @@ public class CardHintEngine
 
     public static void SelectSameValue(Card card, Card[] cards)
     {
-        SelectHintForCard(card.tmwuwwvymsq, cards);
+        SelectHintForCard(card.id_Card, cards);
     }
 
     /// <summary>
@@ -1255,10 +1255,10 @@ public class CardHintEngine
         for (int i = 0; i < cards.Length; i++)
         {
             var card = cards[i];
-            card.lysmotwoyup = false;
-            if (card.tmwuwwvymsq == value)
+            card.isSelectCard = false;
+            if (card.id_Card == value)
             {
-                card.lysmotwoyup = true;
+                card.isSelectCard = true;
             }
         }
     }
@@ -1275,19 +1275,19 @@ public class CardHintEngine
         for (int i = 0; i < cards.Length; i++)
         {
             var card = cards[i];
-            card.lysmotwoyup = false;
-            if (RankOf(card.tmwuwwvymsq) == RankOf(value))
+            card.isSelectCard = false;
+            if (RankOf(card.id_Card) == RankOf(value))
             {
-                if (card.tmwuwwvymsq == value)
+                if (card.id_Card == value)
                 {
-                    card.lysmotwoyup = true;
+                    card.isSelectCard = true;
                     cache += 1;
                 }
                 else
                 {
                     if (!hasTemp)
                     {
-                        card.lysmotwoyup = true;
+                        card.isSelectCard = true;
                         cache += 1;
                         hasTemp = true;
                     }
@@ -1321,10 +1321,10 @@ public class CardHintEngine
         for (int i = 0; i < cards.Length; i++)
         {
             var card = cards[i];
-            card.lysmotwoyup = false;
-            if (RankOf(card.tmwuwwvymsq) == RankOf(value))
+            card.isSelectCard = false;
+            if (RankOf(card.id_Card) == RankOf(value))
             {
-                if (card.tmwuwwvymsq == value)
+                if (card.id_Card == value)
                 {
                     IndexTemp = i;
                 }
@@ -1338,7 +1338,7 @@ public class CardHintEngine
             for (int i = 0; i < cache1.Count; i++)
             {
                 var card = cache1[i];
-                card.lysmotwoyup = true;
+                card.isSelectCard = true;
                 cache += 1;
             }
         }
@@ -1349,7 +1349,7 @@ public class CardHintEngine
                 for (int i = 0; i < cache1.Count - 1; i++)
                 {
                     var card = cache1[i];
-                    card.lysmotwoyup = true;
+                    card.isSelectCard = true;
                     cache += 1;
                 }
             }
@@ -1358,7 +1358,7 @@ public class CardHintEngine
                 for (int i = 1; i < cache1.Count; i++)
                 {
                     var card = cache1[i];
-                    card.lysmotwoyup = true;
+                    card.isSelectCard = true;
                     cache += 1;
                 }
             }
@@ -1382,18 +1382,18 @@ public class CardHintEngine
         for (int i = 0; i < cards.Length; i++)
         {
             var card = cards[i];
-            card.lysmotwoyup = false;
+            card.isSelectCard = false;
             if (!card.isDark)
             {
-                if (card.tmwuwwvymsq == value)
+                if (card.id_Card == value)
                 {
-                    card.lysmotwoyup = true;
+                    card.isSelectCard = true;
                     cache += 1;
                 }
 
-                if (RankOf(card.tmwuwwvymsq) == RankOf(value) && card.tmwuwwvymsq != value)
+                if (RankOf(card.id_Card) == RankOf(value) && card.id_Card != value)
                 {
-                    card.lysmotwoyup = true;
+                    card.isSelectCard = true;
                     cache += 1;
                 }
             }
@@ -1422,7 +1422,7 @@ public class CardHintEngine
             {
                 if (cards[i].isBatHayChua)
                 {
-                    cache.Add(cards[i].tmwuwwvymsq);
+                    cache.Add(cards[i].id_Card);
                 }
             }
             var cache10 = FindSequences(cache.ToArray());
@@ -1446,9 +1446,9 @@ public class CardHintEngine
             for (int i = 0; i < lSortValue8.Count; i++)
             {
                 var reactCard = FindCard(lSortValue8[i], cards);
-                if (reactCard != null && reactCard.tmwuwwvymsq == cardValue)
+                if (reactCard != null && reactCard.id_Card == cardValue)
                 {
-                    reactCard.lysmotwoyup = true;
+                    reactCard.isSelectCard = true;
                     cache2 += 1;
                     ssaMax52 = i;
                     break;
@@ -1510,13 +1510,13 @@ public class CardHintEngine
             {
                 for (int i = 0; i < ret1.Count; i++)
                 {
-                    ret1[i].lysmotwoyup = true;
+                    ret1[i].isSelectCard = true;
                 }
             }
         }
         catch (Exception c)
         {
-            Logger.wtrywlrysyk(c, null);
+            Logger.LogException(c, null);
         }
     }
 
@@ -1535,7 +1535,7 @@ public class CardHintEngine
             {
                 if (cards[i].isBatHayChua)
                 {
-                    cache.Add(cards[i].tmwuwwvymsq);
+                    cache.Add(cards[i].id_Card);
                 }
             }
 
@@ -1556,7 +1556,7 @@ public class CardHintEngine
                 var sanhquetn9 = FindCard(value, cards);
                 if (sanhquetn9 != null)
                 {
-                    sanhquetn9.lysmotwoyup = true;
+                    sanhquetn9.isSelectCard = true;
                 }
 
                 return false;
@@ -1588,9 +1588,9 @@ public class CardHintEngine
             for (int i = 0; i < lSortValue8.Count; i++)
             {
                 var reactCard = FindCard(lSortValue8[i], cards);
-                if (reactCard != null && reactCard.tmwuwwvymsq == value)
+                if (reactCard != null && reactCard.id_Card == value)
                 {
-                    reactCard.lysmotwoyup = true;
+                    reactCard.isSelectCard = true;
                     ssaMax52 = i;
                     break;
                 }
@@ -1625,7 +1625,7 @@ public class CardHintEngine
             {
                 for (int i = 0; i < ret1.Count; i++)
                 {
-                    ret1[i].lysmotwoyup = true;
+                    ret1[i].isSelectCard = true;
                 }
 
                 return true;
@@ -1633,7 +1633,7 @@ public class CardHintEngine
         }
         catch (Exception ex)
         {
-            Logger.wtrywlrysyk(ex, null);
+            Logger.LogException(ex, null);
         }
 
         return false;
@@ -1646,7 +1646,7 @@ public class CardHintEngine
     {
         for (int i = 0; i < cards.Length; i++)
         {
-            if (value == cards[i].tmwuwwvymsq)
+            if (value == cards[i].id_Card)
             {
                 return cards[i];
             }
@@ -1665,7 +1665,7 @@ public class CardHintEngine
         List<Card> temp = handCards.ToList();
         for (int i = 0; i < temp.Count; i++)
         {
-            if (RankOf(temp[i].tmwuwwvymsq) == 15)
+            if (RankOf(temp[i].id_Card) == 15)
             {
                 temp.RemoveAt(i);
             }
@@ -1676,32 +1676,32 @@ public class CardHintEngine
             return false;
         }
 
-        temp.OrderBy((card) => { return RankOf(card.tmwuwwvymsq); })
-            .ThenBy((item) => { return RankOf(item.tmwuwwvymsq); });
+        temp.OrderBy((card) => { return RankOf(card.id_Card); })
+            .ThenBy((item) => { return RankOf(item.id_Card); });
 
-        Int32 cache4 = RankOf(handCards[0].tmwuwwvymsq);
+        Int32 cache4 = RankOf(handCards[0].id_Card);
         List<Int32> cache5 = new List<Int32>();
-        cache5.Add(handCards[0].tmwuwwvymsq);
+        cache5.Add(handCards[0].id_Card);
         Int32 cache1 = 0;
 
         for (int i = 1; i < temp.Count; i++)
         {
-            if (cache4 != RankOf(temp[i].tmwuwwvymsq))
+            if (cache4 != RankOf(temp[i].id_Card))
             {
-                cache4 = RankOf(temp[i].tmwuwwvymsq);
+                cache4 = RankOf(temp[i].id_Card);
                 cache1 = 0;
-                if (!cache5.Contains(temp[i].tmwuwwvymsq))
+                if (!cache5.Contains(temp[i].id_Card))
                 {
-                    cache5.Add(temp[i].tmwuwwvymsq);
+                    cache5.Add(temp[i].id_Card);
                 }
             }
             else
             {
                 if (cache1 == 0)
                 {
-                    if (!cache5.Contains(temp[i].tmwuwwvymsq))
+                    if (!cache5.Contains(temp[i].id_Card))
                     {
-                        cache5.Add(temp[i].tmwuwwvymsq);
+                        cache5.Add(temp[i].id_Card);
                     }
                 }
 
@@ -1716,7 +1716,7 @@ public class CardHintEngine
 
         for (int i = 0; i < handCards.Length; i++)
         {
-            handCards[i].lysmotwoyup = false;
+            handCards[i].isSelectCard = false;
         }
 
         if (cache5.Contains(value))
@@ -1728,7 +1728,7 @@ public class CardHintEngine
                 for (int i = 0; i < cache5.Count; i++)
                 {
                     var card = FindCard(cache5[i], handCards);
-                    card.lysmotwoyup = true;
+                    card.isSelectCard = true;
                 }
             }
 
@@ -1738,12 +1738,12 @@ public class CardHintEngine
             {
                 var temp2 = FindCard(cache5[cache5.Count - 1], handCards);
 
-                if (RankOf(temp2.tmwuwwvymsq) == RankOf(value))
+                if (RankOf(temp2.id_Card) == RankOf(value))
                 {
                     for (int i = cache5.Count - 1; i >= 2; i--)
                     {
                         var card = FindCard(cache5[i], handCards);
-                        card.lysmotwoyup = true;
+                        card.isSelectCard = true;
                     }
                 }
                 else
@@ -1751,7 +1751,7 @@ public class CardHintEngine
                     for (int i = 0; i < cache5.Count - 2; i++)
                     {
                         var card = FindCard(cache5[i], handCards);
-                        card.lysmotwoyup = true;
+                        card.isSelectCard = true;
                     }
                 }
             }
@@ -1761,25 +1761,25 @@ public class CardHintEngine
             if (cache5.Count == 6)
             {
                 var HaiLot = FindCard(value, handCards);
-                HaiLot.lysmotwoyup = true;
+                HaiLot.isSelectCard = true;
                 Int32 cache = 0;
 
                 for (int i = 0; i < cache5.Count; i++)
                 {
                     var card = FindCard(cache5[i], handCards);
 
-                    if (RankOf(card.tmwuwwvymsq) == RankOf(value))
+                    if (RankOf(card.id_Card) == RankOf(value))
                     {
                         if (cache == 0)
                         {
-                            card.lysmotwoyup = true;
+                            card.isSelectCard = true;
                         }
 
                         cache += 1;
                     }
                     else
                     {
-                        card.lysmotwoyup = true;
+                        card.isSelectCard = true;
                     }
                 }
             }
@@ -1787,16 +1787,16 @@ public class CardHintEngine
             if (cache5.Count == 8)
             {
                 var HaiLot = FindCard(value, handCards);
-                HaiLot.lysmotwoyup = true;
+                HaiLot.isSelectCard = true;
                 Int32 cache = 0;
                 var temp2 = FindCard(cache5[cache5.Count - 1], handCards);
 
-                if (RankOf(temp2.tmwuwwvymsq) == RankOf(value))
+                if (RankOf(temp2.id_Card) == RankOf(value))
                 {
                     for (int i = cache5.Count - 2; i >= 2; i--)
                     {
                         var card = FindCard(cache5[i], handCards);
-                        card.lysmotwoyup = true;
+                        card.isSelectCard = true;
                     }
                 }
                 else
@@ -1804,18 +1804,18 @@ public class CardHintEngine
                     for (int i = 0; i < cache5.Count - 2; i++)
                     {
                         var card = FindCard(cache5[i], handCards);
-                        if (RankOf(card.tmwuwwvymsq) == RankOf(value))
+                        if (RankOf(card.id_Card) == RankOf(value))
                         {
                             if (cache == 0)
                             {
-                                card.lysmotwoyup = true;
+                                card.isSelectCard = true;
                             }
 
                             cache += 1;
                         }
                         else
                         {
-                            card.lysmotwoyup = true;
+                            card.isSelectCard = true;
                         }
                     }
                 }
@@ -1837,7 +1837,7 @@ public class CardHintEngine
         {
             if (cards[i].isBatHayChua)
             {
-                temp.Add(cards[i].tmwuwwvymsq);
+                temp.Add(cards[i].id_Card);
             }
         }
 
@@ -1873,7 +1873,7 @@ public class CardHintEngine
         List<Card> temp = handCards.ToList();
         for (int i = 0; i < temp.Count; i++)
         {
-            if (RankOf(temp[i].tmwuwwvymsq) == 15)
+            if (RankOf(temp[i].id_Card) == 15)
             {
                 temp.RemoveAt(i);
             }
@@ -1884,24 +1884,24 @@ public class CardHintEngine
             return false;
         }
 
-        temp.OrderBy((card) => { return RankOf(card.tmwuwwvymsq); })
-            .ThenBy((item) => { return RankOf(item.tmwuwwvymsq); });
+        temp.OrderBy((card) => { return RankOf(card.id_Card); })
+            .ThenBy((item) => { return RankOf(item.id_Card); });
         Int32 cache1 = 0;
-        Int32 cache2 = RankOf(temp[0].tmwuwwvymsq);
+        Int32 cache2 = RankOf(temp[0].id_Card);
         List<Int32> cache3 = new List<Int32>();
 
-        cache3.Add(handCards[0].tmwuwwvymsq);
+        cache3.Add(handCards[0].id_Card);
         cache1 = 0;
 
         for (int i = 1; i < temp.Count; i++)
         {
-            if (cache2 == RankOf(temp[i].tmwuwwvymsq))
+            if (cache2 == RankOf(temp[i].id_Card))
             {
                 if (cache1 == 0)
                 {
-                    if (!cache3.Contains(handCards[i].tmwuwwvymsq))
+                    if (!cache3.Contains(handCards[i].id_Card))
                     {
-                        cache3.Add(handCards[i].tmwuwwvymsq);
+                        cache3.Add(handCards[i].id_Card);
                     }
                 }
 
@@ -1909,11 +1909,11 @@ public class CardHintEngine
             }
             else
             {
-                cache2 = RankOf(handCards[i].tmwuwwvymsq);
+                cache2 = RankOf(handCards[i].id_Card);
                 cache1 = 0;
-                if (!cache3.Contains(handCards[i].tmwuwwvymsq))
+                if (!cache3.Contains(handCards[i].id_Card))
                 {
-                    cache3.Add(handCards[i].tmwuwwvymsq);
+                    cache3.Add(handCards[i].id_Card);
                 }
             }
         }
@@ -1928,13 +1928,13 @@ public class CardHintEngine
             for (int i = 0; i < cache3.Count; i++)
             {
                 var card = FindCard(cache3[i], handCards);
-                card.lysmotwoyup = true;
+                card.isSelectCard = true;
             }
         }
         else
         {
             var HaiLot = FindCard(value, handCards);
-            HaiLot.lysmotwoyup = true;
+            HaiLot.isSelectCard = true;
             var cache = false;
 
             for (int i = 0; i < cache3.Count; i++)
@@ -1945,14 +1945,14 @@ public class CardHintEngine
                 {
                     if (!cache)
                     {
-                        card.lysmotwoyup = true;
+                        card.isSelectCard = true;
                     }
 
                     cache = true;
                 }
                 else
                 {
-                    card.lysmotwoyup = true;
+                    card.isSelectCard = true;
                 }
             }
         }
@@ -1972,7 +1972,7 @@ public class CardHintEngine
         {
             if (cards[i].isBatHayChua)
             {
-                temp.Add(cards[i].tmwuwwvymsq);
+                temp.Add(cards[i].id_Card);
             }
         }
 

@@ -287,11 +287,11 @@ public class CardMauBinh : MonoBehaviour
             {
                 if (resultLog.IsEnabled)
                 {
-                    SoundControl.instance.play("binhlung");
+                    SoundControl.instance.PlaySound("binhlung");
                 }
                 else
                 {
-                    SoundControl.instance.play("maubinh");
+                    SoundControl.instance.PlaySound("maubinh");
                 }
             }
 
@@ -431,7 +431,7 @@ public class CardMauBinh : MonoBehaviour
 
         try
         {
-            Logger.Log("So chi 3", null);
+            Logger.LogMessage("So chi 3", null);
             if (resultLog.Version == 0 && !resultLog.IsEnabled)
             {
                 sum += resultLog.Slots[2] + resultLog.Indices[2];
@@ -447,7 +447,7 @@ public class CardMauBinh : MonoBehaviour
 
         if (resultLog.IsFinished)
         {
-            Logger.Log(resultLog.Label + "  Danh Sap Ca Lang " + resultLog.EndGameResults.Count, null);
+            Logger.LogMessage(resultLog.Label + "  Danh Sap Ca Lang " + resultLog.EndGameResults.Count, null);
             MauBinhViewScript.instance.PlaySapLangEffect(player, () =>
             {
                 for (int i = 0; i < resultLog.EndGameResults.Count; i++)
@@ -462,7 +462,7 @@ public class CardMauBinh : MonoBehaviour
         else if (resultLog.EndGameResults.Count > 0)
         {
 
-            Logger.Log(resultLog.Label + "  Thang trang " + resultLog.EndGameResults.Count, null);
+            Logger.LogMessage(resultLog.Label + "  Thang trang " + resultLog.EndGameResults.Count, null);
             for (int i = 0; i < resultLog.EndGameResults.Count; i++)
             {
                 SpecialHandEntry _endGameResult = resultLog.EndGameResults[i];
@@ -478,7 +478,7 @@ public class CardMauBinh : MonoBehaviour
         }
 
         yield return new WaitForSeconds(1);
-        Logger.Log("MauBinhViewScript.instance.IsWait  " + MauBinhViewScript.instance.TableState, null);
+        Logger.LogMessage("MauBinhViewScript.instance.IsWait  " + MauBinhViewScript.instance.TableState, null);
         // With TableState 0 the final display starts at once. Any other state waits until it
         // becomes 2, which suspends this coroutine for as long as it never does.
         if (MauBinhViewScript.instance.TableState == 0)
@@ -487,13 +487,13 @@ public class CardMauBinh : MonoBehaviour
         }
         else
         {
-            Logger.Log("Dang cho ==2", null);
+            Logger.LogMessage("Dang cho ==2", null);
             yield return new WaitUntil(() =>
             {
                 return MauBinhViewScript.instance.TableState == 2;
             });
 
-            Logger.Log("Cho ==2 xong roi", null);
+            Logger.LogMessage("Cho ==2 xong roi", null);
             StartCoroutine(playShowResultDone(resultLog, cardIndexs, cardIndexs2, cardIndexs3, isMyCard, true, 2f));
         }
     }
@@ -587,11 +587,11 @@ public class CardMauBinh : MonoBehaviour
             // sound.
             if (resultLog.Timeout > 0)
             {
-                SoundControl.instance.play("nhat");
+                SoundControl.instance.PlaySound("nhat");
             }
             else
             {
-                SoundControl.instance.play("bet");
+                SoundControl.instance.PlaySound("bet");
             }
         }
 
@@ -705,7 +705,7 @@ public class CardMauBinh : MonoBehaviour
                 // The label goes 40 units above the row for the own hand and 80 for opponents,
                 // whose rows are drawn smaller.
                 po.y += 40;
-                SoundControl.instance.play("sobai");
+                SoundControl.instance.PlaySound("sobai");
 
             }
             else

@@ -146,7 +146,7 @@ public class CardTableManager : MonoBehaviour
 
         }
         setPositionCard(arrayCard);
-        SoundControl.instance.playSoundID("danhbai");
+        SoundControl.instance.PlaySound("danhbai");
         // The callback waits 0.2 s, the same duration passed to MoveFromCardHand.
         yield return new WaitForSeconds(0.2f);
 
@@ -168,7 +168,7 @@ public class CardTableManager : MonoBehaviour
         }
         catch (Exception ex)
         {
-            Logger.ExceptionLog(ex);
+            Logger.LogException(ex);
         }
     }
     public void DeactivateAllCards()

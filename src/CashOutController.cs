@@ -1,5 +1,5 @@
 using Interface;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Us.Mobile.CoreBase.Controller;
 using Us.Mobile.CoreBase;

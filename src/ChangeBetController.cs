@@ -1,6 +1,6 @@
 using UnityEngine;
 using Us.Mobile.CoreBase.Controller;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 
 public class ChangeBetController : Us.Mobile.CoreBase.Controller.BaseAppController
 {
@@ -28,7 +28,7 @@ public class ChangeBetController : Us.Mobile.CoreBase.Controller.BaseAppControll
        _objSend["AG"] = betAG * 10;
        _objSend["Vip"] = 0;
        _objSend["T"] = 0;
-       Logger.Log("Gui len doi muc cuoc:  " + _objSend.ToString());
+       Logger.LogMessage("Gui len doi muc cuoc:  " + _objSend.ToString());
         GameControl.instance.cubeia.sendObject(_objSend);
     }
     #endregion

@@ -4,7 +4,7 @@ using Us.Mobile.CoreBase.Controller;
 using Styx;
 using Listener;
 using Us.Mobile.CoreBase;
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// Sends player feedback from the GopY screen to the game server.

@@ -1,4 +1,4 @@
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 
 public class ChatController2 : Us.Mobile.CoreBase.Controller.BaseAppController {
 

@@ -1,4 +1,4 @@
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 
 public class ChatRoomController : Us.Mobile.CoreBase.Controller.BaseAppController {
 

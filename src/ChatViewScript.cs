@@ -4,10 +4,8 @@ using UnityEngine;
 using Us.Mobile.CoreBase;
 using DG.Tweening;
 using UnityEngine.UI;
-using Us.Logging;
 using Interface;
 using System;
-using Us.Core;
 
 /// <summary>
 /// Chat popup: builds one button per preset phrase and twelve emoticon buttons from downloaded

@@ -6,7 +6,6 @@ using Us.Mobile.CoreBase.Controller;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Styx;
-using Datas;
 using Listener;
 
 /// <summary>
@@ -124,7 +123,7 @@ public class CreateTableViewScript : BaseAppScript
 
         // A whole-number slider makes the cast an exact index, from 0 to lItemBet.Count - 1.
         defaultBet = (int)(GameControl.instance.lItemBet[(int)float_index].Bet);
-        txt_bet.text = MoneyFormatter.ConvertMonney(defaultBet);
+        txt_bet.text = MoneyFormatter.FormatInteger(defaultBet);
 
         // Only `enabled` changes here, so the buttons may still look active while their component
         // is switched off.

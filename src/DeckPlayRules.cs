@@ -261,7 +261,7 @@ public class DeckPlayRules
         }
         catch (Exception e)
         {
-            Logger.wtrywlrysyk(e);
+            Logger.LogException(e);
         }
         // If an exception is thrown partway through, this still returns whatever was gathered
         // before it. After a null return from line 170, responseCards holds the result of an
@@ -271,7 +271,7 @@ public class DeckPlayRules
 
 
     /// <summary>
-    /// This runs when a card is tapped. It works out which cards to raise (lysmotwoyup) based on
+    /// This runs when a card is tapped. It works out which cards to raise (isSelectCard) based on
     /// what is on the table. With an empty table the tap only toggles that one card.
     /// </summary>
     private static void ToggleSelection(int cardId, Card[] handCards)
@@ -284,7 +284,7 @@ public class DeckPlayRules
                 Card card = FindCard(cardId, handCards);
                 // FindCard returns null when cardId is not in handCards. The resulting exception
                 // is caught and logged below.
-                card.lysmotwoyup = !card.lysmotwoyup;
+                card.isSelectCard = !card.isSelectCard;
                 return;
             }
 
@@ -294,9 +294,9 @@ public class DeckPlayRules
                 Card card = handCards[i];
                 // Tapping a card that is already raised and playable lowers it, and nothing else
                 // is changed.
-                if (card.lysmotwoyup && card.tmwuwwvymsq == cardId && card.isBatHayChua)
+                if (card.isSelectCard && card.id_Card == cardId && card.isBatHayChua)
                 {
-                    card.lysmotwoyup = false;
+                    card.isSelectCard = false;
                     return;
                 }
             }
@@ -306,10 +306,10 @@ public class DeckPlayRules
                 Card card = handCards[i];
                 // When another raised card shares this rank, the tapped card is added to the
                 // current selection instead of starting over.
-                if (card.lysmotwoyup && GetRank(card.tmwuwwvymsq) == GetRank(cardId) && card.isBatHayChua)
+                if (card.isSelectCard && GetRank(card.id_Card) == GetRank(cardId) && card.isBatHayChua)
                 {
                     Card card2 = FindCard(cardId, handCards);
-                    card2.lysmotwoyup = true;
+                    card2.isSelectCard = true;
                     return;
                 }
             }
@@ -416,7 +416,7 @@ public class DeckPlayRules
         }
         catch (Exception e)
         {
-            Logger.wtrywlrysyk(e);
+            Logger.LogException(e);
         }
     }
 
@@ -462,7 +462,7 @@ public class DeckPlayRules
         }
         catch (Exception e)
         {
-            Logger.wtrywlrysyk(e);
+            Logger.LogException(e);
         }
     }
 
@@ -472,12 +472,12 @@ public class DeckPlayRules
         {
             for (int i = 0; i < handCards.Length; i++)
             {
-                handCards[i].lysmotwoyup = false;
+                handCards[i].isSelectCard = false;
             }
         }
         catch (Exception e)
         {
-            Logger.wtrywlrysyk(e);
+            Logger.LogException(e);
         }   
     }
     #endregion
@@ -1207,7 +1207,7 @@ public class DeckPlayRules
         }
         catch (Exception e)
         {
-            Logger.wtrywlrysyk(e);
+            Logger.LogException(e);
         }
         //Đủ số bộ liên tiếp thì trả về
         if (result.Count >= groupCount * 2 && num >= groupCount)
@@ -1277,7 +1277,7 @@ public class DeckPlayRules
     /// <param name="handCards">Hand cards.</param>
     public static void SelectCard(Card selectedCard, Card[] handCards)
     {
-        ToggleSelection(selectedCard.tmwuwwvymsq, handCards);
+        ToggleSelection(selectedCard.id_Card, handCards);
     }
 
 
@@ -1293,11 +1293,11 @@ public class DeckPlayRules
         for (int i = 0; i < handCards.Length; i++)
         {
             Card card = handCards[i];
-            card.lysmotwoyup = false;
+            card.isSelectCard = false;
 
-            if (card.tmwuwwvymsq == cardId)
+            if (card.id_Card == cardId)
             {
-                card.lysmotwoyup = true;
+                card.isSelectCard = true;
             }
         }
     }
@@ -1316,19 +1316,19 @@ public class DeckPlayRules
         for (int i = 0; i < handCards.Length; i++)
         {
             Card card = handCards[i];
-            card.lysmotwoyup = false;
+            card.isSelectCard = false;
             // Raises the tapped card and the first other card of the same rank. It returns true
             // only when two cards were raised.
-            if (GetRank(card.tmwuwwvymsq) == GetRank(cardId))
+            if (GetRank(card.id_Card) == GetRank(cardId))
             {
-                if (card.tmwuwwvymsq == cardId)
+                if (card.id_Card == cardId)
                 {
-                    card.lysmotwoyup = true;
+                    card.isSelectCard = true;
                     danhDoi++;
                 }
                 else if (!hasNextSelect)
                 {
-                    card.lysmotwoyup = true;
+                    card.isSelectCard = true;
                     danhDoi++;
                     hasNextSelect = true;
                 }
@@ -1365,10 +1365,10 @@ public class DeckPlayRules
         for (int i = 0; i < handCards.Length; i++)
         {
             Card card = handCards[i];
-            card.lysmotwoyup = false;
-            if (GetRank(card.tmwuwwvymsq) == GetRank(cardId))
+            card.isSelectCard = false;
+            if (GetRank(card.id_Card) == GetRank(cardId))
             {
-                if (card.tmwuwwvymsq == cardId)
+                if (card.id_Card == cardId)
                 {
                     curIndex = i; //Vị trí của quân curNum
                 }
@@ -1382,7 +1382,7 @@ public class DeckPlayRules
             for (int i = 0; i < curCardList.Count; i++)
             {
                 Card card = curCardList[i];
-                card.lysmotwoyup = true;
+                card.isSelectCard = true;
                 danhXam++;
             }
         }
@@ -1391,7 +1391,7 @@ public class DeckPlayRules
             for (int i = 0; i < curCardList.Count - 1; i++)
             {
                 Card card = curCardList[i];
-                card.lysmotwoyup = true;
+                card.isSelectCard = true;
                 danhXam++;
             }
         }
@@ -1400,7 +1400,7 @@ public class DeckPlayRules
             for (int i = 1; i < curCardList.Count; i++)
             {
                 Card card = curCardList[i];
-                card.lysmotwoyup = true;
+                card.isSelectCard = true;
                 danhXam++;
             }
         }
@@ -1424,22 +1424,22 @@ public class DeckPlayRules
         for (int i = 0; i < handCards.Length; i++)
         {
             Card card = handCards[i];
-            card.lysmotwoyup = false;
+            card.isSelectCard = false;
 
             // Dark cards are skipped, so the result is true only when all four cards of the rank
             // are not dark.
             if (!card.isDark)
             {
-                if (card.tmwuwwvymsq == cardId)
+                if (card.id_Card == cardId)
                 {
-                    card.lysmotwoyup = true;
+                    card.isSelectCard = true;
                     danhTuQui++;
                 }
 
-                if (GetRank(card.tmwuwwvymsq) == GetRank(cardId) &&
-                    card.tmwuwwvymsq != cardId)
+                if (GetRank(card.id_Card) == GetRank(cardId) &&
+                    card.id_Card != cardId)
                 {
-                    card.lysmotwoyup = true;
+                    card.isSelectCard = true;
                     danhTuQui++;
                 }
             }
@@ -1468,7 +1468,7 @@ public class DeckPlayRules
             {
                 if (handCards[i].isBatHayChua)
                 {
-                    danhbai.Add(handCards[i].tmwuwwvymsq);
+                    danhbai.Add(handCards[i].id_Card);
                 }
             }
 
@@ -1494,9 +1494,9 @@ public class DeckPlayRules
                 Card card = FindCard(block[i], handCards);
                 if (card != null)
                 {
-                    if (card.tmwuwwvymsq == cardId)
+                    if (card.id_Card == cardId)
                     {
-                        card.lysmotwoyup = true;
+                        card.isSelectCard = true;
                         dem++;
                         vong = i;
                         break;
@@ -1560,13 +1560,13 @@ public class DeckPlayRules
             {
                 for (int i = 0; i < curList.Count; i++)
                 {
-                    curList[i].lysmotwoyup = true;
+                    curList[i].isSelectCard = true;
                 }
             }
         }
         catch (Exception e)
         {
-            Logger.wtrywlrysyk(e);
+            Logger.LogException(e);
         }
     }
 
@@ -1580,7 +1580,7 @@ public class DeckPlayRules
             {
                 if (handCards[i].isBatHayChua)
                 {
-                    danhbai.Add(handCards[i].tmwuwwvymsq);
+                    danhbai.Add(handCards[i].id_Card);
                 }
             }
 
@@ -1602,9 +1602,9 @@ public class DeckPlayRules
                 Card card = FindCard(block[i], handCards);
                 if (card != null)
                 {
-                    if (card.tmwuwwvymsq == cardId)
+                    if (card.id_Card == cardId)
                     {
-                        card.lysmotwoyup = true;
+                        card.isSelectCard = true;
                         vong = i;
                         break;
                     }
@@ -1645,14 +1645,14 @@ public class DeckPlayRules
             {
                 for (int i = 0; i < curList.Count; i++)
                 {
-                    curList[i].lysmotwoyup = true;
+                    curList[i].isSelectCard = true;
                 }
                 return true;
             }
         }
         catch (Exception e)
         {
-            Logger.wtrywlrysyk(e);
+            Logger.LogException(e);
         }
         return false;
     }
@@ -1662,7 +1662,7 @@ public class DeckPlayRules
     {
         for (int i = 0; i < cards.Length; i++)
         {
-            if (cardId == cards[i].tmwuwwvymsq)
+            if (cardId == cards[i].id_Card)
             {
                 return cards[i];
             }
@@ -1683,7 +1683,7 @@ public class DeckPlayRules
         {
             // RemoveAt shifts the next element down to index i, and the loop then moves past it.
             // If two rank-15 cards sit next to each other, the second one stays in clone.
-            if (GetRank(clone[i].tmwuwwvymsq) == 15)
+            if (GetRank(clone[i].id_Card) == 15)
             {
                 //Bỏ con heo đi
                 clone.RemoveAt(i);
@@ -1693,28 +1693,28 @@ public class DeckPlayRules
         if (clone.Count >= 6)
         {
             //Xếp lại mảng
-            clone.OrderBy(card => GetRank(card.tmwuwwvymsq)).ThenBy(card => GetRank(card.tmwuwwvymsq));
+            clone.OrderBy(card => GetRank(card.id_Card)).ThenBy(card => GetRank(card.id_Card));
             //Lọc các mảng giống nhau.
-            int num = GetRank(cards[0].tmwuwwvymsq);
+            int num = GetRank(cards[0].id_Card);
             List<int> picked = new List<int>();
-            picked.Add(cards[0].tmwuwwvymsq);
+            picked.Add(cards[0].id_Card);
             int findnext = 0;
             for (int i = 1; i < clone.Count; i++)
             {
-                if (num != GetRank(clone[i].tmwuwwvymsq))
+                if (num != GetRank(clone[i].id_Card))
                 {
-                    num = GetRank(clone[i].tmwuwwvymsq);
+                    num = GetRank(clone[i].id_Card);
                     findnext = 0;
 
-                    if (!picked.Contains(clone[i].tmwuwwvymsq))
-                        picked.Add(clone[i].tmwuwwvymsq);
+                    if (!picked.Contains(clone[i].id_Card))
+                        picked.Add(clone[i].id_Card);
                 }
                 else
                 {
                     if (findnext == 0)
                     {
-                        if (!picked.Contains(clone[i].tmwuwwvymsq))
-                            picked.Add(clone[i].tmwuwwvymsq);
+                        if (!picked.Contains(clone[i].id_Card))
+                            picked.Add(clone[i].id_Card);
                     }
                     findnext++;
                 }
@@ -1726,7 +1726,7 @@ public class DeckPlayRules
                 {
                     for (int i = 0; i < cards.Length; i++)
                     {
-                        cards[i].lysmotwoyup = false;
+                        cards[i].isSelectCard = false;
                     }
 
                     // When the tapped card is among the picked cards, all six are raised, or six
@@ -1739,19 +1739,19 @@ public class DeckPlayRules
                             for (int i = 0; i < picked.Count; i++)
                             {
                                 Card cur = FindCard(picked[i], cards);
-                                cur.lysmotwoyup = true;
+                                cur.isSelectCard = true;
                             }
                         }
                         if (picked.Count == 8)
                         {
                             Card card = FindCard(picked[picked.Count - 1], cards);
-                            if (GetRank(card.tmwuwwvymsq) == GetRank(cardId))
+                            if (GetRank(card.id_Card) == GetRank(cardId))
                             {
 
                                 for (int i = picked.Count - 1; i >= 2; i--)
                                 {
                                     Card cur = FindCard(picked[i], cards);
-                                    cur.lysmotwoyup = true;
+                                    cur.isSelectCard = true;
                                 }
                             }
                             else
@@ -1759,7 +1759,7 @@ public class DeckPlayRules
                                 for (int i = 0; i < picked.Count - 2; i++)
                                 {
                                     Card cur = FindCard(picked[i], cards);
-                                    cur.lysmotwoyup = true;
+                                    cur.isSelectCard = true;
                                 }
                             }
                         }
@@ -1769,40 +1769,40 @@ public class DeckPlayRules
                         if (picked.Count == 6)
                         {
                             Card cur = FindCard(cardId, cards);
-                            cur.lysmotwoyup = true;
+                            cur.isSelectCard = true;
                             int dem = 0;
 
                             for (int i = 0; i < picked.Count; i++)
                             {
                                 Card card = FindCard(picked[i], cards);
-                                if (GetRank(card.tmwuwwvymsq) == GetRank(cardId))
+                                if (GetRank(card.id_Card) == GetRank(cardId))
                                 {
                                     if (dem == 0)
                                     {
-                                        card.lysmotwoyup = true;
+                                        card.isSelectCard = true;
                                     }
                                     dem++;
                                 }
                                 else
                                 {
-                                    card.lysmotwoyup = true;
+                                    card.isSelectCard = true;
                                 }
                             }
                         }
                         if (picked.Count == 8)
                         {
                             Card cur = FindCard(cardId, cards);
-                            cur.lysmotwoyup = true;
+                            cur.isSelectCard = true;
 
                             int dem = 0;
                             Card card = FindCard(picked[picked.Count - 1], cards);
-                            if (GetRank(card.tmwuwwvymsq) == GetRank(cardId))
+                            if (GetRank(card.id_Card) == GetRank(cardId))
                             {
 
                                 for (int i = picked.Count - 2; i >= 2; i--)
                                 {
                                     Card card2 = FindCard(picked[i], cards);
-                                    card2.lysmotwoyup = true;
+                                    card2.isSelectCard = true;
                                 }
                             }
                             else
@@ -1810,17 +1810,17 @@ public class DeckPlayRules
                                 for (int i = 0; i < picked.Count - 2; i++)
                                 {
                                     Card card2 = FindCard(picked[i], cards);
-                                    if (GetRank(card2.tmwuwwvymsq) == GetRank(cardId))
+                                    if (GetRank(card2.id_Card) == GetRank(cardId))
                                     {
                                         if (dem == 0)
                                         {
-                                            card2.lysmotwoyup = true;
+                                            card2.isSelectCard = true;
                                         }
                                         dem++;
                                     }
                                     else
                                     {
-                                        card2.lysmotwoyup = true;
+                                        card2.isSelectCard = true;
                                     }
                                 }
                             }
@@ -1840,7 +1840,7 @@ public class DeckPlayRules
         {
             if (handCards[i].isBatHayChua)
             {
-                danhbai.Add(handCards[i].tmwuwwvymsq);
+                danhbai.Add(handCards[i].id_Card);
             }
         }
         // Only playable cards are searched. The tapped card must lie inside the run that was
@@ -1877,7 +1877,7 @@ public class DeckPlayRules
         {
             // RemoveAt shifts the next element into index i, so two adjacent rank-15 cards leave
             // one of them in clone.
-            if (GetRank(clone[i].tmwuwwvymsq) == 15)
+            if (GetRank(clone[i].id_Card) == 15)
             {
                 //Bỏ con heo đi
                 clone.RemoveAt(i);
@@ -1888,32 +1888,32 @@ public class DeckPlayRules
             return false;
         }
         //Xếp lại mảng
-        clone.OrderBy(card => GetRank(card.tmwuwwvymsq)).ThenBy(card => GetRank(card.tmwuwwvymsq));
+        clone.OrderBy(card => GetRank(card.id_Card)).ThenBy(card => GetRank(card.id_Card));
 
         int num2 = 0;
-        int j2 = GetRank(clone[0].tmwuwwvymsq);
+        int j2 = GetRank(clone[0].id_Card);
         List<int> picked = new List<int>();
-        picked.Add(cards[0].tmwuwwvymsq);
+        picked.Add(cards[0].id_Card);
         num2 = 0;
 
         for (int i = 1; i < clone.Count; i++)
         {
-            if (j2 == GetRank(clone[i].tmwuwwvymsq))
+            if (j2 == GetRank(clone[i].id_Card))
             {
                 if (num2 == 0)
                 {
-                    if (!picked.Contains(cards[i].tmwuwwvymsq))
-                        picked.Add(cards[i].tmwuwwvymsq);
+                    if (!picked.Contains(cards[i].id_Card))
+                        picked.Add(cards[i].id_Card);
                 }
                 num2++;
             }
             else
             {
-                j2 = GetRank(cards[i].tmwuwwvymsq);
+                j2 = GetRank(cards[i].id_Card);
                 num2 = 0;
 
-                if (!picked.Contains(cards[i].tmwuwwvymsq))
-                    picked.Add(cards[i].tmwuwwvymsq);
+                if (!picked.Contains(cards[i].id_Card))
+                    picked.Add(cards[i].id_Card);
             }
         }
 
@@ -1928,7 +1928,7 @@ public class DeckPlayRules
             for (int i = 0; i < picked.Count; i++)
             {
                 Card card = FindCard(picked[i], cards);
-                card.lysmotwoyup = true;
+                card.isSelectCard = true;
             }
         }
         else
@@ -1936,7 +1936,7 @@ public class DeckPlayRules
             // The tapped card is not in the picked set, so it is raised in place of the first
             // picked card of its rank. The other card of that rank stays lowered.
             Card card = FindCard(cardId, cards);
-            card.lysmotwoyup = true;
+            card.isSelectCard = true;
 
             bool hasNextSelect = false;
 
@@ -1947,13 +1947,13 @@ public class DeckPlayRules
                 {
                     if (!hasNextSelect)
                     {
-                        card2.lysmotwoyup = true;
+                        card2.isSelectCard = true;
                     }
                     hasNextSelect = true;
                 }
                 else
                 {
-                    card2.lysmotwoyup = true;
+                    card2.isSelectCard = true;
                 }
             }
         }
@@ -1967,7 +1967,7 @@ public class DeckPlayRules
         {
             if (handCards[i].isBatHayChua)
             {
-                playable.Add(handCards[i].tmwuwwvymsq);
+                playable.Add(handCards[i].id_Card);
             }
         }
         List<int> list = FindConsecutiveGroups(playable.ToArray(), 4);

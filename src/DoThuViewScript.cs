@@ -1,5 +1,5 @@
 using DG.Tweening;
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
@@ -136,11 +136,11 @@ public class DoThuViewScript : BaseAppScript
         // the text stays within its field; shorter balances use the full money format.
         if (GameBootstrap.PrefsStore.ChipBalance.ToString().Length > 9)
         {
-            txt_mony.text = MoneyFormatter.CoverToKoanKhap(GameBootstrap.PrefsStore.ChipBalance);
+            txt_mony.text = MoneyFormatter.FormatGrouped(GameBootstrap.PrefsStore.ChipBalance);
         }
         else
         {
-            txt_mony.text = MoneyFormatter.CoverNumberToMoney(GameBootstrap.PrefsStore.ChipBalance);
+            txt_mony.text = MoneyFormatter.FormatInteger(GameBootstrap.PrefsStore.ChipBalance);
         }
     }
 
@@ -356,7 +356,7 @@ public class DoThuViewScript : BaseAppScript
                     break;
             }
 
-            PopupAndLoadingScript.instance.messageSytem.NotificationMessageWithOnclickOkButton(string.Format(GameBootstrap.Localization.Translate("dothu_confirm"), _nameview, MoneyFormatter.CoverNumberToMoney(_dothe.Score)), () =>
+            PopupAndLoadingScript.instance.messageSytem.NotificationMessageWithOnclickOkButton(string.Format(GameBootstrap.Localization.Translate("dothu_confirm"), _nameview, MoneyFormatter.FormatInteger(_dothe.Score)), () =>
             {
                 // The request is sent only from the OK callback, so closing the popup in any other
                 // way sends nothing.

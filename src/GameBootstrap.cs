@@ -30,38 +30,38 @@ public class GameBootstrap
         /// </summary>
         public static void LoadAll()
         {
-            playerName = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.vpxnnlnpqwt, string.Empty);
-            displayName = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.xlmuusrjvqr, string.Empty);
-            levelIndex = UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.vvyvjuqurnx, 0);
-            accountToken = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.jqtkruuuyys, string.Empty);
-            refreshToken = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.yoorrjuktkk, string.Empty);
-            extraData = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.mwuotwsmxpr, string.Empty);
-            sessionId = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.twkusolttvv, string.Empty);
+            playerName = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UnameKey, string.Empty);
+            displayName = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.DispNameKey, string.Empty);
+            levelIndex = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.UserIdKey, 0);
+            accountToken = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.LipKey, string.Empty);
+            refreshToken = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.PasswordKey, string.Empty);
+            extraData = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.MarkidKey, string.Empty);
+            sessionId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.SessionKey, string.Empty);
             // Balances are stored as floats, which hold whole numbers exactly only up to
             // 16,777,216; a stored 123,456,789 reads back as 123,456,792, so large balances drift
             // after a save and reload.
-            goldBalance = (long)UnityEngine.PlayerPrefs.GetFloat(okprpsplvjk.klupsoxntkj, 0);
-            chipBalance = (long)UnityEngine.PlayerPrefs.GetFloat(okprpsplvjk.svntxttonsq, 0);
+            goldBalance = (long)UnityEngine.PlayerPrefs.GetFloat(PreferenceKeys.CashGoldKey, 0);
+            chipBalance = (long)UnityEngine.PlayerPrefs.GetFloat(PreferenceKeys.CashSilverKey, 0);
             // The same float storage applies here, so large tick or epoch values lose their low
             // digits.
-            sessionStartTime = (long)UnityEngine.PlayerPrefs.GetFloat(okprpsplvjk.mllomujwroj, 0);
-            retryCount = UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.pxwktoyvtuw, 0);
-            lastRoomId = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.wwuusjjunqw, string.Empty);
-            lastServerHost = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.xjnxttnrskj, string.Empty);
-            tableSeat = UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.qotrxnrmqrs, 0);
-            lastRegion = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.ytrkltvxprr, string.Empty);
-            deviceId = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.ppwqrotkpwp, string.Empty);
-            facebookId = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.vyltjxyoxkk, string.Empty);
-            profileImageUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.vmvmjxknrjv, string.Empty);
-            inviteCode = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.stwmknvknxr, string.Empty);
-            pendingGiftId = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.nrtsljstlnj, string.Empty);
-            lastChatMessage = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.kmqrnklpwku, string.Empty);
-            storedCounter = UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.xtjlyjulxqn, 0);
-            pushToken = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.wmnmptmwurv, string.Empty);
+            sessionStartTime = (long)UnityEngine.PlayerPrefs.GetFloat(PreferenceKeys.UserLqKey, 0);
+            retryCount = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.LevelKey, 0);
+            lastRoomId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.LevelNameKey, string.Empty);
+            lastServerHost = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.FacebookIdSnakeKey, string.Empty);
+            tableSeat = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsFirstTimeLoginFacebookKey, 0);
+            lastRegion = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.DisIdKey, string.Empty);
+            deviceId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.CurrentGameIdKey, string.Empty);
+            facebookId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.FacebookIdKey, string.Empty);
+            profileImageUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.AvatarUrlKey, string.Empty);
+            inviteCode = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.DefaultipKey, string.Empty);
+            pendingGiftId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.IplistKey, string.Empty);
+            lastChatMessage = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.ListGameKey, string.Empty);
+            storedCounter = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsLoadedConfigKey, 0);
+            pushToken = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.ConfigKey, string.Empty);
             // The public setters run here, so each of these two values is written back and saved
             // during loading.
-            TutorialStep = UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.uomjklpnjul, 0);
-            DailyBonusDay = UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.pjtwtunyovn, 0);
+            TutorialStep = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.TypePlayGameTlmnKey, 0);
+            DailyBonusDay = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.TypePlayGameSamKey, 0);
         }
 
         private static string playerName = string.Empty;
@@ -74,7 +74,7 @@ public class GameBootstrap
             set
             {
                 playerName = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.vpxnnlnpqwt, playerName);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UnameKey, playerName);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -91,7 +91,7 @@ public class GameBootstrap
             set
             {
                 displayName = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.xlmuusrjvqr, displayName);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.DispNameKey, displayName);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -107,7 +107,7 @@ public class GameBootstrap
             {
                 sessionStartTime = value;
                 // Narrowed to float before saving; see the precision note in LoadAll.
-                UnityEngine.PlayerPrefs.SetFloat(okprpsplvjk.mllomujwroj, (float)sessionStartTime);
+                UnityEngine.PlayerPrefs.SetFloat(PreferenceKeys.UserLqKey, (float)sessionStartTime);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -122,7 +122,7 @@ public class GameBootstrap
             set
             {
                 levelIndex = value;
-                UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.vvyvjuqurnx, levelIndex);
+                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.UserIdKey, levelIndex);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -137,7 +137,7 @@ public class GameBootstrap
             set
             {
                 accountToken = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.jqtkruuuyys, accountToken);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.LipKey, accountToken);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -152,7 +152,7 @@ public class GameBootstrap
             set
             {
                 refreshToken = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.yoorrjuktkk, refreshToken);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.PasswordKey, refreshToken);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -175,7 +175,7 @@ public class GameBootstrap
             private set
             {
                 sessionId = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.twkusolttvv, sessionId);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.SessionKey, sessionId);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -191,7 +191,7 @@ public class GameBootstrap
             {
                 goldBalance = value;
                 // Saved as float, so balances above 2^24 lose precision when they are reloaded.
-                UnityEngine.PlayerPrefs.SetFloat(okprpsplvjk.klupsoxntkj, (float)goldBalance);
+                UnityEngine.PlayerPrefs.SetFloat(PreferenceKeys.CashGoldKey, (float)goldBalance);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -206,7 +206,7 @@ public class GameBootstrap
             set
             {
                 chipBalance = value;
-                UnityEngine.PlayerPrefs.SetFloat(okprpsplvjk.svntxttonsq, (float)chipBalance);
+                UnityEngine.PlayerPrefs.SetFloat(PreferenceKeys.CashSilverKey, (float)chipBalance);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -221,7 +221,7 @@ public class GameBootstrap
             set
             {
                 retryCount = value;
-                UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.pxwktoyvtuw, retryCount);
+                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.LevelKey, retryCount);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -239,7 +239,7 @@ public class GameBootstrap
             set
             {
                 musicVolume = value;
-                UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.ukyklvoumnx, musicVolume);
+                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.LevelPercentKey, musicVolume);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -254,7 +254,7 @@ public class GameBootstrap
             set
             {
                 lastRoomId = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.wwuusjjunqw, lastRoomId);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.LevelNameKey, lastRoomId);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -269,7 +269,7 @@ public class GameBootstrap
             set
             {
                 lastServerHost = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.xjnxttnrskj, lastServerHost);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.FacebookIdSnakeKey, lastServerHost);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -284,7 +284,7 @@ public class GameBootstrap
             set
             {
                 tableSeat = value;
-                UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.qotrxnrmqrs, tableSeat);
+                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsFirstTimeLoginFacebookKey, tableSeat);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -299,7 +299,7 @@ public class GameBootstrap
             set
             {
                 lastRegion = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.ytrkltvxprr, lastRegion);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.DisIdKey, lastRegion);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -343,7 +343,7 @@ public class GameBootstrap
             set
             {
                 deviceId = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.ppwqrotkpwp, deviceId);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.CurrentGameIdKey, deviceId);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -358,7 +358,7 @@ public class GameBootstrap
             set
             {
                 facebookId = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.vyltjxyoxkk, facebookId);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.FacebookIdKey, facebookId);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -373,7 +373,7 @@ public class GameBootstrap
             set
             {
                 profileImageUrl = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.vmvmjxknrjv, profileImageUrl);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.AvatarUrlKey, profileImageUrl);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -388,7 +388,7 @@ public class GameBootstrap
             set
             {
                 inviteCode = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.stwmknvknxr, inviteCode);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.DefaultipKey, inviteCode);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -403,7 +403,7 @@ public class GameBootstrap
             set
             {
                 pendingGiftId = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.nrtsljstlnj, pendingGiftId);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.IplistKey, pendingGiftId);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -418,7 +418,7 @@ public class GameBootstrap
             set
             {
                 lastChatMessage = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.kmqrnklpwku, lastChatMessage);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.ListGameKey, lastChatMessage);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -433,7 +433,7 @@ public class GameBootstrap
             set
             {
                 storedCounter = value;
-                UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.xtjlyjulxqn, storedCounter);
+                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsLoadedConfigKey, storedCounter);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -448,7 +448,7 @@ public class GameBootstrap
             set
             {
                 pushToken = value;
-                UnityEngine.PlayerPrefs.SetString(okprpsplvjk.wmnmptmwurv, pushToken);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.ConfigKey, pushToken);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -463,7 +463,7 @@ public class GameBootstrap
             set
             {
                 tutorialStep = value;
-                UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.uomjklpnjul, tutorialStep);
+                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.TypePlayGameTlmnKey, tutorialStep);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -478,7 +478,7 @@ public class GameBootstrap
             set
             {
                 dailyBonusDay = value;
-                UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.pjtwtunyovn, dailyBonusDay);
+                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.TypePlayGameSamKey, dailyBonusDay);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -524,7 +524,7 @@ public class GameBootstrap
 
     public class Localization
     {
-        private static Newtonsoft.Json.Linq.Sboy.JObject languageTable;
+        private static Newtonsoft.Json.Linq.JObject languageTable;
 
         private static bool isInitialized;
 
@@ -537,9 +537,9 @@ public class GameBootstrap
             if (!isInitialized)
             {
                 UnityEngine.TextAsset textAsset = UnityEngine.Resources.Load("res_langs") as UnityEngine.TextAsset;
-                languageTable = Newtonsoft.Json.Linq.Sboy.JObject.Parse(textAsset.text);
+                languageTable = Newtonsoft.Json.Linq.JObject.Parse(textAsset.text);
                 // A saved language wins; otherwise "vn" is used, not DefaultLanguage.
-                CurrentLanguage = !string.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString(okprpsplvjk.ryjqtssojll)) ? UnityEngine.PlayerPrefs.GetString(okprpsplvjk.ryjqtssojll) : FallbackLanguage;
+                CurrentLanguage = !string.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString(PreferenceKeys.LangDeviceKey)) ? UnityEngine.PlayerPrefs.GetString(PreferenceKeys.LangDeviceKey) : FallbackLanguage;
                 isInitialized = true;
             }
         }
@@ -555,7 +555,7 @@ public class GameBootstrap
             {
                 currentLanguage = value;
                 var evt = 1;
-                jvproxymlyn.lmvrlxwwqsm.uxrqypmypkx(ssvxqvjlnyx.APP, AppMessage.LangChanged, evt);
+                EventHub.Instance.Publish(EventGroup.APP, AppMessage.LangChanged, evt);
             }
         }
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using System;
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 using com.cubeia.firebase.io.protocol;
 using com.cubeia.firebase.io.protocol.Enums;
 using Styx;
@@ -86,7 +86,7 @@ public class GameControl : MonoBehaviour
     void IdsAvailable(string userID, string pushToken)
     {
         // The OneSignal user id is logged once it is available.
-        Logger.Log("  ==============userID: " + userID, null);
+        Logger.LogMessage("  ==============userID: " + userID, null);
     }
 
     // Handle notification when it's opened.
@@ -131,7 +131,7 @@ public class GameControl : MonoBehaviour
         try
         {
             JObject jsonParse = JObject.Parse(GameBootstrap.PrefsStore.PushToken);
-            Logger.Log(jsonParse.ToString(), null);
+            Logger.LogMessage(jsonParse.ToString(), null);
 
             if (jsonParse["urldt1"] != null)
             {
@@ -183,8 +183,8 @@ public class GameControl : MonoBehaviour
 
             ServerConfig.configJson = jsonParse["url_payment_config"].ToString();
             ServerConfig.fallbackUrl = jsonParse["url_payment_card"].ToString();
-            Logger.Log("LinkFixed.URL_POAYMOENOTO_CONFIG:  " + ServerConfig.configJson, null);
-            Logger.Log("LinkFixed.URL_POAYMOENOTO_COARODE:  " + ServerConfig.fallbackUrl, null);
+            Logger.LogMessage("LinkFixed.URL_POAYMOENOTO_CONFIG:  " + ServerConfig.configJson, null);
+            Logger.LogMessage("LinkFixed.URL_POAYMOENOTO_COARODE:  " + ServerConfig.fallbackUrl, null);
             string urlTrackingEvent = jsonParse["urlTrackingEvent"].ToString();
             if (!string.IsNullOrEmpty(urlTrackingEvent))
                 ServerConfig.clientBaseUrl = urlTrackingEvent;
@@ -442,7 +442,7 @@ public class GameControl : MonoBehaviour
         if (GameConfig.isMuted)
         {
             int simReady = CarrierHelper.CheckSimReady();
-            Logger.Log("Sim ready:  " + simReady, null);
+            Logger.LogMessage("Sim ready:  " + simReady, null);
             if (simReady == 0)
             {
                 GameConfig.autoSort = false;
@@ -452,7 +452,7 @@ public class GameControl : MonoBehaviour
             }
 
             string networkName = CarrierHelper.GetNetworkName();
-            Logger.Log("Name net:  " + networkName, null);
+            Logger.LogMessage("Name net:  " + networkName, null);
             if (!string.IsNullOrEmpty(networkName) &&
                  (networkName.ToUpper().Contains("VIETTEL")
                  || networkName.ToUpper().Contains("MOBIFONE")
@@ -506,7 +506,7 @@ public class GameControl : MonoBehaviour
         }
         else
         {
-            Logger.LogError("Failed to Initialize the Facebook SDK", null);
+            Logger.LogErrorMessage("Failed to Initialize the Facebook SDK", null);
         }
         // The loading overlay shown by Start_FB is hidden here, whether or not initialisation
         // succeeded.
@@ -1158,7 +1158,7 @@ public class GameControl : MonoBehaviour
                 break;
             case 8003:
                 ApplyXiToLayout(players);
-                Logger.Log("set ne", null);
+                Logger.LogMessage("set ne", null);
                 break;
         }
 

@@ -7,7 +7,7 @@ using Us.Mobile.CoreBase.Controller;
 using Styx;
 using com.cubeia.firebase.io.protocol;
 using com.cubeia.firebase.io.protocol.Enums;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// Once set, isSeated stays true for the life of this controller. It stops the lobby bundle from
@@ -80,7 +80,7 @@ public class GameLoginController : BaseAppController
                     // Timestamps taken here and at the later steps feed SocketIOController's login
                     // reports, so they must be set before the packet is sent.
                     SocketIOController.instance.timeSendLoginPackage = Time.realtimeSinceStartup;
-                    Logger.Log("SendLoginRequest===> " + GameBootstrap.PrefsStore.PlayerName, null);
+                    Logger.LogMessage("SendLoginRequest===> " + GameBootstrap.PrefsStore.PlayerName, null);
                     GameControl.instance.cubeia.SendPacket(loginRequestPacket);
                     GameControl.instance.isConnectedFirstTime = true;
                     View.OnUpdateView("StopWait", new object[0]);
@@ -105,7 +105,7 @@ public class GameLoginController : BaseAppController
                     // The host is kept in pendingSessionKey, and the login handlers reset it to
                     // empty when a login is rejected.
                     GameConfig.pendingSessionKey = ip;
-                    Logger.Log("ip " + GameConfig.pendingSessionKey, null);
+                    Logger.LogMessage("ip " + GameConfig.pendingSessionKey, null);
                     GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
 
                     // Only the connect path starts the wait view. The connected path stops it
@@ -243,7 +243,7 @@ public class GameLoginController : BaseAppController
             ServiceTransportPacket serviceTransportPacket = (ServiceTransportPacket)pto;
             string servicedataStr = Encoding.UTF8.GetString(serviceTransportPacket.servicedata);
             jObject = JObject.Parse(servicedataStr);
-            Logger.Log("Login=======   " + jObject.ToString(), null);
+            Logger.LogMessage("Login=======   " + jObject.ToString(), null);
             string evt = jObject["evt"].ToString();
             // evt "0" carries the profile, "ltv" the stake table, and "2" triggers the success
             // report. Other events are ignored.
@@ -288,7 +288,7 @@ public class GameLoginController : BaseAppController
                             // shows the admin-mail notice.
                             if (GameConfig.retryAttempts > 0)
                             {
-                                SoundControl.instance.PlayAudioMessage("message", false);
+                                SoundControl.instance.PlaySound("message", false);
                                 PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_mail_admin"),
                             delegate
                             {
@@ -365,7 +365,7 @@ public class GameLoginController : BaseAppController
         }
         catch (Exception ex)
         {
-            Logger.LogError(ex, null);
+            Logger.LogErrorMessage(ex, null);
         }
         yield return null;
     }

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Collections;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using Listener;
 using Spine;
 using StyxTest;
@@ -300,7 +300,7 @@ public class GameSocketClient
 
 	public void Disconnect ()
 	{
-		Logger.Log ("cubeia disconnect");
+		Logger.LogMessage ("cubeia disconnect");
 		if (ActiveSocket.Connected) {
 			ActiveSocket.Disconnect (false);
 		}
@@ -312,7 +312,7 @@ public class GameSocketClient
 		if (ActiveSocket.Connected) {
 			ActiveSocket.Disconnect (false);
 		}
-		Logger.Log ("Close Socket");
+		Logger.LogMessage ("Close Socket");
 		ActiveSocket.Close ();
 	}
 

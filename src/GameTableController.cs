@@ -1,6 +1,6 @@
 using System.Collections;
 using com.cubeia.firebase.io.protocol;
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Text;
 using System;
@@ -33,7 +33,7 @@ public class GameTableController : BaseAppController {
 		_object ["evt"] = "uvip";
 		_object ["vip"] = 1;
 		GameControl.instance.cubeia.rjlkwtqtsnl (_object);
-		Logger.pjwtxjopwlu("UP VIP: " + _object, null);
+		Logger.LogMessage("UP VIP: " + _object, null);
 	}
 
 	[HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -146,7 +146,7 @@ public class GameTableController : BaseAppController {
 	{
 		// A missing "evt" key throws here, and nothing in this method catches it.
 		string evt = _obj ["evt"].ToString ();
-		Logger.pjwtxjopwlu ( "all " + _obj.ToString (), null);
+		Logger.LogMessage ( "all " + _obj.ToString (), null);
 		switch (evt) {
 		case "ivp":
 			HandleInviteList (_obj);
@@ -158,7 +158,7 @@ public class GameTableController : BaseAppController {
 			HandleJackpotMoney(_obj);
 			break;
 		default:
-			Logger.pjwtxjopwlu ("service chưa xử lý " + _obj.ToString (), null);
+			Logger.LogMessage ("service chưa xử lý " + _obj.ToString (), null);
 			break;
 		}
 	}
@@ -227,7 +227,7 @@ public class GameTableController : BaseAppController {
 		// The "data" field is itself JSON text, or an object turned to text, and it is parsed a
 		// second time.
 		JObject tableData = JObject.Parse (_obj ["data"].ToString ());
-		Logger.pjwtxjopwlu("Reconnect " + tableData, null);
+		Logger.LogMessage("Reconnect " + tableData, null);
 
 		// Any missing key or unparsable value aborts the whole reconnect. It is only logged, and
 		// the view gets no update.
@@ -271,7 +271,7 @@ public class GameTableController : BaseAppController {
 
 			View.OnUpdateView ("HandleVaoBanReconnect", users);
 		} catch (Exception e) {
-			Logger.wtrywlrysyk (e, null);
+			Logger.LogException (e, null);
 		}
 
 	}
@@ -285,7 +285,7 @@ public class GameTableController : BaseAppController {
 			View.OnUpdateView ("NhanTienTuSV", name, cash);
 
 		} catch (Exception e) {
-			Logger.wtrywlrysyk (e, null);
+			Logger.LogException (e, null);
 		}
 
 	}
@@ -338,7 +338,7 @@ public class GameTableController : BaseAppController {
 			View.OnUpdateView ("SetInfoTable", idQuyen, betMoney);
 			View.OnUpdateView ("HandleVaoBanBinhThuong", users);
 		} catch (Exception e) {
-			Logger.wtrywlrysyk (e, null);
+			Logger.LogException (e, null);
 		}
 	}
 
@@ -397,7 +397,7 @@ public class GameTableController : BaseAppController {
 			View.OnUpdateView ("SetInfoTable", idQuyen, betMoney);
 			View.OnUpdateView ("HandleVaoBanDangDanh", users);
 		} catch(Exception e) {
-			Logger.wtrywlrysyk (e, null);
+			Logger.LogException (e, null);
 		}
 	}
 
@@ -460,7 +460,7 @@ public class GameTableController : BaseAppController {
 			HandleJackpotGift (_obj);
 			break;
 		case "jackpotwin":
-			Logger.pjwtxjopwlu ("jackpot win:   " + _obj.ToString (), null);
+			Logger.LogMessage ("jackpot win:   " + _obj.ToString (), null);
 			HandleJackpotWin (_obj);
 			break;
 		default:
@@ -532,7 +532,7 @@ public class GameTableController : BaseAppController {
 	{
 		try {
 		JArray objArr = JArray.Parse (_obj ["data"].ToString ());
-			Logger.pjwtxjopwlu ("===========Ket thuc: " + objArr, null);
+			Logger.LogMessage ("===========Ket thuc: " + objArr, null);
 		List<TableStateData> list = new List<TableStateData> ();
 		int length = objArr.Count;
 		int congCountFinish = 0;
@@ -589,7 +589,7 @@ public class GameTableController : BaseAppController {
 		// so both flags are always true.
 		View.OnUpdateView ("KetThucGameRoiGameMoiThoi", list, congCountFinish >= (length-1), bomCount >= (length-1));
 		} catch (Exception e) {
-			Logger.wtrywlrysyk (e, null);
+			Logger.LogException (e, null);
 		}
 	}
 
@@ -659,7 +659,7 @@ public class GameTableController : BaseAppController {
 	}
 
 	private void HandleJackpotGift (JObject _obj) {
-		Logger.pjwtxjopwlu ("JackpotG " + _obj.ToString (), null);
+		Logger.LogMessage ("JackpotG " + _obj.ToString (), null);
 		long jackpot = long.Parse (_obj ["G"].ToString ());
 		View.OnUpdateView ("JackpotG",jackpot);
 	}

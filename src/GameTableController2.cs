@@ -1,11 +1,10 @@
 using UnityEngine;
 using System.Collections;
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
 using System.Collections.Generic;
 using com.cubeia.firebase.io.protocol;
-using Facebook;
 using Facebook.Unity;
 using Styx;
 
@@ -136,7 +135,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
         jo["evt"] = "uvip";
         jo["vip"] = 1;
         GameControl.instance.cubeia.SendUpVipRequest(jo);
-        Logger.LogDebug("UP VIP: " + jo);
+        Logger.LogMessage("UP VIP: " + jo);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -270,7 +269,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
     private void CutandShow(JObject jo)
     {
         string nameService = jo["evt"].ToString();
-        Logger.LogDebug("=-=-==   " + nameService + ":   " + jo.ToString());
+        Logger.LogMessage("=-=-==   " + nameService + ":   " + jo.ToString());
         switch (nameService)
         {
             case "0":
@@ -342,7 +341,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
         }
         catch (System.Exception e)
         {
-            Logger.ExceptionLogs(e);
+            Logger.LogException(e);
         }
 
     }
@@ -352,7 +351,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
         JObject jodata = JObject.Parse(jo["data"].ToString());
 
 
-        Logger.LogDebug("Vao ban dang danh " + jo);
+        Logger.LogMessage("Vao ban dang danh " + jo);
     }
 
     private void NguoiChoiLeftBan(JObject jo)
@@ -379,7 +378,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
 
     private void ChatTrongGame(JObject jo)
     {
-        Logger.LogDebug(jo.ToString());
+        Logger.LogMessage(jo.ToString());
         try
         {
             // A missing key throws NullReferenceException, and the empty catch swallows it,
@@ -432,7 +431,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
                 HandleKetQuaTrangThai(jo);
                 break;
             default:
-                Logger.LogDebug("Case chua su dung " + jo.ToString());
+                Logger.LogMessage("Case chua su dung " + jo.ToString());
                 break;
         }
     }
@@ -496,7 +495,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
 
     private void HandleKetQuaTrangThai(JObject jo)
     {
-        Logger.LogDebug("serviceData     " + jo.ToString());
+        Logger.LogMessage("serviceData     " + jo.ToString());
         JArray dataInfo = JArray.Parse(jo["data"].ToString());
 
         List<TableStateData> listResultJObject = new List<TableStateData>();
@@ -531,7 +530,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
         }
         catch (System.Exception e)
         {
-            Logger.ExceptionLogs(e);
+            Logger.LogException(e);
         }
     }
 

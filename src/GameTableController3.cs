@@ -6,7 +6,7 @@ using Listener;
 using Us.Mobile.CoreBase.Controller;
 using Us.Mobile.CoreBase;
 using System;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using com.cubeia.firebase.io.protocol;
 using com.cubeia.firebase.io.protocol.Enums;
 /// <summary>
@@ -50,7 +50,7 @@ public class GameTableController3 : BaseAppController
 		jo["vip"] =1;
 		GameControl.instance.cubeia.ServiceBroadcast(jo);
 
-        Logger.Log("UP VIP: " + jo);
+        Logger.LogMessage("UP VIP: " + jo);
 	}
 
 	[HandleUIEvent(EventType=HandlerType.EVN_VIEW_HANDLER)]
@@ -88,7 +88,7 @@ public class GameTableController3 : BaseAppController
 		JObject jo = new JObject();
 		jo["evt"] = "dc";
 		jo["C"] = cardValue;
-		Logger.Log("Gui bai danh ====   " + jo.ToString());
+		Logger.LogMessage("Gui bai danh ====   " + jo.ToString());
 		GameControl.instance.cubeia.GameBroadcast(jo);
 	}
 
@@ -99,7 +99,7 @@ public class GameTableController3 : BaseAppController
 		JObject jo = new JObject();
 		jo["evt"] = "ac";
 		jo["C"] = cardValue;
-		Logger.Log("An bai ====   " + jo.ToString());
+		Logger.LogMessage("An bai ====   " + jo.ToString());
 		GameControl.instance.cubeia.GameBroadcast(jo);
 	}
 
@@ -108,7 +108,7 @@ public class GameTableController3 : BaseAppController
 	{
 		JObject jo = new JObject();
 		jo ["evt"] = "bc";
-		Logger.Log("Boc bai ====   " + jo.ToString());
+		Logger.LogMessage("Boc bai ====   " + jo.ToString());
 		GameControl.instance.cubeia.GameBroadcast(jo);
 	}
 
@@ -131,7 +131,7 @@ public class GameTableController3 : BaseAppController
 		} else {
 			jo1 ["evt"] = "autod";
 		}
-		Logger.Log("Ha bai:   " + jo1.ToString());
+		Logger.LogMessage("Ha bai:   " + jo1.ToString());
 		GameControl.instance.cubeia.GameBroadcast(jo1);
 	}
 
@@ -145,7 +145,7 @@ public class GameTableController3 : BaseAppController
 		for (int i = 0; i < cardValue.Length; i++) {
 			abc += MeldFinder.GetName (cardValue [i]) + ", ";
 		}
-		Logger.Log (abc);
+		Logger.LogMessage (abc);
 		JObject jo = new JObject ();
 		if (cardValue.Length > 0) {
 			jo ["evt"] = "gc1";
@@ -154,7 +154,7 @@ public class GameTableController3 : BaseAppController
 		} else {
 			jo ["evt"] = "autoa";
 		}
-		Logger.Log("Gui bai:   " + jo.ToString());
+		Logger.LogMessage("Gui bai:   " + jo.ToString());
 		GameControl.instance.cubeia.GameBroadcast(jo);
 	}
 
@@ -235,7 +235,7 @@ public class GameTableController3 : BaseAppController
     void HandleDataList(JObject jo)
     {
         string evt = jo["evt"].ToString();
-		Logger.Log (string.Empty + jo.ToString ());
+		Logger.LogMessage (string.Empty + jo.ToString ());
         switch (evt)
         {
             case "0":
@@ -295,7 +295,7 @@ public class GameTableController3 : BaseAppController
 	void HandleReconnect(JObject jo)
 	{
 		JObject data = JObject.Parse(jo ["data"].ToString());
-		Logger.Log ("Reconnect " + jo);
+		Logger.LogMessage ("Reconnect " + jo);
 		try {
 			long Minbet = long.Parse(data["M"].ToString());
 			int Id = int.Parse(data["Id"].ToString());
@@ -432,7 +432,7 @@ public class GameTableController3 : BaseAppController
 	void HandleVaoBanDangDanh(JObject jo)
 	{
 		JObject data = JObject.Parse(jo["data"].ToString());
-		Logger.Log ("VaoBanDangDanh " + jo);
+		Logger.LogMessage ("VaoBanDangDanh " + jo);
 		try {
 			long Minbet = long.Parse(data["M"].ToString());
 			int Id = int.Parse(data["Id"].ToString());
@@ -587,7 +587,7 @@ public class GameTableController3 : BaseAppController
             HandleGuiBai(jo);
 			break;
 			default:
-			Logger.Log ("Ta La Handler not using " + jo);
+			Logger.LogMessage ("Ta La Handler not using " + jo);
 			break;
         }
 	}
@@ -658,7 +658,7 @@ public class GameTableController3 : BaseAppController
 	/// </summary>
 	void HandleGuiBai(JObject jo)
 	{
-		Logger.Log ("Gui bai: " + jo);
+		Logger.LogMessage ("Gui bai: " + jo);
 		string Name = jo ["N"].ToString ();
 		JArray arr = JArray.Parse (jo ["Arr"].ToString ());
 		for (int i = 0; i < arr.Count; i++) {
@@ -678,7 +678,7 @@ public class GameTableController3 : BaseAppController
 	/// </summary>
 	void HandleFinishGameRound(JObject jo)
 	{
-		Logger.Log ("Ket Thuc Game " + jo.ToString());
+		Logger.LogMessage ("Ket Thuc Game " + jo.ToString());
 		JArray data = JArray.Parse(jo ["data"].ToString());
 		List<TableStateData> arrPlayer = new List<TableStateData> ();
 		bool isGalaxy = false;

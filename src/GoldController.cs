@@ -5,8 +5,7 @@ using System.Collections.Generic;
 using Styx;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
-using SimpleJSON;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 
 public class GoldController : BaseAppController
 {

@@ -62,7 +62,7 @@ public class HandStrength : MonoBehaviour
         tempCardInfo.IsHoleCard = true;
         card_hand.Add(tempCardInfo);
 
-        Logger.Log("add card hand:" + cardNumber, null);
+        Logger.LogMessage("add card hand:" + cardNumber, null);
     }
 
     public void AddCommunityCard(int cardNumber)
@@ -76,7 +76,7 @@ public class HandStrength : MonoBehaviour
         tempCardInfo.Value = cardNumber;
         tempCardInfo.IsHoleCard = false;
 
-        Logger.Log("add community hand:" + cardNumber, null);
+        Logger.LogMessage("add community hand:" + cardNumber, null);
 
         card_community.Add(tempCardInfo);
     }
@@ -565,7 +565,7 @@ public class HandStrength : MonoBehaviour
         {
             result.Rank = HandRank.XAM;
         }
-        Logger.Log("check group ket qua:" + result.Rank.ToString(), null);
+        Logger.LogMessage("check group ket qua:" + result.Rank.ToString(), null);
         return result;
     }
 
@@ -651,7 +651,7 @@ public class HandStrength : MonoBehaviour
 
         foreach (Card2 card in sortedCardConverted)
         {
-            Logger.Log("them quan bai:" + card.Value, null);
+            Logger.LogMessage("them quan bai:" + card.Value, null);
         }
 
         // Adds the top five ranks. The only way to reach 60 is 10 + 11 + 12 + 13 + 14, so
@@ -682,7 +682,7 @@ public class HandStrength : MonoBehaviour
                 firstCard.Add(sortedCardConverted[index]);
                 arrNumber.Add(firstCard);
                 indexArr = 0;
-                Logger.Log("thang " + sortedCardConverted[index].Value + " nay la thang dau tien " + indexArr, null);
+                Logger.LogMessage("thang " + sortedCardConverted[index].Value + " nay la thang dau tien " + indexArr, null);
             }
             if (sortedCardConverted[index].Value == sortedCardConverted[index - 1].Value)
             {
@@ -696,12 +696,12 @@ public class HandStrength : MonoBehaviour
                 {
                     continue;
                 }
-                Logger.Log("trung hop r, bo qua thang" + sortedCardConverted[index - 1].Value + " nay di, mang hien tai la: " + indexArr, null);
+                Logger.LogMessage("trung hop r, bo qua thang" + sortedCardConverted[index - 1].Value + " nay di, mang hien tai la: " + indexArr, null);
             }
             if (sortedCardConverted[index].Value - 1 == sortedCardConverted[index - 1].Value)
             {
                 arrNumber[indexArr].Add(sortedCardConverted[index - 1]);
-                Logger.Log("thang nay dung da add " + sortedCardConverted[index - 1].Value + " vao mang so: " + indexArr, null);
+                Logger.LogMessage("thang nay dung da add " + sortedCardConverted[index - 1].Value + " vao mang so: " + indexArr, null);
 
             }
             else
@@ -710,7 +710,7 @@ public class HandStrength : MonoBehaviour
                 tempNew.Add(sortedCardConverted[index - 1]);
                 arrNumber.Add(tempNew);
                 indexArr++;
-                Logger.Log("thang " + sortedCardConverted[index - 1].Value + " nay deo dung da tao them mang so: " + indexArr, null);
+                Logger.LogMessage("thang " + sortedCardConverted[index - 1].Value + " nay deo dung da tao them mang so: " + indexArr, null);
             }
         }
 
@@ -805,17 +805,17 @@ public class HandStrength : MonoBehaviour
 
         if (isCheckDraw)
         {
-            Logger.Log("check draw thung sanh ket qua:" + result.Rank.ToString(), null);
+            Logger.LogMessage("check draw thung sanh ket qua:" + result.Rank.ToString(), null);
         }
         else
         {
-            Logger.Log("check thung sanh ket qua:" + result.Rank.ToString(), null);
+            Logger.LogMessage("check thung sanh ket qua:" + result.Rank.ToString(), null);
         }
 
-        Logger.Log("mang bai win la: ", null);
+        Logger.LogMessage("mang bai win la: ", null);
         foreach (Card2 card in result.Cards)
         {
-            Logger.Log(card.Value, null);
+            Logger.LogMessage(card.Value, null);
         }
 
         return result;

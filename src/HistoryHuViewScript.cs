@@ -129,7 +129,7 @@ public class HistoryHuViewScript : BaseAppScript
         }
         catch (Exception e)
         {
-            Logger.to(e, null);
+            Logger.LogException(e, null);
         }
 
         Header_Rank.SetActive(!value);

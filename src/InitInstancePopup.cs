@@ -42,7 +42,7 @@ public class InitInstancePopup : MonoBehaviour
 		    yield return StartCoroutine(request);
 
 		    float elapsedTime = Time.realtimeSinceStartup - startTime;
-		    Logger.rsrpjqjmyxo("Finished loading scene " + sceneName + " in " + elapsedTime + " seconds", null);
+		    Logger.LogMessage("Finished loading scene " + sceneName + " in " + elapsedTime + " seconds", null);
 		}
     }
 

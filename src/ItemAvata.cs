@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using Us.Mobile.CoreBase;
 
 public class ItemAvata : MonoBehaviour
@@ -17,7 +17,7 @@ public class ItemAvata : MonoBehaviour
         {
             if (!string.IsNullOrEmpty(wwwAvata.error))
             {
-                Logger.Log(wwwAvata.error, null);
+                Logger.LogMessage(wwwAvata.error, null);
                 wwwAvata.Dispose();
                 wwwAvata = null;
                 LoadAssetBundle.LoadWithUnityAction(raw_avata, "ui", "avata_normal_in_game");

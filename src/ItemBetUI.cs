@@ -54,7 +54,7 @@ public class ItemBetUI : MonoBehaviour
         {
             idxBkg = 8;
         }
-        txt_bet.text = MoneyFormatter.convertMoneyRed(BetInfo.StartGold);
+        txt_bet.text = MoneyFormatter.FormatAbbreviated(BetInfo.StartGold);
         txt_nUser.text = "" + BetInfo.TotalGold;
         showNhapNhay(BetInfo.IsClaimed);
         LoadAssetBundle.LoadWithUnityAction(img_bkg, "ui", "chonmuccuoc_" + idxBkg);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 
 public class ItemDoThu : MonoBehaviour
 {
@@ -23,7 +23,7 @@ public class ItemDoThu : MonoBehaviour
         {
             if (!string.IsNullOrEmpty(wwwAvata.error))
             {
-                Logger.Log(wwwAvata.error, null);
+                Logger.LogMessage(wwwAvata.error, null);
                 wwwAvata.Dispose();
                 wwwAvata = null;
                 return;
@@ -39,13 +39,13 @@ public class ItemDoThu : MonoBehaviour
     public void SetItem(PlayerInfo itemData, bool isMoneyValue)
     {
         this.ItemData = itemData;
-        txt_cost.text = MoneyFormatter.convertMoneyRed(itemData.Score);
+        txt_cost.text = MoneyFormatter.FormatAbbreviated(itemData.Score);
         if (isMoneyValue)
         {
             // When the value is money, Name holds a numeric string, and long.Parse throws if it is
             // not one.
             long money = long.Parse(itemData.Name);
-            txt_value_card.text = MoneyFormatter.convertMoneyRedUSD(money);
+            txt_value_card.text = MoneyFormatter.FormatShortSpaced(money);
         }
         else
         {

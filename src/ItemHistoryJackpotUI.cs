@@ -27,8 +27,8 @@ public class ItemHistoryJackpotUI : MonoBehaviour
     public void ShowJackpot()
     {
         this.txt_tk.text = JackpotData.Description;
-        this.txt_mc.text = MoneyFormatter.convertMoneyRedUSD(JackpotData.StartTicks);
-        this.txt_thang.text = MoneyFormatter.convertMoneyRedUSD(JackpotData.EndTicks);
+        this.txt_mc.text = MoneyFormatter.FormatShortSpaced(JackpotData.StartTicks);
+        this.txt_thang.text = MoneyFormatter.FormatShortSpaced(JackpotData.EndTicks);
         this.txt_tg.text = JackpotData.Code;
         int id = JackpotData.Rank;
         // Rank 0 means no avatar, so a random one is picked and written back into the data,

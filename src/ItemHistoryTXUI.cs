@@ -31,8 +31,8 @@ public class ItemHistoryTXUI : MonoBehaviour
         {
             txt_cua_dat.color = Color.white;
         }
-        txt_tien_dat.text = MoneyFormatter.convertMoneyRedUSD(entry.CreatedAt);
-        txt_tra_lai.text = MoneyFormatter.convertMoneyRedUSD(entry.UpdatedAt);
+        txt_tien_dat.text = MoneyFormatter.FormatShortSpaced(entry.CreatedAt);
+        txt_tra_lai.text = MoneyFormatter.FormatShortSpaced(entry.UpdatedAt);
         txt_ket_qua.text = entry.Source;
         if (entry.Source.Contains(GameBootstrap.Localization.Translate("tai_xiu_xiu")))
         {
@@ -47,11 +47,11 @@ public class ItemHistoryTXUI : MonoBehaviour
         if (entry.Size > 0)
         {
             txt_win_lose.color = Color.yellow;
-            txt_win_lose.text = "+" + MoneyFormatter.convertMoneyRedUSD(entry.Size);
+            txt_win_lose.text = "+" + MoneyFormatter.FormatShortSpaced(entry.Size);
         }else
         {
             txt_win_lose.color = Color.white;
-            txt_win_lose.text = MoneyFormatter.convertMoneyRedUSD(entry.Size);
+            txt_win_lose.text = MoneyFormatter.FormatShortSpaced(entry.Size);
         }
     }
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using DG.Tweening;
 
 public class ItemInviteUI : MonoBehaviour
@@ -22,7 +22,7 @@ public class ItemInviteUI : MonoBehaviour
     public void Refresh()
     {
         this.txt_name.text = InviteData.Name;
-        this.txt_money.text = MoneyFormatter.convertMoneyRed(InviteData.Balance);
+        this.txt_money.text = MoneyFormatter.FormatAbbreviated(InviteData.Balance);
         this.txt_vip.text = "V" + InviteData.Level;
     }
 

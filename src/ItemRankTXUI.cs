@@ -28,6 +28,6 @@ public class ItemRankTXUI : MonoBehaviour {
 
 		this.txt_rank.text = rank.Index + "";
 		this.txt_acc.text = rank.Label;
-		this.txt_money_win.text = MoneyFormatter.FormatMoney (rank.Duration);
+		this.txt_money_win.text = MoneyFormatter.FormatInteger (rank.Duration);
 	}
 }

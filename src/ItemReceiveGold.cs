@@ -33,7 +33,7 @@ public class ItemReceiveGold : MonoBehaviour {
 		this.txt_nguoi_gui.text = this.item.Sender.Length >12?this.item.Sender.Substring(0,12)+"...":this.item.Sender;
 		this.txt_noi_dung.text = this.item.Content.Length > 12?this.item.Content.Substring(0,12)+"...":this.item.Content;
 		this.txt_ngay_gui.text = this.item.Date.Length > 12?this.item.Date.Substring(0,12)+"...":this.item.Date;
-		this.txt_money.text = MoneyFormatter.FormatGold(this.item.Gold);
+		this.txt_money.text = MoneyFormatter.FormatWithGold(this.item.Gold);
 
 		this.btn_nhan.gameObject.SetActive (true);
 	}

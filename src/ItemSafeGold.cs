@@ -111,7 +111,7 @@ public class ItemSafeGold : MonoBehaviour {
 			BanhViewScript.instance.ShowPanelRut (Amount,Count, list_id.ToArray());
 		}else{
 			PopupAndLoadingScript.instance.ShowLoading ();
-			var sendObject = new Newtonsoft.Json.Linq.Sboy.JObject();
+			var sendObject = new Newtonsoft.Json.Linq.JObject();
 			sendObject["evt"] = "10";
 			sendObject["AG"] = Amount;
 			sendObject["Name"] = GameBootstrap.PrefsStore.PlayerName;

@@ -19,7 +19,7 @@ public class ItemValueGold : MonoBehaviour {
 	/// </summary>
 	public void SetValue(long valueMoney){
 		this.Value = valueMoney;
-		this.txt_value.text = MoneyFormatter.FormatMoney (Value);
+		this.txt_value.text = MoneyFormatter.FormatInteger (Value);
 	}
 
 	public void SetChecked(bool isCheck){

@@ -461,13 +461,13 @@ public class LiengView : BaseAppScript
             {
                 Destroy(((Component)playerView).gameObject);
             }
-            Logger.LogToFile("count:" + listPlayersView.Count, null);
+            Logger.LogMessage("count:" + listPlayersView.Count, null);
         }
         GameControl.instance.ArrangePlayersSeats(listPlayersView, tf_pos_player, false, () =>
         {
             StartCoroutine(GameControl.instance.PlayerHighlightCoroutine(obj));
         });
-        SoundControl.instance.PlayOneShot("knock", false);
+        SoundControl.instance.PlaySound("knock", false);
     }
     IEnumerator IENguoiChoiKhacVaoBan(TableStateData player)
     {
@@ -723,7 +723,7 @@ public class LiengView : BaseAppScript
             {
                 int num = moneyAGB - user.GetComponent<PlayerPokerDisplay>().currAg;
                 message.text = GameBootstrap.Localization.Translate("ingame_theo_message") + num + "?";
-                theoTxt.text = GameBootstrap.Localization.Translate("ingame_theo") + " $" + MoneyFormatter.FormatMoney(num);
+                theoTxt.text = GameBootstrap.Localization.Translate("ingame_theo") + " $" + MoneyFormatter.FormatInteger(num);
             }
             else
             {
@@ -933,8 +933,8 @@ public class LiengView : BaseAppScript
         // down the connection callbacks and stops the controller before loading the room.
         if (name.Equals(GameBootstrap.PrefsStore.PlayerName) || name.Equals(GameConfig.eventIndex.ToString()))
         {
-            Logger.LogToFile("nhan lenh thoat" + name, null);
-            Logger.LogToFile("bat dau ngat ket noi", null);
+            Logger.LogMessage("nhan lenh thoat" + name, null);
+            Logger.LogMessage("bat dau ngat ket noi", null);
             GameControl.instance.cubeia.OnLogout(null);
             GameControl.instance.cubeia.OnJoinTableResult(null);
             GameControl.instance.cubeia.OnLeaveTableResult(null);
@@ -970,7 +970,7 @@ public class LiengView : BaseAppScript
     IEnumerator IEThoatBan()
     {
         yield return new WaitUntil(() => isInGame == false);
-        Logger.LogToFile("bat dau thoat ban: " + Time.time + "dang choi: " + isInGame + "so thang thoat:" + listOlayerViewOutGame.Count, null);
+        Logger.LogMessage("bat dau thoat ban: " + Time.time + "dang choi: " + isInGame + "so thang thoat:" + listOlayerViewOutGame.Count, null);
         foreach (PlayersViewScript player in listOlayerViewOutGame)
         {
             StartCoroutine(GameControl.instance.FadeOutCoroutine(((Component)player).gameObject, () =>
@@ -1129,8 +1129,8 @@ public class LiengView : BaseAppScript
 
     public void UpdateBetTexts()
     {
-        betSliderText.text = "$ " + MoneyFormatter.FormatMoney((int)betSlider.value);
-        betHientaiText.text = "$ " + MoneyFormatter.FormatMoney((int)betSlider.value);
+        betSliderText.text = "$ " + MoneyFormatter.FormatInteger((int)betSlider.value);
+        betHientaiText.text = "$ " + MoneyFormatter.FormatInteger((int)betSlider.value);
 
         int currAgPlayer = 0;
         PlayersViewScript playerView = GetPlayerViewByName(GameBootstrap.PrefsStore.PlayerName);
@@ -1143,10 +1143,10 @@ public class LiengView : BaseAppScript
         // this player's own bet.
         if (moneyAGB > currAgPlayer)
         {
-            currAgBetText.text = "$ " + MoneyFormatter.FormatMoney((int)betSlider.value + moneyAGB);
+            currAgBetText.text = "$ " + MoneyFormatter.FormatInteger((int)betSlider.value + moneyAGB);
         }else
         {
-            currAgBetText.text = "$ " + MoneyFormatter.FormatMoney((int)betSlider.value + currAgPlayer);
+            currAgBetText.text = "$ " + MoneyFormatter.FormatInteger((int)betSlider.value + currAgPlayer);
         }
     }
 

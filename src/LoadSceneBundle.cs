@@ -1,6 +1,5 @@
 using UnityEngine;
 using Utilities;
-using Api;
 
 /// <summary>
 /// Loads SceneName from the SceneAssetBundle bundle. When loading is done, it unloads
@@ -13,7 +12,7 @@ public class LoadSceneBundle : MonoBehaviour {
 	public string SceneNameToUnload;
 	public GameObject objBgChangeScene;
 	public void LoadScene () {
-		Logger.pjwtxjopwlu("Scene name "+SceneAssetBundle +" "+SceneName);
+		Logger.LogMessage("Scene name "+SceneAssetBundle +" "+SceneName);
 		if (objBgChangeScene != null) {
 			objBgChangeScene.SetActive (true);
 			// GetChild throws unless objBgChangeScene has at least two children.
@@ -28,7 +27,7 @@ public class LoadSceneBundle : MonoBehaviour {
 	void SceneLoadDoneCallback(){
 		// A null or empty name leaves the previous scene loaded.
 		if(!string.IsNullOrEmpty(SceneNameToUnload)){
-			Logger.rsrpjqjmyxo("Unload scene "+SceneNameToUnload);
+			Logger.LogMessage("Unload scene "+SceneNameToUnload);
 			UnityEngine.SceneManagement.SceneManager.UnloadScene(SceneNameToUnload);
 		}
 	}

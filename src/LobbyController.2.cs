@@ -12,14 +12,9 @@ using UnityEngine.SceneManagement;
 using DG.Tweening;
 
 using Us.Mobile.CoreBase;
-using Us.Mobile.CoreBase.Query;
-using Us.Mobile.CoreBase.Service;
-using Us.Mobile.CoreBase.UI.Library;
 using Us.Mobile.CoreBase.Controller;
-using Us.Mobile.CoreBase.ObjectModel;
-using Us.Mobile.CoreBase.UI.Library.Animation;
 
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 using Styx;
 using com.cubeia.firebase.io.protocol;
 
@@ -56,7 +51,7 @@ public class LobbyController : BaseAppController {
 		if(!String.IsNullOrEmpty(gameId) && !String.IsNullOrEmpty(host)) {
 			if(!host.Equals(GameConfig.pendingSessionKey)) {
 				GameConfig.pendingSessionKey = host;
-				Logger.Log("Id "+ gameId + " Ip " + host + " OPERATOR_ID " + operatorId);
+				Logger.LogMessage("Id "+ gameId + " Ip " + host + " OPERATOR_ID " + operatorId);
 				// A different host means the current session is dropped and a logout is sent.
 				// SendLogout then queues a fresh login, so the select happens after the new login
 				// succeeds.
@@ -68,10 +63,10 @@ public class LobbyController : BaseAppController {
 				// A dropped connection goes through login first.
 				if(!GameControl.instance.cubeia.IsConnected()) {
 					View.OnUpdateView("SendLoginRequest",1);
-					Logger.Log("Id 1 "+ gameId + " Ip " + host + " OPERATOR_ID " + operatorId);
+					Logger.LogMessage("Id 1 "+ gameId + " Ip " + host + " OPERATOR_ID " + operatorId);
 				}
 				else {
-					Logger.Log("Id 2 "+ gameId + " Ip " + host + " OPERATOR_ID " + operatorId);
+					Logger.LogMessage("Id 2 "+ gameId + " Ip " + host + " OPERATOR_ID " + operatorId);
 					GameConfig.isConnecting = false;
 					// The call passes the int as data[0], which matches the cast in
 					// SendSelectGame. gameId must be numeric or int.Parse throws.
@@ -191,7 +186,7 @@ public class LobbyController : BaseAppController {
 		switch (evt) {
 		case "0":
 			{
-				Logger.Log("login info: "+jobject.ToString());
+				Logger.LogMessage("login info: "+jobject.ToString());
 				JObject data0 = JObject.Parse (jobject ["data"].ToString ());
 				GameBootstrap.PrefsStore.LevelIndex = int.Parse (data0 ["Userid"].ToString ());
 				GameBootstrap.PrefsStore.PlayerName = data0 ["Username"].ToString ();
@@ -229,7 +224,7 @@ public class LobbyController : BaseAppController {
                         GameControl.instance.cubeia.OnUltraListener(null);
                         if (GameConfig.retryAttempts > 0)
                         {
-                            SoundControl.instance.PlaySingle("message", false);
+                            SoundControl.instance.PlaySound("message", false);
                             PopupAndLoadingScript.instance.messageSytem.ShowPopUp(GameBootstrap.Localization.Translate("popup_mail_admin"), delegate
                             {
                                 LoadAssetBundle.LoadSceneAssetBundle("mail", "mail", null, 0.01f);
@@ -464,7 +459,7 @@ public class LobbyController : BaseAppController {
 				GameControl.instance.cubeia.OnUltraListener(null);
 				if (GameConfig.retryAttempts > 0)
 				{
-					SoundControl.instance.PlaySingle("message", false);
+					SoundControl.instance.PlaySound("message", false);
 					PopupAndLoadingScript.instance.messageSytem.ShowPopUp(GameBootstrap.Localization.Translate("popup_mail_admin"), delegate
 					{
 						LoadAssetBundle.LoadSceneAssetBundle("mail", "mail", null, 0.01f);
@@ -602,7 +597,7 @@ public class LobbyController : BaseAppController {
 			// screen just refreshes its list.
 			if(!MailViewScript.instance.IsActiveInHierarchy())
 			{
-				Logger.Log("1-=-=-=-=-=>    !MailViewScript.instance.isShow ()");
+				Logger.LogMessage("1-=-=-=-=-=>    !MailViewScript.instance.isShow ()");
 				if(isAdmin)
 				{
 					ShowAdminMailPopup();
@@ -611,7 +606,7 @@ public class LobbyController : BaseAppController {
 		}
 		else if(isAdmin)
 		{
-			Logger.Log("1-=-=-=-=-=>    !MailViewScript.instance.isShow ()");
+			Logger.LogMessage("1-=-=-=-=-=>    !MailViewScript.instance.isShow ()");
 			ShowAdminMailPopup();
 		}
 	}

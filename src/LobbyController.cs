@@ -1,10 +1,8 @@
 using UnityEngine;
-using Us.Mobile.CoreUnity;
 using Us.Mobile.CoreBase;
 using Newtonsoft.Json;
 using Us.Mobile.CoreBase.Controller;
-using Newtonsoft.Json.Linq.Selvimex;
-using LitJson;
+using Newtonsoft.Json.Linq;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using com.cubeia.firebase.io.protocol;
 using com.cubeia.firebase.io.protocol.Enums;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
 
@@ -49,7 +49,7 @@ public class LobbyController2 : BaseAppController
 
         GameControl.instance.cubeia.sendData(data);
 
-        Logger.Log(data.ToString(), null);
+        Logger.LogMessage(data.ToString(), null);
     }
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
     void SendSelectBetRequest(params object[] args)
@@ -116,7 +116,7 @@ public class LobbyController2 : BaseAppController
         ServiceTransportPacket transportPacket = (ServiceTransportPacket)packet;
         string str = System.Text.Encoding.UTF8.GetString(transportPacket.servicedata);
 
-        Logger.Log("Room====> " + str, null);
+        Logger.LogMessage("Room====> " + str, null);
 
         JObject jplay = JObject.Parse(str);
 
@@ -127,7 +127,7 @@ public class LobbyController2 : BaseAppController
             {
                 case "10":
 
-                    Logger.Log("2.=========================", null);
+                    Logger.LogMessage("2.=========================", null);
                     PopupAndLoadingScript.instance.HideLoading();
                     string messString = string.Empty;
 
@@ -183,7 +183,7 @@ public class LobbyController2 : BaseAppController
                     // always receives isM = true from here.
                     LoadMailList(jplay,evt.Equals("20"));
                     PopupAndLoadingScript.instance.HideLoading();
-                        Logger.Log("1.=========================", null);
+                        Logger.LogMessage("1.=========================", null);
                     break;
                 case "uag":
 

@@ -89,7 +89,7 @@ public class LobbyViewScript : BaseAppScript
         }
         slider_level.maxValue = 100;
         slider_level.value = (float)GameBootstrap.PrefsStore.MusicVolume;
-        Logger.Log("ClientConfig.UserInfo.LEVEL_PERCENT      " + GameBootstrap.PrefsStore.MusicVolume);
+        Logger.LogMessage("ClientConfig.UserInfo.LEVEL_PERCENT      " + GameBootstrap.PrefsStore.MusicVolume);
         // Above 10 every star is shown yellow, whatever the array length. At 0 or below, all stars
         // stay hidden from the loop above.
         if (GameBootstrap.PrefsStore.RetryCount > 10)
@@ -125,7 +125,7 @@ public class LobbyViewScript : BaseAppScript
             }
         }
 
-        chipTxt.text = MoneyFormatter.GetMoneyValue(GameBootstrap.PrefsStore.ChipBalance);
+        chipTxt.text = MoneyFormatter.FormatInteger(GameBootstrap.PrefsStore.ChipBalance);
 
         // hiển thị avata
         UpdateAvata();
@@ -285,7 +285,7 @@ public class LobbyViewScript : BaseAppScript
                         LoadAssetBundle.LoadScene("login", "login",null,0.01f);
                     });
                 }
-				Logger.Log("IP:   " + serverIp + "\n Current IP:   "+ GameConfig.pendingSessionKey);
+				Logger.LogMessage("IP:   " + serverIp + "\n Current IP:   "+ GameConfig.pendingSessionKey);
 				if (TaiXiuViewScript.instance != null) {
 					// While the player has a stake on either side here, switching to a server
 					// other than pendingSessionKey is refused. The return keeps conectionMMO set,
@@ -443,12 +443,12 @@ public class LobbyViewScript : BaseAppScript
             }
         }
 
-        PopupAndLoadingScript.instance.messageSytem.ShowMess(string.Format(GameBootstrap.Localization.Translate("popup_nhan_tien") , MoneyFormatter.GetMoneyValue(money)));
+        PopupAndLoadingScript.instance.messageSytem.ShowMess(string.Format(GameBootstrap.Localization.Translate("popup_nhan_tien") , MoneyFormatter.FormatInteger(money)));
         UpdateMoney();
     }
     public override void UpdateMoney()
     {
-        chipTxt.text = MoneyFormatter.GetMoneyValue(GameBootstrap.PrefsStore.ChipBalance);
+        chipTxt.text = MoneyFormatter.FormatInteger(GameBootstrap.PrefsStore.ChipBalance);
     }
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
     void UpdateMoneyAfterChuyenGold(params object[] objs)
@@ -459,7 +459,7 @@ public class LobbyViewScript : BaseAppScript
             // Only a positive amount is deducted. The balance is lowered on the client side
             // without any check against going negative.
             GameBootstrap.PrefsStore.ChipBalance -= money;
-            chipTxt.text = MoneyFormatter.GetMoneyValue(GameBootstrap.PrefsStore.ChipBalance);
+            chipTxt.text = MoneyFormatter.FormatInteger(GameBootstrap.PrefsStore.ChipBalance);
             if (BanhViewScript.instance != null)
             {
                 BanhViewScript.instance.Reset();

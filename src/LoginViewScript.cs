@@ -357,14 +357,14 @@ public class LoginViewScript : BaseAppScript
             GameBootstrap.PrefsStore.RefreshToken = aToken;
             GameBootstrap.PrefsStore.TableSeat = 1;
 
-            Logger.LogMessageErr("Token received");
+            Logger.LogErrorMessage("Token received");
             SendLoginRequest();
         }
         else
         {
             AccessToken.CurrentAccessToken = null;
-            Logger.LogMessageWarning("User cancelled login");
-            Logger.LogMessageErr("FB.IsLoggedIn    " + FB.IsLoggedIn + "\nresult.Error    " + result.Error + "\nresult.Cancelled    " + result.Cancelled + "\nAccessToken.CurrentAccessToken    " + (AccessToken.CurrentAccessToken == null));
+            Logger.LogWarningMessage("User cancelled login");
+            Logger.LogErrorMessage("FB.IsLoggedIn    " + FB.IsLoggedIn + "\nresult.Error    " + result.Error + "\nresult.Cancelled    " + result.Cancelled + "\nAccessToken.CurrentAccessToken    " + (AccessToken.CurrentAccessToken == null));
             objChangeScene.SetActive(false);
 
             count_recon_fb++;

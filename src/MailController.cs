@@ -1,7 +1,7 @@
 using Interface;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// Sends each mailbox action to the server as a JSON request with "evt" of "15"; the "T" value
@@ -47,7 +47,7 @@ public class MailController : BaseAppController
         oj["P"] = 1;
 
         GameControl.instance.cubeia.RequestToServer(oj);
-        Logger.WriteLog("ClickHeThongRequest    " + oj, null);
+        Logger.LogMessage("ClickHeThongRequest    " + oj, null);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -59,7 +59,7 @@ public class MailController : BaseAppController
         oj["P"] = 1;
 
         GameControl.instance.cubeia.RequestToServer(oj);
-        Logger.WriteLog("ClickNguoiChoiRequest    " + oj, null);
+        Logger.LogMessage("ClickNguoiChoiRequest    " + oj, null);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]

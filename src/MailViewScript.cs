@@ -99,7 +99,7 @@ public class MailViewScript : BaseAppScript
 
     public void ShowMailList(List<GoldTransaction> ListMailData, bool isAdmin)
     {
-        Logger.WriteLog("-------->ListMailData   " + ListMailData.Count, null);
+        Logger.LogMessage("-------->ListMailData   " + ListMailData.Count, null);
 
         // Destroy runs at the end of the frame, so the old items still count as children until
         // then.
@@ -108,7 +108,7 @@ public class MailViewScript : BaseAppScript
         LoadAssetBundle.LoadGameObject("prefabs", "ItemMail", (mailUIObject) =>
         {
             
-            Logger.WriteLog(">>>>>>>>>>>>>>>>     PRE_ITEM_MAIL", null);
+            Logger.LogMessage(">>>>>>>>>>>>>>>>     PRE_ITEM_MAIL", null);
 
             for (int i = 0; i < ListMailData.Count; i++)
             {
@@ -277,7 +277,7 @@ public class MailViewScript : BaseAppScript
 
     public void ClickHeThong()
     {
-        Logger.WriteLog("1. ========> ClickHeThong", null);
+        Logger.LogMessage("1. ========> ClickHeThong", null);
         Swap_Selected_Button_Image(hethongImg);
         objNguoiChoi.SetActive(false);
         objHeThong.SetActive(true);
@@ -295,12 +295,12 @@ public class MailViewScript : BaseAppScript
             RunUiEffect(tf_parent_admin);
         }
 
-        Logger.WriteLog("2. ========> ClickHeThong", null);
+        Logger.LogMessage("2. ========> ClickHeThong", null);
     }
 
     public void ClickNguoiChoi()
     {
-        Logger.WriteLog("1. ========> ClickNguoiChoi", null);
+        Logger.LogMessage("1. ========> ClickNguoiChoi", null);
         Swap_Selected_Button_Image(nguoichoiImg);
         objNguoiChoi.SetActive(true);
         objHeThong.SetActive(false);
@@ -315,17 +315,17 @@ public class MailViewScript : BaseAppScript
         {
             RunUiEffect(tf_parent_player);
         }
-        Logger.WriteLog("2. ========> ClickNguoiChoi", null);
+        Logger.LogMessage("2. ========> ClickNguoiChoi", null);
     }
 
     public void ClickSoanThu()
     {
-        Logger.WriteLog("1. ========> ClickSoanThu", null);
+        Logger.LogMessage("1. ========> ClickSoanThu", null);
         Swap_Selected_Button_Image(soanthuImg);
         objNguoiChoi.SetActive(false);
         objHeThong.SetActive(false);
         objSoanThu.SetActive(true);
-        Logger.WriteLog("2. ========> ClickSoanThu", null);
+        Logger.LogMessage("2. ========> ClickSoanThu", null);
     }
     #endregion
 }

@@ -880,10 +880,10 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                     // completes.
                     if (obj_sap_ham == null)
                     {
-                        Logger.Log("Chuan bi tai bundle sap ham", null);
+                        Logger.LogMessage("Chuan bi tai bundle sap ham", null);
                         LoadAssetBundle.LoadPrefabFromBundle("prefabs", "BulletTank", delegate (GameObject prefab)
                         {
-                            Logger.Log("Tai sap ham thanh cong", null);
+                            Logger.LogMessage("Tai sap ham thanh cong", null);
                             obj_sap_ham = prefab;
                             obj_sap_ham.SetActive(false);
                             {
@@ -945,10 +945,10 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
             {
                 if (obj_sap_lang == null)
                 {
-                    Logger.Log("Chuan bi tai bundle sap lang", null);
+                    Logger.LogMessage("Chuan bi tai bundle sap lang", null);
                     LoadAssetBundle.LoadPrefabFromBundle("prefabs", "Rocket", delegate (GameObject prefab)
                     {
-                        Logger.Log("Tai sap lang thanh cong", null);
+                        Logger.LogMessage("Tai sap lang thanh cong", null);
                         obj_sap_lang = prefab;
                         obj_sap_lang.SetActive(false);
 
@@ -1604,7 +1604,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         Txt_Jackpot.transform.DOScale(1.1f, 0.3f).OnComplete(delegate
         {
             Txt_Jackpot.transform.DOScale(1.0f, 0.2f).SetDelay(0.1f);
-            Txt_Jackpot.text = MoneyFormatter.FormatMoneyToString(value_jackpot);
+            Txt_Jackpot.text = MoneyFormatter.FormatInteger(value_jackpot);
         });
     }
 
@@ -1636,7 +1636,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
             Txt_Jackpot.transform.DOScale(1.1f, 0.3f).OnComplete(delegate
             {
                 Txt_Jackpot.transform.DOScale(1.0f, 0.2f).SetDelay(0.1f);
-                Txt_Jackpot.text = MoneyFormatter.FormatMoneyToString(value_jackpot);
+                Txt_Jackpot.text = MoneyFormatter.FormatInteger(value_jackpot);
             });
         });
     }

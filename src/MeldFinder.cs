@@ -41,7 +41,7 @@ public class MeldFinder  {
 
         //开始寻找顺子
         var suitRuns = cards.GroupBy(card => { return GetSuit(card); })
-            .Select(suitGroup => SequenceSplitter.pwooqtwvmmo(suitGroup.OrderBy(GetRank), (previous, next) => GetRank(previous) + 1 == GetRank(next)));
+            .Select(suitGroup => SequenceSplitter.GroupConsecutive(suitGroup.OrderBy(GetRank), (previous, next) => GetRank(previous) + 1 == GetRank(next)));
         // Cards are grouped by suit and ordered by rank. The predicate joins neighbours whose
         // ranks differ by exactly one.
         foreach (var runs in suitRuns)
@@ -84,7 +84,7 @@ public class MeldFinder  {
 
         //开始寻找顺子
         var suitRuns = cards.GroupBy(card => { return GetSuit(card); })
-            .Select(suitGroup => SequenceSplitter.pwooqtwvmmo(suitGroup.OrderBy(GetRank), (previous, next) => GetRank(previous) + 1 == GetRank(next)));
+            .Select(suitGroup => SequenceSplitter.GroupConsecutive(suitGroup.OrderBy(GetRank), (previous, next) => GetRank(previous) + 1 == GetRank(next)));
         foreach (var runs in suitRuns)
         {
             foreach (var run in runs)
@@ -126,7 +126,7 @@ public class MeldFinder  {
 
         //开始寻找顺子
         var suitRuns = cards.GroupBy(card => { return GetSuit(card); })
-            .Select(suitGroup => SequenceSplitter.pwooqtwvmmo(suitGroup.OrderBy(GetRank), (previous, next) => GetRank(previous) + 1 == GetRank(next)));
+            .Select(suitGroup => SequenceSplitter.GroupConsecutive(suitGroup.OrderBy(GetRank), (previous, next) => GetRank(previous) + 1 == GetRank(next)));
         foreach (var runs in suitRuns)
         {
             foreach (var run in runs)
@@ -179,7 +179,7 @@ public class MeldFinder  {
         // The played card is added so that runs are built around it. Distinct keeps it from
         // appearing twice if the hand already holds it.
         sameSuit.Add(playedCard);
-        var runs = SequenceSplitter.pwooqtwvmmo(sameSuit.Distinct().OrderBy(GetRank), (previous, next) => GetRank(previous) + 1 == GetRank(next)).Distinct();
+        var runs = SequenceSplitter.GroupConsecutive(sameSuit.Distinct().OrderBy(GetRank), (previous, next) => GetRank(previous) + 1 == GetRank(next)).Distinct();
         foreach (var run in runs)
         {
             candidates.Clear();
@@ -343,7 +343,7 @@ public class MeldFinder  {
                         suitCards.Add(cards[i]);
                 }
             }
-            var evaluated = CardHandEvaluator.woprsosuqrt(suitCards.ToArray());
+            var evaluated = CardHandEvaluator.SortByRank(suitCards.ToArray());
             suitCards = new List<int>(evaluated);
 
             if (suitCards.Count > 0)
@@ -380,7 +380,7 @@ public class MeldFinder  {
         switch (sortMode)
         {
             case 1:
-                sortedLeftovers.AddRange(CardHandEvaluator.woprsosuqrt(leftovers));
+                sortedLeftovers.AddRange(CardHandEvaluator.SortByRank(leftovers));
                 sortMode = 2;
                 break;
             case 2:
@@ -425,7 +425,7 @@ public class MeldFinder  {
         }
 
         var suitRuns = cards.GroupBy(card => { return GetSuit(card); })
-            .Select(suitGroup => SequenceSplitter.pwooqtwvmmo(suitGroup.OrderBy(GetRank), (previous, next) => GetRank(previous) + 1 == GetRank(next)));
+            .Select(suitGroup => SequenceSplitter.GroupConsecutive(suitGroup.OrderBy(GetRank), (previous, next) => GetRank(previous) + 1 == GetRank(next)));
         foreach (var runs in suitRuns)
         {
             foreach (var run in runs)

@@ -638,7 +638,7 @@ public class MiniDiceViewScript : BaseAppScript
                     // it must lie in 0..7 to fit doorBetTotals and txt_money_dat_cuoc.
                     doorBetTotals[doors[j]] += amounts[j];
                     txt_money_dat_cuoc[doors[j]].transform.parent.gameObject.SetActive(true);
-                    txt_money_dat_cuoc[doors[j]].text = MoneyFormatter.FormatMoney(doorBetTotals[doors[j]]);
+                    txt_money_dat_cuoc[doors[j]].text = MoneyFormatter.FormatInteger(doorBetTotals[doors[j]]);
                     SoundControl.instance.PlaySound("nemxu", false);
                 }
             }

@@ -1,4 +1,3 @@
-using SimpleJSON;
 using UnityEngine;
 using Us.Mobile.CoreBase.Controller;
 
@@ -18,7 +17,7 @@ public class NotiNewsController : Us.Mobile.CoreBase.Controller.BaseAppControlle
     private void CapsaSuggestbet(params object[] param)
     {
         int betAG = (int)param[0];
-        Newtonsoft.Json.Linq.Selvimex.JObject newEvent = new Newtonsoft.Json.Linq.Selvimex.JObject();
+        Newtonsoft.Json.Linq.JObject newEvent = new Newtonsoft.Json.Linq.JObject();
         // A positive bet sends "playnow" with that stake as M; zero or less sends "searchT" for
         // the game id from DeviceId.
         if (betAG > 0)

@@ -342,15 +342,15 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
         // case.
         if (result.Cancelled || !String.IsNullOrEmpty(result.Error))
         {
-            Logger.Log("ShareLink Error: " + result.Error);
+            Logger.LogMessage("ShareLink Error: " + result.Error);
         }
         else if (!String.IsNullOrEmpty(result.PostId))
         {
-            Logger.Log(result.PostId);
+            Logger.LogMessage(result.PostId);
         }
         else
         {
-            Logger.Log("ShareLink success!");
+            Logger.LogMessage("ShareLink success!");
         }
     }
     void _ProcessBinhBongda()

@@ -60,7 +60,7 @@ public class PlayerPokerDisplay : MonoBehaviour {
 	public void AddBet(int totalMoneyBet, int money){
 		currAg = money;
 		currAgInBetChip += totalMoneyBet;
-		moneyTxt.text = MoneyFormatter.Format(currAgInBetChip);
+		moneyTxt.text = MoneyFormatter.FormatInteger(currAgInBetChip);
 	}
 
 	public void SetMoneyPanel (bool SetActiveb){

@@ -9,7 +9,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Utilities;
 using View;
-using ZeroLight.Hexa;
 
 /// <summary>
 /// One seat's view at the table. sitNumber stays -1 until assigned; result sounds only play for
@@ -291,7 +290,7 @@ public class PlayerViewTaLa : MonoBehaviour
             effect_txt.gameObject.SetActive(false);
             return;
         }
-        string moneyFormat = MoneyFormatter.ConvertMoney(money);
+        string moneyFormat = MoneyFormatter.FormatAbbreviated(money);
         if (money > 0)
         {
             effect_txt.text = "+ " + moneyFormat;
@@ -328,7 +327,7 @@ public class PlayerViewTaLa : MonoBehaviour
             effect_txt.gameObject.SetActive(false);
             return;
         }
-        string moneyFormat = MoneyFormatter.ConvertMoney(money);
+        string moneyFormat = MoneyFormatter.FormatAbbreviated(money);
         if (money > 0)
         {
             effect_txt.text = "+" + moneyFormat;
@@ -352,7 +351,7 @@ public class PlayerViewTaLa : MonoBehaviour
         // Negative balances display as 0. The stored money field is left unchanged.
         if (money <= 0)
             money = 0;
-        moneyTxt.text = MoneyFormatter.ConvertMoney(money);
+        moneyTxt.text = MoneyFormatter.FormatAbbreviated(money);
     }
 
     public void ResetCards()
@@ -497,7 +496,7 @@ public class PlayerViewTaLa : MonoBehaviour
         }
         catch (Exception e)
         {
-            Logger.SendError(e, null);
+            Logger.LogException(e, null);
         }
 
         // Runs even after an exception or an early return, so the ready label is always switched

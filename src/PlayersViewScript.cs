@@ -315,7 +315,7 @@ public class PlayersViewScript : MonoBehaviour
 
     public void ShowMoneyDelta(long money)
     {
-        string a = MoneyFormatter.ConvertMoney(money);
+        string a = MoneyFormatter.FormatAbbreviated(money);
         effect_txt.transform.DOKill();
         effect_txt.transform.localPosition = new Vector3(0, 80, 0);
         effect_txt.text = a;
@@ -348,7 +348,7 @@ public class PlayersViewScript : MonoBehaviour
             return;
         }
 
-        string a = MoneyFormatter.ConvertMoney(money);
+        string a = MoneyFormatter.FormatAbbreviated(money);
         effect_txt.text = a;
         if (money > 0)
         {
@@ -361,7 +361,7 @@ public class PlayersViewScript : MonoBehaviour
             // Sounds play only for seat 0, so other seats' results stay silent.
             if (sitNumber == 0)
             {
-                SoundControl.instance.GameSoundPlay("nhat");
+                SoundControl.instance.PlaySound("nhat");
             }
 
         }
@@ -369,7 +369,7 @@ public class PlayersViewScript : MonoBehaviour
         {
             if (sitNumber == 0)
             {
-                SoundControl.instance.GameSoundPlay("bet");
+                SoundControl.instance.PlaySound("bet");
             }
         }
 
@@ -402,7 +402,7 @@ public class PlayersViewScript : MonoBehaviour
         {
             money = 0;
         }
-        moneyTxt.text = MoneyFormatter.ConvertMoney(money);
+        moneyTxt.text = MoneyFormatter.FormatAbbreviated(money);
     }
 
     public void SetVipLevel(int vip)

@@ -229,7 +229,7 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
 
     public void ShowMoneyChange(long money)
     {
-        string @string = MoneyFormatter.FormatMoneyToLongString(money);
+        string @string = MoneyFormatter.FormatInteger(money);
         // Kills any running float tween first so a quick second change restarts from y = 80 rather
         // than stacking moves.
         this.effect_txt.transform.DOKill(false);
@@ -260,7 +260,7 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
             this.effect_txt.gameObject.SetActive(false);
             return;
         }
-        string @string = MoneyFormatter.FormatMoneyToLongString(money);
+        string @string = MoneyFormatter.FormatInteger(money);
         this.effect_txt.text = @string;
         // Only a positive amount shows the win and spin objects, and the coroutine hides them
         // after 2 seconds.
@@ -294,7 +294,7 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
         {
             money = 0;
         }
-        this.moneyTxt.text = MoneyFormatter.FormatMoneyToLongString(money);
+        this.moneyTxt.text = MoneyFormatter.FormatInteger(money);
     }
 
     public void SetVipLevel(int vip)

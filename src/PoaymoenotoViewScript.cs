@@ -4,7 +4,7 @@ using Us.Mobile.CoreBase;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 using DG.Tweening;
 using System;
 using CompleteProject;
@@ -256,14 +256,14 @@ public class PoaymoenotoViewScript : BaseAppScript
         yield return www;
         if (!string.IsNullOrEmpty(www.error))
         {
-            Logger.LogWarning("Error " + www.error, null);
+            Logger.LogWarningMessage("Error " + www.error, null);
             yield break;
         }
 
         try
         {
             JObject wObject = JObject.Parse(www.text);
-            Logger.LogWarning(wObject.ToString(), null);
+            Logger.LogWarningMessage(wObject.ToString(), null);
             // All three arrays must be present. A missing key or a bad number lands in the catch
             // below, so the lists filled before the error stay and the later ones stay empty.
             JArray cardItems = JArray.Parse(wObject["card_items"].ToString());
@@ -516,11 +516,11 @@ public class PoaymoenotoViewScript : BaseAppScript
         {
             // Balances whose decimal text is longer than nine digits (1,000,000,000 and up) switch
             // to the short unit form; shorter ones keep the full chip format.
-            this.chipTxt.text = MoneyFormatter.GetShortMoneyUnitText(GameBootstrap.PrefsStore.ChipBalance);
+            this.chipTxt.text = MoneyFormatter.FormatShortSpaced(GameBootstrap.PrefsStore.ChipBalance);
         }
         else
         {
-            this.chipTxt.text = MoneyFormatter.GetChipStringByFormat(GameBootstrap.PrefsStore.ChipBalance);
+            this.chipTxt.text = MoneyFormatter.FormatInteger(GameBootstrap.PrefsStore.ChipBalance);
         }
     }
 
@@ -812,7 +812,7 @@ public class PoaymoenotoViewScript : BaseAppScript
         url = url.Replace("%serial%", pin);
         url = url.Replace("%type%", this.opt.ToUpper());
         // Before logging, every occurrence of the ip_seri text is masked with "****" in the URL.
-        Logger.LogWarning("URL==============>    " + url.Replace(serial, "****"), null);
+        Logger.LogWarningMessage("URL==============>    " + url.Replace(serial, "****"), null);
         this.StartCoroutine(this.GetPayment(url));
     }
 
@@ -835,7 +835,7 @@ public class PoaymoenotoViewScript : BaseAppScript
         else
         {
             string response = www.text;
-            Logger.LogWarning("config " + response, null);
+            Logger.LogWarningMessage("config " + response, null);
             // Any reply containing "msg" is parsed as JSON and ends the coroutine here. Only a
             // bare "00" reply reaches the switch; other plain replies show nothing.
             if (response.Contains("msg"))
@@ -968,7 +968,7 @@ public class PoaymoenotoViewScript : BaseAppScript
         var item = this.GetItemSelectNetWork();
         var toNumber = item.Reference;
         var message = item.Note;
-        Logger.LogWarning(string.Empty + message, null);
+        Logger.LogWarningMessage(string.Empty + message, null);
         // %user% becomes the player name and %type% is always "0" in the text message.
         message = message.Replace("%user%", GameBootstrap.PrefsStore.PlayerName);
         message = message.Replace("%type%", "0");

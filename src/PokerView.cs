@@ -149,7 +149,7 @@ public class PokerView : BaseAppScript
 						if (tienTo - mPlayer.GetComponent<PlayerPokerDisplay>().currAg > 0)
 						{
 							int val = tienTo - mPlayer.GetComponent<PlayerPokerDisplay>().currAg;
-							btnAutoTheo.GetComponentInChildren<Text>().text = GameBootstrap.Localization.Translate("ingame_auto_theo") + " $" + MoneyFormatter.Format(val);
+							btnAutoTheo.GetComponentInChildren<Text>().text = GameBootstrap.Localization.Translate("ingame_auto_theo") + " $" + MoneyFormatter.FormatInteger(val);
 						}
 
 						// If the stack cannot cover the amount to call, the fixed-call toggle is
@@ -621,7 +621,7 @@ public class PokerView : BaseAppScript
 		{
 			StartCoroutine(GameControl.instance.PlayerHighlightCoroutine(go));
 		});
-		SoundControl.instance.PlaySoundFx("knock", false);
+		SoundControl.instance.PlaySound("knock", false);
 		OnSetIdMeWatchingGame(gState.Label, true);
 	}
 
@@ -1157,7 +1157,7 @@ public class PokerView : BaseAppScript
 	private void LeaveTable(params object[] array)
 	{
 		string gState = (string)array[0];
-		Logger.Log("Thoat ban   " + gState, null);
+		Logger.LogMessage("Thoat ban   " + gState, null);
 		// A leave for this client's name or for the table id ends the session: listeners are
 		// removed and the controller stops before the scene changes.
 		if (gState.Equals(GameBootstrap.PrefsStore.PlayerName) || gState.Equals(GameConfig.eventIndex.ToString()))
@@ -1375,7 +1375,7 @@ public class PokerView : BaseAppScript
 
 	public void UpdateTextSlider()
 	{
-		betSliderText.text = "$ " + MoneyFormatter.Format((int)betSlider.value);
+		betSliderText.text = "$ " + MoneyFormatter.FormatInteger((int)betSlider.value);
 		betHienTaiText.text = "$ " + GameConfig.lastSyncTicks;
 		int myBet = 0;
 		PlayersViewScript _player = GetPlayerExist(GameBootstrap.PrefsStore.PlayerName);
@@ -1387,11 +1387,11 @@ public class PokerView : BaseAppScript
 		// level, or to its own bet if that is higher.
 		if (tienTo > myBet)
 		{
-			currAgBetText.text = "$ " + MoneyFormatter.Format((int)betSlider.value + tienTo);
+			currAgBetText.text = "$ " + MoneyFormatter.FormatInteger((int)betSlider.value + tienTo);
 		}
 		else
 		{
-			currAgBetText.text = "$ " + MoneyFormatter.Format((int)betSlider.value + myBet);
+			currAgBetText.text = "$ " + MoneyFormatter.FormatInteger((int)betSlider.value + myBet);
 		}
 	}
 
@@ -1427,7 +1427,7 @@ public class PokerView : BaseAppScript
 			if ((tienTo - _player.GetComponent<PlayerPokerDisplay>().currAg) > 0)
 			{
 				int val = (int)(tienTo - _player.GetComponent<PlayerPokerDisplay>().currAg);
-				theoTxt.text = GameBootstrap.Localization.Translate("ingame_theo") + " $" + MoneyFormatter.Format(val);
+				theoTxt.text = GameBootstrap.Localization.Translate("ingame_theo") + " $" + MoneyFormatter.FormatInteger(val);
 				message.text = GameBootstrap.Localization.Translate("ingame_theo_message") + val + "?";
 
 			}

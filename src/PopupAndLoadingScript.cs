@@ -225,7 +225,7 @@ public class PopupAndLoadingScript : MonoBehaviour {
 					stateError=true;
 				});
 			if (stateError) {
-				Logger.Log("fail :v", null);
+				Logger.LogMessage("fail :v", null);
 			}
 		}
 		// Waits across frames until the load callback fills the slot, then assigns the sprite.

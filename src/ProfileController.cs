@@ -4,7 +4,7 @@ using UnityEngine;
 using Us.Mobile.CoreBase.Controller;
 using Interface;
 using Styx;
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 using Listener;
 
 /// <summary>

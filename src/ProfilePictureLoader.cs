@@ -37,14 +37,14 @@ public class ProfilePictureLoader
         }
         else
         {
-            Logger.rsrpjqjmyxo("Download image error: URL: " + url + ", Message: " + www.error, null);
+            Logger.LogMessage("Download image error: URL: " + url + ", Message: " + www.error, null);
             textureCache.Add(url, null);
         }
     }
 
     static IEnumerator WaitAndApplyImage(RawImage targetImage, string url)
     {
-        Logger.pjwtxjopwlu("WaitingForApplyImage: " + url, null);
+        Logger.LogMessage("WaitingForApplyImage: " + url, null);
         bool isApplied = false;
         while (!isApplied)
         {
@@ -59,7 +59,7 @@ public class ProfilePictureLoader
 
     public static void LoadImage(RawImage targetImage, string url)
     {
-        Logger.pjwtxjopwlu("LoadImage: " + url, null);
+        Logger.LogMessage("LoadImage: " + url, null);
         if (!requestedUrls.Contains(url))
         {
             Utilities.Custom.MonoInstance.lmvrlxwwqsm.StartCoroutine(DownloadTexture(url));

@@ -52,7 +52,7 @@ public class ReadMailViewScript : Us.Mobile.CoreBase.BaseAppScript
         {
             txt_btn.text = GameBootstrap.Localization.Translate("read_mail_nhan");
             txt_from.text = GoldMailItem.item.SenderName;
-            txt_content.text = "(" +  MoneyFormatter.MoneyToString(GoldMailItem.item.Gold) + " Gold) " + GoldMailItem.item.Message;
+            txt_content.text = "(" +  MoneyFormatter.FormatInteger(GoldMailItem.item.Gold) + " Gold) " + GoldMailItem.item.Message;
         }
         else
         {

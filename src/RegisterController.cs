@@ -5,8 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Interface;
 using Carta;
-using com.cubeia.backend.firebase;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 public class RegisterController : BaseAppController

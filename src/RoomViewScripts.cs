@@ -143,7 +143,7 @@ public class RoomViewScripts : BaseAppScript
 
 	public override void UpdateMoney()
 	{
-		txt_chip.text = MoneyFormatter.FormatMoney(GameBootstrap.PrefsStore.ChipBalance);
+		txt_chip.text = MoneyFormatter.FormatInteger(GameBootstrap.PrefsStore.ChipBalance);
 	}
 
 	public void UpdateMailBadge()
@@ -321,9 +321,9 @@ public class RoomViewScripts : BaseAppScript
 			{
 				BanhViewScript.instance.RemoveReceivedItems();
 			}
-			PopupAndLoadingScript.instance.messageSytem.ShowMessage(string.Format(GameBootstrap.Localization.Translate("popup_nhan_tien"), MoneyFormatter.FormatMoney(num)));
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage(string.Format(GameBootstrap.Localization.Translate("popup_nhan_tien"), MoneyFormatter.FormatInteger(num)));
 		}
-		txt_chip.text = MoneyFormatter.FormatMoney(GameBootstrap.PrefsStore.ChipBalance);
+		txt_chip.text = MoneyFormatter.FormatInteger(GameBootstrap.PrefsStore.ChipBalance);
 	}
 
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]

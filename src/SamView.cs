@@ -489,7 +489,7 @@ public class SamView : BaseAppScript
                 SetActionButtons(true, false, false, false);
             }
         }
-        SoundControl.instance.PlaySoundWithID("knock", false);
+        SoundControl.instance.PlaySound("knock", false);
     }
 
     IEnumerator WaitConnectSuccess(TableStateData info)
@@ -659,7 +659,7 @@ public class SamView : BaseAppScript
         {
             _player.StartTurn(true, 20f);
 
-            Logger.Log(nameUserReady + " Bao = " + impact, null);
+            Logger.LogMessage(nameUserReady + " Bao = " + impact, null);
 
             // In this message, impact 1 marks a declared call, unlike the value 2 used in
             // HandleBaoSam.
@@ -719,7 +719,7 @@ public class SamView : BaseAppScript
                         }
                     });
 
-                    SoundControl.instance.PlaySoundWithID("danhbai", false);
+                    SoundControl.instance.PlaySound("danhbai", false);
                 }
                 else
                 {
@@ -858,7 +858,7 @@ public class SamView : BaseAppScript
         }
         catch(Exception e)
         {
-            Logger.Log(e, null);
+            Logger.LogMessage(e, null);
         }
     }
     
@@ -1109,7 +1109,7 @@ public class SamView : BaseAppScript
     public void ClickSanSang()
     {
         Controller.OnHandleUIEvent("SanSangRequest");
-        SoundControl.instance.PlaySoundWithID("click", false);
+        SoundControl.instance.PlaySound("click", false);
     }
 
     public void ClickBatDau()
@@ -1128,13 +1128,13 @@ public class SamView : BaseAppScript
             }
             Controller.OnHandleUIEvent("BatDauRequest");
         }
-        SoundControl.instance.PlaySoundWithID("click", false);
+        SoundControl.instance.PlaySound("click", false);
     }
 
     public void ClickBoLuot()
     {
         Controller.OnHandleUIEvent("BoLuotRequest");
-        SoundControl.instance.PlaySoundWithID("click", false);
+        SoundControl.instance.PlaySound("click", false);
     }
 
     public void ClickDanh()
@@ -1160,19 +1160,19 @@ public class SamView : BaseAppScript
             return;
         }
         Controller.OnHandleUIEvent("DanhBaiRequest", cardDanh);
-        SoundControl.instance.PlaySoundWithID("click", false);
+        SoundControl.instance.PlaySound("click", false);
     }
 
     public void ClickBaoSam()
     {
         Controller.OnHandleUIEvent("BaoSamRequest");
-        SoundControl.instance.PlaySoundWithID("click", false);
+        SoundControl.instance.PlaySound("click", false);
     }
 
     public void ClickKhongSam()
     {
         Controller.OnHandleUIEvent("KhongSamRequest");
-        SoundControl.instance.PlaySoundWithID("click", false);
+        SoundControl.instance.PlaySound("click", false);
     }
 
     public void SetActionButtons(bool bShowBatDau, bool bShowSanSang, bool bShowDanh, bool bShowBoLuot)
@@ -1295,16 +1295,16 @@ public class SamView : BaseAppScript
                 switch (UnityEngine.Random.Range(0, 4))
                 {
                     case 0:
-                        SoundControl.instance.PlaySoundWithID("chetmayne", false);
+                        SoundControl.instance.PlaySound("chetmayne", false);
                         break;
                     case 1:
-                        SoundControl.instance.PlaySoundWithID("dodi", false);
+                        SoundControl.instance.PlaySound("dodi", false);
                         break;
                     case 2:
-                        SoundControl.instance.PlaySoundWithID("mayhabuoi", false);
+                        SoundControl.instance.PlaySound("mayhabuoi", false);
                         break;
                     case 3:
-                        SoundControl.instance.PlaySoundWithID("thuadicung", false);
+                        SoundControl.instance.PlaySound("thuadicung", false);
                         break;
                     default:
                         break;
@@ -1324,7 +1324,7 @@ public class SamView : BaseAppScript
                     power = 1;
                     if (Cards.Length <= 1)
                     {
-                        SoundControl.instance.PlaySoundWithID("haine", false);
+                        SoundControl.instance.PlaySound("haine", false);
                     }
                 }
                 return;
@@ -1356,7 +1356,7 @@ public class SamView : BaseAppScript
                         game_log.Add(Cards);
                         if (Cards.Length <= 1)
                         {
-                            SoundControl.instance.PlaySoundWithID("haine", false);
+                            SoundControl.instance.PlaySound("haine", false);
                         }
                     }
                     break;
@@ -1370,7 +1370,7 @@ public class SamView : BaseAppScript
                         game_log.Add(Cards);
                         if (Cards.Length <= 1)
                         {
-                            SoundControl.instance.PlaySoundWithID("haine", false);
+                            SoundControl.instance.PlaySound("haine", false);
                         }
                     }
                     break;

@@ -1,16 +1,9 @@
 using Interface;
 using UnityEngine;
-using com.cubeia.firebase.api.lobby;
-using com.cubeia.firebase.guiclient.vo.lobby;
 using Us.Mobile.CoreBase.Controller;
-using com.cubeia.firebase.api.service.lobby.listener;
 using Us.Mobile.CoreBase;
-using com.cubeia.mtt.lobby.packet;
-using com.cubeia.firebase.api.action.mtt.lobby;
-using com.cubeia.firebase.api.lobby.handler;
-using com.cubeia.firebase.api.util;
 using Facebook.Unity;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 
 public class SettingController : BaseAppController
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using com.cubeia.firebase.guiclient.vo.lobby;
 using Facebook.Unity;
 using Newtonsoft.Json.Linq;
 

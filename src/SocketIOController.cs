@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Newtonsoft.Json.Linq.Sboy;
-using Newtonsoft.Json.Linq.Sboy.Extensions;
+using Newtonsoft.Json.Linq;
 using Quobject.EngineIoClientDotNet.ComponentEmitter;
 using Quobject.EngineIoClientDotNet.Modules;
 using Quobject.SocketIoClientDotNet.Client;
@@ -49,12 +48,12 @@ public class SocketIOController : MonoBehaviour
 
   void OnEventIO(object data)
   {
-    Logger.Log("1.============OnEventIO:   " + data.ToString());
+    Logger.LogMessage("1.============OnEventIO:   " + data.ToString());
   }
 
   void OnErrorIO(object data)
   {
-    Logger.Log("2.============OnErrorIO:   " + data.ToString());
+    Logger.LogMessage("2.============OnErrorIO:   " + data.ToString());
   }
 #endregion
 
@@ -102,7 +101,7 @@ public class SocketIOController : MonoBehaviour
     param["scene_name"] = "LOGIN_VIEW";
     // The payload is sent as a JSON string, not as an object.
     _sockerClient.Emit("reginfo", param.ToString());
-    Logger.Log("LOG TRACKING EVENT CONNECT ====> " + param.ToString());
+    Logger.LogMessage("LOG TRACKING EVENT CONNECT ====> " + param.ToString());
   }
 
   /// <summary>
@@ -151,7 +150,7 @@ public class SocketIOController : MonoBehaviour
       }
       param["scene_name"] = scene_name;
       _sockerClient.Emit("changeScene", param.ToString());
-      Logger.Log("LOG TRACKING EVENT CHANGE SCENE ===> " + param.ToString());
+      Logger.LogMessage("LOG TRACKING EVENT CHANGE SCENE ===> " + param.ToString());
     }
   }
 
@@ -163,7 +162,7 @@ public class SocketIOController : MonoBehaviour
     param["amount"] = 1;
     param["d"] = timeRecharge;
     _sockerClient.Emit("Event", param.ToString());
-    Logger.Log("TRACKING PAYMENT ===> " + param.ToString());
+    Logger.LogMessage("TRACKING PAYMENT ===> " + param.ToString());
   }
 
   public void TrackLoadConfig(float timeDuration)
@@ -172,7 +171,7 @@ public class SocketIOController : MonoBehaviour
     param["event"] = "load_config";
     param["d"] = timeDuration;
     _sockerClient.Emit("Event", param.ToString());
-    Logger.Log("LOAD CONFIG DURATION ===> " + param.ToString());
+    Logger.LogMessage("LOAD CONFIG DURATION ===> " + param.ToString());
   }
 
   public void TrackLoginSuccess()
@@ -190,7 +189,7 @@ public class SocketIOController : MonoBehaviour
     param["d1"] = d1;
     param["d2"] = d2;
     _sockerClient.Emit("Event", param.ToString());
-    Logger.Log("TRACK LOGIN SUCCESS ===> " + param.ToString());
+    Logger.LogMessage("TRACK LOGIN SUCCESS ===> " + param.ToString());
   }
 
   public void TrackLoginFail(string code, string mess)
@@ -206,7 +205,7 @@ public class SocketIOController : MonoBehaviour
     float d = Time.realtimeSinceStartup - timeSendLoginPackage;
     param["d"] = d;
     _sockerClient.Emit("Event", param.ToString());
-    Logger.Log("TRACK LOGIN FAIL ====> " + param.ToString());
+    Logger.LogMessage("TRACK LOGIN FAIL ====> " + param.ToString());
   }
 
   public void TrackFinish(string code, string mess)
@@ -216,7 +215,7 @@ public class SocketIOController : MonoBehaviour
     param["player"] = GameBootstrap.PrefsStore.PlayerName;
     param["vip"] = GameBootstrap.PrefsStore.RetryCount;
     _sockerClient.Emit("Event", param.ToString());
-    Logger.Log("TRACK LOGIN FAIL ====> " + param.ToString());
+    Logger.LogMessage("TRACK LOGIN FAIL ====> " + param.ToString());
   }
 
 

@@ -501,7 +501,7 @@ public class TLMNViewScript : BaseAppScript
         {
             SetButtonsVisible(true, false, false, false);
         }
-        SoundControl.instance.PlaySoundFromResources("knock", false);
+        SoundControl.instance.PlaySound("knock", false);
     }
 
     IEnumerator KhiVaoBanDangDanh(TableStateData objUser)
@@ -663,7 +663,7 @@ public class TLMNViewScript : BaseAppScript
                         playerOnTable.CardHand.BeginPositionMe(true, false);
                         playerOnTable.AnimateCardHandIn();
                     });
-                    SoundControl.instance.PlaySoundFromResources("danhbai", false);
+                    SoundControl.instance.PlaySound("danhbai", false);
                 }
                 else
                 {
@@ -711,7 +711,7 @@ public class TLMNViewScript : BaseAppScript
                 }
             }
 
-            SoundControl.instance.PlaySoundFromResources("danhbai", false);
+            SoundControl.instance.PlaySound("danhbai", false);
         } catch(Exception e) {
             Logger.LogException(e, null);
         }
@@ -799,7 +799,7 @@ public class TLMNViewScript : BaseAppScript
         }
         catch(Exception e){
 
-			Logger.LogError(e, null);
+			Logger.LogErrorMessage(e, null);
     }
 
     }
@@ -1064,7 +1064,7 @@ public class TLMNViewScript : BaseAppScript
     public void ClickSanSang()
     {
         Controller.OnHandleUIEvent("SanSangRequest");
-        SoundControl.instance.PlaySoundFromResources("click", false);
+        SoundControl.instance.PlaySound("click", false);
     }
     public void ClickBatDau()
     {
@@ -1081,12 +1081,12 @@ public class TLMNViewScript : BaseAppScript
             }
             Controller.OnHandleUIEvent("BatDauRequest");
         }
-        SoundControl.instance.PlaySoundFromResources("click", false);
+        SoundControl.instance.PlaySound("click", false);
     }
     public void ClickBoLuot()
     {
         Controller.OnHandleUIEvent("BoLuotRequest");
-        SoundControl.instance.PlaySoundFromResources("click", false);
+        SoundControl.instance.PlaySound("click", false);
     }
 
     public void ClickDanh()
@@ -1115,7 +1115,7 @@ public class TLMNViewScript : BaseAppScript
 
 
         Controller.OnHandleUIEvent("DanhBaiRequest", cardIdxChoose);
-        SoundControl.instance.PlaySoundFromResources("click", false);
+        SoundControl.instance.PlaySound("click", false);
     }
 
     public void ClickInvite()
@@ -1161,16 +1161,16 @@ public class TLMNViewScript : BaseAppScript
 			if (arr.Length >= 2) {
 				switch (UnityEngine.Random.Range (0,4)) {
 				case 0:
-					SoundControl.instance.PlaySoundFromResources ("chetmayne", false);
+					SoundControl.instance.PlaySound ("chetmayne", false);
 					break;
 				case 1:
-					SoundControl.instance.PlaySoundFromResources ("dodi", false);
+					SoundControl.instance.PlaySound ("dodi", false);
 					break;
 				case 2:
-					SoundControl.instance.PlaySoundFromResources ("mayhabuoi", false);
+					SoundControl.instance.PlaySound ("mayhabuoi", false);
 					break;
 				case 3:
-					SoundControl.instance.PlaySoundFromResources ("thuadicung", false);
+					SoundControl.instance.PlaySound ("thuadicung", false);
 					break;
 				}
 
@@ -1189,7 +1189,7 @@ public class TLMNViewScript : BaseAppScript
 					nhanDoi = 1;
 
 					if (arr.Length <= 1) {
-						SoundControl.instance.PlaySoundFromResources ("haine", false);
+						SoundControl.instance.PlaySound ("haine", false);
 					}
 				}
 
@@ -1226,7 +1226,7 @@ public class TLMNViewScript : BaseAppScript
 						vitriBodanh.Add(arr);
 
 						if (arr.Length <= 1) {
-							SoundControl.instance.PlaySoundFromResources ("haine", false);
+							SoundControl.instance.PlaySound ("haine", false);
 						}
                     }
                     break;
@@ -1244,7 +1244,7 @@ public class TLMNViewScript : BaseAppScript
                         vitriBodanh.Add(arr);
 						// arr has two or more cards here, so this sound never plays for a pair.
 						if (arr.Length <= 1) {
-							SoundControl.instance.PlaySoundFromResources ("haine", false);
+							SoundControl.instance.PlaySound ("haine", false);
 						}
                     }
                     break;

@@ -714,7 +714,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		if (_playerView != null)
 		{
 			int heSo = _playerView.cardTaLaManager.GetEatMultiplier();
-			Logger.Log("---------------====Score:    " + heSo, null);
+			Logger.LogMessage("---------------====Score:    " + heSo, null);
 			// Only a multiplier of 4 plays the ready pulse on the eater.
 			if (heSo == 4)
 			{
@@ -1178,7 +1178,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		{
 			g += MeldFinder.GetCardName(lstCard[i]) + ", ";
 		}
-		Logger.Log(g, null);
+		Logger.LogMessage(g, null);
 		Controller.OnHandleUIEvent("SendGuiBaiTuDong", lstCard);
         SoundControl.instance.PlaySound("click", false);
     }
@@ -1422,7 +1422,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		string uid = (string)param[0];
 		PlayerViewTaLa _pl = FindPlayer (uid);
 		long thang = (long)param[1];
-		Logger.Log (uid +"  Nhan tien "+thang, null);
+		Logger.LogMessage (uid +"  Nhan tien "+thang, null);
 		if (_pl != null) {
 			_pl.ShowMoneyEffect (thang);
 			// Money is added locally: the shown balance becomes the stored Money plus the amount

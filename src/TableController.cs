@@ -6,7 +6,7 @@ using com.cubeia.firebase.io.protocol.Enums;
 using Styx;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 
 public class TableController : BaseAppController
 {
@@ -48,7 +48,7 @@ public class TableController : BaseAppController
         data["vip"] = 1;
         GameControl.instance.cubeia.SendServiceData(data);
         // The payload is logged after sending.
-        Logger.Log("UP VIP: " + data);
+        Logger.LogMessage("UP VIP: " + data);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -193,14 +193,14 @@ public class TableController : BaseAppController
         // A packet without "evt" throws on this line, before anything is logged.
         string evt = str["evt"].ToString();
 
-        Logger.Log("Evt " + str.ToString());
+        Logger.LogMessage("Evt " + str.ToString());
 
         switch (evt)
         {
             case "0":
                 break;
             case "am":
-                Logger.Log("Nhan tien thoi");
+                Logger.LogMessage("Nhan tien thoi");
                 HandleNhanTienTuSV(str);
                 break;
             case "ctable":
@@ -543,7 +543,7 @@ public class TableController : BaseAppController
                 {
                     cards.Add(int.Parse(tok.ToString()));
                 }
-                Logger.Log("Count: " + cards.Count);
+                Logger.LogMessage("Count: " + cards.Count);
                 playerInfo.Scores = cards.ToArray();
                 playerInfo.IsHidden = false;
                 if (i == 0)

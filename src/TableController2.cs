@@ -4,10 +4,9 @@ using System.Collections.Generic;
 using System.Text;
 using com.cubeia.firebase.io.protocol;
 using com.cubeia.firebase.io.protocol.Enums;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using Us.Mobile.CoreBase.Controller;
 using Us.Mobile.CoreBase;
-using Us.Mobile.CoreBase.Config;
 
 /// <summary>
 /// Controller for the game table
@@ -342,7 +341,7 @@ public class TableController2 : BaseAppController
         }
         catch (Exception ex)
         {
-            Logger.wtrywlrysyk(ex, null);
+            Logger.LogException(ex, null);
         }
     }
 
@@ -402,7 +401,7 @@ public class TableController2 : BaseAppController
         }
         catch (Exception ex)
         {
-            Logger.wtrywlrysyk(ex, null);
+            Logger.LogException(ex, null);
         }
     }
 
@@ -472,7 +471,7 @@ public class TableController2 : BaseAppController
         }
         catch (Exception ex)
         {
-            Logger.wtrywlrysyk(ex, null);
+            Logger.LogException(ex, null);
         }
     }
 

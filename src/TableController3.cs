@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using System.Collections;
 using com.cubeia.firebase.io.protocol;
 using Us.Mobile.CoreBase.Controller;
@@ -44,7 +44,7 @@ public class TableController3 : BaseAppController {
 
 		GameControl.instance.cubeia.SendServiceDataPacketToServer (packegeData);
 
-		Logger.Log ("UP VIP: " + packegeData, null);
+		Logger.LogMessage ("UP VIP: " + packegeData, null);
 
 
 	}
@@ -178,13 +178,13 @@ public class TableController3 : BaseAppController {
 	/// </summary>
 	private void HandleCubeiaGameResponse (JObject packetObj) {
 		String evt = packetObj ["evt"].ToString ();
-		Logger.Log ("Evt " + packetObj.ToString (), null);
+		Logger.LogMessage ("Evt " + packetObj.ToString (), null);
 		switch (evt) {
 		// Events 0 and rjtable are taken on purpose and do nothing.
 		case "0":
 			break;
 		case "am":
-			Logger.Log ("Nhan tien thoi", null);
+			Logger.LogMessage ("Nhan tien thoi", null);
 			onCoinReturn (packetObj);
 			break;
 			
@@ -251,7 +251,7 @@ public class TableController3 : BaseAppController {
 	}
 
 	private void OnDealCards (JObject packetObj) {
-        Newtonsoft.Json.Linq.Selvimex.JArray json_cards_receive = Newtonsoft.Json.Linq.Selvimex.JArray.Parse(packetObj ["Arr"].ToString());
+        Newtonsoft.Json.Linq.JArray json_cards_receive = Newtonsoft.Json.Linq.JArray.Parse(packetObj ["Arr"].ToString());
         int[] cardsReceive = new int[json_cards_receive.Count];
         for (int i = 0; i < cardsReceive.Length; i++) {
             cardsReceive[i] = int.Parse(json_cards_receive[i].ToString());
@@ -281,7 +281,7 @@ public class TableController3 : BaseAppController {
 	}
 
 	private void OnShowCards (JObject packetObj) {
-        Newtonsoft.Json.Linq.Selvimex.JArray cardsMark = Newtonsoft.Json.Linq.Selvimex.JArray.Parse(packetObj["data"].ToString());
+        Newtonsoft.Json.Linq.JArray cardsMark = Newtonsoft.Json.Linq.JArray.Parse(packetObj["data"].ToString());
         List<int> lstCardUp = new List<int>();
         foreach (JToken item in cardsMark) {
             lstCardUp.Add(int.Parse(item.ToString()));
@@ -294,7 +294,7 @@ public class TableController3 : BaseAppController {
 	/// into Codes.
 	/// </summary>
 	private void HandleGameOver (JObject packetObj) {
-        Newtonsoft.Json.Linq.Selvimex.JArray messWinOj = Newtonsoft.Json.Linq.Selvimex.JArray.Parse(packetObj["data"].ToString());
+        Newtonsoft.Json.Linq.JArray messWinOj = Newtonsoft.Json.Linq.JArray.Parse(packetObj["data"].ToString());
         List<TableStateData> messWinDetail = new List<TableStateData>();
 
         for (int i = 0; i < messWinOj.Count; i++) {
@@ -303,13 +303,13 @@ public class TableController3 : BaseAppController {
             string fArg = messWinOj[i]["M"].ToString();
             string fRAg = messWinOj[i]["AG"].ToString();
 
-            Newtonsoft.Json.Linq.Selvimex.JArray jCards = Newtonsoft.Json.Linq.Selvimex.JArray.Parse(messWinOj[i]["ArrCard"].ToString());
+            Newtonsoft.Json.Linq.JArray jCards = Newtonsoft.Json.Linq.JArray.Parse(messWinOj[i]["ArrCard"].ToString());
             int[] iCards = new int[jCards.Count];
             for (int j = 0; j < jCards.Count; j++) {
                 iCards[j] = int.Parse(jCards[j].ToString());
             }
 
-            Newtonsoft.Json.Linq.Selvimex.JArray jArrWin = Newtonsoft.Json.Linq.Selvimex.JArray.Parse(messWinOj[i]["ArrWin"].ToString());
+            Newtonsoft.Json.Linq.JArray jArrWin = Newtonsoft.Json.Linq.JArray.Parse(messWinOj[i]["ArrWin"].ToString());
             int[] iArrWin = new int[jArrWin.Count];
             for (int h = 0; h < jArrWin.Count; h++) {
                 iArrWin[h] = int.Parse(jArrWin[h].ToString());
@@ -498,7 +498,7 @@ public class TableController3 : BaseAppController {
 		// Shown cards are sent only when the snapshot has an Arr field, and only after the seats
 		// are updated.
 		if (dataObject ["Arr"] != null) {
-			JArray cardsMark = Newtonsoft.Json.Linq.Selvimex.JArray.Parse (dataObject ["Arr"].ToString ());
+			JArray cardsMark = Newtonsoft.Json.Linq.JArray.Parse (dataObject ["Arr"].ToString ());
 			List<int> lstCardUp = new List<int> ();
 			foreach (JToken item in cardsMark) {
 				lstCardUp.Add (int.Parse (item.ToString ()));

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using com.cubeia.firebase.io.protocol;
-using Newtonsoft.Json.Linq.Sboy;
+using Newtonsoft.Json.Linq;
 using Styx;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
@@ -39,7 +39,7 @@ public class TableController4 : BaseAppController
         obj["evt"] = "uvip";
         obj["vip"] = 1;
         GameControl.instance.cubeia.rjlkwtqtsnl(obj);
-        Logger.pjwtxjopwlu("UP VIP: " + obj, null);
+        Logger.LogMessage("UP VIP: " + obj, null);
     }
     #endregion
 
@@ -193,7 +193,7 @@ public class TableController4 : BaseAppController
     private void SFhandle(JObject jObject)
     {
         string cmd = jObject["evt"].ToString();
-        Logger.pjwtxjopwlu("==GeneralServiceHandle:   " + jObject.ToString(), null);
+        Logger.LogMessage("==GeneralServiceHandle:   " + jObject.ToString(), null);
         switch (cmd)
         {
             case "ivp":
@@ -212,9 +212,9 @@ public class TableController4 : BaseAppController
     private void UpVip(JObject jObject)
     {
         long tienVip = long.Parse(jObject["AG"].ToString());
-        Logger.pjwtxjopwlu("Tien trc up vip:   " + GameBootstrap.PrefsStore.ChipBalance, null);
+        Logger.LogMessage("Tien trc up vip:   " + GameBootstrap.PrefsStore.ChipBalance, null);
         GameBootstrap.PrefsStore.ChipBalance += tienVip;
-        Logger.pjwtxjopwlu("Tien sau up vip:   " + GameBootstrap.PrefsStore.ChipBalance, null);
+        Logger.LogMessage("Tien sau up vip:   " + GameBootstrap.PrefsStore.ChipBalance, null);
         GameBootstrap.PrefsStore.RetryCount = 1;
         this.View.OnUpdateView("NhanTienTuSV", GameBootstrap.PrefsStore.PlayerName,tienVip);
         this.View.OnUpdateView("ShowUpVip");
@@ -264,7 +264,7 @@ public class TableController4 : BaseAppController
     private void GFhandle(JObject jObject)
     {
         string cmd = jObject["evt"].ToString();
-        Logger.pjwtxjopwlu("==GeneralHandle:   " + jObject.ToString(), null);
+        Logger.LogMessage("==GeneralHandle:   " + jObject.ToString(), null);
         switch (cmd)
         {
             // The server reports errors with evt "0", and the text in "data" is shown as is.
@@ -336,7 +336,7 @@ public class TableController4 : BaseAppController
         }
         catch (System.Exception e)
         {
-            Logger.wtrywlrysyk(e, null);
+            Logger.LogException(e, null);
         }
     }
 
@@ -451,7 +451,7 @@ public class TableController4 : BaseAppController
         }
         catch (System.Exception e)
         {
-            Logger.wtrywlrysyk(e, null);
+            Logger.LogException(e, null);
         }
     }
 
@@ -517,7 +517,7 @@ public class TableController4 : BaseAppController
         }
         catch (System.Exception e)
         {
-            Logger.wtrywlrysyk(e, null);
+            Logger.LogException(e, null);
         }
     }
 
@@ -643,7 +643,7 @@ public class TableController4 : BaseAppController
     /// </summary>
     private void HandleBatDau(JObject jObject)
     {
-        Logger.pjwtxjopwlu(jObject.ToString(), null);
+        Logger.LogMessage(jObject.ToString(), null);
         string nameOnTable = jObject["N"].ToString();
         // Read as whole seconds or ticks exactly as the view expects. A missing key throws, and
         // the exception reaches the data listener.

@@ -6,8 +6,7 @@ using System.Text;
 using Us.Mobile.CoreBase.Controller;
 using Us.Mobile.CoreBase;
 using System.Collections;
-using Newtonsoft.Json.Linq.Selvimex;
-using com.cubeia.games.poker.io.protocol;
+using Newtonsoft.Json.Linq;
 using Styx;
 
 /// <summary>
@@ -54,7 +53,7 @@ public class TableController5 : BaseAppController
         // HandleUpVip.
         o["vip"] = 1;
         GameControl.instance.cubeia.rjlkwtqtsnl(o);
-        Logger.pjwtxjopwlu("UP VIP: " + o);
+        Logger.LogMessage("UP VIP: " + o);
     }
 
     /// <summary>
@@ -189,7 +188,7 @@ public class TableController5 : BaseAppController
     void _HandleData(JObject recvObj)
     {
         string eVENT_CMD = recvObj["evt"].ToString();
-        Logger.pjwtxjopwlu("Evt "+ recvObj.ToString());
+        Logger.LogMessage("Evt "+ recvObj.ToString());
 
         // Events not matched here fall through to HandleGame. The cases "0" and "rjtable" are
         // consumed with no action, so they never reach HandleGame.
@@ -199,7 +198,7 @@ public class TableController5 : BaseAppController
 
                 break;
             case "am":
-                Logger.pjwtxjopwlu("Nhan tien thoi");
+                Logger.LogMessage("Nhan tien thoi");
                 HandleAutomatic(recvObj);
                 break;
             case "ctable":
@@ -363,7 +362,7 @@ public class TableController5 : BaseAppController
         }
         catch (Exception ex)
         {
-            Logger.wtrywlrysyk(ex);
+            Logger.LogException(ex);
         }
     }
 
@@ -463,14 +462,14 @@ public class TableController5 : BaseAppController
         }
         catch (Exception ex)
         {
-            Logger.wtrywlrysyk(ex);
+            Logger.LogException(ex);
         }
     }
 
     void HandleBanDangChoi(JObject recvObj)
     {
         JObject data = JObject.Parse(recvObj["data"].ToString());
-        Logger.pjwtxjopwlu("VaoBanDangDanh " + recvObj);
+        Logger.LogMessage("VaoBanDangDanh " + recvObj);
 
         try
         {
@@ -535,7 +534,7 @@ public class TableController5 : BaseAppController
         }
         catch (Exception ex)
         {
-            Logger.wtrywlrysyk(ex);
+            Logger.LogException(ex);
         }
     }
 
@@ -593,7 +592,7 @@ public class TableController5 : BaseAppController
     /// Handle leave table response.</summary>
     IEnumerator HandleLeaveResponse(ProtocolObject packet)
     {
-        Logger.pjwtxjopwlu("leave package:" + packet.ToString());
+        Logger.LogMessage("leave package:" + packet.ToString());
         LeaveResponsePacket evt = (LeaveResponsePacket)packet;
         string TableIDm = evt.tableid.ToString();
         // "LeaveTable" is sent only on an OK status. Other statuses are logged above and otherwise

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using Styx;
 using UnityEngine;
 using com.cubeia.firebase.io.protocol;
@@ -55,7 +55,7 @@ public class TaiXiuController : BaseAppController
 			GameControl.instance.cubeia.sendGamePacketRequest(jBet);
 		}
 
-		Logger.Log(jBet.ToString(), null);
+		Logger.LogMessage(jBet.ToString(), null);
 	}
     
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -93,7 +93,7 @@ public class TaiXiuController : BaseAppController
 
 		JObject jPacket = JObject.Parse(strPacket);
 		string evt = jPacket["evt"].ToString();
-		Logger.Log("1. Tai xiu: " + jPacket.ToString(), null);
+		Logger.LogMessage("1. Tai xiu: " + jPacket.ToString(), null);
         // Unknown events are ignored, and both realtime names share one handler.
         switch (evt)
 		{
@@ -140,7 +140,7 @@ public class TaiXiuController : BaseAppController
 		string strPacket = Encoding.UTF8.GetString(vtPacket.gamedata);
 
 		JObject jPacket = JObject.Parse(strPacket);
-		Logger.Log("2. Tai xiu: " + jPacket.ToString(), null);
+		Logger.LogMessage("2. Tai xiu: " + jPacket.ToString(), null);
 		string evt = jPacket["evt"].ToString();
 		yield return null;
 	}

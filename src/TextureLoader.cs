@@ -5,7 +5,6 @@ using System.IO;
 using Utilities;
 using Listener;
 using Utilities.Custom;
-using Api;
 
 	/// <summary>
 	/// Loads textures by URL and caches them as files under persistentDataPath. At most

@@ -27,14 +27,13 @@ public class TypeCardLieng : MonoBehaviour {
 			return GameBootstrap.Localization.Translate ("lieng_win");
 		}
 
-		// This runs before three of a kind, so three kings report as face cards.
-		if (cardnumber_1 > 10 && cardnumber_2 > 10 && cardnumber_3 > 10) {//ba tay bai goc
-			return GameBootstrap.Localization.Translate ("lieng_di");
-		}
-
 		//ba sap
 		if (cardnumber_1 == cardnumber_2 && cardnumber_2 == cardnumber_3) {
 			return GameBootstrap.Localization.Translate ("lieng_sap");
+		}
+
+		if (cardnumber_1 > 10 && cardnumber_2 > 10 && cardnumber_3 > 10) {//ba tay bai goc
+			return GameBootstrap.Localization.Translate ("lieng_di");
 		}
 
 		//ba lieng
@@ -42,7 +41,7 @@ public class TypeCardLieng : MonoBehaviour {
 		Array.Sort(temp);
 		// The ace ranks 1, so A-2-3 passes here, while Q-K-A needs the check below.
 		if (temp [1] - temp [0] == 1 && temp [2] - temp [1] == 1) {
-			Logger.Log ("lieng a23", null);
+			Logger.LogMessage ("lieng a23", null);
 			return GameBootstrap.Localization.Translate ("lieng_lieng");
 
 		}
@@ -50,7 +49,7 @@ public class TypeCardLieng : MonoBehaviour {
 		if (cardnumber_1 == 1 || cardnumber_2 == 1 || cardnumber_3 == 1) {
 			// With an ace present, a total of 26 can only be 1+12+13, which is Q K A.
 			if (cardnumber_1 + cardnumber_2 + cardnumber_3 == 26) {//Q K A
-				Logger.Log ("lieng qka", null);
+				Logger.LogMessage ("lieng qka", null);
 				return GameBootstrap.Localization.Translate ("lieng_lieng");
 			}
 		}

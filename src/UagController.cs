@@ -1,11 +1,9 @@
 using Interface;
 using System.Runtime.CompilerServices;
 using Us.Mobile.CoreBase;
-using Us.Mobile.CoreBase.Configuration;
 using Us.Mobile.CoreBase.Controller;
 using UnityEngine;
-using Newtonsoft.Json.Linq.Selvimex;
-using Us.Mobile.CoreBase.Provider;
+using Newtonsoft.Json.Linq;
 
 public class UagController : BaseAppController
 {

@@ -1,7 +1,6 @@
 using Interface;
 using Styx;
 using System.Collections;
-using TNetSdk;
 using UnityEngine;
 using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;

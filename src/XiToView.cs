@@ -409,7 +409,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 	{
 		List<TableStateData> list = (List<TableStateData>)args[0];
 		string text = (string)args[1];
-		int[] array = DeckPlayRules.woprsosuqrt((int[])args[2]);
+		int[] array = DeckPlayRules.SortByRank((int[])args[2]);
 		SetActionButtons(false, false, false, false);
 		if (listPlayersView.Count <= 0)
 		{
@@ -472,7 +472,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			if (list[k].Label.Equals(GameBootstrap.PrefsStore.PlayerName))
 			{
 				listPlayersView[k].CardHand.jnytwkwwpro(true, false);
-				listPlayersView[k].CardHand.npsnsnllwro(DeckPlayRules.woprsosuqrt(list[k].Scores), true);
+				listPlayersView[k].CardHand.npsnsnllwro(DeckPlayRules.SortByRank(list[k].Scores), true);
 				listPlayersView[k].CardHand.romsklonlwn(true);
 				myCardIds.Clear();
 				myCardIds.AddRange(list[k].Scores);
@@ -553,7 +553,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			{
 				listPlayersView.Add(component);
 			}
-			Logger.pjwtxjopwlu("count:" + listPlayersView.Count);
+			Logger.LogMessage("count:" + listPlayersView.Count);
 		}
 		GameControl.instance.ArrangePlayersSeats(listPlayersView, tf_pos_player, false, delegate
 		{
@@ -563,7 +563,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		{
 			SetStartButtons(true, false);
 		}
-		SoundControl.instance.nmnxumoxtjw("knock", false);
+		SoundControl.instance.PlaySound("knock", false);
 	}
 
 	private IEnumerator WaitUntilNotPlayingRoutine(TableStateData playerInfo)
@@ -662,11 +662,11 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			// The last card in the hand is skipped. Cards whose id is 53 are skipped as well.
 			for (int i = 0; i < playersViewScript.CardHand.listCardHand.Count - 1; i++)
 			{
-				if (playersViewScript.CardHand.listCardHand[i].tmwuwwvymsq != 53)
+				if (playersViewScript.CardHand.listCardHand[i].id_Card != 53)
 				{
 					playersViewScript.CardHand.listCardHand[i].qqljqwlmlrv(false);
 					playersViewScript.CardHand.listCardHand[i].transform.SetParent(playersViewScript.CardHand.transform);
-					if (playersViewScript.CardHand.listCardHand[i].tmwuwwvymsq != num)
+					if (playersViewScript.CardHand.listCardHand[i].id_Card != num)
 					{
 						// When the card that was not picked sits at index 1, it is swapped to
 						// index 0 before index 0 is flagged.
@@ -742,7 +742,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		currentBet = Convert.ToInt32(GameConfig.lastSyncTicks);
 		messagePanel.SetActive(false);
 		SetActionButtons(false, false, false, false);
-		int[] dealtCardIds = DeckPlayRules.woprsosuqrt((int[])args[0]);
+		int[] dealtCardIds = DeckPlayRules.SortByRank((int[])args[0]);
 		DeckPlayRules.tableCards.Clear();
 		lastBettor = string.Empty;
 		for (int i = 0; i < listPlayersView.Count; i++)
@@ -800,7 +800,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 				// chips added now are the gap to what is already shown. Example: currAg 100 and
 				// num 300 gives num2 200.
 				int num2 = Mathf.Abs(num - component.currAg);
-				Logger.pjwtxjopwlu("so tien bi tru:" + num + "-" + component.currAg + "=" + num2);
+				Logger.LogMessage("so tien bi tru:" + num + "-" + component.currAg + "=" + num2);
 				component.AddBet(num2, num);
 				// A total equal to the current high bet is a call. A higher total raises
 				// currentBet, so later call prompts are measured against it.
@@ -884,7 +884,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		{
 			int num = currentBet - player.GetComponent<PlayerPokerDisplay>().currAg;
 			message.text = GameBootstrap.Localization.Translate("ingame_theo_message") + num + "?";
-			theoTxt.text = GameBootstrap.Localization.Translate("ingame_theo") + " $" + MoneyFormatter.kmovyqxwypr(num);
+			theoTxt.text = GameBootstrap.Localization.Translate("ingame_theo") + " $" + MoneyFormatter.FormatInteger(num);
 		}
 		else
 		{
@@ -1183,7 +1183,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		{
 			yield return new WaitUntil(() => !isPlaying);
 		}
-		Logger.pjwtxjopwlu("bat dau thoat ban: " + Time.time + "dang choi: " + isPlaying);
+		Logger.LogMessage("bat dau thoat ban: " + Time.time + "dang choi: " + isPlaying);
 		for (int i = 0; i < leavingPlayers.Count; i++)
 		{
 			PlayersViewScript playerView = leavingPlayers[i];
@@ -1247,7 +1247,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		// Only one card pick is sent per deal. HandleChiaBai clears the flag.
 		if (!hasChosenCard)
 		{
-			int value = card.tmwuwwvymsq;
+			int value = card.id_Card;
 			Controller.OnHandleUIEvent("ChonBaiRequest", value);
 			hasChosenCard = true;
 		}
@@ -1379,8 +1379,8 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 
 	public void UpdateTextSlider()
 	{
-		betSliderText.text = "$ " + MoneyFormatter.kmovyqxwypr((int)betSlider.value);
-		betHientaiText.text = "$ " + MoneyFormatter.kmovyqxwypr((int)betSlider.value);
+		betSliderText.text = "$ " + MoneyFormatter.FormatInteger((int)betSlider.value);
+		betHientaiText.text = "$ " + MoneyFormatter.FormatInteger((int)betSlider.value);
 		int num = 0;
 		PlayersViewScript playersViewScript = FindPlayer(GameBootstrap.PrefsStore.PlayerName);
 		if ((bool)playersViewScript)
@@ -1391,11 +1391,11 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		// the player's own stake so far.
 		if (currentBet > num)
 		{
-			currAgBetText.text = "$ " + MoneyFormatter.kmovyqxwypr((int)betSlider.value + currentBet);
+			currAgBetText.text = "$ " + MoneyFormatter.FormatInteger((int)betSlider.value + currentBet);
 		}
 		else
 		{
-			currAgBetText.text = "$ " + MoneyFormatter.kmovyqxwypr((int)betSlider.value + num);
+			currAgBetText.text = "$ " + MoneyFormatter.FormatInteger((int)betSlider.value + num);
 		}
 	}
 

@@ -590,7 +590,7 @@ public class XocDiaView : BaseAppScript
 					// number.
 					doorBetTotals [doors [i]] += amounts [i];
 					txt_money_dat_cuoc [doors [i]].transform.parent.gameObject.SetActive (true);
-					txt_money_dat_cuoc [doors [i]].text = MoneyFormatter.Format (doorBetTotals [doors [i]]);
+					txt_money_dat_cuoc [doors [i]].text = MoneyFormatter.FormatInteger (doorBetTotals [doors [i]]);
 					SoundControl.instance.PlaySound ("nemxu");
 				}
 			}

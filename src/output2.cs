@@ -23,7 +23,7 @@ public class GameConfig
         set
         {
             userId = value;
-            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.nwjokrvqjxk, userId);
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.HotlineKey, userId);
             UnityEngine.PlayerPrefs.Save();
         }
     }
@@ -180,7 +180,7 @@ public class ServerConfig
         set
         {
             configUrl = value;
-            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.rmqkmjypjjj, configUrl);
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlDisRegisterKey, configUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
@@ -193,7 +193,7 @@ public class ServerConfig
         set
         {
             apiUrl = value;
-            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.xvmqpjvtrmo, apiUrl);
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlDisGetUpdateInfoKey, apiUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
@@ -206,7 +206,7 @@ public class ServerConfig
         set
         {
             cdnUrl = value;
-            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.snxoxjuqokn, cdnUrl);
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlDothu1Key, cdnUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
@@ -219,7 +219,7 @@ public class ServerConfig
         set
         {
             avatarUrl = value;
-            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.qxortlxtxwn, avatarUrl);
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlDothu2Key, avatarUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
@@ -232,7 +232,7 @@ public class ServerConfig
         set
         {
             socketUrl = value;
-            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.wnnxmnjpkyv, socketUrl);
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlGtVuaBaiKey, socketUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
@@ -245,7 +245,7 @@ public class ServerConfig
         set
         {
             chatUrl = value;
-            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.rjuulxwmuro, chatUrl);
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlGtHuKey, chatUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
@@ -260,7 +260,7 @@ public class ServerConfig
         set
         {
             reportUrl = value;
-            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.qompnqxuvro, reportUrl);
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlGroupKey, reportUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
@@ -275,7 +275,7 @@ public class ServerConfig
         set
         {
             paymentUrl = value;
-            UnityEngine.PlayerPrefs.SetString(okprpsplvjk.uoqtjyktyvk, paymentUrl);
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlFanpageKey, paymentUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
@@ -285,14 +285,14 @@ public class ServerConfig
     /// </summary>
     internal static void LoadCachedUrls()
     {
-        ConfigUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.rmqkmjypjjj);
-        ApiUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.xvmqpjvtrmo);
-        CdnUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.snxoxjuqokn);
-        AvatarUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.qxortlxtxwn);
-        SocketUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.wnnxmnjpkyv);
-        ChatUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.rjuulxwmuro);
-        ReportUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.qompnqxuvro);
-        PaymentUrl = UnityEngine.PlayerPrefs.GetString(okprpsplvjk.uoqtjyktyvk);
+        ConfigUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlDisRegisterKey);
+        ApiUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlDisGetUpdateInfoKey);
+        CdnUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlDothu1Key);
+        AvatarUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlDothu2Key);
+        SocketUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlGtVuaBaiKey);
+        ChatUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlGtHuKey);
+        ReportUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlGroupKey);
+        PaymentUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlFanpageKey);
     }
 }
 
@@ -316,7 +316,7 @@ public class ToggleSettings
         set
         {
             musicFlag = value ? 1 : 0;
-            UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.mlxnrkrruuj, musicFlag);
+            UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsSoundKey, musicFlag);
             UnityEngine.PlayerPrefs.Save();
         }
     }
@@ -330,7 +330,7 @@ public class ToggleSettings
         set
         {
             soundFlag = value ? 1 : 0;
-            UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.jvvxyynlwnv, soundFlag);
+            UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsVibrateKey, soundFlag);
             UnityEngine.PlayerPrefs.Save();
         }
     }
@@ -344,16 +344,16 @@ public class ToggleSettings
         set
         {
             vibrationFlag = value ? 1 : 0;
-            UnityEngine.PlayerPrefs.SetInt(okprpsplvjk.rsvjpxltwsv, vibrationFlag);
+            UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsInviteKey, vibrationFlag);
             UnityEngine.PlayerPrefs.Save();
         }
     }
 
     internal static void LoadToggles()
     {
-        MusicEnabled = (UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.mlxnrkrruuj, 1) == 1);
-        SoundEnabled = (UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.jvvxyynlwnv, 1) == 1);
-        VibrationEnabled = (UnityEngine.PlayerPrefs.GetInt(okprpsplvjk.rsvjpxltwsv, 1) == 1);
+        MusicEnabled = (UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsSoundKey, 1) == 1);
+        SoundEnabled = (UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsVibrateKey, 1) == 1);
+        VibrationEnabled = (UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsInviteKey, 1) == 1);
     }
 }
 public class PlayerState

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Newtonsoft.Json.Linq.Selvimex;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Extension;
 
 
 namespace CompleteProject
@@ -81,19 +80,19 @@ namespace CompleteProject
                 // If the look up found a product for this device's store and that product is ready to be sold ... 
                 if (product != null && product.availableToPurchase)
                 {
-                    Logger.Log(string.Format("ProductID: '{0}'", product.definition.id), null);
+                    Logger.LogMessage(string.Format("ProductID: '{0}'", product.definition.id), null);
                     // asynchronously.
                     m_StoreController.InitiatePurchase(product);
                     // Otherwise ...
                 }
                 else
                 {
-                    Logger.Log("ProductID: FAIL.", null);
+                    Logger.LogMessage("ProductID: FAIL.", null);
                 }
             }
             else
             {
-                Logger.Log("ProductID FAIL. Not initialized.", null);
+                Logger.LogMessage("ProductID FAIL. Not initialized.", null);
             }
         }
 
@@ -105,7 +104,7 @@ namespace CompleteProject
             if (!IsInitialized())
             {
                 // ... report the situation and stop restoring. Consider either waiting longer, or retrying initialization.
-                Logger.Log("Restore FAIL. Not initialized.", null);
+                Logger.LogMessage("Restore FAIL. Not initialized.", null);
                 // Both store references are needed beyond this point, so restoring stops until
                 // OnInitialized has run.
                 return;
@@ -115,7 +114,7 @@ namespace CompleteProject
                 Application.platform == RuntimePlatform.OSXPlayer)
             {
                 // ... begin restoring purchases
-                Logger.Log("Restore started ...", null);
+                Logger.LogMessage("Restore started ...", null);
 
                 // Fetch the Apple store-specific subsystem.
                 var apple = m_StoreExtensionProvider.GetExtension<IAppleExtensions>();
@@ -124,14 +123,14 @@ namespace CompleteProject
                 apple.RestoreTransactions((result) => {
                     // The first phase of restoration. If no more responses are received on ProcessPurchase then 
                     // no purchases are available to be restored.
-                    Logger.Log("Restore continuing: " + result, null);
+                    Logger.LogMessage("Restore continuing: " + result, null);
                 });
                 // Otherwise ...
             }
             else
             {
                 // We are not running on an Apple device. No work is necessary to restore purchases.
-                Logger.Log("Restore FAIL. Not supported on this platform. Current = " + Application.platform, null);
+                Logger.LogMessage("Restore FAIL. Not supported on this platform. Current = " + Application.platform, null);
             }
         }
 
@@ -152,7 +151,7 @@ namespace CompleteProject
         public void OnInitializeFailed(InitializationFailureReason error)
         {
             // Purchasing set-up has not succeeded. Check error for reason. Consider sharing this reason with the user.
-            Logger.Log("OnInitializeFailed InitializationFailureReason:" + error, null);
+            Logger.LogMessage("OnInitializeFailed InitializationFailureReason:" + error, null);
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using TinyJSON;
 using UnityEngine;
 using Us.Mobile.CoreBase.Controller;
 
@@ -28,7 +27,7 @@ namespace Us.Mobile.CoreBase
                     // while a network is reported.
                     if (Application.internetReachability == NetworkReachability.NotReachable)
                     {
-                        Logger.Log("Mang khong xac dinh " + (Application.internetReachability == NetworkReachability.NotReachable), null);
+                        Logger.LogMessage("Mang khong xac dinh " + (Application.internetReachability == NetworkReachability.NotReachable), null);
                         GameControl.instance.checkDisconnected = true;
                         // Confirm runs IEReconnect. Cancel clears isDisconnect and returns to
                         // login.
@@ -43,7 +42,7 @@ namespace Us.Mobile.CoreBase
                     }
                     else if (GameControl.instance.cubeia !=null && !GameControl.instance.cubeia.IsConnected())
                     {
-                        Logger.Log("Trong game disconnected " + GameControl.instance.cubeia.IsConnected(), null);
+                        Logger.LogMessage("Trong game disconnected " + GameControl.instance.cubeia.IsConnected(), null);
                         GameControl.instance.checkDisconnected = true;
 
                         PopupAndLoadingScript.instance.messageSytem.ShowConfirm(GameBootstrap.Localization.Translate("reconect_retry"), () =>
@@ -66,7 +65,7 @@ namespace Us.Mobile.CoreBase
                     {
                         if (Application.internetReachability == NetworkReachability.NotReachable)
                         {
-                            Logger.Log("Mang ngoi game khong xac dinh " + (Application.internetReachability == NetworkReachability.NotReachable), null);
+                            Logger.LogMessage("Mang ngoi game khong xac dinh " + (Application.internetReachability == NetworkReachability.NotReachable), null);
                             GameControl.instance.checkDisconnected = true;
                             PopupAndLoadingScript.instance.messageSytem.ShowConfirm(GameBootstrap.Localization.Translate("reconect_retry"), () =>
                             {
@@ -80,7 +79,7 @@ namespace Us.Mobile.CoreBase
                         else if (GameControl.instance.cubeia != null && !GameControl.instance.cubeia.IsConnected())
                         {
                             GameControl.instance.checkDisconnected = true;
-                            Logger.Log("Ngoai game disconnected " + GameControl.instance.cubeia.IsConnected(), null);
+                            Logger.LogMessage("Ngoai game disconnected " + GameControl.instance.cubeia.IsConnected(), null);
                             PopupAndLoadingScript.instance.messageSytem.ShowConfirm(GameBootstrap.Localization.Translate("reconect_retry"), () =>
                             {
                                 StartCoroutine(IEReconnect(true));
@@ -121,7 +120,7 @@ namespace Us.Mobile.CoreBase
         IEnumerator IEReconnect(bool isKetNoiLai = false)
         {
             GameConfig.isDebug = isKetNoiLai;
-            Logger.Log("Reconnect", null);
+            Logger.LogMessage("Reconnect", null);
             LoadAssetBundle.LoadScene("login", "login", null, 0.01f);
             yield return null;
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DOBraveTra2;
 
 namespace Us.Mobile.CoreBase
 {

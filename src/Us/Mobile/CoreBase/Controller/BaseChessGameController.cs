@@ -1,4 +1,3 @@
-using TinyJSON;
 using UnityEngine;
 
 namespace Us.Mobile.CoreBase.Controller

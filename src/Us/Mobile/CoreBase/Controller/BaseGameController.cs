@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TinyJSON;
 
 namespace Us.Mobile.CoreBase.Controller
 {

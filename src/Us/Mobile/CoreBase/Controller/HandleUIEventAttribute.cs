@@ -1,5 +1,4 @@
 using System;
-using Us.Mobile.CoreBase.Interface;
 
 namespace Us.Mobile.CoreBase.Controller
 {

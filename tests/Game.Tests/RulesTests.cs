@@ -1,0 +1,137 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Card ids run 1..52, 13 to a suit. Tien Len and Sam rank them 3..15 (id 13 is the 2 of the
+    // first suit), Mau Binh 2..14, Ta La 1..13, Lieng 1..13 with the ace as 1.
+    public class RulesTests : PlayerTest
+    {
+        [Fact]
+        public void TienLenClassifiesASetAndSuggestsWhatBeatsTheTable()
+        {
+            Assert.Equal(HandKind.Xam, DeckPlayRules.ClassifyHand(new[] { 1, 14, 27 }));
+            Assert.Equal(HandKind.TuQuy, DeckPlayRules.ClassifyHand(new[] { 5, 18, 31, 44 }));
+            Assert.Equal(HandKind.BaDoiThong, DeckPlayRules.ClassifyHand(new[] { 1, 14, 2, 15, 3, 16 }));
+
+            DeckPlayRules.tableCards = new System.Collections.Generic.List<int> { 5 };   // a 7
+            int[] answer = DeckPlayRules.ComputeResponse(new[] { 2, 6, 18 });        // a 4, an 8, a 7 of a higher suit
+            Assert.Equal(new[] { 6, 18 }, answer.OrderBy(x => x));
+        }
+
+        [Fact]
+        public void TienLenATwoFallsOnlyToAHigherTwoOrABomb()
+        {
+            DeckPlayRules.tableCards = new System.Collections.Generic.List<int> { 13 };
+            Assert.Empty(DeckPlayRules.ComputeResponse(new[] { 12, 25 }));             // aces
+            Assert.Equal(new[] { 26 }, DeckPlayRules.ComputeResponse(new[] { 12, 26 }));
+            int[] pairs = { 1, 14, 2, 15, 3, 16 };
+            DeckPlayRules.tableCards = new System.Collections.Generic.List<int> { 13 };
+            Assert.Equal(pairs.OrderBy(x => x), DeckPlayRules.ComputeResponse(pairs.Concat(new[] { 9 }).ToArray()).OrderBy(x => x));
+        }
+
+        [Fact]
+        public void TienLenFourOfAKindBeatsThreeConsecutivePairs()
+        {
+            DeckPlayRules.tableCards = new System.Collections.Generic.List<int> { 7, 20, 8, 21, 9, 22 };
+            int[] answer = DeckPlayRules.ComputeResponse(new[] { 5, 18, 31, 44, 11 });
+            Assert.Equal(new[] { 5, 18, 31, 44 }, answer.OrderBy(x => x));
+        }
+
+        [Fact]
+        public void TienLenTapOnALeadSelectsOnlyThatCard()
+        {
+            var hand = new[] { NewCard(2), NewCard(15), NewCard(6) };
+            DeckPlayRules.tableCards.Clear();
+            DeckPlayRules.SelectCard(hand[0], hand);
+            Assert.Equal(new[] { true, false, false }, hand.Select(c => c.isSelectCard));
+        }
+
+        [Fact]
+        public void SamSuggestsOnlyHigherRanksWhateverTheSuit()
+        {
+            CardHintEngine.TablePlayedValues = new System.Collections.Generic.List<int> { 5 };
+            Assert.Equal(new[] { 6 }, CardHintEngine.GetSuggestedResponse(new[] { 2, 6, 18 }));
+            CardHintEngine.TablePlayedValues.Clear();
+            Assert.Null(CardHintEngine.GetSuggestedResponse(new[] { 2, 6 }));
+        }
+
+        [Fact]
+        public void MauBinhNamesAndComparesRows()
+        {
+            int[] fullHouse = { 1, 14, 27, 2, 15 };     // three 2s and two 3s
+            int[] flush = { 3, 5, 7, 9, 11 };
+            Assert.Equal(HandRank2.CU_LU, CardHandEvaluator.EvaluateHand(fullHouse));
+            Assert.Equal(HandRank2.THUNG, CardHandEvaluator.EvaluateHand(flush));
+            Assert.True(CardHandEvaluator.CompareHands(fullHouse, flush));
+            Assert.False(CardHandEvaluator.CompareHands(flush, fullHouse));
+        }
+
+        [Fact]
+        public void MauBinhFindsTheSpecialHandsAndAFoulSplit()
+        {
+            int[] dragon = { 1, 15, 29, 43, 5, 19, 33, 47, 9, 23, 37, 51, 13 };   // one of every rank
+            Assert.Equal(4, CardHandEvaluator.EvaluateSpecialHand(dragon));
+            int[] sixPairs = { 1, 14, 2, 15, 3, 16, 4, 17, 5, 18, 6, 19, 33 };
+            Assert.Equal(2, CardHandEvaluator.EvaluateSpecialHand(sixPairs));
+
+            // Front row a pair of aces, middle a high card, back a pair of 2s: the back is weakest.
+            int[] foul = { 13, 26, 3, 1, 5, 7, 9, 24, 2, 15, 30, 32, 47 };
+            Assert.True(CardHandEvaluator.IsInvalidSplit(foul));
+            int[] fair = { 3, 5, 7, 2, 15, 30, 32, 47, 1, 14, 27, 40, 9 };
+            Assert.False(CardHandEvaluator.IsInvalidSplit(fair));
+        }
+
+        [Fact]
+        public void XiToNamesAFiveCardHand()
+        {
+            var evaluator = new PokerHandEvaluator();
+            Assert.Equal(GameBootstrap.Localization.Translate("poker_cu_lu"), evaluator.Evaluate(new[] { 1, 9, 17, 2, 10 }));
+            Assert.Equal(string.Empty, evaluator.Evaluate(new[] { 1, 9, 17, 2 }));
+        }
+
+        [Fact]
+        public void HoldemMeterRatesHoleAndBoardCards()
+        {
+            var meter = Engine.AddSceneComponent<HandStrength>(new GameObject("meter"));
+            meter.AddPlayerCard(13);
+            meter.AddPlayerCard(26);                                  // two aces
+            Assert.Equal(8, meter.EvaluateHoleStrength());
+            meter.AddCommunityCard(39);
+            meter.AddCommunityCard(2);
+            meter.AddCommunityCard(15);                               // a third ace and a pair of 3s
+            Assert.Equal(6, meter.EvaluateMadeHandStrength());
+            Assert.Equal(GameBootstrap.Localization.Translate("poker_cu_lu"), meter.GetComponentInChildren<UnityEngine.UI.Text>().text);
+        }
+
+        [Fact]
+        public void LiengNamesAHand()
+        {
+            Assert.Equal(GameBootstrap.Localization.Translate("lieng_sap"), TypeCardLieng.EvaluateHand(new[] { 11, 24, 37 }));
+            Assert.Equal(GameBootstrap.Localization.Translate("lieng_lieng"), TypeCardLieng.EvaluateHand(new[] { 11, 12, 13 }));
+            Assert.Equal(GameBootstrap.Localization.Translate("lieng_di"), TypeCardLieng.EvaluateHand(new[] { 10, 24, 12 }));
+            Assert.Equal("5" + GameBootstrap.Localization.Translate("lieng_diem"), TypeCardLieng.EvaluateHand(new[] { 6, 20, 12 }));
+        }
+
+        [Fact]
+        public void TaLaFindsMeldsAndTheCardsThatTakeADiscard()
+        {
+            var melds = MeldFinder.FindMelds(new[] { 1, 14, 27, 5, 6, 7, 40 + 10 });
+            Assert.Contains(melds, m => m.OrderBy(x => x).SequenceEqual(new[] { 1, 14, 27 }));
+            Assert.Contains(melds, m => m.SequenceEqual(new[] { 5, 6, 7 }));
+            Assert.True(MeldFinder.IsMeld(new[] { 5, 6, 7 }));
+
+            int[] takers = MeldFinder.FindCombinableCards(new[] { 2, 15, 30, 9 }, 28, new int[0]);
+            Assert.Equal(new[] { 2, 15 }, takers.OrderBy(x => x));
+            Assert.Null(MeldFinder.FindCombinableCards(new[] { 9, 22, 12 }, 28, new int[0]));
+        }
+
+        private static Card NewCard(int id)
+        {
+            var card = new GameObject("card").AddComponent<Card>();
+            card.id_Card = id;
+            return card;
+        }
+    }
+}
