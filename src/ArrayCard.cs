@@ -83,7 +83,7 @@ public class ArrayCard : MonoBehaviour
 		{
 			listCardHand = new List<Card>();
 			listIdCardHand = new List<int>();
-			LoadAssetBundle.LoadPrefabs("prefabs", "card", delegate(GameObject objCard)
+			LoadAssetBundle.LoadPrefab("prefabs", "card", delegate(GameObject objCard)
 			{
 				for (int i = 0; i < rs_InitLength.Length; i++)
 				{

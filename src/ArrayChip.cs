@@ -33,7 +33,7 @@ public class ArrayChip : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        EventDispatcher.onSelfEvent(this, ChatEventType.REMOVE_CHIP_FROM_HAND, delegate (Component a, object b)
+        EventExtensions.Subscribe(this, ChatEventType.REMOVE_CHIP_FROM_HAND, delegate (Component a, object b)
         {
             coinItems.Clear();
         });

@@ -88,7 +88,7 @@ public class BanhViewScript : BaseAppScript
 
     public void RequestReceiveGold()
     {
-        PopupAndLoadingScript.instance.LoadingPanel();
+        PopupAndLoadingScript.instance.ShowLoading();
         Controller.OnHandleUIEvent("SendReceiveGoldRequest");
     }
     int _safes;
@@ -115,7 +115,7 @@ public class BanhViewScript : BaseAppScript
         // An empty list also keeps whatever items are currently shown.
         if (list.Count == _safes || list.Count <= 0)
         {
-            PopupAndLoadingScript.instance.ClosePanel();
+            PopupAndLoadingScript.instance.HideLoading();
             return;
         }
 
@@ -129,7 +129,7 @@ public class BanhViewScript : BaseAppScript
             Destroy(ob);
         }
 
-        LoadAssetBundle.LoadAssetBundleGO("prefabs", "ItemReceiveGold", delegate (GameObject ob) {
+        LoadAssetBundle.LoadPrefab("prefabs", "ItemReceiveGold", delegate (GameObject ob) {
 
             for (int i = 0; i < list.Count; i++)
             {
@@ -150,7 +150,7 @@ public class BanhViewScript : BaseAppScript
                     ReadReceiveGoldItem(itemAdd);
                 });
             }
-            PopupAndLoadingScript.instance.ClosePanel();
+            PopupAndLoadingScript.instance.HideLoading();
             // Destroys the loaded template after it has been cloned. Only the instances remain.
             Destroy(ob);
         }, null);
@@ -165,7 +165,7 @@ public class BanhViewScript : BaseAppScript
     public void ReadReceiveGoldItem(ItemReceiveGold itemAdd)
     {
         Controller.OnHandleUIEvent("ReadReceiveGoldRequest", itemAdd.item);
-        LoadAssetBundle.LoadAssetBundleUI("read_mail", "read_mail", delegate ()
+        LoadAssetBundle.LoadScene("read_mail", "read_mail", delegate ()
         {
             ReadMailViewScript.instance.GoldMailItem = itemAdd;
             ReadMailViewScript.instance.SetClaimMode(true);
@@ -214,7 +214,7 @@ public class BanhViewScript : BaseAppScript
             type = PlayerState.recentScores.Count - 1;
         }
         txt_rate.text = string.Format(GameBootstrap.Localization.Translate("banh_phi_chuyen_gold"), PlayerState.recentScores[type]);
-        LoadAssetBundle.LoadAssetBundleGO("prefabs", "ItemValueGold", delegate (GameObject ob)
+        LoadAssetBundle.LoadPrefab("prefabs", "ItemValueGold", delegate (GameObject ob)
         {
             for (int i = 0; i < PlayerState.joinedRoomIds.Count; i++)
             {
@@ -274,19 +274,19 @@ public class BanhViewScript : BaseAppScript
         // the player's own. The request is sent only if all three pass.
         if (valueGold <= 0)
         {
-            PopupAndLoadingScript.instance.messageSytem.ShowMessageText(GameBootstrap.Localization.Translate("banh_chua_chon_tien"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("banh_chua_chon_tien"));
             return;
         }
         // Trimming stops a name made only of spaces from passing the empty check.
         string nickName = ip_name.text.Trim();
         if (string.IsNullOrEmpty(nickName))
         {
-            PopupAndLoadingScript.instance.messageSytem.ShowMessageText(GameBootstrap.Localization.Translate("banh_chua_nhap_ten_nn"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("banh_chua_nhap_ten_nn"));
             return;
         }
         if (nickName.Equals(GameBootstrap.PrefsStore.PlayerName))
         {
-            PopupAndLoadingScript.instance.messageSytem.ShowMessageText(GameBootstrap.Localization.Translate("banh_me_send_gold_for_me"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("banh_me_send_gold_for_me"));
             return;
         }
         Controller.OnHandleUIEvent("SendGoldRequest", new object[] { valueGold, nickName });
@@ -299,7 +299,7 @@ public class BanhViewScript : BaseAppScript
     List<ItemSafeGold> list_item_safe = new List<ItemSafeGold>();
     void GenItemLeftRight()
     {
-        LoadAssetBundle.LoadAssetBundleGO("prefabs", "ItemSafeGold", delegate (GameObject ob)
+        LoadAssetBundle.LoadPrefab("prefabs", "ItemSafeGold", delegate (GameObject ob)
         {
             for (int i = 0; i < ALL_SLOT_LEFT*2; i++)
             {
@@ -376,7 +376,7 @@ public class BanhViewScript : BaseAppScript
     Text txt_sum_ket;
     public void OnSafeGoldDataReceived(object[] objects)
     {
-        PopupAndLoadingScript.instance.ClosePanel();
+        PopupAndLoadingScript.instance.HideLoading();
         // clear
         for (int i = 0; i < list_item_safe.Count; i++)
         {
@@ -502,7 +502,7 @@ public class PanelRut : MonoBehaviour
                 icon = "icon_5m";
                 break;
         }
-        LoadAssetBundle.setImg(img_value, "ui", icon, null, null);
+        LoadAssetBundle.LoadSpriteToImage(img_value, "ui", icon, null, null);
     }
     public void OnValueChangeSlider()
     {
@@ -528,7 +528,7 @@ public class PanelRut : MonoBehaviour
             JArray arr_money_send = JArray.FromObject(arr);
             data["Arr"] = arr_money_send;
             Logger.LogMessage(data.ToString(), null);
-            GameControl.instance.cubeia.send(data);
+            GameControl.instance.cubeia.SendServiceTransport(data);
         }
         GetComponent<UIPopUp>().HideDialog();
     }

@@ -46,7 +46,7 @@ public class BetChipInTable : MonoBehaviour
 
     private void Start()
     {
-        EventDispatcher.AddObserver(this, ChatEventType.CREATE_CHIP, (component, _obj) =>
+        EventExtensions.Subscribe(this, ChatEventType.CREATE_CHIP, (component, _obj) =>
         {
             RegisterActiveChip((ChipPoker)_obj);
         });
@@ -151,7 +151,7 @@ public class BetChipInTable : MonoBehaviour
 
         yield return new WaitForSeconds(0.5f);
 
-        EventDispatcher.PostNotification(this, ChatEventType.HIDE_BET_PANEL);
+        EventExtensions.Publish(this, ChatEventType.HIDE_BET_PANEL);
         int count = 0;
 
         //Find total time move
@@ -227,7 +227,7 @@ public class BetChipInTable : MonoBehaviour
 
         UpdateChipDisplay(chipvalue);
         ChipInHandRevertDict.Clear();
-        EventDispatcher.PostNotification(this, ChatEventType.REMOVE_CHIP_FROM_HAND);
+        EventExtensions.Publish(this, ChatEventType.REMOVE_CHIP_FROM_HAND);
     }
 
     /// <summary>

@@ -29,12 +29,12 @@ public class BetTableController : BaseAppController
     {
         base.StartController();
         Listener.DataListener firstPacketListener = new Listener.DataListener(OnServiceTransport);
-        GameControl.instance.cubeia.AddServiceTransportListener(firstPacketListener);
+        GameControl.instance.cubeia.SetSnapshotListener(firstPacketListener);
 
         Listener.DataListener dataPacketListener = new Listener.DataListener(OnGameTransport);
-        GameControl.instance.cubeia.AddGameTransportListener(dataPacketListener);
+        GameControl.instance.cubeia.SetCreateTableListener(dataPacketListener);
         Listener.DataListener leavePacketListener = new Listener.DataListener(OnLeaveResponse);
-        GameControl.instance.cubeia.AddLeaveResponseListener(leavePacketListener);
+        GameControl.instance.cubeia.SetTableListener(leavePacketListener);
         InitBetLevels();
     }
 
@@ -123,7 +123,7 @@ public class BetTableController : BaseAppController
             jObject["evt"] = "bet";
             jObject["M"] = amount;
             jObject["N"] = door;
-            GameControl.instance.cubeia.SendGameData(jObject);
+            GameControl.instance.cubeia.SendGameTransport(jObject);
         }
     }
 
@@ -134,7 +134,7 @@ public class BetTableController : BaseAppController
         jObject["evt"] = "unbet";
         // Door 0 is sent, with no per-door amount in the request.
         jObject["N"] = 0;
-        GameControl.instance.cubeia.SendGameData(jObject);
+        GameControl.instance.cubeia.SendGameTransport(jObject);
 
     }
 
@@ -164,7 +164,7 @@ public class BetTableController : BaseAppController
         jObject["evt"] = "bet";
         jObject["M"] = text;
         jObject["N"] = text2;
-        GameControl.instance.cubeia.SendGameData(jObject);
+        GameControl.instance.cubeia.SendGameTransport(jObject);
     }
 
     /// <summary>
@@ -262,7 +262,7 @@ public class BetTableController : BaseAppController
                 playerData.Subtitle = jArray[i]["FId"].ToString();
                 playerData.EndTicks = long.Parse(jArray[i]["AG"].ToString());
                 playerData.Rank = int.Parse(jArray[i]["VIP"].ToString());
-                playerData.IsStarted = bool.Parse(jArray[i]["isStart"].ToString());
+                playerData.IsActive = bool.Parse(jArray[i]["isStart"].ToString());
                 list.Add(playerData);
             }
 
@@ -302,7 +302,7 @@ public class BetTableController : BaseAppController
                 playerData.Title = jArray[i]["Av"].ToString();
                 playerData.EndTicks = long.Parse(jArray[i]["AG"].ToString());
                 playerData.Rank = int.Parse(jArray[i]["VIP"].ToString());
-                playerData.IsStarted = bool.Parse(jArray[i]["isStart"].ToString());
+                playerData.IsActive = bool.Parse(jArray[i]["isStart"].ToString());
                 list.Add(playerData);
             }
             View.OnUpdateView("SetInfoTable", tableId, betAmount);
@@ -325,7 +325,7 @@ public class BetTableController : BaseAppController
         playerData.Subtitle = jObject["FId"].ToString();
         playerData.EndTicks = long.Parse(jObject["AG"].ToString());
         playerData.Rank = int.Parse(jObject["VIP"].ToString());
-        playerData.IsStarted = bool.Parse(jObject["isStart"].ToString());
+        playerData.IsActive = bool.Parse(jObject["isStart"].ToString());
         playerData.IsHidden = false;
         View.OnUpdateView("HandleNguoiChoiKhacVaoBan", playerData);
     }

@@ -99,8 +99,8 @@ public class CaoThuViewScript : BaseAppScript
 
             isPlaySound = false;
 
-            my_scroll_view.xnmvnxwtnrn();
-            PopupAndLoadingScript.instance.jmumvkxwpmm();
+            my_scroll_view.resetContent();
+            PopupAndLoadingScript.instance.ShowLoading();
 
             StartCoroutine(LoadRank());
             isTabDoned[curIndexTab] = true;
@@ -119,7 +119,7 @@ public class CaoThuViewScript : BaseAppScript
 
                 pPlayer = list_rank_users[curIndexTab][start_index];
                 if (pPlayer.Tier <= 0)
-                    www = new WWW(UrlBuilder.ywpjwnxukvq(pPlayer.AvatarUrl));
+                    www = new WWW(UrlBuilder.GetImageUrl(pPlayer.AvatarUrl));
                 else
                 {
                     Texture2D texture = GameConfig.avatarTextures[pPlayer.Tier - 1];
@@ -135,7 +135,7 @@ public class CaoThuViewScript : BaseAppScript
                         isPlaySound = false;
                     }
                     else
-                        www = new WWW(UrlBuilder.oxysltrykrr(pPlayer.Tier + string.Empty));
+                        www = new WWW(UrlBuilder.GetAvatarUrl(pPlayer.Tier + string.Empty));
 
                 }
             }
@@ -188,13 +188,13 @@ public class CaoThuViewScript : BaseAppScript
 
         // An empty array only hides the loading popup, and the list stays empty.
         if (resultArr.Count <= 0)
-            PopupAndLoadingScript.instance.ussswupxrvo();
+            PopupAndLoadingScript.instance.HideLoading();
         else
         {
             // The row prefab is loaded from the asset bundle only the first time. After that the
             // cached copy is used, which is why the parsing below appears twice.
             if (obPrefabItem == null)
-                LoadAssetBundle.xlktnwkqmvv("prefabs", "ItemRank", (go) =>
+                LoadAssetBundle.LoadPrefab("prefabs", "ItemRank", (go) =>
                 {
                     obPrefabItem = go;
                     for (int i = 0; i < resultArr.Count; i++)
@@ -294,7 +294,7 @@ public class CaoThuViewScript : BaseAppScript
                 }
             }
 
-            PopupAndLoadingScript.instance.ussswupxrvo();
+            PopupAndLoadingScript.instance.HideLoading();
             yield return null;
         }
     }

@@ -341,7 +341,7 @@ public class CardMauBinh : MonoBehaviour
         {
             for (int j = 0; j < arrayCard[i].listCardHand.Count; j++)
             {
-                cardIndexs.Add(arrayCard[i].listCardHand[j].CardIndex);
+                cardIndexs.Add(arrayCard[i].listCardHand[j].id_Card);
             }
         }
 
@@ -354,7 +354,7 @@ public class CardMauBinh : MonoBehaviour
         List<int> cardIndexs = new List<int>();
         for (int i = 0; i < arrayCard[index].listCardHand.Count; i++)
         {
-            cardIndexs.Add(arrayCard[index].listCardHand[i].CardIndex);
+            cardIndexs.Add(arrayCard[index].listCardHand[i].id_Card);
         }
 
         return cardIndexs.ToArray();
@@ -447,25 +447,25 @@ public class CardMauBinh : MonoBehaviour
 
         if (resultLog.IsFinished)
         {
-            Logger.LogMessage(resultLog.Label + "  Danh Sap Ca Lang " + resultLog.EndGameResults.Count, null);
+            Logger.LogMessage(resultLog.Label + "  Danh Sap Ca Lang " + resultLog.SpecialHands.Count, null);
             MauBinhViewScript.instance.PlaySapLangEffect(player, () =>
             {
-                for (int i = 0; i < resultLog.EndGameResults.Count; i++)
+                for (int i = 0; i < resultLog.SpecialHands.Count; i++)
                 {
-                    sum += resultLog.EndGameResults[i].ScoreEarn;
+                    sum += resultLog.SpecialHands[i].ScoreEarn;
                 }
 
                 sumScore(sum, isMyCard);
             })
                 ;
         }
-        else if (resultLog.EndGameResults.Count > 0)
+        else if (resultLog.SpecialHands.Count > 0)
         {
 
-            Logger.LogMessage(resultLog.Label + "  Thang trang " + resultLog.EndGameResults.Count, null);
-            for (int i = 0; i < resultLog.EndGameResults.Count; i++)
+            Logger.LogMessage(resultLog.Label + "  Thang trang " + resultLog.SpecialHands.Count, null);
+            for (int i = 0; i < resultLog.SpecialHands.Count; i++)
             {
-                SpecialHandEntry _endGameResult = resultLog.EndGameResults[i];
+                SpecialHandEntry _endGameResult = resultLog.SpecialHands[i];
                 MauBinhViewScript.instance.PlayEmoteOnPlayer(player, _endGameResult.Index, () =>
                 {
                     sum += _endGameResult.ScoreEarn;
@@ -827,8 +827,8 @@ public class CardMauBinh : MonoBehaviour
                 Vector3 vector3 = _card.transform.position;
                 // Ids are unique per hand, so a duplicate id would keep only its first recorded
                 // position.
-                if (!CardPosList.ContainsKey(_card.CardIndex))
-                    CardPosList.Add(_card.CardIndex, vector3);
+                if (!CardPosList.ContainsKey(_card.id_Card))
+                    CardPosList.Add(_card.id_Card, vector3);
             }
         }    
 
@@ -848,7 +848,7 @@ public class CardMauBinh : MonoBehaviour
             // Each card slot takes a new id, jumps to where that id's card was, then tweens back
             // to its own slot, so the ids appear to travel to their new places.
             Vector3 vector4 = CardPosList[target[index]];
-            _card.setCardIndex(target[index]);
+            _card.SetID_Card(target[index]);
             _card.transform.position = vector4;
             _card.transform.DOMove(vector3, .2f);
         }
@@ -860,7 +860,7 @@ public class CardMauBinh : MonoBehaviour
             // The target offsets 3 and 8 follow the same 3/5/5 split as DealCards.
             var p = target[3 + index];
             Vector3 vector4 = CardPosList[p];
-            _card.setCardIndex(p);
+            _card.SetID_Card(p);
             _card.transform.position = vector4;
             _card.transform.DOMove(vector3, .2f);
         }
@@ -870,7 +870,7 @@ public class CardMauBinh : MonoBehaviour
             Card _card = arrayCard[2].GetCardAtIndex(index);
             Vector3 vector3 = _card.transform.position;
             Vector3 vector4 = CardPosList[target[8 + index]];
-            _card.setCardIndex(target[8 + index]);
+            _card.SetID_Card(target[8 + index]);
             _card.transform.position = vector4;
             if (index >= arrayCard[2].listCardHand.Count - 1)
                 _card.transform.DOMove(vector3, .2f).OnComplete(() =>

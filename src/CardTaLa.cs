@@ -114,7 +114,7 @@ public class CardTaLa : MonoBehaviour
                 return;
             }
             var cardMove = GetAvailableCard(ArrayCardFire);
-            cardMove.SetupCard(idCardPush);
+            cardMove.SetID_Card(idCardPush);
             cardMove.transform.localPosition = ArrayCardFire.GetNextCardPosition();
             // The start point is converted into the discard row's local space, because MoveFrom
             // animates localPosition.
@@ -131,7 +131,7 @@ public class CardTaLa : MonoBehaviour
         {
             var cardUse = GetAvailableCard(ArrayCardHand);
             var cardMove = GetAvailableCard(ArrayCardFire);
-            cardMove.SetupCard(idCardPush);
+            cardMove.SetID_Card(idCardPush);
             cardMove.transform.localPosition = ArrayCardFire.GetNextCardPosition();
             var posMove = ArrayCardFire.transform.InverseTransformPoint(cardUse.transform.position);
             StartCoroutine(cardMove.MoveFrom(posMove, moveSpeed, 0f, delegate ()
@@ -157,7 +157,7 @@ public class CardTaLa : MonoBehaviour
             var cardMove = GetAvailableCard(ArrayCardHand);
             cardMove.transform.localPosition = ArrayCardHand.GetNextCardPosition();
             cardMove.ResetCard(false, true);
-            cardMove.SetupCard(cardID);
+            cardMove.SetID_Card(cardID);
             var posMove = ArrayCardHand.transform.InverseTransformPoint(cardIndex.transform.position);
             cardIndex.ResetCard(false);
             StartCoroutine(cardMove.MoveFrom(posMove, moveSpeed, 0f, delegate ()
@@ -185,7 +185,7 @@ public class CardTaLa : MonoBehaviour
             var cardPhom = ArrayCardPhom[currentCardPhom];
             var cardMove = GetAvailableCard(cardPhom);
             cardMove.transform.localPosition = cardPhom.GetNextCardPosition();
-            cardMove.SetupCard(cardID);
+            cardMove.SetID_Card(cardID);
             var posMove = cardPhom.transform.InverseTransformPoint(idex.transform.position);
             idex.ResetCard(false);
             StartCoroutine(cardMove.MoveFrom(posMove, moveSpeed, 0f, delegate ()
@@ -222,7 +222,7 @@ public class CardTaLa : MonoBehaviour
 
         if (isCardMe)
         {
-            cardMove.SetupCard(cardID);
+            cardMove.SetID_Card(cardID);
             cardMove.transform.localPosition = ArrayCardHand.GetNextCardPosition();
 
         }
@@ -230,7 +230,7 @@ public class CardTaLa : MonoBehaviour
         {
             // Other players' draws show id 53 at the row origin. The real card id is never set on
             // their hand.
-            cardMove.SetupCard(53);
+            cardMove.SetID_Card(53);
             cardMove.transform.localPosition = Vector3.zero;
         }
 
@@ -268,7 +268,7 @@ public class CardTaLa : MonoBehaviour
         // cardRemove is null and the next line throws.
         var cardRemove = playerView.cardTaLaManager.ArrayCardFire.FindCardById(idCard);
         var cardMove = GetAvailableCard(ArrayCardFire);
-        cardMove.SetupCard(cardRemove.cardId);
+        cardMove.SetID_Card(cardRemove.id_Card);
         var posMove = ArrayCardFire.transform.InverseTransformPoint(cardRemove.transform.position);
         StartCoroutine(cardMove.MoveFrom(posMove, moveSpeed, 0f, actionCallback));
         cardRemove.ResetCard(false);
@@ -291,7 +291,7 @@ public class CardTaLa : MonoBehaviour
             Card card = ArrayCardPhom[0].listCardHand[i];
             if (card.isBatHayChua)
             {
-                listCardPhom.Add(card.cardId);
+                listCardPhom.Add(card.id_Card);
             }
         }
         for (int i = 0; i < listCardHuy.Length; i++)
@@ -312,7 +312,7 @@ public class CardTaLa : MonoBehaviour
             cardUse.ResetCard(false, true);
             cardUse.ResetCard(false);
             int indexCardPhom = 0;
-            if (!MeldFinder.checkCardTaLa(listCardPhom.ToArray()))
+            if (!MeldFinder.IsMeld(listCardPhom.ToArray()))
             {
                 // A card that breaks the row-0 meld is removed from the candidate list, so it is
                 // not used for the next card's check.
@@ -324,13 +324,13 @@ public class CardTaLa : MonoBehaviour
             cardMove.transform.localPosition = cardPhom.GetNextCardPosition();
             // Another player's card flies face up. The local player's card flies face down and is
             // turned over when it lands.
-            cardMove.SetFaceUp(!isCardMe);
-            cardMove.SetupCard(listCardHuy[i]);
+            cardMove.showUp = !isCardMe;
+            cardMove.SetID_Card(listCardHuy[i]);
             var posMove = cardPhom.transform.InverseTransformPoint(isCardMe ? cardUse.transform.position : playerView.cardTaLaManager.ArrayCardHand.transform.position);
             StartCoroutine(cardMove.MoveFrom(posMove, moveSpeed, 0, delegate ()
             {
                 cardPhom.LayoutHand(true, 0.05f);
-                cardMove.SetFaceUp(true);
+                cardMove.showUp = true;
                 ArrangeCardTaLa(cardPhom);
             }));
             // Spaces the cards 0.2 s apart. The hand relayout below waits one more step after the
@@ -352,19 +352,19 @@ public class CardTaLa : MonoBehaviour
             Card card = cardPhom.listCardHand[i];
             if (card.isBatHayChua)
             {
-                arrCardPhom.Add(card.cardId);
+                arrCardPhom.Add(card.id_Card);
             }
         }
         // Only the occupied slots are re-filled, in sort-key order. The slots past the count are
         // cleared by ResetCard and stay empty.
-        int[] arrangeCardPhom = arrCardPhom.OrderBy(MeldFinder.GetSortKey).ToArray();
+        int[] arrangeCardPhom = arrCardPhom.OrderBy(MeldFinder.GetRank).ToArray();
         for (int i = 0; i < cardPhom.listCardHand.Count; i++)
         {
             Card card = cardPhom.listCardHand[i];
             card.ResetCard(false, true);
             if (i < arrangeCardPhom.Length)
             {
-                card.SetupCard(arrangeCardPhom[i]);
+                card.SetID_Card(arrangeCardPhom[i]);
                 // Cards taken from the discard (listPhomTaken) are marked with AnCard so they stay
                 // apart after sorting.
                 if (listPhomTaken.Contains(arrangeCardPhom[i]))
@@ -420,7 +420,7 @@ public class CardTaLa : MonoBehaviour
                     // Each id must be in the hand; a missing id gives a null cardHand and throws.
                     var cardHand = ArrayCardHand.FindCardById(idCardHuy[i]);
                     card.transform.localPosition = cardPhom.GetNextCardPosition();
-                    card.SetupCard(cardHand.cardId);
+                    card.SetID_Card(cardHand.id_Card);
                     var posMove = cardPhom.transform.InverseTransformPoint(cardHand.transform.position);
                     // The hand card is reset after its world position has been read. Resetting it
                     // first could lose the start point of the flight.
@@ -437,7 +437,7 @@ public class CardTaLa : MonoBehaviour
                             ArrayCardHand.LayoutHand(true, 0.05F);
                         }));
                     }
-                    if (listPhomTaken.Contains(card.cardId))
+                    if (listPhomTaken.Contains(card.id_Card))
                     {
                         card.AnCard(true);
                     }
@@ -458,7 +458,7 @@ public class CardTaLa : MonoBehaviour
                 if (i < idCardHuy.Length)
                 {
                     card.transform.localPosition = cardPhom.GetNextCardPosition();
-                    card.SetupCard(idCardHuy[i]);
+                    card.SetID_Card(idCardHuy[i]);
                     var posMove = cardPhom.transform.InverseTransformPoint(ArrayCardHand.transform.position);
                     if (i == idCardHuy.Length - 1)
                     {
@@ -471,7 +471,7 @@ public class CardTaLa : MonoBehaviour
                     {
                         StartCoroutine(card.MoveFrom(posMove, moveSpeed, 0, null));
                     }
-                    if (listPhomTaken.Contains(card.cardId))
+                    if (listPhomTaken.Contains(card.id_Card))
                     {
                         card.AnCard(true);
                     }
@@ -494,19 +494,19 @@ public class CardTaLa : MonoBehaviour
             Card card = ArrayCardHand.listCardHand[i];
             if (card.isBatHayChua)
             {
-                cardPhom.Add(card.cardId);
+                cardPhom.Add(card.id_Card);
             }
             Vector3 cardPos = card.transform.localPosition;
             // Only the first position seen for each id is kept. If the same id shows up twice, the
             // later card's position is ignored rather than throwing on Add.
-            if (!dicCardPosition.ContainsKey(card.cardId))
+            if (!dicCardPosition.ContainsKey(card.id_Card))
             {
-                dicCardPosition.Add(card.cardId, cardPos);
+                dicCardPosition.Add(card.id_Card, cardPos);
             }
         }
         // ArrangeByMelds takes indexCardHand by ref and may change it. MeldCard and DrawCardToHand
         // set it back to 1, so the sort order starts fresh after each draw or meld.
-        int[] cardSort = MeldFinder.ArrangeByMelds(cardPhom.ToArray(), listPhomTaken, ref indexCardHand);
+        int[] cardSort = MeldFinder.ArrangeHand(cardPhom.ToArray(), listPhomTaken, ref indexCardHand);
         for (int r = 0; r < ArrayCardHand.listCardHand.Count; r++)
         {
             Card card = ArrayCardHand.listCardHand[r];
@@ -519,8 +519,8 @@ public class CardTaLa : MonoBehaviour
                 // the selected hand ids gathered above, or the indexer throws
                 // KeyNotFoundException.
                 Vector3 worldPosHelp = dicCardPosition[cardSort[r]];
-                card.SetupCard(cardSort[r]);
-                if (listPhomTaken.Contains(card.cardId))
+                card.SetID_Card(cardSort[r]);
+                if (listPhomTaken.Contains(card.id_Card))
                 {
                     card.isCardAnnnnn = true;
                     card.AnCard(true);
@@ -574,7 +574,7 @@ public class CardTaLa : MonoBehaviour
             Card card = cardArray.listCardHand[i];
             // Id 53 is the face-down card used for other players' draws (see DrawCardToHand), so
             // such a slot can be reused.
-            if (card.cardId == 53)
+            if (card.id_Card == 53)
             {
                 return card;
             }
@@ -591,7 +591,7 @@ public class CardTaLa : MonoBehaviour
             Card card = ArrayCardHand.listCardHand[i];
             if (card.isBatHayChua)
             {
-                cardOder.Add(card.cardId);
+                cardOder.Add(card.id_Card);
             }
         }
         return cardOder.ToArray();
@@ -706,9 +706,9 @@ public class CardTaLa : MonoBehaviour
         for (int i = 0; i < ArrayCardHand.listCardHand.Count; i++)
         {
             Card card = ArrayCardHand.listCardHand[i];
-            if (card.isBatHayChua && card.isHighlighted)
+            if (card.isBatHayChua && card.isSelectCard)
             {
-                listCardHand.Add(card.cardId);
+                listCardHand.Add(card.id_Card);
             }
         }
         return listCardHand.ToArray();
@@ -722,7 +722,7 @@ public class CardTaLa : MonoBehaviour
         for (int i = 0; i < ArrayCardFire.CardCount; i++)
         {
             Card card = ArrayCardFire.GetCardAtIndex(i);
-            if (card.cardId != 53)
+            if (card.id_Card != 53)
             {
                 if (card.isBatHayChua)
                 {

@@ -30,7 +30,7 @@ public class CardTableManager : MonoBehaviour
                 card.isTinLon         = true;
                 card.showUp           = true;
                 card.isTeen30         = false;
-                card.setSprCard(arrayCard[i]);
+                card.SetID_Card(arrayCard[i]);
                 arrayTmp[i]           = card;
             }
             PhatBaiBayLen(arrayTmp, target);
@@ -55,7 +55,7 @@ public class CardTableManager : MonoBehaviour
                 card.isTinLon = false;
                 card.isTeen30 = false;
                 card.showUp = true;
-                card.setSprCard(arrayCard[i]);
+                card.SetID_Card(arrayCard[i]);
                 arrayTmp[i]   = card;
             }
             StartCoroutine(BayTuCardHandRaGiuaBan(arrayTmp, arrVongBaiNan, action));
@@ -81,7 +81,7 @@ public class CardTableManager : MonoBehaviour
                 card.showUp = true;
                 card.isTinLon = true;
                 card.isTeen30 = false;
-                card.setSprCard(arrayCard[i]);
+                card.SetID_Card(arrayCard[i]);
                 arrayTmp[i] = card;
             }
             setPositionCard(arrayTmp);
@@ -129,11 +129,11 @@ public class CardTableManager : MonoBehaviour
     {
         for (int i = 0; i < arrayCard.Length; i++)
         {
-            Card finalCard = arrVongBaiNan.FindCardById(arrayCard[i].cardID);
+            Card finalCard = arrVongBaiNan.FindCardById(arrayCard[i].id_Card);
             if (finalCard != null)
             {
                 Vector3 targetLocalPos = transform.InverseTransformPoint(finalCard.transform.position);
-                StartCoroutine(arrayCard[i].MoveFromCardHand(targetLocalPos, 0.2f));
+                StartCoroutine(arrayCard[i].MoveFrom(targetLocalPos, 0.2f));
 
                 // The matching card in the hand shrinks away, then is turned face-down and set
                 // back to full scale so it is ready to be shown again.
@@ -163,7 +163,7 @@ public class CardTableManager : MonoBehaviour
             {
                 // Every pooled card, active or not, is given sprite 53; the pool then treats
                 // cardID 53 as free for reuse.
-                lstCard[i].setSprCard(53);
+                lstCard[i].SetID_Card(53);
             }
         }
         catch (Exception ex)
@@ -199,7 +199,7 @@ public class CardTableManager : MonoBehaviour
             // assigns) is taken even though it is still active and may still be on screen.
             for (int i = 0; i < lstCard.Count; i++)
 			{
-                if (lstCard[i].cardID == 53)
+                if (lstCard[i].id_Card == 53)
                 {
                     return lstCard[i].gameObject;
                 }

@@ -24,7 +24,7 @@ public class CashOutController : BaseAppController
 		jobject["M"] = playerInfo.Name;
 		jobject["T"] = playerInfo.Title;
 		jobject["D"] = 0;
-		GameControl.instance.cubeia.Send(jobject);
+		GameControl.instance.cubeia.SendServiceTransport(jobject);
 	}
 
 	[HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -32,6 +32,6 @@ public class CashOutController : BaseAppController
 	{
 		JObject jobject = new JObject();
 		jobject["evt"] = "uag";
-		GameControl.instance.cubeia.Send(jobject);
+		GameControl.instance.cubeia.SendServiceTransport(jobject);
 	}
 }

@@ -29,7 +29,7 @@ public class ChangeBetController : Us.Mobile.CoreBase.Controller.BaseAppControll
        _objSend["Vip"] = 0;
        _objSend["T"] = 0;
        Logger.LogMessage("Gui len doi muc cuoc:  " + _objSend.ToString());
-        GameControl.instance.cubeia.sendObject(_objSend);
+        GameControl.instance.cubeia.SendGameTransport(_objSend);
     }
     #endregion
 }

@@ -33,6 +33,6 @@ public class ChatController : BaseAppController
         requestJson["T"] = 7;
         requestJson["NN"] = GameConfig.apiSalt;
         requestJson["D"] = msg;
-        GameControl.instance.cubeia.SendMessage(requestJson);
+        GameControl.instance.cubeia.SendServiceTransport(requestJson);
     }
 }

@@ -21,7 +21,7 @@ public class ChatController2 : Us.Mobile.CoreBase.Controller.BaseAppController {
         request["NName"] = (JToken)nickName;
         request["Data"] = (JToken)data;
         request["T"] = (JToken)type;
-        GameControl.instance.cubeia.rkowjvxrjjv(request);
+        GameControl.instance.cubeia.SendGameTransport(request);
     }
 
     [Us.Mobile.CoreBase.Controller.HandleUIEvent(EventType = Us.Mobile.CoreBase.HandlerType.EVN_VIEW_HANDLER)]

@@ -19,6 +19,6 @@ public class ChatHistoryEntity : MonoBehaviour {
     }
     IEnumerator SetIcon(string iconName) {
         yield return new WaitForEndOfFrame();
-        LoadAssetBundle.kkrvluopklv( imgEmo, "emotions", "icon_" + iconName, null, null);
+        LoadAssetBundle.LoadSpriteToImage( imgEmo, "emotions", "icon_" + iconName, null, null);
     }
 }

@@ -23,7 +23,7 @@ public class ChatRoomController : Us.Mobile.CoreBase.Controller.BaseAppControlle
         request["NName"] = (JToken)nickName;
         request["Data"] = (JToken)data;
         request["T"] = (JToken)type;
-        GameControl.instance.cubeia.rkowjvxrjjv(request);
+        GameControl.instance.cubeia.SendGameTransport(request);
     }
 
     [Us.Mobile.CoreBase.Controller.HandleUIEvent(EventType = Us.Mobile.CoreBase.HandlerType.EVN_VIEW_HANDLER)]
@@ -46,7 +46,7 @@ public class ChatRoomController : Us.Mobile.CoreBase.Controller.BaseAppControlle
         JObject request = new JObject();
         request["evt"] = (JToken)"ktable";
         request["Name"] = (JToken)nickName;
-        GameControl.instance.cubeia.rkowjvxrjjv(request);
+        GameControl.instance.cubeia.SendGameTransport(request);
     }
 
 }

@@ -41,7 +41,7 @@ public class CreateTableController : Us.Mobile.CoreBase.Controller.BaseAppContro
         packet.parameters.Add(new com.cubeia.firebase.io.protocol.Param("Vip", (byte)1, UrlBuilder.IntToBytes(0)));
         packet.parameters.Add(new com.cubeia.firebase.io.protocol.Param("Player", (byte)1, UrlBuilder.IntToBytes(playerCount)));
 
-        GameControl.instance.cubeia.sendPacket(packet);
+        GameControl.instance.cubeia.SendPacket(packet);
 
         // The seat limit is recorded locally right after sending, without waiting for the server
         // to confirm.

@@ -43,9 +43,9 @@ public class DiceGameController : MonoBehaviour
     }
 
     public void SetDiceSprites(string d1, string d2, string d3){
-		LoadAssetBundle.CreatImageDice(spriteDices [0], "dice", d1, null, null);
-		LoadAssetBundle.CreatImageDice(spriteDices [1], "dice", d2, null, null);
-		LoadAssetBundle.CreatImageDice(spriteDices [2], "dice", d3, null, null);
+		LoadAssetBundle.LoadSpriteToImage(spriteDices [0], "dice", d1, null, null);
+		LoadAssetBundle.LoadSpriteToImage(spriteDices [1], "dice", d2, null, null);
+		LoadAssetBundle.LoadSpriteToImage(spriteDices [2], "dice", d3, null, null);
     }
     public void SetDiceActive(bool isShow)
     {

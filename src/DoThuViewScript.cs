@@ -53,7 +53,7 @@ public class DoThuViewScript : BaseAppScript
         instance = this;
     }
 
-    protected override Us.Mobile.CoreBase.Interface.IController CreateController()
+    protected override Interface.IController CreateController()
     {
         return new CashOutController(this);
     }
@@ -112,7 +112,7 @@ public class DoThuViewScript : BaseAppScript
             }
             else
             {
-                _wwwAvatar = new WWW(UrlBuilder.GetUserAvatar(GameBootstrap.PrefsStore.ExtraData));
+                _wwwAvatar = new WWW(UrlBuilder.GetAvatarUrl(GameBootstrap.PrefsStore.ExtraData));
                 StartCoroutine(YieldLoadAvatar(false, id));
             }
         }
@@ -124,7 +124,7 @@ public class DoThuViewScript : BaseAppScript
             }
             else
             {
-                _wwwAvatar = new WWW(UrlBuilder.GetDefaultAvatarUrl(GameBootstrap.PrefsStore.LastServerHost));
+                _wwwAvatar = new WWW(UrlBuilder.GetImageUrl(GameBootstrap.PrefsStore.LastServerHost));
                 StartCoroutine(YieldLoadAvatar(true, 0));
             }
         }
@@ -159,7 +159,7 @@ public class DoThuViewScript : BaseAppScript
                     _wwwAvatar.Dispose();
                     _wwwAvatar = null;
 
-                    LoadAssetBundle.LoadAssetBundleImage(Raw_Avata, "ui", "avata_normal_in_game", null, null);
+                    LoadAssetBundle.LoadSpriteToImage(Raw_Avata, "ui", "avata_normal_in_game", null, null);
                     StartCoroutine(YieldLoadAvatar(isDefaultAvatar, idAvatar));
                 }
                 else
@@ -221,7 +221,7 @@ public class DoThuViewScript : BaseAppScript
         // with cost parsing as a long; a missing field or a non-JSON body throws and no cards are
         // shown.
         JArray jarray = JArray.Parse(theCao.text.Trim());
-        LoadAssetBundle.LoadAssetObject("prefabs", "ItemDoThu", (item) =>
+        LoadAssetBundle.LoadPrefab("prefabs", "ItemDoThu", (item) =>
         {
             for (int i = 0; i < jarray.Count; i++)
             {
@@ -280,7 +280,7 @@ public class DoThuViewScript : BaseAppScript
         yield return www;
 
         JArray jarray = JArray.Parse(www.text.Trim());
-        LoadAssetBundle.LoadAssetObject("prefabs", "ItemDoThu", (item) =>
+        LoadAssetBundle.LoadPrefab("prefabs", "ItemDoThu", (item) =>
         {
             for (int i = 0; i < jarray.Count; i++)
             {
@@ -336,7 +336,7 @@ public class DoThuViewScript : BaseAppScript
         // does not check the balance again.
         if (GameBootstrap.PrefsStore.ChipBalance < _dothe.Score)
         {
-            PopupAndLoadingScript.instance.messageSytem.NotificationMessageWithOnclickOkButton(GameBootstrap.Localization.Translate("dothu_error"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("dothu_error"));
         }
         else
         {
@@ -356,7 +356,7 @@ public class DoThuViewScript : BaseAppScript
                     break;
             }
 
-            PopupAndLoadingScript.instance.messageSytem.NotificationMessageWithOnclickOkButton(string.Format(GameBootstrap.Localization.Translate("dothu_confirm"), _nameview, MoneyFormatter.FormatInteger(_dothe.Score)), () =>
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(string.Format(GameBootstrap.Localization.Translate("dothu_confirm"), _nameview, MoneyFormatter.FormatInteger(_dothe.Score)), () =>
             {
                 // The request is sent only from the OK callback, so closing the popup in any other
                 // way sends nothing.

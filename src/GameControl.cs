@@ -78,7 +78,7 @@ public class GameControl : MonoBehaviour
         StartCoroutine(ReloadConfigWhenReady());
         StartCoroutine(Start_FB());
 
-        SocketIOController.instance.ConnectSocket();
+        SocketIOController.instance.Connect();
 
         OneSignal.IdsAvailable(IdsAvailable);
     }
@@ -112,9 +112,9 @@ public class GameControl : MonoBehaviour
     public IEnumerator WaitThenLoadConfig(float timeWait)
     {
         yield return new WaitForSeconds(timeWait);
-        // LoginMode 0 means no server config has been stored yet, so it must be downloaded. After
+        // StoredCounter 0 means no server config has been stored yet, so it must be downloaded. After
         // a successful download it is set to 1, and later launches parse the stored copy first.
-        if (GameBootstrap.PrefsStore.LoginMode == 0)
+        if (GameBootstrap.PrefsStore.StoredCounter == 0)
         {
             StartCoroutine(RetryConfigDownload(0f));
         }
@@ -390,7 +390,7 @@ public class GameControl : MonoBehaviour
         // The raw response is stored before parsing, so the next launch can apply it through
         // ParseServerConfig without a network call.
         GameBootstrap.PrefsStore.PushToken = linkwww.text;
-        GameBootstrap.PrefsStore.LoginMode = 1;
+        GameBootstrap.PrefsStore.StoredCounter = 1;
         ParseServerConfig();
 
         PanelMessageSytem messageUpdate = PopupAndLoadingScript.instance.messageUpdate;
@@ -400,7 +400,7 @@ public class GameControl : MonoBehaviour
         {
             case 1:
                 messageUpdate.SetButtonText(GameConfig.okLabel, GameConfig.cancelLabel);
-                messageUpdate.ShowMessageBox(GameConfig.pendingNotice, () =>
+                messageUpdate.ShowMessage(GameConfig.pendingNotice, () =>
                 {
                     Application.OpenURL(GameConfig.errorMessage);
                 });
@@ -415,7 +415,7 @@ public class GameControl : MonoBehaviour
                 break;
             case 3:
                 messageUpdate.SetButtonText(GameConfig.okLabel, GameConfig.cancelLabel);
-                messageUpdate.ShowMessageBox(GameConfig.pendingNotice);
+                messageUpdate.ShowMessage(GameConfig.pendingNotice);
                 break;
             case 4:
                 messageUpdate.SetButtonText(GameConfig.okLabel, GameConfig.cancelLabel);
@@ -428,7 +428,7 @@ public class GameControl : MonoBehaviour
 
         isLoadedConfig = true;
         float loadTime = Time.realtimeSinceStartup - timeStart;
-        SocketIOController.instance.SetConfigLoadTime(loadTime);
+        SocketIOController.instance.TrackLoadConfig(loadTime);
         countUpdateConfig = 0;
         // The carrier check runs after the config is applied, because it overrides flags that
         // ParseServerConfig has just set.
@@ -582,7 +582,7 @@ public class GameControl : MonoBehaviour
 
     public void UnloadLobbyScenes()
     {
-        PopupAndLoadingScript.instance.messageSytem.CloseMessageBox();
+        PopupAndLoadingScript.instance.messageSytem.HideAlert();
 
         // The tai xiu scene is unloaded only when returning to the login scene. In the lobby it
         // stays open.
@@ -743,7 +743,7 @@ public class GameControl : MonoBehaviour
                 }
                 else
                 {
-                    PopupAndLoadingScript.instance.messageSytem.ShowMessageBox(GameBootstrap.Localization.Translate("reconect_retry"),
+                    PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"),
                         () =>
                         {
                             StartCoroutine(ReConnectedCubeia());
@@ -770,7 +770,7 @@ public class GameControl : MonoBehaviour
         {
             cubeia.CloseSocket();
         }
-        SocketIOController.instance.DisconnectSocket();
+        SocketIOController.instance.CloseSocket();
     }
 
     void Init()
@@ -868,13 +868,13 @@ public class GameControl : MonoBehaviour
         {
             string message = jObject["data"].ToString();
             if (!BlockBadWord(message))
-                PopupAndLoadingScript.instance.alert.ShowAlert(message);
+                PopupAndLoadingScript.instance.alert.showThisPriorityAlert(message);
         }
         else if (evtType.Equals("saon"))
         {
             string message = jObject["data"].ToString();
             if (!BlockBadWord(message))
-                PopupAndLoadingScript.instance.alert.ShowAlertOnGame(message);
+                PopupAndLoadingScript.instance.alert.ShowMessage(message);
         }
         else if (cubeia.GameListener != null)
         {
@@ -1805,7 +1805,7 @@ public class GameControl : MonoBehaviour
             imageAni.transform.localPosition = startPos;
             imageAni.transform.SetAsLastSibling();
 
-            LoadAssetBundle.LoadWithSprites(imageAni, "ui", key, () =>
+            LoadAssetBundle.LoadSpriteToImage(imageAni, "ui", key, () =>
             {
                 imageAni.SetNativeSize();
                 imageAni.gameObject.SetActive(true);
@@ -1824,7 +1824,7 @@ public class GameControl : MonoBehaviour
                     // The first use of an emote loads its prefab and keeps an inactive copy in
                     // ListItemChatAction as a template. Later uses clone that template through
                     // FindPrefabActionChat.
-                    LoadAssetBundle.GetAssetPrefab("prefabs", key, (prefabLoaded) =>
+                    LoadAssetBundle.LoadPrefab("prefabs", key, (prefabLoaded) =>
                     {
                         prefabLoaded.name = key;
                         prefabLoaded.SetActive(false);

@@ -53,12 +53,12 @@ public class GameLoginController : BaseAppController
     {
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
-            PopupAndLoadingScript.instance.HideLoadingPopup();
+            PopupAndLoadingScript.instance.HideLoading();
             PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_disconnect"));
         }
         else
         {
-            PopupAndLoadingScript.instance.ShowLoadingPopup();
+            PopupAndLoadingScript.instance.ShowLoading();
             if (GameControl.instance.cubeia != null)
             {
                 if (GameControl.instance.cubeia.IsConnected())
@@ -182,7 +182,7 @@ public class GameLoginController : BaseAppController
                         }
                     }
 
-                    PopupAndLoadingScript.instance.HideLoadingPopup();
+                    PopupAndLoadingScript.instance.HideLoading();
                     string message1 = loginResponsePacket.message;
                     View.OnUpdateView("HanelMessageError", message1);
                     GameConfig.pendingSessionKey = string.Empty;
@@ -194,7 +194,7 @@ public class GameLoginController : BaseAppController
                 }
                 else
                 {
-                    PopupAndLoadingScript.instance.HideLoadingPopup();
+                    PopupAndLoadingScript.instance.HideLoading();
                     string message1 = loginResponsePacket.message;
                     View.OnUpdateView("HanelMessageError", message1);
                 }
@@ -204,8 +204,8 @@ public class GameLoginController : BaseAppController
             // every failed login, including a status of OK with pid 0 or below.
             if (loginResponsePacket.status != ResponseStatus.OK || loginResponsePacket.pid <= 0)
             {
-                PopupAndLoadingScript.instance.HideLoadingPopup();
-                SocketIOController.instance.SendReportLoginFB(loginResponsePacket.status.ToString(), loginResponsePacket.message);
+                PopupAndLoadingScript.instance.HideLoading();
+                SocketIOController.instance.TrackLoginFail(loginResponsePacket.status.ToString(), loginResponsePacket.message);
             }
             yield return null;
         }
@@ -276,7 +276,7 @@ public class GameLoginController : BaseAppController
                     SendRef();
                     if (isSeated == false)
                     {
-                        LoadAssetBundle.GetBundleLobby("lobby", "lobby", delegate
+                        LoadAssetBundle.LoadScene("lobby", "lobby", delegate
                         {
                             // These are cleared only after the lobby loads, so login and service
                             // packets arriving during the load are still handled here. The seat
@@ -292,7 +292,7 @@ public class GameLoginController : BaseAppController
                                 PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_mail_admin"),
                             delegate
                             {
-                                LoadAssetBundle.GetBundleLobby("mail", "mail", null, 0.01f);
+                                LoadAssetBundle.LoadScene("mail", "mail", null, 0.01f);
                             });
                             }
                             // mailCount is captured before the load, so the callback uses the
@@ -306,7 +306,7 @@ public class GameLoginController : BaseAppController
                             {
                                 PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_mail_co_tien"), delegate
                                 {
-                                    LoadAssetBundle.GetBundleLobby("banh", "banh", delegate
+                                    LoadAssetBundle.LoadScene("banh", "banh", delegate
                                     {
                                         BanhViewScript.instance.RequestReceiveGold();
                                     }, 0.01f);
@@ -360,7 +360,7 @@ public class GameLoginController : BaseAppController
             }
             else if (evt.Equals("2"))
             {
-                SocketIOController.instance.SendReportLoginSuccess();
+                SocketIOController.instance.TrackLoginSuccess();
             }
         }
         catch (Exception ex)
@@ -390,7 +390,7 @@ public class GameLoginController : BaseAppController
     {
         // The popup is hidden on both outcomes. A failed join only shows a message and keeps all
         // listeners, so a later seat can try again.
-        PopupAndLoadingScript.instance.HideLoadingPopup();
+        PopupAndLoadingScript.instance.HideLoading();
         JoinResponsePacket jrp = (JoinResponsePacket)pto;
         if (jrp.status == JoinResponseStatus.OK)
         {

@@ -1,5 +1,6 @@
 using System.Collections;
 using com.cubeia.firebase.io.protocol;
+using Enums = com.cubeia.firebase.io.protocol.Enums;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Text;
@@ -18,13 +19,13 @@ public class GameTableController : BaseAppController {
 		// Three listeners are registered on each start: service transport, game transport and
 		// leave responses. Nothing here removes them.
 		Listener.DataListener daSerViceTrans = new Listener.DataListener(HandleServiceTransport);
-		GameControl.instance.cubeia.xospsrwmqst(daSerViceTrans);
+		GameControl.instance.cubeia.SetSnapshotListener(daSerViceTrans);
 		//handle các gói tin gửi trực tiếp tới game service
 		Listener.DataListener dgsss = new Listener.DataListener(HandleGameTransport);
-		GameControl.instance.cubeia.jnkwsommrtn(dgsss);
+		GameControl.instance.cubeia.SetCreateTableListener(dgsss);
 
 		Listener.DataListener dLeaveT = new Listener.DataListener(HandleLeaveResponse);
-		GameControl.instance.cubeia.nklsqxxnnsl(dLeaveT);
+		GameControl.instance.cubeia.SetTableListener(dLeaveT);
 	}
 
 	[HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -32,7 +33,7 @@ public class GameTableController : BaseAppController {
 		JObject _object = new JObject ();
 		_object ["evt"] = "uvip";
 		_object ["vip"] = 1;
-		GameControl.instance.cubeia.rjlkwtqtsnl (_object);
+		GameControl.instance.cubeia.SendServiceTransport (_object);
 		Logger.LogMessage("UP VIP: " + _object, null);
 	}
 
@@ -40,14 +41,14 @@ public class GameTableController : BaseAppController {
 	private void SanSangRequest (params object[] data) {
 		JObject _object = new JObject();
 		_object ["evt"] = "rtable";
-		GameControl.instance.cubeia.rkowjvxrjjv (_object);
+		GameControl.instance.cubeia.SendGameTransport (_object);
 	}
 
 	[HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
 	private void BatDauRequest (params object[] data) {
 		JObject _object = new JObject();
 		_object ["evt"] = "sgame";
-		GameControl.instance.cubeia.rkowjvxrjjv (_object);
+		GameControl.instance.cubeia.SendGameTransport (_object);
 	}
 
 
@@ -61,21 +62,21 @@ public class GameTableController : BaseAppController {
 		_object ["evt"] = "fsc";
 		JArray jarraycards = JArray.FromObject(cards);
 		_object ["Arr"] = jarraycards;
-		GameControl.instance.cubeia.rkowjvxrjjv (_object);
+		GameControl.instance.cubeia.SendGameTransport (_object);
 	}
 
 	[HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
 	private void XepLaiRequest (params object[] data) {
 		JObject _object = new JObject();
 		_object ["evt"] = "ufsc";
-		GameControl.instance.cubeia.rkowjvxrjjv (_object);
+		GameControl.instance.cubeia.SendGameTransport (_object);
 	}
 
 	[HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
 	private void JackpotRequest (params object[] data) {
 		JObject _object = new JObject();
 		_object ["evt"] = "jackpot";
-		GameControl.instance.cubeia.rkowjvxrjjv (_object);
+		GameControl.instance.cubeia.SendGameTransport (_object);
 	}
 
 	[HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -85,7 +86,7 @@ public class GameTableController : BaseAppController {
 		// Unlike JackpotRequest, this goes through the service channel with D = 0. The reply
 		// arrives as the service "jackpot" event.
 		_object ["D"] = 0;
-		GameControl.instance.cubeia.rjlkwtqtsnl (_object);
+		GameControl.instance.cubeia.SendServiceTransport (_object);
 	}
 
 	[HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -96,20 +97,20 @@ public class GameTableController : BaseAppController {
 		_object ["T"] = "0";
 		// AG carries the last synced tick value.
 		_object ["AG"] = GameConfig.lastSyncTicks;
-		GameControl.instance.cubeia.rjlkwtqtsnl (_object);
+		GameControl.instance.cubeia.SendServiceTransport (_object);
 	}
 
 	[HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
 	private void LeaveTableRequest (params object[] data) {
 		// When connected, a protocol leave packet is sent for the current table id. Otherwise a
 		// reconnect is started with the stored session key, and the view is told to wait.
-		if (GameControl.instance.cubeia.ylvqpsvyoso ()) {
+		if (GameControl.instance.cubeia.IsConnected ()) {
 			LeaveRequestPacket _object = new LeaveRequestPacket ();
 			_object.tableid = GameConfig.eventIndex;
-			GameControl.instance.cubeia.nuoouwxwklp (_object);
+			GameControl.instance.cubeia.SendPacket (_object);
 		} else {
 			// 4123 is passed through unchanged alongside the session key.
-			GameControl.instance.cubeia.nstummxsxwk (GameConfig.pendingSessionKey, 4123);
+			GameControl.instance.cubeia.Connect (GameConfig.pendingSessionKey, 4123);
 			View.OnUpdateView ("WaitConnectToLeaveTable");
 		}
 	}
@@ -247,7 +248,7 @@ public class GameTableController : BaseAppController {
 
 				user.EndTicks = long.Parse (players [j] ["AG"].ToString ());
 				user.Rank = int.Parse (players [j] ["VIP"].ToString ());
-				user.jmunspolkrs = bool.Parse (players [j] ["isStart"].ToString ());
+				user.IsActive = bool.Parse (players [j] ["isStart"].ToString ());
 				// The server flag A is inverted, so IsSynced is true when A is false.
 				user.IsSynced = !bool.Parse (players[j]["A"].ToString());
 
@@ -311,7 +312,7 @@ public class GameTableController : BaseAppController {
 
 				user.EndTicks = long.Parse (players [j] ["AG"].ToString ());
 				user.Rank = int.Parse (players [j] ["VIP"].ToString ());
-				user.jmunspolkrs = bool.Parse (players [j] ["isStart"].ToString ());
+				user.IsActive = bool.Parse (players [j] ["isStart"].ToString ());
 
 				user.IsHidden = false;
 				if (j == 0) {
@@ -361,7 +362,7 @@ public class GameTableController : BaseAppController {
 
 				user.EndTicks = long.Parse (players [j] ["AG"].ToString ());
 				user.Rank = int.Parse (players [j] ["VIP"].ToString ());
-				user.jmunspolkrs = bool.Parse (players [j] ["isStart"].ToString ());
+				user.IsActive = bool.Parse (players [j] ["isStart"].ToString ());
 				user.Subtitle = players [j] ["FId"].ToString ();
 
 				user.IsHidden = false;
@@ -379,7 +380,7 @@ public class GameTableController : BaseAppController {
 				user.Title = GameBootstrap.PrefsStore.ExtraData;
 				user.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
 				user.Rank = GameBootstrap.PrefsStore.RetryCount;
-				user.jmunspolkrs = false;
+				user.IsActive = false;
 				user.IsHidden = false;
 				users.Add (user);
 			}
@@ -412,7 +413,7 @@ public class GameTableController : BaseAppController {
 
 		user.EndTicks = long.Parse (tableData ["AG"].ToString ());
 		user.Rank = int.Parse (tableData ["VIP"].ToString ());
-		user.jmunspolkrs = bool.Parse (tableData ["isStart"].ToString ());
+		user.IsActive = bool.Parse (tableData ["isStart"].ToString ());
 
 		user.IsHidden = false;
 
@@ -577,9 +578,9 @@ public class GameTableController : BaseAppController {
 			for (int j = 0; j < arrWin.Count; ++j) {
 				SpecialHandEntry pack;
 				pack = new SpecialHandEntry ();
-				pack.nqluwqklpou = arrWin [j] ["Name"].ToString ();
-				pack.lmpvrusoruj = int.Parse (arrWin [j] ["Score"].ToString ());
-				user.ootuntkopmo.Add (pack);
+				pack.Index = arrWin [j] ["Name"].ToString ();
+				pack.ScoreEarn = int.Parse (arrWin [j] ["Score"].ToString ());
+				user.SpecialHands.Add (pack);
 			}
 			list.Add (user);
 		}

@@ -5,6 +5,7 @@ using Us.Mobile.CoreBase;
 using Us.Mobile.CoreBase.Controller;
 using System.Collections.Generic;
 using com.cubeia.firebase.io.protocol;
+using Enums = com.cubeia.firebase.io.protocol.Enums;
 using Facebook.Unity;
 using Styx;
 
@@ -28,13 +29,13 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
         // Three listeners feed this controller: service packets (invites, VIP), game packets
         // (table events) and leave-table replies.
         var serviceListener = new Listener.DataListener(HandleServiceMessage);
-        GameControl.instance.cubeia.AddServiceTransportListener(serviceListener);
+        GameControl.instance.cubeia.SetSnapshotListener(serviceListener);
 
         var listener = new Listener.DataListener(HandlePushMessage);
-        GameControl.instance.cubeia.AddGameTransportListener(listener);
+        GameControl.instance.cubeia.SetCreateTableListener(listener);
 
         var leaveTableResponse = new Listener.DataListener(HandleLeaveTableResponse);
-        GameControl.instance.cubeia.AddLeaveTableListener(leaveTableResponse);
+        GameControl.instance.cubeia.SetTableListener(leaveTableResponse);
 
         SetInitMalcai();
 
@@ -114,7 +115,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
         // The table id is taken from GameConfig.eventIndex, so that value must hold the current
         // table when leave is requested.
         pk.tableid = GameConfig.eventIndex;
-        GameControl.instance.cubeia.SendLeaveTableRequest(pk);
+        GameControl.instance.cubeia.SendPacket(pk);
     }
 
 
@@ -125,7 +126,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
         JObject jo = new JObject();
         jo["evt"] = "dealer";
 
-        GameControl.instance.cubeia.SendMTTMessage(jo);
+        GameControl.instance.cubeia.SendGameTransport(jo);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -134,7 +135,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
         JObject jo = new JObject();
         jo["evt"] = "uvip";
         jo["vip"] = 1;
-        GameControl.instance.cubeia.SendUpVipRequest(jo);
+        GameControl.instance.cubeia.SendServiceTransport(jo);
         Logger.LogMessage("UP VIP: " + jo);
     }
 
@@ -145,7 +146,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
         JObject jo = new JObject();
         jo["evt"] = "canceldealer";
 
-        GameControl.instance.cubeia.SendMTTMessage(jo);
+        GameControl.instance.cubeia.SendGameTransport(jo);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -167,7 +168,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
             jo["M"] = moneycuoc;
             jo["N"] = cuaCuoc;
 
-            GameControl.instance.cubeia.SendMTTMessage(jo);
+            GameControl.instance.cubeia.SendGameTransport(jo);
         }
 
     }
@@ -179,7 +180,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
         jo["evt"] = "unbet";
         // N is sent as 0 here; no door is named.
         jo["N"] = 0;
-        GameControl.instance.cubeia.SendMTTMessage(jo);
+        GameControl.instance.cubeia.SendGameTransport(jo);
 
     }
 
@@ -209,7 +210,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
         jo["M"] = strTien;
         jo["N"] = strNumber;
 
-        GameControl.instance.cubeia.SendMTTMessage(jo);
+        GameControl.instance.cubeia.SendGameTransport(jo);
     }
 
     private IEnumerator HandleServiceMessage(ProtocolObject obj)
@@ -330,7 +331,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
                 playerDataMode.Rank = int.Parse(ArP[i]["VIP"].ToString());
                 // bool.Parse accepts only "True" or "False" in any case, which matches how
                 // Json.NET renders a boolean token.
-                playerDataMode.isStart = bool.Parse(ArP[i]["isStart"].ToString());
+                playerDataMode.IsActive = bool.Parse(ArP[i]["isStart"].ToString());
                 listPlayer.Add(playerDataMode);
             }
 
@@ -371,7 +372,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
         playermodel.Subtitle = jodata["FId"].ToString();
         playermodel.EndTicks = long.Parse(jodata["AG"].ToString());
         playermodel.Rank = int.Parse(jodata["VIP"].ToString());
-        playermodel.isStart = bool.Parse(jodata["isStart"].ToString());
+        playermodel.IsActive = bool.Parse(jodata["isStart"].ToString());
         playermodel.IsHidden = false;
         this.View.OnUpdateView("HandleNguoiChoiKhacVaoBan", playermodel);
     }

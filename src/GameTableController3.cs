@@ -31,9 +31,9 @@ public class GameTableController3 : BaseAppController
         // Service packets go to DataLobbyListener, table packets go to DataListener, and game
         // packets are read as leave responses. Each handler casts to the packet type it expects,
         // so the pairs must stay matched.
-        GameControl.instance.cubeia.SubcribeServiceListener(new DataListener(new HandleResponse(DataLobbyListener)));
-		GameControl.instance.cubeia.SubcribeTableListener(new DataListener(new HandleResponse(DataListener)));
-		GameControl.instance.cubeia.SubcribeGameListener(new DataListener(new HandleResponse(LeaveTableListener)));
+        GameControl.instance.cubeia.SetSnapshotListener(new DataListener(new HandleResponse(DataLobbyListener)));
+		GameControl.instance.cubeia.SetCreateTableListener(new DataListener(new HandleResponse(DataListener)));
+		GameControl.instance.cubeia.SetTableListener(new DataListener(new HandleResponse(LeaveTableListener)));
     }
 
 	#region communication with server
@@ -48,7 +48,7 @@ public class GameTableController3 : BaseAppController
 		JObject jo = new JObject();
 		jo["evt"] = "uvip";
 		jo["vip"] =1;
-		GameControl.instance.cubeia.ServiceBroadcast(jo);
+		GameControl.instance.cubeia.SendServiceTransport(jo);
 
         Logger.LogMessage("UP VIP: " + jo);
 	}
@@ -61,7 +61,7 @@ public class GameTableController3 : BaseAppController
 		jo["T"] = "0";
 		// Sends the last synced ticks along with the invite request.
 		jo["AG"] = GameConfig.lastSyncTicks;
-		GameControl.instance.cubeia.ServiceBroadcast(jo);
+		GameControl.instance.cubeia.SendServiceTransport(jo);
 	}
 
 	[HandleUIEvent(EventType=HandlerType.EVN_VIEW_HANDLER)]
@@ -69,7 +69,7 @@ public class GameTableController3 : BaseAppController
 	{
 		JObject jo = new JObject();
 		jo["evt"] = "rtable";
-		GameControl.instance.cubeia.GameBroadcast(jo);
+		GameControl.instance.cubeia.SendGameTransport(jo);
 	}
 
 	[HandleUIEvent(EventType=HandlerType.EVN_VIEW_HANDLER)]
@@ -77,7 +77,7 @@ public class GameTableController3 : BaseAppController
 	{
 		JObject jo = new JObject();
 		jo["evt"] = "sgame";
-		GameControl.instance.cubeia.GameBroadcast(jo);
+		GameControl.instance.cubeia.SendGameTransport(jo);
 	}
 
 	[HandleUIEvent(EventType=HandlerType.EVN_VIEW_HANDLER)]
@@ -89,7 +89,7 @@ public class GameTableController3 : BaseAppController
 		jo["evt"] = "dc";
 		jo["C"] = cardValue;
 		Logger.LogMessage("Gui bai danh ====   " + jo.ToString());
-		GameControl.instance.cubeia.GameBroadcast(jo);
+		GameControl.instance.cubeia.SendGameTransport(jo);
 	}
 
 	[HandleUIEvent(EventType=HandlerType.EVN_VIEW_HANDLER)]
@@ -100,7 +100,7 @@ public class GameTableController3 : BaseAppController
 		jo["evt"] = "ac";
 		jo["C"] = cardValue;
 		Logger.LogMessage("An bai ====   " + jo.ToString());
-		GameControl.instance.cubeia.GameBroadcast(jo);
+		GameControl.instance.cubeia.SendGameTransport(jo);
 	}
 
 	[HandleUIEvent(EventType=HandlerType.EVN_VIEW_HANDLER)]
@@ -109,7 +109,7 @@ public class GameTableController3 : BaseAppController
 		JObject jo = new JObject();
 		jo ["evt"] = "bc";
 		Logger.LogMessage("Boc bai ====   " + jo.ToString());
-		GameControl.instance.cubeia.GameBroadcast(jo);
+		GameControl.instance.cubeia.SendGameTransport(jo);
 	}
 
 	[HandleUIEvent(EventType=HandlerType.EVN_VIEW_HANDLER)]
@@ -132,7 +132,7 @@ public class GameTableController3 : BaseAppController
 			jo1 ["evt"] = "autod";
 		}
 		Logger.LogMessage("Ha bai:   " + jo1.ToString());
-		GameControl.instance.cubeia.GameBroadcast(jo1);
+		GameControl.instance.cubeia.SendGameTransport(jo1);
 	}
 
 	[HandleUIEvent(EventType=HandlerType.EVN_VIEW_HANDLER)]
@@ -143,7 +143,7 @@ public class GameTableController3 : BaseAppController
 		int[] cardValue= (int[])parameter[0];
 		string abc = "Controller:  ";
 		for (int i = 0; i < cardValue.Length; i++) {
-			abc += MeldFinder.GetName (cardValue [i]) + ", ";
+			abc += MeldFinder.GetCardName (cardValue [i]) + ", ";
 		}
 		Logger.LogMessage (abc);
 		JObject jo = new JObject ();
@@ -155,7 +155,7 @@ public class GameTableController3 : BaseAppController
 			jo ["evt"] = "autoa";
 		}
 		Logger.LogMessage("Gui bai:   " + jo.ToString());
-		GameControl.instance.cubeia.GameBroadcast(jo);
+		GameControl.instance.cubeia.SendGameTransport(jo);
 	}
 
 	[HandleUIEvent(EventType=HandlerType.EVN_VIEW_HANDLER)]
@@ -164,12 +164,12 @@ public class GameTableController3 : BaseAppController
 		// When disconnected, no leave is sent. The client reconnects with the pending session key
 		// on port 4123, and the view is told to wait, so the leave must be requested again after
 		// connecting.
-		if (GameControl.instance.cubeia.isConnected()) {
+		if (GameControl.instance.cubeia.IsConnected()) {
 			LeaveRequestPacket packet = new LeaveRequestPacket();
 			packet.tableid = GameConfig.eventIndex;
-			GameControl.instance.cubeia.SendTournamentEvent(packet); 
+			GameControl.instance.cubeia.SendPacket(packet); 
 		} else {
-			GameControl.instance.cubeia.ConnectTo (GameConfig.pendingSessionKey, 4123);
+			GameControl.instance.cubeia.Connect (GameConfig.pendingSessionKey, 4123);
 			this.View.OnUpdateView("WaitConnectToLeaveTable", new object[]{});
 		}
 	}
@@ -315,7 +315,7 @@ public class GameTableController3 : BaseAppController
 				player.Title = arrP[i]["Av"].ToString();
 				player.EndTicks = long.Parse (arrP[i]["AG"].ToString ());
 				player.Rank = int.Parse (arrP[i]["VIP"].ToString ());
-				player.isStart = bool.Parse (arrP[i]["isStart"].ToString ());
+				player.IsActive = bool.Parse (arrP[i]["isStart"].ToString ());
 				// "Arr" holds hand cards and goes into Scores, "ArrD" holds discards and goes into
 				// Levels, and "ArrH" holds one array per laid-down meld and goes into Grid.
 				JArray CardOnHand = JArray.Parse (arrP [i] ["Arr"].ToString ());
@@ -388,7 +388,7 @@ public class GameTableController3 : BaseAppController
                 player.Subtitle = arrP[i]["FId"].ToString();
                 player.EndTicks = long.Parse(arrP[i]["AG"].ToString());
                 player.Rank = int.Parse(arrP[i]["VIP"].ToString());
-                player.isStart = bool.Parse(arrP[i]["isStart"].ToString());
+                player.IsActive = bool.Parse(arrP[i]["isStart"].ToString());
                 player.IsHidden = false;
                 if (i == 0)
                 {
@@ -447,7 +447,7 @@ public class GameTableController3 : BaseAppController
 				player.Title = arrP[i]["Av"].ToString();
 				player.EndTicks = long.Parse(arrP[i]["AG"].ToString());
 				player.Rank = int.Parse(arrP[i]["VIP"].ToString());
-				player.isStart = bool.Parse(arrP[i]["isStart"].ToString());
+				player.IsActive = bool.Parse(arrP[i]["isStart"].ToString());
 				player.Subtitle = arrP[i]["FId"].ToString();
 				player.IsHidden = false;
 				JArray CardDanh = JArray.Parse (arrP [i] ["ArrD"].ToString ());
@@ -482,7 +482,7 @@ public class GameTableController3 : BaseAppController
 				player.Title = GameBootstrap.PrefsStore.ExtraData;
 				player.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
 				player.Rank = GameBootstrap.PrefsStore.RetryCount;
-				player.isStart = false;
+				player.IsActive = false;
 				player.IsHidden = false;
 				Players.Add (player);
 			}
@@ -515,7 +515,7 @@ public class GameTableController3 : BaseAppController
 		player.Subtitle = data["FId"].ToString();
 		player.EndTicks = long.Parse(data["AG"].ToString());
 		player.Rank = int.Parse(data["VIP"].ToString());
-		player.isStart = bool.Parse(data["isStart"].ToString());
+		player.IsActive = bool.Parse(data["isStart"].ToString());
 		player.IsHidden = false;
 		this.View.OnUpdateView("HandleNguoiChoiKhacVaoBan" , player);
 	}

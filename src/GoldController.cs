@@ -30,7 +30,7 @@ public class GoldController : BaseAppController
         // claims them and 1 reads one.
         obj ["T"] = 12;
         obj ["P"] = 1;
-        GameControl.instance.cubeia.notHandleMessage (obj);
+        GameControl.instance.cubeia.SendServiceTransport (obj);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -46,7 +46,7 @@ public class GoldController : BaseAppController
         obj ["T"] = 2;
         JArray arr = JArray.FromObject (id);
         obj ["Arr"] = arr;
-        GameControl.instance.cubeia.notHandleMessage (obj);
+        GameControl.instance.cubeia.SendServiceTransport (obj);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -58,7 +58,7 @@ public class GoldController : BaseAppController
         obj ["evt"] = "15";
         obj ["T"] = 1;
         obj ["ID"] = mGId.Id;
-        GameControl.instance.cubeia.notHandleMessage (obj);
+        GameControl.instance.cubeia.SendServiceTransport (obj);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -74,7 +74,7 @@ public class GoldController : BaseAppController
         obj ["evt"] = "10";
         obj ["AG"] = tmp;
         obj ["Name"] = _ToName;
-        GameControl.instance.cubeia.notHandleMessage (obj);
+        GameControl.instance.cubeia.SendServiceTransport (obj);
     }
 
     //safe
@@ -82,7 +82,7 @@ public class GoldController : BaseAppController
     {
         // Closes the loading popup before the view refreshes, so the screen is not left waiting
         // once the server has replied.
-        PopupAndLoadingScript.instance.ussswupxrvo ();
+        PopupAndLoadingScript.instance.HideLoading ();
         View.OnUpdateView ("SendGoldResponse");
         yield return null;
     }
@@ -98,7 +98,7 @@ public class GoldController : BaseAppController
     //response from server. so bac
     IEnumerator HandleSafeResponse (ProtocolObject aPO)
     {
-        PopupAndLoadingScript.instance.ussswupxrvo ();
+        PopupAndLoadingScript.instance.HideLoading ();
         View.OnUpdateView ("SendSafeResponse");
         yield return null;
     }
@@ -109,6 +109,6 @@ public class GoldController : BaseAppController
         JObject obj = new JObject ();
         // This balance request carries only the event name, with no other fields.
         obj ["evt"] = "uag";
-        GameControl.instance.cubeia.notHandleMessage (obj);
+        GameControl.instance.cubeia.SendServiceTransport (obj);
     }
 }

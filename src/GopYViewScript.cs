@@ -28,13 +28,13 @@ public class GopYViewScript : BaseAppScript {
         // Only an exactly empty string is blocked. Text made of spaces only is still sent.
         if (str.Equals(string.Empty))
         {
-            PopupAndLoadingScript.instance.messageSytem.ShowPopupLang(GameBootstrap.Localization.Translate("popup_khong_de_trong"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_khong_de_trong"));
             return;
         }
         Controller.OnHandleUIEvent("SendMsgRequest", str);
         // The loading popup is left open here, so something else has to hide it when the reply
         // comes.
-        PopupAndLoadingScript.instance.Show();
+        PopupAndLoadingScript.instance.ShowLoading();
         ip_text.text = string.Empty;
     }
     public void OnClickBack()

@@ -79,9 +79,9 @@ public class HistoryHuViewScript : BaseAppScript
         ListItems.Clear();
         ListItems.AddRange(items);
         listAvata = new Texture2D[ListItems.Count];
-        LoadAssetBundle.PreLoadAsset("prefabs", "ItemJackpot", (objPre) =>
+        LoadAssetBundle.LoadPrefab("prefabs", "ItemJackpot", (objPre) =>
         {
-            myScrollView.SetDataToScrollView(objPre, ListItems.Count);
+            myScrollView.InitScrollView(objPre, ListItems.Count);
             myScrollView.UpdateInfo = UpdateInfo;
         });
     }

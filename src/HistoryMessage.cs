@@ -17,7 +17,7 @@ public class HistoryMessage : MonoBehaviour
 
 	private void Start()
 	{
-		EventDispatcher.AddObserver(this, ChatEventType.ON_CHAT, delegate(Component a, object b)
+		EventExtensions.Subscribe(this, ChatEventType.ON_CHAT, delegate(Component a, object b)
 		{
 			this.ResetHistory();
 		});
@@ -90,13 +90,13 @@ public class HistoryMessage : MonoBehaviour
 					if (!string.IsNullOrEmpty(text3))
 					{
 						stringBuilder2.Append(text3);
-						chatHistoryEntity.SetText(stringBuilder2.ToString(), string.Empty);
+						chatHistoryEntity.SetMessage(stringBuilder2.ToString(), string.Empty);
 					}
 					else
 					{
 						// With no message text, title from its third character onward is passed
 						// instead; title must be at least two characters long.
-						chatHistoryEntity.SetText(stringBuilder2.ToString(), title.Substring(2));
+						chatHistoryEntity.SetMessage(stringBuilder2.ToString(), title.Substring(2));
 					}
 				}
 			}

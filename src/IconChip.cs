@@ -27,7 +27,7 @@ public class IconChip : MonoBehaviour
         }
         if (tattay)
         {
-            LoadAssetBundle.LoadWithUnityAction(muccuocImg, "chip", "Chip_-1");
+            LoadAssetBundle.LoadSpriteToImage(muccuocImg, "chip", "Chip_-1");
             this.gameObject.name = -1 + "";
             return;
         }
@@ -35,18 +35,18 @@ public class IconChip : MonoBehaviour
         // unknown values fall back to the 100 chip only when the bundle can be checked.
         if (AssetBundleManager.Instance.bundleChip == null)
         {
-            LoadAssetBundle.LoadWithUnityAction(muccuocImg, "chip", "Chip_" + chipValue);
+            LoadAssetBundle.LoadSpriteToImage(muccuocImg, "chip", "Chip_" + chipValue);
             this.gameObject.name = chipValue + "";
             return;
         }
         if (AssetBundleManager.Instance.bundleChip.Contains("Chip_" + chipValue))
         {
-            LoadAssetBundle.LoadWithUnityAction(muccuocImg, "chip", "Chip_" + chipValue);
+            LoadAssetBundle.LoadSpriteToImage(muccuocImg, "chip", "Chip_" + chipValue);
             this.gameObject.name = chipValue + "";
         }
         else
         {
-            LoadAssetBundle.LoadWithUnityAction(muccuocImg, "chip", "Chip_" + 100);
+            LoadAssetBundle.LoadSpriteToImage(muccuocImg, "chip", "Chip_" + 100);
             this.gameObject.name = 100 + "";
         }
     }

@@ -64,13 +64,13 @@ public class InfoPlayerViewScript : Us.Mobile.CoreBase.BaseAppScript
         // Only the phone field is required; an empty name is still sent.
         if (sodienthoai.Equals(string.Empty))
         {
-            PopupAndLoadingScript.instance.messageSytem.showNotifyPopup(GameBootstrap.Localization.Translate("popup_khong_de_trong"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_khong_de_trong"));
             return;
         }
         Controller.OnHandleUIEvent("SendUpdateInfoRequest", sodienthoai, tentk);
         // The success popup appears as soon as the request is handed to the controller, without
         // waiting for any reply.
-        PopupAndLoadingScript.instance.messageSytem.showNotifyPopup("Cập nhật thành công!");
+        PopupAndLoadingScript.instance.messageSytem.ShowMessage("Cập nhật thành công!");
     }
     public void OnClickUpdateAccount()
     {
@@ -79,17 +79,17 @@ public class InfoPlayerViewScript : Us.Mobile.CoreBase.BaseAppScript
         string again_pass = ip_again_pass.text;
         if (String.IsNullOrEmpty(old_pass))
         {
-            PopupAndLoadingScript.instance.messageSytem.showNotifyPopup(GameBootstrap.Localization.Translate("setting_oldpassnull"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("setting_oldpassnull"));
             return;
         }
         if (String.IsNullOrEmpty(new_pass))
         {
-            PopupAndLoadingScript.instance.messageSytem.showNotifyPopup(GameBootstrap.Localization.Translate("setting_newpassnull")); 
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("setting_newpassnull")); 
             return;
         }
         if (String.IsNullOrEmpty(again_pass))
         {
-            PopupAndLoadingScript.instance.messageSytem.showNotifyPopup(GameBootstrap.Localization.Translate("setting_renewpassnull")); 
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("setting_renewpassnull")); 
             return;
         }
 
@@ -97,27 +97,27 @@ public class InfoPlayerViewScript : Us.Mobile.CoreBase.BaseAppScript
         // never reaches the server.
         if (!old_pass.Equals(GameBootstrap.PrefsStore.RefreshToken))
         {
-            PopupAndLoadingScript.instance.messageSytem.showNotifyPopup(GameBootstrap.Localization.Translate("setting_oldpasserr"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("setting_oldpasserr"));
             return;
         }
 
         if (!new_pass.Equals(again_pass))
         {
-            PopupAndLoadingScript.instance.messageSytem.showNotifyPopup(GameBootstrap.Localization.Translate("register_matkhau_khonggiongnhau")); 
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("register_matkhau_khonggiongnhau")); 
             return;
         }
         // Only ASCII letters and digits, at least one character, are accepted; a space or an
         // accented letter fails.
         if (!Regex.IsMatch(new_pass, @"^([a-zA-Z0-9])+$") || !Regex.IsMatch(again_pass, @"^([a-zA-Z0-9])+$"))
         {
-            PopupAndLoadingScript.instance.messageSytem.showNotifyPopup(GameBootstrap.Localization.Translate("register_matkhauyeu"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("register_matkhauyeu"));
 
             return;
         }
 
         // The loading overlay is shown here and is not hidden by this class, so something handling
         // the reply has to dismiss it.
-        PopupAndLoadingScript.instance.showLoading();
+        PopupAndLoadingScript.instance.ShowLoading();
         Controller.OnHandleUIEvent("SendUpdateAccountRequest", old_pass, new_pass);
         // The fields are cleared only after the request is sent; any validation failure above
         // keeps what the user typed.
@@ -160,10 +160,10 @@ public class InfoPlayerViewScript : Us.Mobile.CoreBase.BaseAppScript
         string newname = ip_change_ten.text.Trim();
         if (string.IsNullOrEmpty(newname))
         {
-            PopupAndLoadingScript.instance.messageSytem.showNotifyPopup(GameBootstrap.Localization.Translate("register_warning"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("register_warning"));
             return;
         }
-        PopupAndLoadingScript.instance.showLoading();
+        PopupAndLoadingScript.instance.ShowLoading();
         Controller.OnHandleUIEvent("SendChangeNameRequest", newname);
     }
     public void OnClickBack()

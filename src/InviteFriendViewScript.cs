@@ -39,7 +39,7 @@ public class InviteFriendViewScript : BaseAppScript
             // because the scroll view is already initialised and wired to showInfo.
             if (itemPrefab == null)
             {
-                LoadAssetBundle.LoadWithUnityAction("prefabs", "ItemInvite", (GameObject itemp) =>
+                LoadAssetBundle.LoadPrefab("prefabs", "ItemInvite", (GameObject itemp) =>
                 {
                     itemPrefab = itemp;
                     mysScrollView.InitScrollView(itemPrefab, list.Count);
@@ -69,7 +69,7 @@ public class InviteFriendViewScript : BaseAppScript
 
     public void OnClickRefresh()
     {
-        PopupAndLoadingScript.instance.showLoading();
+        PopupAndLoadingScript.instance.ShowLoading();
         Controller.OnHandleUIEvent("SendRefreshRequest");
     }
 

@@ -20,7 +20,7 @@ public class ItemAvata : MonoBehaviour
                 Logger.LogMessage(wwwAvata.error, null);
                 wwwAvata.Dispose();
                 wwwAvata = null;
-                LoadAssetBundle.LoadWithUnityAction(raw_avata, "ui", "avata_normal_in_game");
+                LoadAssetBundle.LoadSpriteToImage(raw_avata, "ui", "avata_normal_in_game");
                 return;
             }
             if (wwwAvata.isDone)
@@ -46,7 +46,7 @@ public class ItemAvata : MonoBehaviour
             raw_avata.texture = GameConfig.avatarTextures[id - 1];
             return;
         }
-        wwwAvata = new WWW(UrlBuilder.getAvataURL(id + ""));
+        wwwAvata = new WWW(UrlBuilder.GetAvatarUrl(id + ""));
     }
     public void OnClickChangeAvata()
     {
@@ -54,6 +54,6 @@ public class ItemAvata : MonoBehaviour
         JObject jObject = new JObject();
         jObject["evt"] = "changea";
         jObject["A"] = _id;
-        GameControl.instance.cubeia.sendService(jObject);
+        GameControl.instance.cubeia.SendServiceTransport(jObject);
     }
 }

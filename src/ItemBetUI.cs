@@ -57,7 +57,7 @@ public class ItemBetUI : MonoBehaviour
         txt_bet.text = MoneyFormatter.FormatAbbreviated(BetInfo.StartGold);
         txt_nUser.text = "" + BetInfo.TotalGold;
         showNhapNhay(BetInfo.IsClaimed);
-        LoadAssetBundle.LoadWithUnityAction(img_bkg, "ui", "chonmuccuoc_" + idxBkg);
+        LoadAssetBundle.LoadSpriteToImage(img_bkg, "ui", "chonmuccuoc_" + idxBkg);
     }
 
     public void ClickItemMC()

@@ -15,7 +15,7 @@ public class ItemGame : MonoBehaviour
         // Game types with no localeMap entry keep whatever image the prefab already has.
         if (GameConfig.localeMap.ContainsKey(typeGame))
         {
-            LoadAssetBundle.LoadWithUnityAction(img_game, "ui", GameConfig.localeMap[typeGame]);
+            LoadAssetBundle.LoadSpriteToImage(img_game, "ui", GameConfig.localeMap[typeGame]);
         }
     }
 

@@ -43,7 +43,7 @@ public class ItemHistoryJackpotUI : MonoBehaviour
             raw_avata.texture = GameConfig.avatarTextures[id - 1];
             return;
         }
-        wwwAvata = new WWW(UrlBuilder.getAvataURL(id + ""));
+        wwwAvata = new WWW(UrlBuilder.GetAvatarUrl(id + ""));
         StartCoroutine(enumerator(id));
 
     }
@@ -60,7 +60,7 @@ public class ItemHistoryJackpotUI : MonoBehaviour
             {
                 wwwAvata.Dispose();
                 wwwAvata = null;
-                LoadAssetBundle.LoadWithUnityAction(raw_avata, "ui", "avata_normal_in_game");
+                LoadAssetBundle.LoadSpriteToImage(raw_avata, "ui", "avata_normal_in_game");
                 // On error the default avatar is shown and the coroutine restarts itself. wwwAvata
                 // is null by then, so the restarted run ends after one frame with no new download.
                 StartCoroutine(enumerator(idx));

@@ -22,7 +22,7 @@ public class ItemHistoryMiniDice : MonoBehaviour
         for (int i = 0; i < dicePoint.Length; i++)
         {
             num += dicePoint[i];
-            LoadAssetBundle.LoadSpriteCommon(img_dices[i], "dice", "ls_" + dicePoint[i]);
+            LoadAssetBundle.LoadSpriteToImage(img_dices[i], "dice", "ls_" + dicePoint[i]);
         }
 
         txt_value.text = num + string.Empty;

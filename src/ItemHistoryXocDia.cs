@@ -54,13 +54,13 @@ public class ItemHistoryXocDia : MonoBehaviour
         for (int i = 0; i < blueNumber; i++)
         {
             Image slot = img_dices[i];
-            LoadAssetBundle.SetSpriteFromAtlas(slot, "ui", EmoteNames.whiteTheme);
+            LoadAssetBundle.LoadSpriteToImage(slot, "ui", EmoteNames.whiteTheme);
         }
 
         for (int i = blueNumber; i < img_dices.Length; i++)
         {
             Image slot = img_dices[i];
-            LoadAssetBundle.SetSpriteFromAtlas(slot, "ui", EmoteNames.orangeTheme);
+            LoadAssetBundle.LoadSpriteToImage(slot, "ui", EmoteNames.orangeTheme);
         }
     }
 

@@ -33,7 +33,7 @@ public class ItemInviteUI : MonoBehaviour
         jobject["T"] = "1";
         jobject["OID"] = InviteData.Id;
         jobject["AG"] = GameConfig.lastSyncTicks;
-        GameControl.instance.cubeia.sendService(jobject);
+        GameControl.instance.cubeia.SendServiceTransport(jobject);
         // The invite goes out at once; the row is removed from the shared list only after the 0.2
         // s shrink finishes, so the count can lag until then.
         this.transform.DOScale(0, 0.2f).OnComplete(() =>

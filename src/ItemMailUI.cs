@@ -35,7 +35,7 @@ public class ItemMailUI : MonoBehaviour
         {
             // Delete asks for OK/Cancel first, and does nothing at all when no handler has been
             // set.
-            PopupAndLoadingScript.instance.messageSytem.showMessageSytemOKCancel(
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(
                 GameBootstrap.Localization.Translate("popup_delete_mail"), () =>
                 {
                     onClickDelete();

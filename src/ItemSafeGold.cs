@@ -61,7 +61,7 @@ public class ItemSafeGold : MonoBehaviour {
 				break;
 		}
 
-		LoadAssetBundle.LoadImage(img_value, "ui", nameValue);
+		LoadAssetBundle.LoadSpriteToImage(img_value, "ui", nameValue);
 
 		// A non-positive amount always shows a count of zero.
 		if (moneyValue <= 0) {
@@ -105,7 +105,7 @@ public class ItemSafeGold : MonoBehaviour {
 	public void OnClick(){
 		if (isRut) {
 			if (Count <= 0) {
-				PopupAndLoadingScript.instance.messageSytem.ShowMessageGame(GameBootstrap.Localization.Translate ("banh_ko_du_tien_rut"));
+				PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate ("banh_ko_du_tien_rut"));
 				return;
 			}
 			BanhViewScript.instance.ShowPanelRut (Amount,Count, list_id.ToArray());
@@ -115,7 +115,7 @@ public class ItemSafeGold : MonoBehaviour {
 			sendObject["evt"] = "10";
 			sendObject["AG"] = Amount;
 			sendObject["Name"] = GameBootstrap.PrefsStore.PlayerName;
-			GameControl.instance.cubeia.SendTopUpGoldServer(sendObject);
+			GameControl.instance.cubeia.SendServiceTransport(sendObject);
 		}
 	}
 }

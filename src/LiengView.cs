@@ -80,7 +80,7 @@ public class LiengView : BaseAppScript
         // Waits one frame so the scene is fully built before the other scenes are unloaded and the
         // controller starts.
         yield return new WaitForEndOfFrame();
-        Card.InitCard(99);
+        Card.SetTypeGame(99);
         GameControl.instance.UnloadSceneIfLoaded("login");
         GameControl.instance.UnloadSceneIfLoaded("room");
         GameControl.instance.UnloadLobbyScenes();
@@ -88,7 +88,7 @@ public class LiengView : BaseAppScript
         {
             bg_change_scene.SetActive(true);
         }
-        PopupAndLoadingScript.instance.LoadingInTimeScene(10f);
+        PopupAndLoadingScript.instance.ShowLoading(10f);
         Controller.StartController();
         objItemChatAction.transform.SetParent(objPanelPlayers.transform);
         objItemChatAction.gameObject.SetActive(false);
@@ -120,15 +120,15 @@ public class LiengView : BaseAppScript
         UserSummary[] listPlayerData = (UserSummary[])args[0];
         if (listPlayerData.Length <= 0)
         {
-            PopupAndLoadingScript.instance.TogglePopupAndLoading();
+            PopupAndLoadingScript.instance.HideLoading();
             if (InviteFriendViewScript.instance != null)
             {
                 InviteFriendViewScript.instance.OnHide();
             }
-            PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("invite_friend_busy"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("invite_friend_busy"));
             return;
         }
-        LoadAssetBundle.LoadPrefabOrScene("invite_friend", "invite_friend", () =>
+        LoadAssetBundle.LoadScene("invite_friend", "invite_friend", () =>
         {
             InviteFriendViewScript.instance.SetInviteFriends(listPlayerData);
         }, 0.01f);
@@ -137,7 +137,7 @@ public class LiengView : BaseAppScript
     void ShowMessage(params object[] args)
     {
         string msg = (string)args[0];
-        PopupAndLoadingScript.instance.toast.Show(msg);
+        PopupAndLoadingScript.instance.toast.ShowToast(msg);
     }
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
     void HandleVaoBanBinhThuong(params object[] args)
@@ -171,8 +171,8 @@ public class LiengView : BaseAppScript
                 newPlayerView.CardHand.SetActiveMiniCardHand();
                 newPlayerView.CardHand.SetState(false);
                 ((Component)newPlayerView).gameObject.SetActive(false);
-                newPlayerView.SetPassed(pendingPlayer[i].IsReadyToPlay);
-                if (!pendingPlayer[i].IsHidden) { newPlayerView.SetReady(pendingPlayer[i].IsReadyToPlay); }
+                newPlayerView.SetPassed(pendingPlayer[i].IsActive);
+                if (!pendingPlayer[i].IsHidden) { newPlayerView.SetReady(pendingPlayer[i].IsActive); }
                 if (newPlayerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
                     newPlayerView.CardHand.SetState(true);
@@ -296,7 +296,7 @@ public class LiengView : BaseAppScript
             // is left to the reconnect or deal flow.
             if (!item.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
             {
-                item.CardHand.DealCards(2);
+                item.CardHand.ShowInitialCards(2);
                 PlayerPokerDisplay display = ((Component)item).GetComponent<PlayerPokerDisplay>();
                 if (display != null && display.currAg > 0)
                 {
@@ -310,7 +310,7 @@ public class LiengView : BaseAppScript
     {
         List<TableStateData> pendingPlayer = (List<TableStateData>)args[0];
         string namebocai = (string)args[1];
-        int[] handCard = DeckPlayRules.DecodeCardCollectionByteToInt((int[])args[2]);
+        int[] handCard = DeckPlayRules.SortByRank((int[])args[2]);
         SetActionButtons(false, false, false);
         if (listPlayersView.Count <= 0)
         {
@@ -377,7 +377,7 @@ public class LiengView : BaseAppScript
             if (pendingPlayer[i].Label.Equals(GameBootstrap.PrefsStore.PlayerName))
             {
                 listPlayersView[i].CardHand.SetMiniCard(true, false);
-                listPlayersView[i].CardHand.ShowCards(DeckPlayRules.DecodeCardCollectionByteToInt(pendingPlayer[i].Scores), true);
+                listPlayersView[i].CardHand.ShowCards(DeckPlayRules.SortByRank(pendingPlayer[i].Scores), true);
                 listPlayersView[i].CardHand.SetState(true);
                 giabaimoi.Clear();
                 giabaimoi.AddRange(pendingPlayer[i].Scores);
@@ -481,7 +481,7 @@ public class LiengView : BaseAppScript
     }
     void DisableBetPanelPlayer()
     {
-        EventDispatcher.SendUIEvent(this, ChatEventType.RESET_BET_PANEL);
+        EventExtensions.Publish(this, ChatEventType.RESET_BET_PANEL);
         foreach (Card item in objCardPoolPlay)
         {
             Destroy(((Component)item).gameObject);
@@ -529,8 +529,8 @@ public class LiengView : BaseAppScript
         CancelInvoke(nameof(ThoatBanDelay));
         DisableBetPanelPlayer();
         ThoatBanDelay();
-        EventDispatcher.SendUIEvent(this, ChatEventType.DELETE_ALL_CHIP);
-        EventDispatcher.SendUIEvent(this, ChatEventType.CREATE_BET_PANEL);
+        EventExtensions.Publish(this, ChatEventType.DELETE_ALL_CHIP);
+        EventExtensions.Publish(this, ChatEventType.CREATE_BET_PANEL);
         StartCoroutine(HieuUngChiaBai(args));
     }
     IEnumerator HieuUngChiaBai(object[] args)
@@ -543,7 +543,7 @@ public class LiengView : BaseAppScript
         moneyAGB = System.Convert.ToInt32(GameConfig.lastSyncTicks);
         messagePanel.SetActive(false);
         SetActionButtons(false, false, false);
-        int[] cardPositions = DeckPlayRules.DecodeCardCollectionByteToInt((int[])args[0]);
+        int[] cardPositions = DeckPlayRules.SortByRank((int[])args[0]);
         giabaimoi.Clear();
         giabaimoi.AddRange(cardPositions.ToList());
         DeckPlayRules.tableCards.Clear();
@@ -751,7 +751,7 @@ public class LiengView : BaseAppScript
         {
             if (!string.IsNullOrEmpty(chatStr))
             {
-                player.SetBalloonMessage(chatStr);
+                player.SetMessageChat(chatStr);
                 GameControl.instance.AddChatHistory(from, chatStr, string.Empty, 0, null);
             }
             else if (iconStr.Equals("*f1") || iconStr.Equals("*f2") || iconStr.Equals("*f3") || iconStr.Equals("*f4") || iconStr.Equals("*f5") || iconStr.Equals("*f6") || iconStr.Equals("*f7"))
@@ -767,7 +767,7 @@ public class LiengView : BaseAppScript
                 player.PlayEmotion(iconStr);
                 GameControl.instance.AddChatHistory(from, string.Empty, iconStr, 0, null);
             }
-            EventDispatcher.SendUIEvent(this, ChatEventType.ON_CHAT);
+            EventExtensions.Publish(this, ChatEventType.ON_CHAT);
         }
     }
 
@@ -912,7 +912,7 @@ public class LiengView : BaseAppScript
         {
             listPlayersView[i].SetActiveCardHand();
         }
-        HighLightViewScript.Instance.SetActiveHighLightCards(false);
+        HighLightViewScript.Instance.SetShow(false);
     }
     void BetController(PlayersViewScript player, int value)
     {
@@ -935,9 +935,9 @@ public class LiengView : BaseAppScript
         {
             Logger.LogMessage("nhan lenh thoat" + name, null);
             Logger.LogMessage("bat dau ngat ket noi", null);
-            GameControl.instance.cubeia.OnLogout(null);
-            GameControl.instance.cubeia.OnJoinTableResult(null);
-            GameControl.instance.cubeia.OnLeaveTableResult(null);
+            GameControl.instance.cubeia.SetSnapshotListener(null);
+            GameControl.instance.cubeia.SetCreateTableListener(null);
+            GameControl.instance.cubeia.SetTableListener(null);
             Controller.StopController();
             Invoke(nameof(DelayOutTable), 1.5f);
         }
@@ -1005,9 +1005,9 @@ public class LiengView : BaseAppScript
         if (!isOutRoom)
         {
             isOutRoom = true;
-            PopupAndLoadingScript.instance.messageSytem.HidePopup();
-            PopupAndLoadingScript.instance.ShowLoadingPopup();
-            LoadAssetBundle.LoadPrefabOrScene("room", "room", null, 0.01f);
+            PopupAndLoadingScript.instance.messageSytem.HideAlert();
+            PopupAndLoadingScript.instance.ShowLoading();
+            LoadAssetBundle.LoadScene("room", "room", null, 0.01f);
         }
     }
     PlayersViewScript GetPlayerViewByName(string playerName)
@@ -1034,7 +1034,7 @@ public class LiengView : BaseAppScript
         // the popup is open.
         if (!isInGame || isPlaying)
         {
-            PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("popup_quittable"), () =>
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_quittable"), () =>
             {
                 if (!isInGame || isPlaying)
                 {
@@ -1042,24 +1042,24 @@ public class LiengView : BaseAppScript
                 }
                 else
                 {
-                    PopupAndLoadingScript.instance.messageSytem.Show("Bàn đang chơi. Bạn không thể thoát bàn!");
+                    PopupAndLoadingScript.instance.messageSytem.ShowMessage("Bàn đang chơi. Bạn không thể thoát bàn!");
 
                 }
             });
         }
         else
         {
-            PopupAndLoadingScript.instance.messageSytem.Show("Bàn đang chơi. Bạn không thể thoát bàn!");
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage("Bàn đang chơi. Bạn không thể thoát bàn!");
         }
     }
 
     public void ClickSetting()
     {
-        LoadAssetBundle.LoadPrefabOrScene("setting", "setting", null, 0.01f);
+        LoadAssetBundle.LoadScene("setting", "setting", null, 0.01f);
     }
     public void ClickChat()
     {
-        LoadAssetBundle.LoadPrefabOrScene("chat", "chat", null, 0.01f);
+        LoadAssetBundle.LoadScene("chat", "chat", null, 0.01f);
     }
 
     public void ClickTheo()
@@ -1194,10 +1194,10 @@ public class LiengView : BaseAppScript
         {
             StopCoroutine(WaitConnect());
             retryPhomCycle = 0;
-            PopupAndLoadingScript.instance.TogglePopupAndLoading();
+            PopupAndLoadingScript.instance.HideLoading();
             if (PopupAndLoadingScript.instance.messageSytem != null)
             {
-                PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("reconect_retry"), () =>
+                PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"), () =>
                 {
                     StartCoroutine(WaitConnect());
                 });
@@ -1236,7 +1236,7 @@ public class LiengView : BaseAppScript
     void ShowUpVip(params object[] args)
     {
         GetPlayerViewByName(GameBootstrap.PrefsStore.PlayerName).SetVipLevel(1);
-        PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
+        PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
     }
 
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
@@ -1250,7 +1250,7 @@ public class LiengView : BaseAppScript
             listPlayersView[i].SetPassed(listPlayersView[i].IsMaster);
             listPlayersView[i].SetReady(false);
         }
-        PopupAndLoadingScript.instance.toast.Show(string.Format(GameBootstrap.Localization.Translate("change_bet_table"), gameBetNum));
+        PopupAndLoadingScript.instance.toast.ShowToast(string.Format(GameBootstrap.Localization.Translate("change_bet_table"), gameBetNum));
         GameControl.instance.UnloadSceneIfLoaded("change_bet");
     }
 

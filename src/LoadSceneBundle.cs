@@ -19,10 +19,10 @@ public class LoadSceneBundle : MonoBehaviour {
 			objBgChangeScene.transform.GetChild (0).gameObject.SetActive (true);
 			objBgChangeScene.transform.GetChild (1).gameObject.SetActive (true);
 		}
-		LoadAssetBundle.nlrrrjmtplu(SceneAssetBundle, SceneName, SceneLoadDoneCallback, 0.01f);
+		LoadAssetBundle.LoadScene(SceneAssetBundle, SceneName, SceneLoadDoneCallback, 0.01f);
 	}
 	public void LoadSubScene(){
-		LoadAssetBundle.nlrrrjmtplu(SceneAssetBundle, SceneName, SceneLoadDoneCallback, 0.01f);
+		LoadAssetBundle.LoadScene(SceneAssetBundle, SceneName, SceneLoadDoneCallback, 0.01f);
 	}
 	void SceneLoadDoneCallback(){
 		// A null or empty name leaves the previous scene loaded.

@@ -17,12 +17,13 @@ using Us.Mobile.CoreBase.Controller;
 using Newtonsoft.Json.Linq;
 using Styx;
 using com.cubeia.firebase.io.protocol;
+using Enums = com.cubeia.firebase.io.protocol.Enums;
 
 /// <summary>
 /// Lobby controller: sends the login and game-select packets, then dispatches service events (keyed
 /// by "evt") to the lobby, room, mail and transfer screens.
 /// </summary>
-public class LobbyController : BaseAppController {
+public partial class LobbyController : BaseAppController {
 	//khai báo 
 	public LobbyController(Interface.IView view) :base(view) {}
 	private bool isRequestSelectG;
@@ -32,10 +33,10 @@ public class LobbyController : BaseAppController {
 	public override void StartController() {
 		base.StartController ();
 		Listener.DataListener lisLogin = new Listener.DataListener (HandleResponsefirebase);
-		GameControl.instance.cubeia.OnStyxDataListener(lisLogin);
+		GameControl.instance.cubeia.SetJoinListener(lisLogin);
 
 		Listener.DataListener ultraListener = new Listener.DataListener (HandleUltraResponsefirebase);
-		GameControl.instance.cubeia.OnUltraListener (ultraListener);
+		GameControl.instance.cubeia.SetLogoutListener (ultraListener);
 		isRequestSelectG = false;
 	}
 
@@ -55,7 +56,7 @@ public class LobbyController : BaseAppController {
 				// A different host means the current session is dropped and a logout is sent.
 				// SendLogout then queues a fresh login, so the select happens after the new login
 				// succeeds.
-				GameControl.instance.cubeia.Disconnect (GameConfig.pendingSessionKey, 4123);
+				GameControl.instance.cubeia.Connect (GameConfig.pendingSessionKey, 4123);
 				View.OnUpdateView("SendLogout");
 			}
 			else {
@@ -79,7 +80,7 @@ public class LobbyController : BaseAppController {
 	[HandleUIEvent (EventType = HandlerType.EVN_VIEW_HANDLER)]
 	void SendLogout( params object[] data ) {
 		LogoutPacket request = new LogoutPacket ();
-		GameControl.instance.cubeia.SendData (request);
+		GameControl.instance.cubeia.SendPacket (request);
 		View.OnUpdateView("SendLoginRequest",1);
 	}
 
@@ -98,7 +99,7 @@ public class LobbyController : BaseAppController {
 		request.password = GameBootstrap.PrefsStore.RefreshToken;
 		request.operatorid = 5200;
 		GameConfig.isConnecting = false;
-		GameControl.instance.cubeia.SendData (request);
+		GameControl.instance.cubeia.SendPacket (request);
 		// The timestamps taken here and after login and select are read by SocketIOController to
 		// measure each step.
 		SocketIOController.instance.timeSendLoginPackage = Time.realtimeSinceStartup;
@@ -110,7 +111,7 @@ public class LobbyController : BaseAppController {
 		request ["data"] = GameConfig.platformId;
 		request ["email"] = string.Empty;
 		request ["version"] = Application.version;
-		GameControl.instance.cubeia.SendToService(request);
+		GameControl.instance.cubeia.SendServiceTransport(request);
 	}
 
 
@@ -133,7 +134,7 @@ public class LobbyController : BaseAppController {
 			if (response.code == -1) {
 				if(GameControl.instance.cubeia!=null && GameControl.instance.cubeia.IsConnected()) {
 					LogoutPacket request = new LogoutPacket ();
-					GameControl.instance.cubeia.SendData (request);
+					GameControl.instance.cubeia.SendPacket (request);
 				}
 				View.OnUpdateView("SendLoginRequest",2);
 				GameConfig.pendingSessionKey = string.Empty;
@@ -142,14 +143,14 @@ public class LobbyController : BaseAppController {
 			} else {
 				string message = response.message;
 				GameConfig.pendingSessionKey = string.Empty;
-				PopupAndLoadingScript.instance.messageSytem.ShowPopUp (message);
+				PopupAndLoadingScript.instance.messageSytem.ShowMessage (message);
 			}	
 		}
 		// This repeats the negation of the success test above. Every failed login hides the
 		// loading screen and reports the status, whatever branch ran.
 		if (response.status != Enums.ResponseStatus.OK || response.pid <= 0) {
 			PopupAndLoadingScript.instance.HideLoading ();
-			SocketIOController.instance.SendLog (response.status.ToString(),response.message);
+			SocketIOController.instance.TrackLoginFail (response.status.ToString(),response.message);
 		}
 		// HandleLogin is raised for success and failure alike.
 		View.OnUpdateView("HandleLogin");
@@ -164,7 +165,7 @@ public class LobbyController : BaseAppController {
 		JObject user = new JObject();
 		user["evt"] = "selectG";
 		user["gameid"] = gameId;
-		GameControl.instance.cubeia.SendToService(user);
+		GameControl.instance.cubeia.SendServiceTransport(user);
 		SocketIOController.instance.timeSendSelectG = Time.realtimeSinceStartup;
 		isRequestSelectG = true;
 	}
@@ -220,14 +221,14 @@ public class LobbyController : BaseAppController {
                     {
                         // Both listeners are detached once the room scene is up, so after this
                         // point this controller no longer handles login or service packets.
-                        GameControl.instance.cubeia.OnStyxDataListener(null);
-                        GameControl.instance.cubeia.OnUltraListener(null);
+                        GameControl.instance.cubeia.SetJoinListener(null);
+                        GameControl.instance.cubeia.SetLogoutListener(null);
                         if (GameConfig.retryAttempts > 0)
                         {
                             SoundControl.instance.PlaySound("message", false);
-                            PopupAndLoadingScript.instance.messageSytem.ShowPopUp(GameBootstrap.Localization.Translate("popup_mail_admin"), delegate
+                            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_mail_admin"), delegate
                             {
-                                LoadAssetBundle.LoadSceneAssetBundle("mail", "mail", null, 0.01f);
+                                LoadAssetBundle.LoadScene("mail", "mail", null, 0.01f);
                             });
                         }
 
@@ -239,14 +240,14 @@ public class LobbyController : BaseAppController {
                         
                         if (!GameConfig.isPaused && mailInBanh > 0)
                         {
-                            PopupAndLoadingScript.instance.messageSytem.ShowPopUp(GameBootstrap.Localization.Translate("popup_mail_co_tien"), delegate
+                            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_mail_co_tien"), delegate
                             {
 
                                 UnityAction loadBanh = () =>
                                 {
                                     BanhViewScript.instance.RequestReceiveGold();
                                 };
-                                LoadAssetBundle.LoadSceneAssetBundle("banh", "banh", loadBanh, 0.01f);
+                                LoadAssetBundle.LoadScene("banh", "banh", loadBanh, 0.01f);
                             }, delegate 
                             {
                                 // Declining the gold-mail popup sets isPaused, which stops that
@@ -255,7 +256,7 @@ public class LobbyController : BaseAppController {
                             });
                         }
                     };
-                    LoadAssetBundle.LoadSceneAssetBundle ("room", "room", action, 0.01f);
+                    LoadAssetBundle.LoadScene("room", "room", action, 0.01f);
                 }
 				PopupAndLoadingScript.instance.HideLoading();
 				break;
@@ -280,7 +281,7 @@ public class LobbyController : BaseAppController {
 				PopupAndLoadingScript.instance.HideLoading ();
 				string message = jobject ["Cmd"].ToString ();
 				if (!String.IsNullOrEmpty (message)) {
-					PopupAndLoadingScript.instance.messageSytem.ShowPopUp (message);
+					PopupAndLoadingScript.instance.messageSytem.ShowMessage (message);
 				}
 				
 				if(DoThuViewScript.instance!=null)
@@ -295,7 +296,7 @@ public class LobbyController : BaseAppController {
 				PopupAndLoadingScript.instance.HideLoading ();
 				string message = jobject ["Cmd"].ToString ();
 				if (!String.IsNullOrEmpty (message)) {
-					PopupAndLoadingScript.instance.messageSytem.ShowPopUp (message);
+					PopupAndLoadingScript.instance.messageSytem.ShowMessage (message);
 					if(BanhViewScript.instance!=null &&  BanhViewScript.instance.IsTransferToggleOn())
                     {
 						BanhViewScript.instance.RequestSafeGoldUpdate();
@@ -333,7 +334,7 @@ public class LobbyController : BaseAppController {
 				if(vip > GameBootstrap.PrefsStore.RetryCount)
 				{
 					GameBootstrap.PrefsStore.RetryCount = vip;
-					PopupAndLoadingScript.instance.messageSytem.ShowPopUp(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
+					PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
 				}
 				View.OnUpdateView("UpdateInfo");
 				if(PoaymoenotoViewScript.instance!=null)
@@ -377,7 +378,7 @@ public class LobbyController : BaseAppController {
 					// nothing.
 					if(error.Equals("1"))
 					{
-						PopupAndLoadingScript.instance.messageSytem.ShowPopUp(GameBootstrap.Localization.Translate("setting_changepasssucccess"));
+						PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("setting_changepasssucccess"));
 						if(InfoPlayerViewScript.instance!=null)
 						{
 							// The stored password is what SendLoginRequest sends. Changing it only
@@ -387,7 +388,7 @@ public class LobbyController : BaseAppController {
 					}
 					else
 					{
-						PopupAndLoadingScript.instance.messageSytem.ShowPopUp(GameBootstrap.Localization.Translate("setting_changepassfail"));
+						PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("setting_changepassfail"));
 						if(InfoPlayerViewScript.instance!=null)
 						{
 							GameBootstrap.PrefsStore.RefreshToken = InfoPlayerViewScript.instance.old_pass;
@@ -416,7 +417,7 @@ public class LobbyController : BaseAppController {
 			}
 		case "2":
 			{
-			    SocketIOController.instance.ReceivedLoginSuccess();
+			    SocketIOController.instance.TrackLoginSuccess();
 				break;
 			}
 		}
@@ -455,14 +456,14 @@ public class LobbyController : BaseAppController {
 		{
 			UnityAction action = () =>
 			{
-				GameControl.instance.cubeia.OnStyxDataListener(null);
-				GameControl.instance.cubeia.OnUltraListener(null);
+				GameControl.instance.cubeia.SetJoinListener(null);
+				GameControl.instance.cubeia.SetLogoutListener(null);
 				if (GameConfig.retryAttempts > 0)
 				{
 					SoundControl.instance.PlaySound("message", false);
-					PopupAndLoadingScript.instance.messageSytem.ShowPopUp(GameBootstrap.Localization.Translate("popup_mail_admin"), delegate
+					PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_mail_admin"), delegate
 					{
-						LoadAssetBundle.LoadSceneAssetBundle("mail", "mail", null, 0.01f);
+						LoadAssetBundle.LoadScene("mail", "mail", null, 0.01f);
 					});
 				}
 
@@ -471,13 +472,13 @@ public class LobbyController : BaseAppController {
 
 				if (!GameConfig.isPaused && GameControl.instance.numberMailInBanh > 0)
 				{
-					PopupAndLoadingScript.instance.messageSytem.ShowPopUp(GameBootstrap.Localization.Translate("popup_mail_co_tien"), delegate
+					PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_mail_co_tien"), delegate
 					{
 						UnityAction loadBanh = () =>
 						{
 							BanhViewScript.instance.RequestReceiveGold();
 						};
-						LoadAssetBundle.LoadSceneAssetBundle("banh", "banh", loadBanh, 0.01f);
+						LoadAssetBundle.LoadScene("banh", "banh", loadBanh, 0.01f);
 					}, delegate
 					{
 						GameConfig.isPaused = true;
@@ -486,7 +487,7 @@ public class LobbyController : BaseAppController {
 
 				PopupAndLoadingScript.instance.HideLoading();
 			};
-			LoadAssetBundle.LoadSceneAssetBundle ("room", "room", action, 0.01f);
+			LoadAssetBundle.LoadScene("room", "room", action, 0.01f);
 		}
 	}
 
@@ -553,12 +554,12 @@ public class LobbyController : BaseAppController {
 				// checked against "0" at login.
 				GameBootstrap.PrefsStore.ExtraData = InfoPlayerViewScript.instance.Id_Avata_Select + string.Empty;
 			}
-			PopupAndLoadingScript.instance.messageSytem.ShowPopUp("Đổi avata thành công!");
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage("Đổi avata thành công!");
 			View.OnUpdateView("UpdateAvata");
 		}
 		else if(error.Equals("-2"))
 		{
-			PopupAndLoadingScript.instance.messageSytem.ShowPopUp("Đổi avata thất bại!");
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage("Đổi avata thất bại!");
 		}
 	}
 
@@ -613,7 +614,7 @@ public class LobbyController : BaseAppController {
 
 	void ShowAdminMailPopup()
 	{
-		PopupAndLoadingScript.instance.messageSytem.ShowPopUp(GameBootstrap.Localization.Translate("popup_mail_admin"), delegate
+		PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_mail_admin"), delegate
 		{
 			UnityAction openSystemTab = () =>
 			{
@@ -621,7 +622,7 @@ public class LobbyController : BaseAppController {
 				// MailViewScript.instance exists.
 				MailViewScript.instance.ClickHeThong();
 			};
-			LoadAssetBundle.LoadSceneAssetBundle("mail", "mail", openSystemTab, 0.01f);
+			LoadAssetBundle.LoadScene("mail", "mail", openSystemTab, 0.01f);
 		});
 	}
 
@@ -629,7 +630,7 @@ public class LobbyController : BaseAppController {
 	void SendJackPotRequest( params object[] data ){
 		JObject request = new JObject ();
 		request ["evt"] = "jackpothistory";
-		GameControl.instance.cubeia.SendToService(request);
+		GameControl.instance.cubeia.SendServiceTransport(request);
 	}
 
 	void HandleShowHistoryJackpot(JObject jobject)

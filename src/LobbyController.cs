@@ -6,18 +6,8 @@ using Newtonsoft.Json.Linq;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
-public class LobbyController : BaseAppController
+public partial class LobbyController : BaseAppController
 {
-    public LobbyController(Interface.IView baseView)
-        : base(baseView)
-    { }
-
-
-    public override void StartController()
-    {
-        base.StartController();
-    }
-
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
     void SendRefreshRequest(params object[] arg)
     {
@@ -27,6 +17,6 @@ public class LobbyController : BaseAppController
         jobject["evt"] = "ivp";
         jobject["T"] = "0";
         jobject["AG"] = GameConfig.lastSyncTicks;
-        GameControl.instance.cubeia.sendService(jobject);
+        GameControl.instance.cubeia.SendServiceTransport(jobject);
     }
 }

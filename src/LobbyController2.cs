@@ -31,10 +31,10 @@ public class LobbyController2 : BaseAppController
         // Room data and join responses each get their own listener; both are replaced with null
         // again once a join succeeds.
         Listener.DataListener lo9 = new Listener.DataListener(new Listener.HandleResponse(OnRoomData));
-        GameControl.instance.cubeia.SetServiceTransportListener(lo9);
+        GameControl.instance.cubeia.SetLeaveListener(lo9);
 
         Listener.DataListener lo12 = new Listener.DataListener(new Listener.HandleResponse(OnJoinResponse));
-        GameControl.instance.cubeia.SetJoinResponseListener(lo12);
+        GameControl.instance.cubeia.SetPingListener(lo12);
     }
     #endregion
     #region Handle UI
@@ -47,7 +47,7 @@ public class LobbyController2 : BaseAppController
 
         data["evt"] = "selectROnly";
 
-        GameControl.instance.cubeia.sendData(data);
+        GameControl.instance.cubeia.SendServiceTransport(data);
 
         Logger.LogMessage(data.ToString(), null);
     }
@@ -67,7 +67,7 @@ public class LobbyController2 : BaseAppController
         data["M"] = tbet.StartGold;
         data["S"] = GameConfig.loginStep;
 
-        GameControl.instance.cubeia.sendData(data);
+        GameControl.instance.cubeia.SendServiceTransport(data);
         
     }
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -84,7 +84,7 @@ public class LobbyController2 : BaseAppController
 
         // The seat of -1 cast to byte becomes 255, which is the value actually sent in the packet.
         packet.seat = (byte)seat;
-        GameControl.instance.cubeia.sendPacket(packet);
+        GameControl.instance.cubeia.SendPacket(packet);
     }
 
     bool playnowRequest;
@@ -99,7 +99,7 @@ public class LobbyController2 : BaseAppController
         data["evt"] = "searchT";
         data["gameid"] = GameBootstrap.PrefsStore.DeviceId;
 
-        GameControl.instance.cubeia.sendData(data);
+        GameControl.instance.cubeia.SendServiceTransport(data);
     }
 
 
@@ -351,8 +351,8 @@ public class LobbyController2 : BaseAppController
             // A successful join detaches both lobby listeners before the table loads, so later
             // room data and join responses no longer reach this controller; StartController must
             // run again to reattach them.
-            GameControl.instance.cubeia.SetServiceTransportListener(null);
-            GameControl.instance.cubeia.SetJoinResponseListener(null);
+            GameControl.instance.cubeia.SetLeaveListener(null);
+            GameControl.instance.cubeia.SetPingListener(null);
             PopupAndLoadingScript.instance.HideLoading();
             GameControl.instance.LoadCasinoForGameId();
         }
@@ -424,7 +424,7 @@ public class LobbyController2 : BaseAppController
             if(!MailViewScript.instance.IsActiveInHierarchy()&&isM)
             {
                 PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_mail_admin"), () => {
-                    LoadAssetBundle.LoadTableCache("mail", "mail", () =>
+                    LoadAssetBundle.LoadScene("mail", "mail", () =>
                     {
                         MailViewScript.instance.ClickHeThong();
                     }, 0.01f);
@@ -438,7 +438,7 @@ public class LobbyController2 : BaseAppController
             if(isM)
             {
                 PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_mail_admin"), () => {
-                    LoadAssetBundle.LoadTableCache("mail", "mail", () =>
+                    LoadAssetBundle.LoadScene("mail", "mail", () =>
                     {
                         MailViewScript.instance.ClickHeThong();
                     }, 0.01f);
@@ -455,7 +455,7 @@ public class LobbyController2 : BaseAppController
 
         data["evt"] = "jackpothistory";
 
-        GameControl.instance.cubeia.sendData(data);
+        GameControl.instance.cubeia.SendServiceTransport(data);
     }
 
     void LoadJackpotHistory(JObject jo)

@@ -52,7 +52,7 @@ public class LobbyViewScript : BaseAppScript
         StartCoroutine(GameService());
         StartCoroutine(DelayDoChuyen());
         txt_info_ver.text = string.Format("Ver: {0}  Ref:  {1}\nDis_Id: {2}  Package: {3}",Application.version, GameConfig.platformId, GameBootstrap.PrefsStore.LastRegion, Application.identifier);
-        SocketIOController.instance.updateConfigServer();
+        SocketIOController.instance.SendRegisterInfo();
         PopupAndLoadingScript.instance.objTaiXiu.SetActive(GameConfig.showTutorial);
     }
 
@@ -190,7 +190,7 @@ public class LobbyViewScript : BaseAppScript
             {
                 wwwAvata.Dispose();
                 wwwAvata = null;
-                LoadAssetBundle.LoadSpriteAtlas(img_avata, "ui", "avata_normal_in_game", null, null);
+                LoadAssetBundle.LoadSpriteToImage(img_avata, "ui", "avata_normal_in_game", null, null);
                 return;
             }
             else if (wwwAvata.isDone)
@@ -262,8 +262,8 @@ public class LobbyViewScript : BaseAppScript
             conectionMMO = true;
             if (Application.internetReachability == NetworkReachability.NotReachable)
             {
-                PopupAndLoadingScript.instance.CloseLoading();
-                PopupAndLoadingScript.instance.messageSytem.ShowRetryMess(GameBootstrap.Localization.Translate("reconect_disconnect"), () =>
+                PopupAndLoadingScript.instance.HideLoading();
+                PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_disconnect"), () =>
                 {
                     ConnectToGame(gameId, serverIp);
                 });
@@ -275,9 +275,9 @@ public class LobbyViewScript : BaseAppScript
             }
             else
             {
-                if (GameControl.instance.cubeia.IsInGameServer() == false)
+                if (GameControl.instance.cubeia.IsConnected() == false)
                 {
-                    PopupAndLoadingScript.instance.messageSytem.ShowMess(GameBootstrap.Localization.Translate("reconect_disconnect"), ()=>{
+                    PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_disconnect"), ()=>{
                         GameConfig.isDebug = true;
                         LoadAssetBundle.LoadScene("login", "login", null, 0.01f);
                     }, () =>
@@ -293,7 +293,7 @@ public class LobbyViewScript : BaseAppScript
 					if (TaiXiuViewScript.instance.money_me_xiu > 0 || TaiXiuViewScript.instance.money_me_tai > 0) {
 						if(serverIp.Equals(GameConfig.pendingSessionKey)==false)
 						{
-                            PopupAndLoadingScript.instance.messageSytem.ShowMess(GameBootstrap.Localization.Translate("popup_msg_chuyen_game_tx"));
+                            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_msg_chuyen_game_tx"));
 							return;
 						}
 					}
@@ -315,7 +315,7 @@ public class LobbyViewScript : BaseAppScript
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
     public void SendLogout(params object[] objs)
     {
-        if (GameControl.instance.cubeia.IsInGameServer() == true)
+        if (GameControl.instance.cubeia.IsConnected() == true)
         {
             Controller.OnHandleUIEvent("SendLogout");
         }
@@ -326,7 +326,7 @@ public class LobbyViewScript : BaseAppScript
             // retry by hand.
             if (LogoutReconnectCount < 4)
             {
-                GameControl.instance.cubeia.ConnectServer(GameConfig.pendingSessionKey, 4123);
+                GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
                 StartCoroutine(RetryLogout());
                 LogoutReconnectCount++;
             }
@@ -336,10 +336,10 @@ public class LobbyViewScript : BaseAppScript
                 // RetryLogout instance, so a retry already scheduled still runs.
                 StopCoroutine(RetryLogout());
                 LogoutReconnectCount = 0;
-                PopupAndLoadingScript.instance.CloseLoading();
+                PopupAndLoadingScript.instance.HideLoading();
                 if (PopupAndLoadingScript.instance.messageSytem != null)
                 {
-                    PopupAndLoadingScript.instance.messageSytem.ShowMess(GameBootstrap.Localization.Translate("reconect_retry"), (()=>{
+                    PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"), (()=>{
                         StartCoroutine(RetryLogout());
                     }));
                 }
@@ -365,7 +365,7 @@ public class LobbyViewScript : BaseAppScript
     IEnumerator loginCubia(float delay)
     {
         yield return new WaitForSeconds(delay);
-        if (GameControl.instance.cubeia.IsInGameServer() == true)
+        if (GameControl.instance.cubeia.IsConnected() == true)
         {
             Controller.OnHandleUIEvent("SendLoginRequest");
             PopupAndLoadingScript.instance.ShowLoading();
@@ -378,7 +378,7 @@ public class LobbyViewScript : BaseAppScript
             // each get their own four attempts.
             if (ReconnectCount < 4)
             {
-                GameControl.instance.cubeia.ConnectServer(GameConfig.pendingSessionKey, 4123);
+                GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
                 StartCoroutine(RetryLogout());
                 ReconnectCount++;
             }
@@ -386,10 +386,10 @@ public class LobbyViewScript : BaseAppScript
             {
                 StopCoroutine(RetryLogout());
                 ReconnectCount = 0;
-                PopupAndLoadingScript.instance.CloseLoading();
+                PopupAndLoadingScript.instance.HideLoading();
                 if (PopupAndLoadingScript.instance.messageSytem != null)
                 {
-                    PopupAndLoadingScript.instance.messageSytem.ShowMess(GameBootstrap.Localization.Translate("reconect_retry"),() => {
+                    PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"),() => {
                         StartCoroutine(RetryLogout());
                     });
                 }
@@ -443,7 +443,7 @@ public class LobbyViewScript : BaseAppScript
             }
         }
 
-        PopupAndLoadingScript.instance.messageSytem.ShowMess(string.Format(GameBootstrap.Localization.Translate("popup_nhan_tien") , MoneyFormatter.FormatInteger(money)));
+        PopupAndLoadingScript.instance.messageSytem.ShowMessage(string.Format(GameBootstrap.Localization.Translate("popup_nhan_tien") , MoneyFormatter.FormatInteger(money)));
         UpdateMoney();
     }
     public override void UpdateMoney()
@@ -476,14 +476,14 @@ public class LobbyViewScript : BaseAppScript
 		// is closed in both cases.
 		if (!name.Equals(GameBootstrap.PrefsStore.PlayerName))
 		{
-            PopupAndLoadingScript.instance.messageSytem.ShowMess(GameBootstrap.Localization.Translate("popup_doiten_thanhcong"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_doiten_thanhcong"));
 			GameBootstrap.PrefsStore.PlayerName = name;
 			txt_name.text = GameBootstrap.PrefsStore.PlayerName;
-			PopupAndLoadingScript.instance.CloseLoading();
+			PopupAndLoadingScript.instance.HideLoading();
 		}
 		else
 		{
-			PopupAndLoadingScript.instance.CloseLoading();
+			PopupAndLoadingScript.instance.HideLoading();
 		}
 
 	}
@@ -503,7 +503,7 @@ public class LobbyViewScript : BaseAppScript
             }
             else
             {
-                wwwAvata = new WWW(UrlBuilder.GetUrlAvatar(GameBootstrap.PrefsStore.ExtraData));
+                wwwAvata = new WWW(UrlBuilder.GetAvatarUrl(GameBootstrap.PrefsStore.ExtraData));
             }
         }
         else
@@ -514,7 +514,7 @@ public class LobbyViewScript : BaseAppScript
             }
             else
             {
-                wwwAvata = new WWW(UrlBuilder.GetUrlAvatarById (GameBootstrap.PrefsStore.LastServerHost));
+                wwwAvata = new WWW(UrlBuilder.GetImageUrl (GameBootstrap.PrefsStore.LastServerHost));
             }
         }
     }
@@ -531,7 +531,7 @@ public class LobbyViewScript : BaseAppScript
             {
                 wwwAvata.Dispose();
                 wwwAvata = null;
-                LoadAssetBundle.LoadSpriteAtlas(img_avata, "ui", "avata_normal_in_game", null, null);
+                LoadAssetBundle.LoadSpriteToImage(img_avata, "ui", "avata_normal_in_game", null, null);
                 StartCoroutine(LoadAvatar(isOwnAvatar, avatarSlot));
                 yield break;
             }
@@ -589,7 +589,7 @@ public class LobbyViewScript : BaseAppScript
         // gObj is the template prefab, which is hidden after cloning. Loading is closed only after
         // every item has been added.
         gObj.SetActive(false);
-        PopupAndLoadingScript.instance.CloseLoading();
+        PopupAndLoadingScript.instance.HideLoading();
     }
 
     public void OnClickMenu()
@@ -666,7 +666,7 @@ public class LobbyViewScript : BaseAppScript
         // loaded.
         List<MetricsSnapshot> listJack = (List<MetricsSnapshot>)objs[0];
         LoadAssetBundle.LoadScene("history_hu", "history_hu",()=> {
-            PopupAndLoadingScript.instance.CloseLoading();
+            PopupAndLoadingScript.instance.HideLoading();
             HistoryHuViewScript.instance.JackPotHistory(listJack);
         },0.01f);
     }

@@ -54,7 +54,7 @@ public class LoginViewScript : BaseAppScript
 
         if (PopupAndLoadingScript.instance != null)
         {
-            PopupAndLoadingScript.instance.StopWait(); //goi script tat loading           
+            PopupAndLoadingScript.instance.HideLoading(); //goi script tat loading           
         }
         if (GameControl.instance != null)
         {
@@ -67,7 +67,7 @@ public class LoginViewScript : BaseAppScript
 
         if (PopupAndLoadingScript.instance != null)
         {
-            PopupAndLoadingScript.instance.HideLoadingBackground(); //tat nen trang loading
+            PopupAndLoadingScript.instance.HideLoading(); //tat nen trang loading
         }
         ip_user.text = GameBootstrap.PrefsStore.TableSeat <= 0 ? GameBootstrap.PrefsStore.PlayerName : string.Empty;
         ip_pass.text = GameBootstrap.PrefsStore.TableSeat <= 0 ? GameBootstrap.PrefsStore.RefreshToken : string.Empty;
@@ -75,7 +75,7 @@ public class LoginViewScript : BaseAppScript
         {                        
             if (GameControl.instance.cubeia.IsConnected())
             {
-                GameControl.instance.cubeia.DisconnectLobby();              
+                GameControl.instance.cubeia.Disconnect();              
             }
         }
         StartCoroutine(Relogin());
@@ -105,7 +105,7 @@ public class LoginViewScript : BaseAppScript
             {
                 TaiXiuViewScript.instance.Show();
             }
-            PopupAndLoadingScript.instance.StopWait();
+            PopupAndLoadingScript.instance.HideLoading();
         }
         PopupAndLoadingScript.instance.objTaiXiu.SetActive(false);
     }
@@ -125,7 +125,7 @@ public class LoginViewScript : BaseAppScript
             {
                 if (GameControl.instance.cubeia.IsConnected())
                 {
-                    GameControl.instance.cubeia.DisconnectLobby();                  
+                    GameControl.instance.cubeia.Disconnect();                  
                 }
             }
             GameConfig.isReconnecting = false;
@@ -147,7 +147,7 @@ public class LoginViewScript : BaseAppScript
         {
             if (GameControl.instance.cubeia.IsConnected())
             {
-                GameControl.instance.cubeia.DisconnectLobby();
+                GameControl.instance.cubeia.Disconnect();
             }
         }
         if (GameBootstrap.PrefsStore.TableSeat <= 0)
@@ -168,13 +168,13 @@ public class LoginViewScript : BaseAppScript
 
         if ((string.IsNullOrEmpty(username) || username.Length < 6 || username.Length > 20 || !Regex.IsMatch(username, "^([a-zA-Z0-9_])+$")))
         {
-            PopupAndLoadingScript.instance.messageSytem.ShowPanel(GameBootstrap.Localization.Translate("register_tenkhonghople"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("register_tenkhonghople"));
             objChangeScene.SetActive(false);
             return;
         }
         if ((string.IsNullOrEmpty(pass) || pass.Length < 6 || pass.Length > 20 || !Regex.IsMatch(pass, "^([a-zA-Z0-9])+$")))
         {
-            PopupAndLoadingScript.instance.messageSytem.ShowPanel(GameBootstrap.Localization.Translate("register_matkhauyeu"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("register_matkhauyeu"));
             objChangeScene.SetActive(false);
             return;
         }
@@ -218,8 +218,8 @@ public class LoginViewScript : BaseAppScript
     {
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
-            PopupAndLoadingScript.instance.StopWait();
-            PopupAndLoadingScript.instance.messageSytem.ShowPanel(GameBootstrap.Localization.Translate("reconect_disconnect"));
+            PopupAndLoadingScript.instance.HideLoading();
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_disconnect"));
             countReconnect2 = 0;
         }
         else {
@@ -231,17 +231,17 @@ public class LoginViewScript : BaseAppScript
             else
             {
                 StopWait();
-                PopupAndLoadingScript.instance.StopWait();
-                PopupAndLoadingScript.instance.messageSytem.ShowPanel(GameBootstrap.Localization.Translate("reconect_retry"), new PanelMessageSytem.MessageCallback(() =>
+                PopupAndLoadingScript.instance.HideLoading();
+                PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"), new PanelMessageSytem.MessageCallback(() =>
                 {
                     if (GameControl.instance.cubeia != null)
                     {
                         if (!GameControl.instance.cubeia.IsConnected())
                         {                           
-                            GameControl.instance.cubeia.TryToConnect(GameConfig.pendingSessionKey, 4123);
+                            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
                         }
                         else {
-                            GameBootstrap.PrefsStore.SelectedGameType = 0;
+                            GameBootstrap.PrefsStore.StoredCounter = 0;
                             GameBootstrap.PrefsStore.LastChatMessage = string.Empty;
                             StartCoroutine(GameControl.instance.WaitThenLoadConfig(0f));
                             SendLoginRequest();
@@ -274,8 +274,8 @@ public class LoginViewScript : BaseAppScript
     private void HandleRegisterResponse(params object[] data)
     {
         var message = (string)data[0];
-        PopupAndLoadingScript.instance.StopWait();
-        PopupAndLoadingScript.instance.messageSytem.ShowMessageOfTime(message, new PanelMessageSytem.MessageCallback(() =>
+        PopupAndLoadingScript.instance.HideLoading();
+        PopupAndLoadingScript.instance.messageSytem.ShowMessage(message, new PanelMessageSytem.MessageCallback(() =>
         {
             instance.SendSelectGame(int.Parse(GameConfig.menuLabels[0]));
         }));
@@ -287,8 +287,8 @@ public class LoginViewScript : BaseAppScript
     private void HanelMessageError(params object[] data)
     {
         var message = (string)data[0];
-        PopupAndLoadingScript.instance.messageSytem.ShowPanel(message);
-        PopupAndLoadingScript.instance.StopWait();
+        PopupAndLoadingScript.instance.messageSytem.ShowMessage(message);
+        PopupAndLoadingScript.instance.HideLoading();
         var imgFader = objChangeScene.GetComponent<Image>();
         imgFader.DOFade(0.0f, 0.2f).OnComplete(() =>
         {

@@ -33,7 +33,7 @@ public class MailController : BaseAppController
         oj["NN"] = NN_name;
         oj["D"] = D_content;
 
-        GameControl.instance.cubeia.RequestToServer(oj);
+        GameControl.instance.cubeia.SendServiceTransport(oj);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -46,7 +46,7 @@ public class MailController : BaseAppController
         // puts on that page.
         oj["P"] = 1;
 
-        GameControl.instance.cubeia.RequestToServer(oj);
+        GameControl.instance.cubeia.SendServiceTransport(oj);
         Logger.LogMessage("ClickHeThongRequest    " + oj, null);
     }
 
@@ -58,7 +58,7 @@ public class MailController : BaseAppController
         oj["T"] = 11;
         oj["P"] = 1;
 
-        GameControl.instance.cubeia.RequestToServer(oj);
+        GameControl.instance.cubeia.SendServiceTransport(oj);
         Logger.LogMessage("ClickNguoiChoiRequest    " + oj, null);
     }
 
@@ -72,7 +72,7 @@ public class MailController : BaseAppController
         // Deletion sends an array of ids, but only this one mail's id is put in it.
         oj["Arr"] = JArray.FromObject(new[] { mailData.Id });
 
-        GameControl.instance.cubeia.RequestToServer(oj);
+        GameControl.instance.cubeia.SendServiceTransport(oj);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -85,6 +85,6 @@ public class MailController : BaseAppController
         // Read takes a single "ID", not an array as delete does.
         oj["ID"] = mailData.Id;
 
-        GameControl.instance.cubeia.RequestToServer(oj);
+        GameControl.instance.cubeia.SendServiceTransport(oj);
     }
 }

@@ -105,7 +105,7 @@ public class MailViewScript : BaseAppScript
         // then.
         ClearMailList(isAdmin);
 
-        LoadAssetBundle.LoadGameObject("prefabs", "ItemMail", (mailUIObject) =>
+        LoadAssetBundle.LoadPrefab("prefabs", "ItemMail", (mailUIObject) =>
         {
             
             Logger.LogMessage(">>>>>>>>>>>>>>>>     PRE_ITEM_MAIL", null);
@@ -212,7 +212,7 @@ public class MailViewScript : BaseAppScript
             RoomViewScripts.instance.UpdateMailBadge();
         }
         
-        LoadAssetBundle.LoadResource("read_mail", "read_mail", () =>
+        LoadAssetBundle.LoadScene("read_mail", "read_mail", () =>
         {
             // Set inside the load callback, because the read view's instance exists only once its
             // resource has loaded.

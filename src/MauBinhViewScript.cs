@@ -109,7 +109,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         {
             // Clears the local scenes and any leftover cards before the controller starts
             // receiving server events.
-            Card.Return_Cards(99);
+            Card.SetTypeGame(99);
             GameControl.instance.UnloadSceneIfLoaded("login");
             GameControl.instance.UnloadSceneIfLoaded("room");
 
@@ -120,7 +120,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 bg_change_scene.SetActive(true);
             }
             // The loading icon hides itself after 10 seconds even if no table data arrives.
-            PopupAndLoadingScript.instance.HidenIconWaittingDelay(10f);
+            PopupAndLoadingScript.instance.ShowLoading(10f);
             Controller.StartController();
             objItemChatAction.transform.SetParent(objPanelPlayers.transform);
             SetJackpot();
@@ -154,8 +154,8 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         //ẩn đi nếu đang đánh mới vào bàn
         if (card_show_mb != null)
         {
-            card_show_mb.MoveCard(false);
-            card_show_mb.MoveCardDown(false);
+            card_show_mb.SetActive(false);
+            card_show_mb.SetActive(false);
         }
         string stringtemps;
         // The game name label is looked up by device ID in nameMap. If there is no entry, the
@@ -172,7 +172,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
     void ShowMessage(params object[] vars)
     {
         string msg = (string)vars[0];
-        PopupAndLoadingScript.instance.toast.ShowMessage(msg);
+        PopupAndLoadingScript.instance.toast.ShowToast(msg);
     }
 
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]//lắng nghe event HandleVaoBanBinhThuong
@@ -204,8 +204,8 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 }
                 else
                 {
-                    tmpView.SetReady(users[i].IsReady);
-                    tmpView.SetActiveTurn(users[i].IsReady);
+                    tmpView.SetReady(users[i].IsActive);
+                    tmpView.SetActiveTurn(users[i].IsActive);
                 }
                 tmpView.cardMauBinh.HasCardDoAn();
                 tmpView.cardMauBinh.ShowFromChiaBaiTo(false);
@@ -265,8 +265,8 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 }
                 else
                 {
-                    tmpView.SetReady(users[i].IsReady);
-                    tmpView.SetActiveTurn(users[i].IsReady);
+                    tmpView.SetReady(users[i].IsActive);
+                    tmpView.SetActiveTurn(users[i].IsActive);
                 }
 
                 if (tmpView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
@@ -392,7 +392,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                     {
                         tscr.SetActiveTurn(true);
                     }
-                    tscr.SetActiveTurn(users[i].IsReady);
+                    tscr.SetActiveTurn(users[i].IsActive);
                     tscr.cardMauBinh.HasCardDoAn();
                     tmpObj.SetActive(false);
                     if (tscr.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
@@ -722,17 +722,17 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         // An empty invite list closes the invite popup and reports that friends are busy.
         if (users.Length <= 0)
         {
-            PopupAndLoadingScript.instance.HidenIconWaitting();
+            PopupAndLoadingScript.instance.HideLoading();
             if (InviteFriendViewScript.instance != null)
             {
                 InviteFriendViewScript.instance.OnHide();
             }
-            PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("invite_friend_busy"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("invite_friend_busy"));
         }
         else
         {
             //load thư viện nếu cần
-            LoadAssetBundle.OpenPopup("invite_friend", "invite_friend", delegate
+            LoadAssetBundle.LoadScene("invite_friend", "invite_friend", delegate
             {
                 InviteFriendViewScript.instance.SetInviteFriends(users);
             }, 0.01f);
@@ -752,7 +752,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         {
             if (!string.IsNullOrEmpty(text))
             {
-                tmpView.ShowText(text);
+                tmpView.ShowChat(text);
                 GameControl.instance.AddChatHistory(accName, text, "", 0,null);
             }
             else if (actionChat.Equals("*f1") || actionChat.Equals("*f2") || actionChat.Equals("*f3") || actionChat.Equals("*f4") || actionChat.Equals("*f5") || actionChat.Equals("*f6") || actionChat.Equals("*f7"))
@@ -768,7 +768,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 tmpView.ShowEmotion(actionChat);
                 GameControl.instance.AddChatHistory(accName, "", actionChat, 0,null);
             }
-            EventDispatcher.EmitEvents(this, ChatEventType.ON_CHAT);
+            EventExtensions.Publish(this, ChatEventType.ON_CHAT);
         }
     }
 
@@ -881,7 +881,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                     if (obj_sap_ham == null)
                     {
                         Logger.LogMessage("Chuan bi tai bundle sap ham", null);
-                        LoadAssetBundle.LoadPrefabFromBundle("prefabs", "BulletTank", delegate (GameObject prefab)
+                        LoadAssetBundle.LoadPrefab("prefabs", "BulletTank", delegate (GameObject prefab)
                         {
                             Logger.LogMessage("Tai sap ham thanh cong", null);
                             obj_sap_ham = prefab;
@@ -946,7 +946,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 if (obj_sap_lang == null)
                 {
                     Logger.LogMessage("Chuan bi tai bundle sap lang", null);
-                    LoadAssetBundle.LoadPrefabFromBundle("prefabs", "Rocket", delegate (GameObject prefab)
+                    LoadAssetBundle.LoadPrefab("prefabs", "Rocket", delegate (GameObject prefab)
                     {
                         Logger.LogMessage("Tai sap lang thanh cong", null);
                         obj_sap_lang = prefab;
@@ -1030,9 +1030,9 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         {
             if (!isCountEnteredTable)
             {
-                GameControl.instance.cubeia.NotifyReceivedWinLoss(null);
-                GameControl.instance.cubeia.NotifyLoginSuccess(null);
-                GameControl.instance.cubeia.NotifyOutTable(null);
+                GameControl.instance.cubeia.SetSnapshotListener(null);
+                GameControl.instance.cubeia.SetCreateTableListener(null);
+                GameControl.instance.cubeia.SetTableListener(null);
                 Controller.StopController();
                 Invoke("DelayOutTable", 1.5f);
                 return;
@@ -1086,7 +1086,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
     {
 
         playerMe.SetVipLevel(1);
-        PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
+        PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
     }
     bool isDismissPlay = false;
     /// <summary>
@@ -1098,9 +1098,9 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         if (!isDismissPlay)
         {
             isDismissPlay = true;
-            PopupAndLoadingScript.instance.messageSytem.DismissMessage();
-            PopupAndLoadingScript.instance.OffAllPopup();
-            LoadAssetBundle.OpenPopup("room", "room", null, 0.01f);
+            PopupAndLoadingScript.instance.messageSytem.HideAlert();
+            PopupAndLoadingScript.instance.ClearAllPopups();
+            LoadAssetBundle.LoadScene("room", "room", null, 0.01f);
         }
     }
 
@@ -1118,9 +1118,9 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
             // queue is not processed.
             if (tempPlayersLeave[i].Equals(GameBootstrap.PrefsStore.PlayerName))
             {
-                GameControl.instance.cubeia.NotifyReceivedWinLoss(null);
-                GameControl.instance.cubeia.NotifyLoginSuccess(null);
-                GameControl.instance.cubeia.NotifyOutTable(null);
+                GameControl.instance.cubeia.SetSnapshotListener(null);
+                GameControl.instance.cubeia.SetCreateTableListener(null);
+                GameControl.instance.cubeia.SetTableListener(null);
                 Controller.StopController();
                 Invoke("DelayOutTable", 1.5f);
                 yield break;
@@ -1222,7 +1222,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         // dialog was open.
         if (!isCountEnteredTable)
         {
-            PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("popup_quittable"), delegate
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_quittable"), delegate
             {
                 if (!isCountEnteredTable)
                 {
@@ -1230,26 +1230,26 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 }
                 else
                 {
-                    PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("popup_ban_dang_choi_ko_thoat"));
+                    PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_ban_dang_choi_ko_thoat"));
                 }
 
             });
         }
         else
         {
-            PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("popup_ban_dang_choi_ko_thoat"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_ban_dang_choi_ko_thoat"));
         }
 
     }
 
     public void ClickSetting()
     {
-        LoadAssetBundle.OpenPopup("setting", "setting", null, 0.01f);
+        LoadAssetBundle.LoadScene("setting", "setting", null, 0.01f);
     }
 
     public void ClickChat()
     {
-        LoadAssetBundle.OpenPopup("chat", "chat", null, 0.01f);
+        LoadAssetBundle.LoadScene("chat", "chat", null, 0.01f);
     }
 
     public void ClickInvite()
@@ -1263,12 +1263,12 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
     }
     public void Click_Rule_Help()
     {
-        LoadAssetBundle.OpenPopup("rule_help", "rule_help", null, 0.01f);
+        LoadAssetBundle.LoadScene("rule_help", "rule_help", null, 0.01f);
     }
 
     public void Click_HU_Help()
     {
-        LoadAssetBundle.OpenPopup("hu_help", "hu_help", null, 0.01f);
+        LoadAssetBundle.LoadScene("hu_help", "hu_help", null, 0.01f);
     }
     #endregion
 
@@ -1280,7 +1280,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         {
             if (!listPlayersView[i].IsActiveTurn)
             {
-                PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("popup_tat_ca_san_sang"));
+                PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_tat_ca_san_sang"));
                 return;
             }
         }
@@ -1539,7 +1539,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         {
             ShowCardTypes(playerMe.cardMauBinh.GetSortCardMauBinh());
         }
-        card_show_mb.MoveCardDown(false);
+        card_show_mb.SetActive(false);
     }
     /// <summary>
     /// Empty overload required by IHasChanged. Drag uses the single-card overloads.
@@ -1551,8 +1551,8 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
     }
     public void HasBeginDrag(int index)
     {
-        card_show_mb.MoveCardDown(true);
-        card_show_mb.GetCard(index);
+        card_show_mb.SetActive(true);
+        card_show_mb.SetCard(index);
     }
     public void HasDrag(Vector3 pos)
     {
@@ -1568,7 +1568,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
 
     public void HasEndDrag()
     {
-        card_show_mb.MoveCardDown(false);
+        card_show_mb.SetActive(false);
     }
 
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
@@ -1585,7 +1585,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
             listPlayersView[i].SetReady(false);
         }
 
-        PopupAndLoadingScript.instance.toast.ShowMessage(string.Format(GameBootstrap.Localization.Translate("change_bet_table"), newMoneyBet));
+        PopupAndLoadingScript.instance.toast.ShowToast(string.Format(GameBootstrap.Localization.Translate("change_bet_table"), newMoneyBet));
         GameControl.instance.UnloadSceneIfLoaded("change_bet");
     }
 
@@ -1651,7 +1651,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
     {
         // The sprite choice, the lights and the tick all follow the on/off flag. img_tick also
         // gates the jackpot refresh at the end of the game.
-        LoadAssetBundle.LoadSprite(img_hu, "ui", value ? "bkg_hu_on" : "bkg_hu_off", null, null);
+        LoadAssetBundle.LoadSpriteToImage(img_hu, "ui", value ? "bkg_hu_on" : "bkg_hu_off", null, null);
         obj_light_1.gameObject.SetActive(value);
         obj_light_2.gameObject.SetActive(value);
         img_tick.SetActive(value);

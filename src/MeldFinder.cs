@@ -19,6 +19,14 @@ public class MeldFinder  {
         return suit;
     }
 
+    /// <summary>
+    /// Rank and suit of a card, for the log: card 14 gives "1-2".
+    /// </summary>
+    public static string GetCardName(int card)
+    {
+        return GetRank(card) + "-" + GetSuit(card);
+    }
+
     //开始寻找牌型
     public static List<int[]> FindMelds(int[] cards)
     {

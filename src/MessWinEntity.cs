@@ -24,7 +24,7 @@ public class MessWinEntity : ChatHistoryEntity {
 			if (arrcards [i] != 0) {
 					// Card values are 1-based, so both the lookup index and the looked-up sprite
 					// index get one taken away.
-					PopupAndLoadingScript.instance.ShowCard (cardsImage [i], Card.GAME_MAU_BINH_POKER [arrcards [i] - 1] - 1);
+					PopupAndLoadingScript.instance.LoadMiniCardSprite (cardsImage [i], Card.GAME_MAU_BINH_POKER [arrcards [i] - 1] - 1);
 			} else {
 				if (i == 0) {
 					CardWinContainer.SetActive (false);

@@ -141,7 +141,7 @@ public class MiniDiceViewScript : BaseAppScript
         }
 
         // Betting before this load ends has no chip prefab to clone.
-        LoadAssetBundle.LoadAsset("prefabs", "Chip", (loadedObject) =>
+        LoadAssetBundle.LoadPrefab("prefabs", "Chip", (loadedObject) =>
         {
             chipPrefab = loadedObject;
             chipPrefab.SetActive(false);
@@ -327,7 +327,7 @@ public class MiniDiceViewScript : BaseAppScript
         {
             // The text is added inside the load callback, so the count guard above can let extra
             // loads through while earlier ones are still pending.
-            LoadAssetBundle.LoadAsset("prefabs", "Text_LichSu_MiniDice", (loadedObject) =>
+            LoadAssetBundle.LoadPrefab("prefabs", "Text_LichSu_MiniDice", (loadedObject) =>
             {
                 GameObject textObject = loadedObject;
                 textObject.transform.SetParent(tf_parent_ls_text);
@@ -390,7 +390,7 @@ public class MiniDiceViewScript : BaseAppScript
         // only while the text strip holds fewer than 9.
         if (historyTexts.Count < 9)
         {
-            LoadAssetBundle.LoadAsset("prefabs", "Img_Lich_Su", (loadedObject) =>
+            LoadAssetBundle.LoadPrefab("prefabs", "Img_Lich_Su", (loadedObject) =>
                 {
                     GameObject itemObject = loadedObject;
                     itemObject.transform.SetParent(tf_parent_ls_item);
@@ -445,7 +445,7 @@ public class MiniDiceViewScript : BaseAppScript
             newPlayerObjects.Add(playerObject);
             player = playerObject.GetComponent<PlayersViewScript>();
             player.SetPlayerInfo(players[i].Label, players[i].EndTicks.ToString(), players[i].Rank, players[i].Title, players[i].Subtitle);
-            player.SetPassed(players[i].IsPassed);
+            player.SetPassed(players[i].IsActive);
             listPlayersView.Add(player);
         }
 
@@ -491,7 +491,7 @@ public class MiniDiceViewScript : BaseAppScript
     IEnumerator DelayOutTable(float delay)
     {
         yield return new WaitForSeconds(delay);
-        PopupAndLoadingScript.instance.messageSytem.HideMessage();
+        PopupAndLoadingScript.instance.messageSytem.HideAlert();
         LoadAssetBundle.LoadScene("room", "room", null, 0.01f);
     }
 
@@ -771,7 +771,7 @@ public class MiniDiceViewScript : BaseAppScript
         }
 
         // Tra tien gia su thang
-        LoadAssetBundle.LoadAsset("prefabs", "Chip", (chipTemplate) =>
+        LoadAssetBundle.LoadPrefab("prefabs", "Chip", (chipTemplate) =>
         {
             for (int i = 0; i < objCuaCuoc.Length; i++)
             {
@@ -947,7 +947,7 @@ public class MiniDiceViewScript : BaseAppScript
         {
             if (!string.IsNullOrEmpty(chatMessage))
             {
-                player.ShowChat(chatMessage);
+                player.SetMessageChat(chatMessage);
                 GameControl.instance.AddChatHistory(playerName, chatMessage, string.Empty, 0, null);
             }
             else
@@ -956,7 +956,7 @@ public class MiniDiceViewScript : BaseAppScript
                 GameControl.instance.AddChatHistory(playerName, string.Empty, emotion, 0, null);
             }
 
-            EventDispatcher.PostEvent(this, ChatEventType.ON_CHAT);
+            EventExtensions.Publish(this, ChatEventType.ON_CHAT);
         }
     }
 

@@ -32,7 +32,7 @@ public class NotiNewsController : Us.Mobile.CoreBase.Controller.BaseAppControlle
             newEvent["evt"] = "searchT";
             newEvent["gameid"] = GameBootstrap.PrefsStore.DeviceId;
         }
-        GameControl.instance.cubeia.sendEvent(newEvent);
+        GameControl.instance.cubeia.SendServiceTransport(newEvent);
     }
     #endregion
 

@@ -89,7 +89,7 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
 
         // A close position of (-10, -10) marks "use default", which places the button at the
         // top-right corner, half the area from the centre.
-        if (newsItems.closetButtonPos.x == -10f && newsItems.closetButtonPos.y == -10f)
+        if (newsItems.posButtonClose.x == -10f && newsItems.posButtonClose.y == -10f)
         {
             btn_close.transform.localPosition = m_resoulution / 2;
 
@@ -98,15 +98,15 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
         {
             // Stored positions are offsets from the centre, so x = 0 maps to the middle and x =
             // 0.5 maps to the right edge; for example, 0.25 on a width of 1080 gives 810.
-            float _x = m_resoulution.x * (newsItems.closetButtonPos.x + 0.5f);
-            float _y = m_resoulution.y * (newsItems.closetButtonPos.y + 0.5f);
+            float _x = m_resoulution.x * (newsItems.posButtonClose.x + 0.5f);
+            float _y = m_resoulution.y * (newsItems.posButtonClose.y + 0.5f);
 
             btn_close.transform.localPosition = new Vector2(_x, _y);
         }
 
         // The popup only opens after the background image has loaded, so a slow download delays
         // the whole dialog.
-        yield return StartCoroutine(_LoadImageEnumerator(bkg, newsItems.imgLink, () =>
+        yield return StartCoroutine(_LoadImageEnumerator(bkg, newsItems.url, () =>
         {
             bkg_hide.gameObject.SetActive(true);
             uiPopup.ShowDialog();
@@ -114,7 +114,7 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
 
         // Buttons are pooled in m_listBtn and reused between news items; extra pooled buttons
         // beyond CreativeData.Count keep their old state.
-        for (int itemIndex = 0; itemIndex < newsItems.CreativeData.Count; itemIndex++)
+        for (int itemIndex = 0; itemIndex < newsItems.arrButton.Count; itemIndex++)
         {
             UIButton itemButton;
             Image itemImage;
@@ -141,9 +141,9 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
             itemImage.transform.localPosition = new Vector3((m_resoulution.x) / 2 - (200 - itemIndex * 200), 120, 0);
             // The name selects the click action in OnClick, and the tag holds the creative index
             // that OnClick parses back with int.Parse.
-            itemButton.name = newsItems.CreativeData[itemIndex].onClickType;
+            itemButton.name = newsItems.arrButton[itemIndex].type;
             itemButton.tag = itemIndex + "";
-            string itemSpriteUrl = newsItems.CreativeData[itemIndex].imgLink;
+            string itemSpriteUrl = newsItems.arrButton[itemIndex].btn;
             yield return StartCoroutine(_LoadImageEnumerator(itemImage, itemSpriteUrl, () =>
             {
                 // A listener is added each time a pooled button is reused, so reusing a button
@@ -261,7 +261,7 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
         // in either case.
         if (SceneManager.GetSceneByName("lobby").isLoaded || SceneManager.GetSceneByName("room").isLoaded)
         {
-            LoadAssetBundle.LoadBundle("poaymoenoto", "poaymoenoto", () =>
+            LoadAssetBundle.LoadScene("poaymoenoto", "poaymoenoto", () =>
             {
                 if (actionType == 0)
                 {
@@ -291,7 +291,7 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
 
     private void _ProcesBTNOpenLink(int index)
     {
-        string _urlOpenLink = m_currentData.CreativeData[index].linkUrl;
+        string _urlOpenLink = m_currentData.arrButton[index].urllink;
 
         string userRegist = GameBootstrap.PrefsStore.LevelIndex + string.Empty;
         // Takes the first two characters of the refresh token as the login type, so a token
@@ -306,9 +306,9 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
     }
     private void _ProccessBTNShowWebview(int index)
     {
-        string _urlOpenLink = m_currentData.CreativeData[index].linkUrl;
-        Vector2 size = m_currentData.CreativeData[index].size;
-        bool isFull = m_currentData.CreativeData[index].isFullSize;
+        string _urlOpenLink = m_currentData.arrButton[index].urllink;
+        Vector2 size = m_currentData.arrButton[index].size;
+        bool isFull = m_currentData.arrButton[index].isFull;
         uniWebView.transform.parent.gameObject.SetActive(true);
         // Zero insets are set only for full-size views, and the configured size is read but never
         // applied here.
@@ -359,11 +359,11 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
     }
     void _ProcessUpdateLink(int index)
     {
-        string _urlOpenLink = m_currentData.CreativeData[index].linkUrl;
+        string _urlOpenLink = m_currentData.arrButton[index].urllink;
 
         Application.OpenURL(_urlOpenLink);
         // The dialog stays open after an update link unless the creative asks for it to close.
-        if (m_currentData.CreativeData[index].isCloseOnClickBtn)
+        if (m_currentData.arrButton[index].isClose)
         {
             uiPopup.HideDialog();
         }
@@ -382,10 +382,10 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
     {
         // A positive bet asks for quick play at that stake, while zero or less makes the
         // controller search for a table instead.
-        int uBetAG = m_currentData.CreativeData[index].betAGSuggest;
+        int uBetAG = m_currentData.arrButton[index].suggestBet;
 
         Controller.OnHandleUIEvent("CapsaSuggestbet", uBetAG);
-        PopupAndLoadingScript.instance.ActiveLoadingPopup();
+        PopupAndLoadingScript.instance.ShowLoading();
 
     }
 
@@ -398,8 +398,8 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
             return;
         }
 
-        string _shopItemKey = m_currentData.CreativeData[index].shopItemCode;
-        string _shopItemPrice = m_currentData.CreativeData[index].shopItemPrice;
+        string _shopItemKey = m_currentData.arrButton[index].itemID;
+        string _shopItemPrice = m_currentData.arrButton[index].cost;
         CompleteProject.MuaHang.instance.BuyProduct(_shopItemPrice);
 
     }

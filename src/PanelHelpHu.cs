@@ -15,8 +15,8 @@ public class PanelHelpHu : MonoBehaviour {
     IEnumerator Start()
     {
         yield return new WaitForEndOfFrame();
-        PopupAndLoadingScript.instance.Show();
-        LoadAssetBundle.PreLoadAsset("prefabs", "Item_Gt_hu", SpawnHelpItems);
+        PopupAndLoadingScript.instance.ShowLoading();
+        LoadAssetBundle.LoadPrefab("prefabs", "Item_Gt_hu", SpawnHelpItems);
     }
     /// <summary>
     /// One copy of the loaded prefab is made for each help entry. The loading popup is then hidden
@@ -33,7 +33,7 @@ public class PanelHelpHu : MonoBehaviour {
             ItemHelpHuUI item_scrips = go.GetComponent<ItemHelpHuUI>();
             item_scrips.ShowHelpData(GameControl.instance.ListItemHelpHu[i]);
         }
-        PopupAndLoadingScript.instance.Hide();
+        PopupAndLoadingScript.instance.HideLoading();
 
         Destroy(gObj);
     }

@@ -41,14 +41,14 @@ public class PlayerPokerDisplay : MonoBehaviour {
 	/// they are.
 	/// </summary>
 	void Start () {
-		EventDispatcher.AddListener (this, ChatEventType.RESET_BET_PANEL, (component, param) => {
+		EventExtensions.Subscribe (this, ChatEventType.RESET_BET_PANEL, (component, param) => {
 			SetMoneyPanel(false);
 		});
-		EventDispatcher.AddListener (this, ChatEventType.HIDE_BET_PANEL, (component, param) => {
+		EventExtensions.Subscribe (this, ChatEventType.HIDE_BET_PANEL, (component, param) => {
 			moneyPanel.SetActive(false);
 			currAgInBetChip = 0;
 		});
-		EventDispatcher.AddListener (this, ChatEventType.HIDE_STATUS, (component, param) => {
+		EventExtensions.Subscribe (this, ChatEventType.HIDE_STATUS, (component, param) => {
 			ClearStatus();
 		});
 		Reset ();

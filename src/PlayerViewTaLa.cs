@@ -101,7 +101,7 @@ public class PlayerViewTaLa : MonoBehaviour
             {
                 www.Dispose();
                 www = null;
-                LoadAssetBundle.GetUIImageOnline(avatarImg, "ui", "avata_normal_in_game", null, null);
+                LoadAssetBundle.LoadSpriteToImage(avatarImg, "ui", "avata_normal_in_game", null, null);
             }
             else if (www.isDone)
             {
@@ -201,7 +201,7 @@ public class PlayerViewTaLa : MonoBehaviour
         {
             objInfo.SetActive(isSit);
         }
-        chatPlayer.SetActiveOnChat(false);
+        chatPlayer.SetVisible(false);
     }
 
     public void ChatAction()
@@ -214,7 +214,7 @@ public class PlayerViewTaLa : MonoBehaviour
         }
         if (TaLaView.instance != null)
         {
-            if (!chatAction.GetOpen())
+            if (!chatAction.IsShowing())
             {
                 // Refreshes all seats first so the ready state and money checked below are
                 // current.
@@ -224,17 +224,17 @@ public class PlayerViewTaLa : MonoBehaviour
                 // it false.
                 if (TaLaView.instance.IsMyPlayerReady() && vip <= GameBootstrap.PrefsStore.RetryCount && Money <= GameBootstrap.PrefsStore.ChipBalance && GameConfig.lastSyncTicks > 2000L)
                 {
-                    chatAction.isRemoved = true;
+                    chatAction.isMienPhi = true;
                 }
                 else
                 {
-                    chatAction.isRemoved = false;
+                    chatAction.isMienPhi = false;
                 }
-                chatAction.Open();
+                chatAction.OnOpen();
             }
             else
             {
-                chatAction.Hide();
+                chatAction.EventBack();
             }
         }
     }
@@ -361,18 +361,18 @@ public class PlayerViewTaLa : MonoBehaviour
 
     public void ReceiveFromOtherUsers(string itemID)
     {
-        chatPlayer.Active(itemID);
+        chatPlayer.ReceiveMsgChat(itemID);
     }
 
     public void SetChatVisible(bool active)
     {
-        chatPlayer.SetActiveChat(active);
+        chatPlayer.OnChat(active);
     }
 
     public void ShowChatAction(CardAlignment data)
     {
-        chatAction.username = username;
-        chatAction.SettingFromReceiveServer(data);
+        chatAction.display_name = username;
+        chatAction.setItem(data);
     }
 
     public void ShowEmotion(string item)
@@ -380,7 +380,7 @@ public class PlayerViewTaLa : MonoBehaviour
         // Drops the first character of the item id before using the rest as the asset name, so
         // item must be at least one character long.
         item = item.Substring(1);
-        LoadAssetBundle.LoadPrefabFromAssetName("emotions", item, (prefab) =>
+        LoadAssetBundle.LoadPrefab("emotions", item, (prefab) =>
         {
             prefab.transform.SetParent(transform);
             prefab.transform.localScale = Vector3.one;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using Spine;
 using System;
 
 public class PlayersViewScript : MonoBehaviour
@@ -67,7 +68,7 @@ public class PlayersViewScript : MonoBehaviour
             {
                 wwwAvatarInGame.Dispose();
                 wwwAvatarInGame = null;
-                LoadAssetBundle.loadAssetFromAssetBundle(avatarImg, "ui", "avata_normal_in_game");
+                LoadAssetBundle.LoadSpriteToImage(avatarImg, "ui", "avata_normal_in_game");
             }
             else if (wwwAvatarInGame.isDone)
             {
@@ -104,10 +105,10 @@ public class PlayersViewScript : MonoBehaviour
             {
                 if (!View.HighLightViewScript.Instance.isShow)
                 {
-                    View.HighLightViewScript.Instance.OnShow(true);
+                    View.HighLightViewScript.Instance.SetShow(true);
                 }
 
-                View.HighLightViewScript.Instance.SetPos(this.gameObject);
+                View.HighLightViewScript.Instance.SetOrderInLayerPlayer(this.gameObject);
             }
         }
         else
@@ -138,7 +139,7 @@ public class PlayersViewScript : MonoBehaviour
 
         if (posAvatar == 0)
         {
-            wwwAvatarInGame = new WWW(UrlBuilder.getPictureUrl(linkAvatar));
+            wwwAvatarInGame = new WWW(UrlBuilder.GetImageUrl(linkAvatar));
             checkAvatar = true;
         }
         else
@@ -149,7 +150,7 @@ public class PlayersViewScript : MonoBehaviour
             }
             else
             {
-                wwwAvatarInGame = new WWW(UrlBuilder.getPictureAvatar(avatarId));
+                wwwAvatarInGame = new WWW(UrlBuilder.GetAvatarUrl(avatarId));
                 checkAvatar = false;
             }
         }
@@ -441,7 +442,7 @@ public class PlayersViewScript : MonoBehaviour
         // The first character of data is a prefix and is dropped; the rest names the emotion in
         // the "emotions" bundle, so data must be at least one character long.
         string strEmo = data.Substring(1);
-        LoadAssetBundle.loadGameObjectFromAssetBundle("emotions", strEmo, (GameObject emotion) =>
+        LoadAssetBundle.LoadPrefab("emotions", strEmo, (GameObject emotion) =>
         {
             if (emotion != null)
             {

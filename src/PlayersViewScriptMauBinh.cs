@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using Spine.Unity;
+using Spine;
 
 public class PlayersViewScriptMauBinh : MonoBehaviour
 {
@@ -82,7 +83,7 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
                 this.link = null;
                 // On a download error the seat falls back to the bundled default avatar instead of
                 // leaving the old texture in place.
-                LoadAssetBundle.LoadImageFromBundle(this.avatarImg, "ui", "avata_normal_in_game", null, null);
+                LoadAssetBundle.LoadSpriteToImage(this.avatarImg, "ui", "avata_normal_in_game", null, null);
             }
             else if (this.link.isDone)
             {
@@ -134,13 +135,13 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
             }
             else
             {
-                this.link = new WWW(UrlBuilder.BuildAvatarUrl(avatarID));
+                this.link = new WWW(UrlBuilder.GetAvatarUrl(avatarID));
                 this.isDefaultAvatar = false;
             }  
         }
         else
         {
-            this.link = new WWW(UrlBuilder.BuildExternalAvatarUrl(avatarUrl));
+            this.link = new WWW(UrlBuilder.GetImageUrl(avatarUrl));
             this.isDefaultAvatar = true;
         }
     }
@@ -152,7 +153,7 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
         {
             this.objInfo.SetActive(isSit);
         }
-        this.chatPlayer.SetEmotionActive(false);
+        this.chatPlayer.SetVisible(false);
     }
 
     public void ChatAction()
@@ -165,7 +166,7 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
 
         if (MauBinhViewScript.instance != null)
         {
-            if (!chatAction.HasPressedButtonChatAction())
+            if (!chatAction.IsShowing())
             {
                 // Clears the other seats' open menus first so only one is shown at a time.
                 MauBinhViewScript.instance.ResetAllPlayers();
@@ -178,18 +179,18 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
                     Money <= GameBootstrap.PrefsStore.ChipBalance &&
                     GameConfig.lastSyncTicks > 2000)
                 {
-                    chatAction.IsShowChatAction = true;
+                    chatAction.isMienPhi = true;
                 }
                 else
                 {
-                    chatAction.IsShowChatAction = false;
+                    chatAction.isMienPhi = false;
                 }
 
-                chatAction.showChatAction();
+                chatAction.OnOpen();
             }
             else
             {
-                chatAction.closeChatAction();
+                chatAction.EventBack();
             }            
         }
     }
@@ -361,18 +362,18 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
 
     public void ShowChat(string str)
     {
-        this.chatPlayer.chatPlayer(str);
+        this.chatPlayer.ReceiveMsgChat(str);
     }
 
     public void SetChatEnabled(bool isTurnOffChatEmotion)
     {
-        this.chatPlayer.TurnOffEmotionPlayer(isTurnOffChatEmotion);
+        this.chatPlayer.OnChat(isTurnOffChatEmotion);
     }
 
     public void ShowChatAction(CardAlignment chatObject)
     {
-        chatAction.PlayerName = playerName;
-        chatAction.ShowChatAction(chatObject);
+        chatAction.display_name = playerName;
+        chatAction.setItem(chatObject);
     }
 
     public void ShowEmotion(string dataEmotion)
@@ -380,7 +381,7 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
         // Drops the first character of the emote key before loading it, so the key must hold at
         // least one character.
         dataEmotion = dataEmotion.Substring(1);
-        LoadAssetBundle.LoadAssetFromBundle("emotions", dataEmotion, delegate (GameObject avatarImage)
+        LoadAssetBundle.LoadPrefab("emotions", dataEmotion, delegate (GameObject avatarImage)
         {
             avatarImage.transform.SetParent(base.transform);
             avatarImage.transform.localScale = Vector3.one;
@@ -395,6 +396,6 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
 
     public void PlayTankEffect(Transform targetTransform, UnityEngine.Events.UnityAction callBack)
     {
-        tankViewScript.ShootTank(targetTransform, callBack);
+        tankViewScript.StartFire(targetTransform, callBack);
     }
 }

@@ -440,7 +440,7 @@ public class PoaymoenotoViewScript : BaseAppScript
             {
                 // www1 is a single shared field, so a second RefreshProfile before the download
                 // finishes replaces the request that LoadAvatar is waiting on.
-                this.www1 = new WWW(UrlBuilder.GetPlatformAvatarUrl(GameBootstrap.PrefsStore.ExtraData));
+                this.www1 = new WWW(UrlBuilder.GetAvatarUrl(GameBootstrap.PrefsStore.ExtraData));
                 this.StartCoroutine(this.LoadAvatar(false, platFormID));
             }
         }
@@ -452,7 +452,7 @@ public class PoaymoenotoViewScript : BaseAppScript
             }
             else
             {
-                this.www1 = new WWW(UrlBuilder.GetDefaultAvatarUrl(GameBootstrap.PrefsStore.LastServerHost));
+                this.www1 = new WWW(UrlBuilder.GetImageUrl(GameBootstrap.PrefsStore.LastServerHost));
                 StartCoroutine(this.LoadAvatar(true, 0));
             }
         }
@@ -480,7 +480,7 @@ public class PoaymoenotoViewScript : BaseAppScript
         {
             this.www1.Dispose();
             this.www1 = null;
-            LoadAssetBundle.LoadTextureInto(this.img_avata, "ui", "avata_normal_in_game", null, null);
+            LoadAssetBundle.LoadSpriteToImage(this.img_avata, "ui", "avata_normal_in_game", null, null);
             this.StartCoroutine(this.LoadAvatar(isDefault, idIcon));
             yield break;
         }
@@ -535,7 +535,7 @@ public class PoaymoenotoViewScript : BaseAppScript
         // the list waits for the load callback, so the first call builds asynchronously.
         if (itemNapTheTest == null)
         {
-            LoadAssetBundle.GetAssetSync("prefabs", "ItemNapThe", (sender) =>
+            LoadAssetBundle.LoadPrefab("prefabs", "ItemNapThe", (sender) =>
             {
                 this.itemNapTheTest = sender;
                 this.itemNapTheTest.SetActive(false);
@@ -764,7 +764,7 @@ public class PoaymoenotoViewScript : BaseAppScript
         }
 
         this.RefreshProfile();
-        PopupAndLoadingScript.instance.messageSytem.ShowMessenge(msg);
+        PopupAndLoadingScript.instance.messageSytem.ShowMessage(msg);
     }
 
     /// <summary>
@@ -790,7 +790,7 @@ public class PoaymoenotoViewScript : BaseAppScript
         }
 
         this.RefreshProfile();
-        PopupAndLoadingScript.instance.messageSytem.ShowMessenge(text_doi_trang_thai);
+        PopupAndLoadingScript.instance.messageSytem.ShowMessage(text_doi_trang_thai);
     }
 
     /// <summary>
@@ -802,7 +802,7 @@ public class PoaymoenotoViewScript : BaseAppScript
         string serial = this.ip_mathe.text.Trim();
         if (string.IsNullOrEmpty(pin) || string.IsNullOrEmpty(serial))
         {
-            PopupAndLoadingScript.instance.messageSytem.ShowMessenge(GameBootstrap.Localization.Translate("error_seri_code"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("error_seri_code"));
             return;
         }
 
@@ -829,7 +829,7 @@ public class PoaymoenotoViewScript : BaseAppScript
         {
             if (PopupAndLoadingScript.instance.messageSytem != null)
             {
-                PopupAndLoadingScript.instance.messageSytem.ShowMessenge(www.error);
+                PopupAndLoadingScript.instance.messageSytem.ShowMessage(www.error);
             }
         }
         else
@@ -848,11 +848,11 @@ public class PoaymoenotoViewScript : BaseAppScript
                 // msg; every other status shows msg as sent.
                 if (status.Equals("03"))
                 {
-                    PopupAndLoadingScript.instance.messageSytem.ShowMessenge(GameBootstrap.Localization.Translate("np_the_that_bai"));
+                    PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("np_the_that_bai"));
                 }
                 else
                 {
-                    PopupAndLoadingScript.instance.messageSytem.ShowMessenge(msg);
+                    PopupAndLoadingScript.instance.messageSytem.ShowMessage(msg);
                 }
 
                 yield break;
@@ -864,7 +864,7 @@ public class PoaymoenotoViewScript : BaseAppScript
                     // On "00" the UAG request is sent again so the balance reloads, and both input
                     // fields are cleared so the same card is not resent.
                     this.OnAppResume();
-                    PopupAndLoadingScript.instance.messageSytem.ShowMessenge(GameBootstrap.Localization.Translate("np_the_thanh_cong"));
+                    PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("np_the_thanh_cong"));
                     this.ip_seri.text = string.Empty;
                     this.ip_mathe.text = string.Empty;
                     break;

@@ -200,7 +200,7 @@ public class PokerView : BaseAppScript
 	{
 		// Waits one frame so scene objects are ready before cards and the controller start.
 		yield return new WaitForEndOfFrame();
-		Card.initCard(99);
+		Card.SetTypeGame(99);
 		GameControl.instance.UnloadSceneIfLoaded("login");
 		GameControl.instance.UnloadSceneIfLoaded("room");
 		GameControl.instance.UnloadLobbyScenes();
@@ -208,7 +208,7 @@ public class PokerView : BaseAppScript
 		{
 			bg_change_scene.SetActive(true);
 		}
-		PopupAndLoadingScript.instance.showLoadingWithTimeout(10f);
+		PopupAndLoadingScript.instance.ShowLoading(10f);
 		Controller.StartController();
 		objItemChatAction.transform.SetParent(objPanelPlayers.transform);
 		objItemChatAction.gameObject.SetActive(false);
@@ -242,7 +242,7 @@ public class PokerView : BaseAppScript
 	private void ShowMessage(params object[] array)
 	{
 		string messageResponse = (string)array[0];
-		PopupAndLoadingScript.instance.toast.ShowMessage(messageResponse);
+		PopupAndLoadingScript.instance.toast.ShowToast(messageResponse);
 	}
 
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
@@ -251,15 +251,15 @@ public class PokerView : BaseAppScript
 		var arrayData = (UserSummary[])array[0];
 		if (arrayData.Length <= 0)
 		{
-			PopupAndLoadingScript.instance.hideLoading();
+			PopupAndLoadingScript.instance.HideLoading();
 			if (InviteFriendViewScript.instance != null)
 			{
 				InviteFriendViewScript.instance.OnHide();
 			}
-			PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("invite_friend_busy"));
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("invite_friend_busy"));
 			return;
 		}
-		LoadAssetBundle.LoadConfig("invite_friend", "invite_friend", () =>
+		LoadAssetBundle.LoadScene("invite_friend", "invite_friend", () =>
 		{
 			InviteFriendViewScript.instance.SetInviteFriends(arrayData);
 		}, 0.01f);
@@ -294,10 +294,10 @@ public class PokerView : BaseAppScript
 				_player.CardHand.DisableAllCard();
 				_player.CardHand.showAnimation(false);
 				_player.gameObject.SetActive(false);
-				_player.SetPassed(uList[i].IsReady);
+				_player.SetPassed(uList[i].IsActive);
 				if (!uList[i].IsHidden)
 				{
-					_player.SetReady(uList[i].IsReady);
+					_player.SetReady(uList[i].IsActive);
 				}
 				if (_player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
 				{
@@ -344,7 +344,7 @@ public class PokerView : BaseAppScript
 			strId.Append(GameBootstrap.Localization.Translate("poker_thong_bao_vao_ban_2"));
 			strId.Append(GameConfig.lastSyncTicks);
 			GameControl.instance.AddChatHistory("Monica", strId.ToString(), string.Empty, 0, null);
-			EventDispatcher.SendEvent(this, ChatEventType.ON_CHAT);
+			EventExtensions.Publish(this, ChatEventType.ON_CHAT);
 			return;
 		}
 		strId.Append(displayName);
@@ -357,7 +357,7 @@ public class PokerView : BaseAppScript
 			strId.Append(GameBootstrap.Localization.Translate("poker_thong_bao_thoat_ban"));
 		}
 		GameControl.instance.AddChatHistory("Monica", strId.ToString(), string.Empty, 0, null);
-		EventDispatcher.SendEvent(this, ChatEventType.ON_CHAT);
+		EventExtensions.Publish(this, ChatEventType.ON_CHAT);
 	}
 
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
@@ -474,7 +474,7 @@ public class PokerView : BaseAppScript
 	{
 		var _listPlayer = (List<TableStateData>)array[0];
 		string currDealPlayer = (string)array[1];
-		int[] listCard = DeckPlayRules.ConvertIndexes((int[])array[2]);
+		int[] listCard = DeckPlayRules.SortByRank((int[])array[2]);
 		SetActionButtons(false, false, false);
 		if (listPlayersView.Count <= 0)
 		{
@@ -538,7 +538,7 @@ public class PokerView : BaseAppScript
 				listPlayersView[i].CardHand.SetClickEvents(true, false);
 				// Only this client's hole cards are converted to display indexes; other seats take
 				// the raw Scores.
-				listPlayersView[i].CardHand.AddCards(DeckPlayRules.ConvertIndexes(_listPlayer[i].Scores), true);
+				listPlayersView[i].CardHand.AddCards(DeckPlayRules.SortByRank(_listPlayer[i].Scores), true);
 				listPlayersView[i].CardHand.showAnimation(true);
 				cardFinish.Clear();
 				cardFinish.AddRange(_listPlayer[i].Scores);
@@ -569,7 +569,7 @@ public class PokerView : BaseAppScript
 					player.CardHand.initCardGetHand(list_gState);
 				}
 			}
-			PopupAndLoadingScript.instance.closeLoadingView(); 
+			PopupAndLoadingScript.instance.HideLoading(); 
 		}
 		isInTable = true;
 	}
@@ -641,7 +641,7 @@ public class PokerView : BaseAppScript
 	private void DisableBetPanelPlayer()
 	{
 		handStrength.Reset();
-		EventDispatcher.SendEvent(this, ChatEventType.RESET_BET_PANEL);
+		EventExtensions.Publish(this, ChatEventType.RESET_BET_PANEL);
 		for (int i = 0; i < listCardTemp.Count; i++)
 		{
 			Destroy(listCardTemp[i].gameObject);
@@ -696,8 +696,8 @@ public class PokerView : BaseAppScript
 		DisableBetPanelPlayer();
 		checkThoatBan();
 		isMotNguoiTheoSped = false;
-		EventDispatcher.SendEvent(this, ChatEventType.CREATE_BET_PANEL);
-		EventDispatcher.SendEvent(this, ChatEventType.DELETE_ALL_CHIP);
+		EventExtensions.Publish(this, ChatEventType.CREATE_BET_PANEL);
+		EventExtensions.Publish(this, ChatEventType.DELETE_ALL_CHIP);
 		// The amount to call starts at twice the small blind, which is the big blind.
 		tienTo = Convert.ToInt32(GameConfig.lastSyncTicks * 2);
 		// indexPlayersView keeps the number dealt in; index counts folds. The hand is settled once
@@ -721,7 +721,7 @@ public class PokerView : BaseAppScript
 		SetAutoButtons(true);
 		tgGroup.SetAllTogglesOff();
 		autoType = 0;
-		var gState = DeckPlayRules.ConvertIndexes((int[])array[0]);
+		var gState = DeckPlayRules.SortByRank((int[])array[0]);
 		cardFinish.Clear();
 		cardFinish.AddRange(gState.ToList());
 		DeckPlayRules.tableCards.Clear();
@@ -876,7 +876,7 @@ public class PokerView : BaseAppScript
 					if (nextPlayerName.ToLower().Equals(GameBootstrap.PrefsStore.PlayerName.ToLower()))
 					{
 						CheckCanTo(nextPlayer);
-						PopupAndLoadingScript.instance.closeLoadingView();
+						PopupAndLoadingScript.instance.HideLoading();
 					}
 				}
 			}
@@ -900,11 +900,11 @@ public class PokerView : BaseAppScript
 				GameObject c_Card_GameOj = Instantiate(card, centerTable);
 				Card _cardCtr = c_Card_GameOj.GetComponent<Card>();
 				c_Card_GameOj.transform.localScale = Vector3.one;
-				_cardCtr.CleansingCard();
+				_cardCtr.ResetCard(true, true);
 				c_Card_GameOj.transform.localPosition = Vector3.zero;
-				_cardCtr.UpSideDown(true);
-				_cardCtr.transform.DOLocalMove(Vector3.zero + new Vector3(_cardCtr.widthOffsetTableCard * i, 0), 0.5f);
-				_cardCtr.SetInitCard(cards[i], 0.5f, true);
+				_cardCtr.SetFlipped(true);
+				_cardCtr.transform.DOLocalMove(Vector3.zero + new Vector3(_cardCtr.width * i, 0), 0.5f);
+				_cardCtr.FlipCard(cards[i], 0.5f, true);
 				handStrength.AddCommunityCard(cards[i]);
 				listCardTemp.Add(_cardCtr);
 			}
@@ -951,7 +951,7 @@ public class PokerView : BaseAppScript
 		{
 			if (!string.IsNullOrEmpty(chatText))
 			{
-				_player.ShowChat(chatText);
+				_player.SetMessageChat(chatText);
 				GameControl.instance.AddChatHistory(DPName1, chatText, string.Empty, 0, null);
 			}
 			else if (chatItem.Equals("*f0") || chatItem.Equals("*f1") || chatItem.Equals("*f2") || chatItem.Equals("*f3")
@@ -968,7 +968,7 @@ public class PokerView : BaseAppScript
 				_player.PlayEmotion(chatItem);
 				GameControl.instance.AddChatHistory(DPName1, string.Empty, chatItem, 0, null);
 			}
-			EventDispatcher.SendEvent(this, ChatEventType.ON_CHAT);
+			EventExtensions.Publish(this, ChatEventType.ON_CHAT);
 		}
 	}
 
@@ -1051,7 +1051,7 @@ public class PokerView : BaseAppScript
 						}
 					}
 					GameControl.instance.AddChatHistory(playerName, result, string.Empty, (int)_listPlayer[i].Timeout, listIndexCardWinner);
-					EventDispatcher.SendEvent(this, ChatEventType.ON_CHAT);
+					EventExtensions.Publish(this, ChatEventType.ON_CHAT);
 				}
 
 				if (_player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
@@ -1081,7 +1081,7 @@ public class PokerView : BaseAppScript
 		}
 		// listIndexCardWinner keeps the five Codes of the last winner read, or stays all zero when
 		// every win was by fold.
-		EventDispatcher.SendEvent(this, ChatEventType.DISPLAY_BORDER_CARD, (object)listIndexCardWinner);
+		EventExtensions.Publish(this, ChatEventType.DISPLAY_BORDER_CARD, (object)listIndexCardWinner);
 		if (lstParent.Count > 0)
 		{
 			// Chips fly only to seats collected in lstParent; with none collected the pot is left
@@ -1150,7 +1150,7 @@ public class PokerView : BaseAppScript
 		{
 			listPlayersView[i].SetActiveCardHand();
 		}
-		View.HighLightViewScript.Instance.SetActiveView(false);
+		View.HighLightViewScript.Instance.SetShow(false);
 	}
 
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
@@ -1162,9 +1162,9 @@ public class PokerView : BaseAppScript
 		// removed and the controller stops before the scene changes.
 		if (gState.Equals(GameBootstrap.PrefsStore.PlayerName) || gState.Equals(GameConfig.eventIndex.ToString()))
 		{
-			GameControl.instance.cubeia.SetDataListener(null);
-			GameControl.instance.cubeia.SetMainDataListener(null);
-			GameControl.instance.cubeia.SetSubDataListener(null);
+			GameControl.instance.cubeia.SetSnapshotListener(null);
+			GameControl.instance.cubeia.SetCreateTableListener(null);
+			GameControl.instance.cubeia.SetTableListener(null);
 			Controller.StopController();
 			Invoke("DelayOutTable", 1.5f);
 			isLeaveTable = false;
@@ -1237,9 +1237,9 @@ public class PokerView : BaseAppScript
 		if (!isLeaveTable)
 		{
 			isLeaveTable = true;
-			PopupAndLoadingScript.instance.messageSytem.Close();
-			PopupAndLoadingScript.instance.closeLoading();
-			LoadAssetBundle.LoadConfig("room", "room", null, 0.01f);
+			PopupAndLoadingScript.instance.messageSytem.HideAlert();
+			PopupAndLoadingScript.instance.HideLoading();
+			LoadAssetBundle.LoadScene("room", "room", null, 0.01f);
 		}
 	}
 	private PlayersViewScript GetPlayerExist(string playerView)
@@ -1264,7 +1264,7 @@ public class PokerView : BaseAppScript
 		if (isLeaveTable)
 		{
 			isLeaveTable = false;
-			PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("huy_roi_ban"));
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("huy_roi_ban"));
 			objHuyRoiBan.SetActive(false);
 			return;
 		}
@@ -1272,7 +1272,7 @@ public class PokerView : BaseAppScript
 		// until showdown.
 		if (!isInTable || isPhienMoiMyTurn)
 		{
-			PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("popup_quittable"), delegate
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_quittable"), delegate
 			{
 				// State is checked again when the dialog is confirmed, since a hand may have
 				// started while it was open.
@@ -1282,7 +1282,7 @@ public class PokerView : BaseAppScript
 				}
 				else
 				{
-					PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("leave_table"));
+					PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("leave_table"));
 					isLeaveTable = true;
 				}
 				objHuyRoiBan.SetActive(true);
@@ -1290,7 +1290,7 @@ public class PokerView : BaseAppScript
 		}
 		else
 		{
-			PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("leave_table"));
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("leave_table"));
 			isLeaveTable = true;
 			objHuyRoiBan.SetActive(true);
 		}
@@ -1298,12 +1298,12 @@ public class PokerView : BaseAppScript
 
 	public void ClickSetting()
 	{
-		LoadAssetBundle.LoadConfig("setting", "setting", null, 0.01f);
+		LoadAssetBundle.LoadScene("setting", "setting", null, 0.01f);
 	}
 
 	public void ClickChat()
 	{
-		LoadAssetBundle.LoadConfig("chat", "chat", null, 0.01f);
+		LoadAssetBundle.LoadScene("chat", "chat", null, 0.01f);
 	}
 
 	public void ClickTheo()
@@ -1464,7 +1464,7 @@ public class PokerView : BaseAppScript
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
 	private void HandleLatBaiLen(params object[] array)
 	{
-		EventDispatcher.SendEvent(this, ChatEventType.HIDE_STATUS);
+		EventExtensions.Publish(this, ChatEventType.HIDE_STATUS);
 		// A new street is shown only while two or more players are still in, since index counts
 		// folds.
 		if (indexPlayersView - 1 > index)
@@ -1497,7 +1497,7 @@ public class PokerView : BaseAppScript
 			// starts the cycle again with the counter reset.
 			if (checkReconnect < 4)
 			{
-				GameControl.instance.cubeia.ReJoinTable(GameConfig.pendingSessionKey, 4123);
+				GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
 				checkReconnect++;
 				StartCoroutine(ReconnectRoutine());
 			}
@@ -1505,10 +1505,10 @@ public class PokerView : BaseAppScript
 			{
 				StopCoroutine(ReconnectRoutine());
 				checkReconnect = 0;
-				PopupAndLoadingScript.instance.hideLoading();
+				PopupAndLoadingScript.instance.HideLoading();
 				if (PopupAndLoadingScript.instance.messageSytem != null)
 				{
-					PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("reconect_retry"), () =>
+					PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"), () =>
 					{
 						StartCoroutine(ReconnectRoutine());
 					});
@@ -1552,7 +1552,7 @@ public class PokerView : BaseAppScript
 
 		PlayersViewScript _player = GetPlayerExist(GameBootstrap.PrefsStore.PlayerName);
 		_player.SetVipLevel(1);
-		PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
+		PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
 	}
 
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
@@ -1568,7 +1568,7 @@ public class PokerView : BaseAppScript
 			listPlayersView[i].SetPassed(listPlayersView[i].IsMaster);
 			listPlayersView[i].SetReady(false);
 		}
-		PopupAndLoadingScript.instance.toast.ShowMessage(string.Format(GameBootstrap.Localization.Translate("change_bet_table"), _price));
+		PopupAndLoadingScript.instance.toast.ShowToast(string.Format(GameBootstrap.Localization.Translate("change_bet_table"), _price));
 		GameControl.instance.UnloadSceneIfLoaded("change_bet");
 	}
 

@@ -34,7 +34,7 @@ public class ProfileController : BaseAppController
         requestJson["A"] = string.Empty;
         requestJson["E"] = string.Empty;
         requestJson["D"] = "00/00/1900";
-        GameControl.instance.cubeia.SendMessage(requestJson);
+        GameControl.instance.cubeia.SendServiceTransport(requestJson);
     }
     /// <summary>
     /// Change Password
@@ -49,7 +49,7 @@ public class ProfileController : BaseAppController
         requestJson["evt"] = "changepass";
         requestJson["OP"] = oldPass;
         requestJson["NP"] = newPass;
-        GameControl.instance.cubeia.SendMessage(requestJson);
+        GameControl.instance.cubeia.SendServiceTransport(requestJson);
     }
 
     [Us.Mobile.CoreBase.Controller.HandleUIEvent(EventType = Us.Mobile.CoreBase.HandlerType.EVN_VIEW_HANDLER)]
@@ -61,7 +61,7 @@ public class ProfileController : BaseAppController
     }
     IEnumerator HandleAvataResponse(ProtocolObject response)
     {
-        PopupAndLoadingScript.instance.Hide();
+        PopupAndLoadingScript.instance.HideLoading();
         View.OnUpdateView("AvataResponse");
 
         yield return null;
@@ -74,7 +74,7 @@ public class ProfileController : BaseAppController
         JObject requestJson = new JObject();
         requestJson["evt"] = "RUF";
         requestJson["U"] = name;
-        GameControl.instance.cubeia.SendMessage(requestJson);
+        GameControl.instance.cubeia.SendServiceTransport(requestJson);
 
     }
 

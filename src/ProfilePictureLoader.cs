@@ -62,9 +62,9 @@ public class ProfilePictureLoader
         Logger.LogMessage("LoadImage: " + url, null);
         if (!requestedUrls.Contains(url))
         {
-            Utilities.Custom.MonoInstance.lmvrlxwwqsm.StartCoroutine(DownloadTexture(url));
+            Utilities.Custom.MonoInstance.Instance.StartCoroutine(DownloadTexture(url));
             requestedUrls.Add(url);
         }
-        Utilities.Custom.MonoInstance.lmvrlxwwqsm.StartCoroutine(WaitAndApplyImage(targetImage, url));
+        Utilities.Custom.MonoInstance.Instance.StartCoroutine(WaitAndApplyImage(targetImage, url));
     }
 }

@@ -51,8 +51,8 @@ public class ReadMailViewScript : Us.Mobile.CoreBase.BaseAppScript
         if (isMail)
         {
             txt_btn.text = GameBootstrap.Localization.Translate("read_mail_nhan");
-            txt_from.text = GoldMailItem.item.SenderName;
-            txt_content.text = "(" +  MoneyFormatter.FormatInteger(GoldMailItem.item.Gold) + " Gold) " + GoldMailItem.item.Message;
+            txt_from.text = GoldMailItem.item.Sender;
+            txt_content.text = "(" +  MoneyFormatter.FormatInteger(GoldMailItem.item.Gold) + " Gold) " + GoldMailItem.item.Content;
         }
         else
         {

@@ -4,7 +4,6 @@ using Us.Mobile.CoreBase;
 using System.Collections;
 using System.Collections.Generic;
 using Interface;
-using Carta;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
@@ -40,7 +39,7 @@ public class RegisterController : BaseAppController
 		_p.user = _object.ToString ();
 		_p.password = _pass;
 		_p.operatorid = 5200;
-		GameControl.instance.cubeia.SendLoginRequestPacket(_p);
+		GameControl.instance.cubeia.SendPacket(_p);
     }
 
 	private IEnumerator HanelMessageLogin (Styx.ProtocolObject response)

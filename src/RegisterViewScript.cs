@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using Carta;
+using Us.Mobile.CoreBase;
 using System.Text.RegularExpressions;
 using DG.Tweening;
 
@@ -58,7 +58,7 @@ public class RegisterViewScript : BaseAppScript {
             StopCoroutine(TryLinkConnect());
 		}
 		else{
-            GameControl.instance.cubeia.ReConnect(GameConfig.pendingSessionKey, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
             StartCoroutine(TryLinkConnect());
         }
 	}

@@ -77,7 +77,7 @@ public class RoomViewScripts : BaseAppScript
 			btn_caothu.SetActive(false);
 		}
 		btn_hu.SetActive(GameBootstrap.PrefsStore.DeviceId.Equals(8004.ToString()));
-		PopupAndLoadingScript.instance.SetLoadingTimeout(120f);
+		PopupAndLoadingScript.instance.ShowLoading(120f);
 		// maxPlayers is reset each time the lobby opens.
 		GameConfig.maxPlayers = 0;
 		if (GameBootstrap.PrefsStore.DeviceId.Equals(8005.ToString()))
@@ -347,7 +347,7 @@ public class RoomViewScripts : BaseAppScript
 		if (Application.internetReachability == NetworkReachability.NotReachable)
 		{
 			PopupAndLoadingScript.instance.HideLoading();
-			PopupAndLoadingScript.instance.messageSytem.ShowRetryMessage(GameBootstrap.Localization.Translate("reconect_disconnect"), delegate
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_disconnect"), delegate
 			{
 				ClickBetItem(betObject);
 			});
@@ -361,7 +361,7 @@ public class RoomViewScripts : BaseAppScript
 			// asked before trying again.
 			if (reconnectAttempts < 4)
 			{
-				GameControl.instance.cubeia.Reconnect(GameConfig.pendingSessionKey, 4123);
+				GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
 				StartCoroutine(RetryBetRoutine(betObject));
 				reconnectAttempts++;
 				return;
@@ -432,7 +432,7 @@ public class RoomViewScripts : BaseAppScript
 	{
 		// Both listeners are detached before leaving, so callbacks no longer reach this screen.
 		GameControl.instance.cubeia.SetTableListener(null);
-		GameControl.instance.cubeia.SetLobbyListener(null);
+		GameControl.instance.cubeia.SetLeaveListener(null);
 		LoadAssetBundle.LoadScene("lobby", "lobby", null, 0.01f);
 	}
 
@@ -601,7 +601,7 @@ public class RoomViewScripts : BaseAppScript
 		// searches for the table by its id as a string.
 		if (ToggleSettings.VibrationEnabled)
 		{
-			PopupAndLoadingScript.instance.messageSytem.ShowConfirm(string.Format(GameBootstrap.Localization.Translate("popup_msg_invire"), text, num2), delegate
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage(string.Format(GameBootstrap.Localization.Translate("popup_msg_invire"), text, num2), delegate
 			{
 				Controller.OnHandleUIEvent("SearchTableIdRequest", tableId + string.Empty);
 				PopupAndLoadingScript.instance.ShowLoading();

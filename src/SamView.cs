@@ -77,7 +77,7 @@ public class SamView : BaseAppScript
         {
             bg_change_scene.SetActive(true);
         }
-        PopupAndLoadingScript.instance.SetTimeLoadingOut(10f);
+        PopupAndLoadingScript.instance.ShowLoading(10f);
 
         Controller.StartController();
 
@@ -141,7 +141,7 @@ public class SamView : BaseAppScript
     void ShowMessage(params object[] args)
     {
         string _txtMsg = (string)args[0];
-        PopupAndLoadingScript.instance.toast.ShowMassage(_txtMsg);
+        PopupAndLoadingScript.instance.toast.ShowToast(_txtMsg);
     }
 
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
@@ -180,8 +180,8 @@ public class SamView : BaseAppScript
                 }
                 else
                 {
-                    _player.SetReady(pListPlayer[i].IsReady);
-                    _player.SetPassed(pListPlayer[i].IsReady);
+                    _player.SetReady(pListPlayer[i].IsActive);
+                    _player.SetPassed(pListPlayer[i].IsActive);
                 }
                 if (_player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
@@ -228,8 +228,8 @@ public class SamView : BaseAppScript
                 }
                 else
                 {
-                    _player.SetReady(pListPlayer[i].IsReady);
-                    _player.SetPassed(pListPlayer[i].IsReady);
+                    _player.SetReady(pListPlayer[i].IsActive);
+                    _player.SetPassed(pListPlayer[i].IsActive);
                 }
                 if (_player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
@@ -328,7 +328,7 @@ public class SamView : BaseAppScript
         string nameCurentUser = (string)args[1];
         // Resuming a game after reconnect: args carry the players, whose turn it is, and the cards
         // currently on the table.
-        int[] currCards = CardHintEngine.sort13Card((int[])args[2]);
+        int[] currCards = CardHintEngine.SortByRank((int[])args[2]);
 
         SetActionButtons(false, false, false, false);
 
@@ -396,7 +396,7 @@ public class SamView : BaseAppScript
                 listPlayersView[i].CardHand.RefreshCards(true, false);
                 // For the reconnect path, Scores carries each player's card ids, so their length
                 // is the cards left.
-                listPlayersView[i].CardHand.FormatCard(CardHintEngine.sort13Card(players[i].Scores), true);
+                listPlayersView[i].CardHand.FormatCard(CardHintEngine.SortByRank(players[i].Scores), true);
                 listPlayersView[i].CardHand.openAllCard(true);
                 cardHands.Clear();
                 cardHands.AddRange(players[i].Scores);
@@ -571,7 +571,7 @@ public class SamView : BaseAppScript
     {
         isPlayed = true;
         SetActionButtons(false, false, false, false);
-        int[] cards = CardHintEngine.sort13Card((int[])args[0]);
+        int[] cards = CardHintEngine.SortByRank((int[])args[0]);
 
         cardHands.Clear();
         cardHands.AddRange(cards.ToList<int>());
@@ -648,7 +648,7 @@ public class SamView : BaseAppScript
         if (nameUserReady.Equals(GameBootstrap.PrefsStore.PlayerName))
         {
             SetActionButtons(false, false, true, false);
-            PopupAndLoadingScript.instance.StopCountDownTimer();
+            PopupAndLoadingScript.instance.ShowTurnToast();
         }
 
         objBaoSam.SetActive(false);
@@ -684,7 +684,7 @@ public class SamView : BaseAppScript
             {
                 lastUser = nameUserReady;
             }
-            int[] cards = CardHintEngine.sort13Card((int[])args[2]);
+            int[] cards = CardHintEngine.SortByRank((int[])args[2]);
             SamLog(nameUserReady, cards);
 
             CardHintEngine.TablePlayedValues.Clear();
@@ -768,7 +768,7 @@ public class SamView : BaseAppScript
                                 Invoke("KhongDanhDuocThiBo", 5);
                             }
                         }
-                        PopupAndLoadingScript.instance.StopCountDownTimer();
+                        PopupAndLoadingScript.instance.ShowTurnToast();
                     }
                 }
             }
@@ -852,7 +852,7 @@ public class SamView : BaseAppScript
                     {
                         CardHintEngine.TablePlayedValues.Clear();
                     }
-                    PopupAndLoadingScript.instance.StopCountDownTimer();
+                    PopupAndLoadingScript.instance.ShowTurnToast();
                 }
             }
         }
@@ -876,7 +876,7 @@ public class SamView : BaseAppScript
         //ko cho user out
         isPlayed = false;
 
-        View.HighLightViewScript.Instance.HideTutorial(false);
+        View.HighLightViewScript.Instance.SetShow(false);
 
         List<TableStateData> allPlayers = (List<TableStateData>)args[0];
         for (int i = 0; i < allPlayers.Count; i++)
@@ -990,7 +990,7 @@ public class SamView : BaseAppScript
         {
             if (!string.IsNullOrEmpty(txt_msg))
             {
-                _player.ShowMessage(txt_msg);
+                _player.SetMessageChat(txt_msg);
                 GameControl.instance.AddChatHistory(_playerName, txt_msg, string.Empty, 0, null);
             }
             else
@@ -1011,7 +1011,7 @@ public class SamView : BaseAppScript
                 }
             }
 
-            EventDispatcher.NotifyObservers(this, ChatEventType.ON_CHAT);
+            EventExtensions.Publish(this, ChatEventType.ON_CHAT);
         }
     }
 
@@ -1031,9 +1031,9 @@ public class SamView : BaseAppScript
         // returns to the room after 1.5 seconds.
         if (_nameLeaveTable.Equals(GameBootstrap.PrefsStore.PlayerName) || _nameLeaveTable.Equals(GameConfig.eventIndex.ToString()))
         {
-            GameControl.instance.cubeia.SendPlayerInfoToCC(null);
-            GameControl.instance.cubeia.logout(null);
-            GameControl.instance.cubeia.setRoomUserId(null);
+            GameControl.instance.cubeia.SetSnapshotListener(null);
+            GameControl.instance.cubeia.SetCreateTableListener(null);
+            GameControl.instance.cubeia.SetTableListener(null);
             Controller.StopController();
             Invoke("DelayOutTable", 1.5f);
         }
@@ -1063,9 +1063,9 @@ public class SamView : BaseAppScript
         if (!isQuitTable)
         {
             isQuitTable = true;
-            PopupAndLoadingScript.instance.messageSytem.ResetInfo();
-            PopupAndLoadingScript.instance.LoadingForToTable();
-            LoadAssetBundle.Load("room", "room", null, 0.01f);
+            PopupAndLoadingScript.instance.messageSytem.HideAlert();
+            PopupAndLoadingScript.instance.ShowLoading();
+            LoadAssetBundle.LoadScene("room", "room", null, 0.01f);
         }
     }
 
@@ -1098,12 +1098,12 @@ public class SamView : BaseAppScript
 
     public void ClickSetting()
     {
-        LoadAssetBundle.Load("setting", "setting", null, 0.01f);
+        LoadAssetBundle.LoadScene("setting", "setting", null, 0.01f);
     }
 
     public void ClickChat()
     {
-        LoadAssetBundle.Load("chat", "chat", null, 0.01f);
+        LoadAssetBundle.LoadScene("chat", "chat", null, 0.01f);
     }
 
     public void ClickSanSang()
@@ -1150,13 +1150,13 @@ public class SamView : BaseAppScript
                 // play.
                 if (card.isSelectCard && card.isBatHayChua)
                 {
-                    cardDanh.Add(card.CardID);
+                    cardDanh.Add(card.id_Card);
                 }
             }
         }
         if(cardDanh.Count <= 0)
         {
-            PopupAndLoadingScript.instance.toast.ShowMassage(GameBootstrap.Localization.Translate("phom_chua_chon_bai"));
+            PopupAndLoadingScript.instance.toast.ShowToast(GameBootstrap.Localization.Translate("phom_chua_chon_bai"));
             return;
         }
         Controller.OnHandleUIEvent("DanhBaiRequest", cardDanh);
@@ -1200,7 +1200,7 @@ public class SamView : BaseAppScript
         UserSummary[] inviteFormats = (UserSummary[])args[0];
         if(inviteFormats.Length <= 0)
         {
-            PopupAndLoadingScript.instance.HideClearLoadObject();
+            PopupAndLoadingScript.instance.HideLoading();
 
             if(InviteFriendViewScript.instance != null)
             {
@@ -1209,7 +1209,7 @@ public class SamView : BaseAppScript
             PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("invite_friend_busy"));
             return;
         }
-        LoadAssetBundle.Load("invite_friend", "invite_friend", delegate
+        LoadAssetBundle.LoadScene("invite_friend", "invite_friend", delegate
         {
             InviteFriendViewScript.instance.SetInviteFriends(inviteFormats);
         }, 0.01f);
@@ -1229,14 +1229,14 @@ public class SamView : BaseAppScript
         // Leaving needs a live connection. Up to 4 reconnects are tried, 1 second apart, before
         // the player is asked to retry. A confirmed retry restarts the cycle with the counter back
         // at 0.
-        if (GameControl.instance.cubeia.isConnected())
+        if (GameControl.instance.cubeia.IsConnected())
         {
             Controller.OnHandleUIEvent("LeaveTableRequest");
             numReconect = 0;
         }
         else if (numReconect < 4)
         {
-            GameControl.instance.cubeia.reConnectCubeia(GameConfig.pendingSessionKey, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
             numReconect++;
             StartCoroutine(WaitConnectToLeave());
         }
@@ -1246,7 +1246,7 @@ public class SamView : BaseAppScript
             // rests on the counter check.
             StopCoroutine(WaitConnectToLeave());
             numReconect = 0;
-            PopupAndLoadingScript.instance.HideClearLoadObject();
+            PopupAndLoadingScript.instance.HideLoading();
             if (PopupAndLoadingScript.instance.messageSytem != null)
             {
                 PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"), delegate
@@ -1496,7 +1496,7 @@ public class SamView : BaseAppScript
             listPlayersView[i].SetPassed(listPlayersView[i].IsMaster);
             listPlayersView[i].SetReady(false);
         }
-        PopupAndLoadingScript.instance.toast.ShowMassage(string.Format(GameBootstrap.Localization.Translate("change_bet_table"), bet));
+        PopupAndLoadingScript.instance.toast.ShowToast(string.Format(GameBootstrap.Localization.Translate("change_bet_table"), bet));
         GameControl.instance.UnloadSceneIfLoaded("change_bet");
     }
 

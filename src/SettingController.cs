@@ -18,7 +18,7 @@ public class SettingController : BaseAppController
     {
         JObject jsonDataLogout = new JObject();
         jsonDataLogout["evt"] = "logout";
-        GameControl.instance.cubeia.SendJson(jsonDataLogout);
+        GameControl.instance.cubeia.SendServiceTransport(jsonDataLogout);
         // The Facebook session is cleared only when TableSeat is positive, which matches the
         // condition that shows the rename panel on the profile page.
         if (GameBootstrap.PrefsStore.TableSeat > 0)

@@ -93,7 +93,7 @@ public class SettingViewScript : Us.Mobile.CoreBase.BaseAppScript
     {
         DismissDialog(() =>
         {
-            LoadAssetBundle.LoadAsset("info_player", "info_player", null, 0.01f);
+            LoadAssetBundle.LoadScene("info_player", "info_player", null, 0.01f);
         });
     }
     public void HandleLogoutRequest()
@@ -102,10 +102,10 @@ public class SettingViewScript : Us.Mobile.CoreBase.BaseAppScript
         {
             // Logout happens only when the user confirms the popup, and that popup opens only
             // after this dialog has hidden.
-            PopupAndLoadingScript.instance.messageSytem.showNotifyPopup(GameBootstrap.Localization.Translate("popup_quitacc_thoattk"), () =>
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_quitacc_thoattk"), () =>
             {
                 Controller.OnHandleUIEvent("SendLogout");
-                LoadAssetBundle.LoadAsset("login", "login", null, 0.01f);
+                LoadAssetBundle.LoadScene("login", "login", null, 0.01f);
             });
         });
     }
@@ -113,7 +113,7 @@ public class SettingViewScript : Us.Mobile.CoreBase.BaseAppScript
     {
         DismissDialog(() =>
         {
-            PopupAndLoadingScript.instance.messageSytem.showNotifyPopup(GameBootstrap.Localization.Translate("popup_quitgame_thoatgame"), () =>
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_quitgame_thoatgame"), () =>
             {
                 // Logout is sent just before quitting, so the send may not complete.
                 Controller.OnHandleUIEvent("SendLogout");
@@ -124,11 +124,11 @@ public class SettingViewScript : Us.Mobile.CoreBase.BaseAppScript
     }
     public void OnClickReconnect()
     {
-        PopupAndLoadingScript.instance.showLoading();
+        PopupAndLoadingScript.instance.ShowLoading();
         // The flag is set before the login scene loads so that the login scene can detect a
         // reconnect.
         GameConfig.isReconnecting = true;
-        LoadAssetBundle.LoadAsset("login", "login", null, 0.01f);
+        LoadAssetBundle.LoadScene("login", "login", null, 0.01f);
     }
 
     public void OnClickChangeBet()
@@ -139,11 +139,11 @@ public class SettingViewScript : Us.Mobile.CoreBase.BaseAppScript
             // shown instead.
             if (GameBootstrap.PrefsStore.IsFirstLaunch)
             {
-                LoadAssetBundle.LoadAsset("change_bet", "change_bet", null, 0.01f);
+                LoadAssetBundle.LoadScene("change_bet", "change_bet", null, 0.01f);
             }
             else
             {
-                PopupAndLoadingScript.instance.toast.showNotifyToast(GameBootstrap.Localization.Translate("popup_msg_change_bet"));
+                PopupAndLoadingScript.instance.toast.ShowToast(GameBootstrap.Localization.Translate("popup_msg_change_bet"));
             }
         });
     }

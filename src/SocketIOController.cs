@@ -374,7 +374,7 @@ public class SocketIOController : MonoBehaviour
       {
         GameControl.instance.ListNotiViewDataNew.Clear();
         GameControl.instance.ListNotiViewDataNew.AddRange(arr);
-        LoadAssetBundle.LoadAssetBundleFromURL("noti_news", "noti_news", delegate() {
+        LoadAssetBundle.LoadScene("noti_news", "noti_news", delegate() {
           NotiNewsViewScript.instance.ShowNews(0);
         }, 0.01f);
       }
@@ -387,7 +387,7 @@ public class SocketIOController : MonoBehaviour
       }
       // The data text is shown verbatim as the alert message.
       string message = json["data"].ToString();
-      PopupAndLoadingScript.instance.alert.ShowAlert(message);
+      PopupAndLoadingScript.instance.alert.showThisPriorityAlert(message);
     }
   }
 }

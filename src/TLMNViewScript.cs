@@ -75,7 +75,7 @@ public class TLMNViewScript : BaseAppScript
         {
             bg_change_scene.SetActive(true);
         }
-        PopupAndLoadingScript.instance.UpdateProgressLoading(10f);
+        PopupAndLoadingScript.instance.ShowLoading(10f);
         Controller.StartController();
 
         tg_auto_choose_card.gameObject.SetActive(false);
@@ -171,8 +171,8 @@ public class TLMNViewScript : BaseAppScript
                     }
                     else
                     {
-                        playersViewScript.SetReady(lstGameUsers[i].IsReady);
-                        playersViewScript.SetPassed(lstGameUsers[i].IsReady);
+                        playersViewScript.SetReady(lstGameUsers[i].IsActive);
+                        playersViewScript.SetPassed(lstGameUsers[i].IsActive);
                     }
 
                     if (playersViewScript.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
@@ -221,8 +221,8 @@ public class TLMNViewScript : BaseAppScript
                 }
                 else
                 {
-                    playersViewScript.SetReady(lstGameUsers[i].IsReady);
-                    playersViewScript.SetPassed(lstGameUsers[i].IsReady);
+                    playersViewScript.SetReady(lstGameUsers[i].IsActive);
+                    playersViewScript.SetPassed(lstGameUsers[i].IsActive);
                 }
 
                 if (playersViewScript.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
@@ -331,7 +331,7 @@ public class TLMNViewScript : BaseAppScript
     {
         List<TableStateData> lstGameUsers = (List<TableStateData>)arrObjs[0];
         string nameChuBan = (string)arrObjs[1];
-        int[] cardBaiChuBan = DeckPlayRules.ChuyenMangChuoiSangMangSo((int[])arrObjs[2]);
+        int[] cardBaiChuBan = DeckPlayRules.SortByRank((int[])arrObjs[2]);
         SetButtonsVisible(false, false, false, false);
         if (listPlayersView.Count <= 0)
         {
@@ -407,7 +407,7 @@ public class TLMNViewScript : BaseAppScript
                 // The hand is placed without animation first, then sorted, then placed again so
                 // the cards settle in sorted order.
                 listPlayersView[i].CardHand.BeginPositionMe(true, false);
-                listPlayersView[i].CardHand.SortCard(DeckPlayRules.ChuyenMangChuoiSangMangSo(lstGameUsers[i].Scores), true);
+                listPlayersView[i].CardHand.SortCard(DeckPlayRules.SortByRank(lstGameUsers[i].Scores), true);
                 listPlayersView[i].CardHand.BeginPositionMe(true);
 
                 this.listIdxCardHand.Clear();
@@ -568,7 +568,7 @@ public class TLMNViewScript : BaseAppScript
         typeCardTxt.text = string.Empty;
         typeCardTxt.gameObject.SetActive(false);
         SetButtonsVisible(false, false, false, false);
-        int[] cards = DeckPlayRules.ChuyenMangChuoiSangMangSo((int[])arrObjs[0]);
+        int[] cards = DeckPlayRules.SortByRank((int[])arrObjs[0]);
         listIdxCardHand.Clear();
         listIdxCardHand.AddRange(cards.ToList());
 
@@ -614,7 +614,7 @@ public class TLMNViewScript : BaseAppScript
         if (nameChubanRev.Equals(GameBootstrap.PrefsStore.PlayerName))
         {
             SetButtonsVisible(false, false, true, false);
-            PopupAndLoadingScript.instance.UnlockInput();
+            PopupAndLoadingScript.instance.ShowTurnToast();
             
         }
     }
@@ -636,7 +636,7 @@ public class TLMNViewScript : BaseAppScript
             }
 
             string namePlayOnTurn = (string)arrObjs[1];
-            int[] cardsplay = DeckPlayRules.ChuyenMangChuoiSangMangSo((int[])arrObjs[2]);
+            int[] cardsplay = DeckPlayRules.SortByRank((int[])arrObjs[2]);
 
             // This must run before tableCards is replaced, because the chain logic compares
             // against its own stored plays and not the table.
@@ -706,7 +706,7 @@ public class TLMNViewScript : BaseAppScript
                                 Invoke("KhongDanhDuocThiBo", 5f);
                             }
                         }
-                        PopupAndLoadingScript.instance.UnlockInput();
+                        PopupAndLoadingScript.instance.ShowTurnToast();
                     }
                 }
             }
@@ -793,7 +793,7 @@ public class TLMNViewScript : BaseAppScript
                     {
                         DeckPlayRules.tableCards.Clear();
                     }
-                    PopupAndLoadingScript.instance.UnlockInput();
+                    PopupAndLoadingScript.instance.ShowTurnToast();
                 }
             }
         }
@@ -824,7 +824,7 @@ public class TLMNViewScript : BaseAppScript
         {
             if (!string.IsNullOrEmpty(messageChat))
             {
-                playerSender.ShowMessageChat(messageChat);
+                playerSender.SetMessageChat(messageChat);
                 // Text chat is kept in history. Targeted emoji (*f1 to *f7) are only animated
                 // between two seats and are not stored.
                 GameControl.instance.AddChatHistory(namePlayerSender, messageChat, string.Empty, 0, null);
@@ -843,7 +843,7 @@ public class TLMNViewScript : BaseAppScript
                 playerSender.PlayEmotion(pharse);
                 GameControl.instance.AddChatHistory(namePlayerSender, string.Empty, pharse, 0, null);
             }
-            EventDispatcher.Dispatch(this, ChatEventType.ON_CHAT);
+            EventExtensions.Publish(this, ChatEventType.ON_CHAT);
         }
     }
 
@@ -860,7 +860,7 @@ public class TLMNViewScript : BaseAppScript
     {
         isYourTurn = false;
         isBegin = false;
-        View.HighLightViewScript.Instance.ClearAllHighLightCard(false);
+        View.HighLightViewScript.Instance.SetShow(false);
 
         List<TableStateData> lstGameUsers = (List<TableStateData>)arrObjs[0];
         for (int i = 0; i < lstGameUsers.Count; i++)
@@ -967,9 +967,9 @@ public class TLMNViewScript : BaseAppScript
         {
             // The network callbacks are cleared before leaving so table events that arrive late do
             // not reach this screen.
-            GameControl.instance.cubeia.HandleUpdatetableState(null);
-            GameControl.instance.cubeia.HandleDataReceived(null);
-            GameControl.instance.cubeia.HandleLoginResponse(null);
+            GameControl.instance.cubeia.SetSnapshotListener(null);
+            GameControl.instance.cubeia.SetCreateTableListener(null);
+            GameControl.instance.cubeia.SetTableListener(null);
             Controller.StopController();
             // The delay lets the stop settle before the socket closes. isOut makes the exit run
             // only once.
@@ -1001,9 +1001,9 @@ public class TLMNViewScript : BaseAppScript
         if(!isOut)
         {
             isOut = true;
-            PopupAndLoadingScript.instance.messageSytem.HideMessageSytem();
-            PopupAndLoadingScript.instance.CloseWordSocket();
-            LoadAssetBundle.LoadAssetBundleFromFile("room", "room", null, 0.01f);
+            PopupAndLoadingScript.instance.messageSytem.HideAlert();
+            PopupAndLoadingScript.instance.HideLoading();
+            LoadAssetBundle.LoadScene("room", "room", null, 0.01f);
         }
     }
 
@@ -1031,7 +1031,7 @@ public class TLMNViewScript : BaseAppScript
     {
         if (!isBegin)
         {
-            PopupAndLoadingScript.instance.messageSytem.ShowMessagePopup(GameBootstrap.Localization.Translate("popup_quittable"), () =>
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_quittable"), () =>
             {
                 // isBegin is checked again after the confirm, because a game may have started
                 // while the popup was open.
@@ -1041,24 +1041,24 @@ public class TLMNViewScript : BaseAppScript
                 }
                 else
                 {
-                    PopupAndLoadingScript.instance.messageSytem.ShowMessagePopup(GameBootstrap.Localization.Translate("popup_ban_dang_choi_ko_thoat"));
+                    PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_ban_dang_choi_ko_thoat"));
                 }
             });
         }
         else
         {
-            PopupAndLoadingScript.instance.messageSytem.ShowMessagePopup(GameBootstrap.Localization.Translate("popup_ban_dang_choi_ko_thoat"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_ban_dang_choi_ko_thoat"));
         }
     }
 
     public void ClickSetting()
     {
-        LoadAssetBundle.LoadAssetBundleFromFile("setting", "setting", null, 0.01f);
+        LoadAssetBundle.LoadScene("setting", "setting", null, 0.01f);
     }
 
     public void ClickChat()
     {
-        LoadAssetBundle.LoadAssetBundleFromFile("chat", "chat", null, 0.01f);
+        LoadAssetBundle.LoadScene("chat", "chat", null, 0.01f);
     }
 
     public void ClickSanSang()
@@ -1075,7 +1075,7 @@ public class TLMNViewScript : BaseAppScript
             {
                 if(!listPlayersView[i].IsPassed)
                 {
-                    PopupAndLoadingScript.instance.messageSytem.ShowMessagePopup(GameBootstrap.Localization.Translate("popup_tat_ca_san_sang"));
+                    PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_tat_ca_san_sang"));
                     return;
                 }
             }
@@ -1100,9 +1100,9 @@ public class TLMNViewScript : BaseAppScript
             {
                 Card card = pl.CardHand.GetIdxCard(j);
                 // Only cards that are both selected and marked isBatHayChua are sent.
-                if (card.isChosen && card.isBatHayChua)
+                if (card.isSelectCard && card.isBatHayChua)
                 {
-                    cardIdxChoose.Add(card.idx);
+                    cardIdxChoose.Add(card.id_Card);
                 }
             }
         }
@@ -1349,7 +1349,7 @@ public class TLMNViewScript : BaseAppScript
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
     private void WaitConnectToLeaveTable(params object[] arrObjs)
     {
-        if (GameControl.instance.cubeia.IsConnectServer())
+        if (GameControl.instance.cubeia.IsConnected())
         {
             Controller.OnHandleUIEvent("LeaveTableRequest");
             idx_reconnect = 0;
@@ -1360,7 +1360,7 @@ public class TLMNViewScript : BaseAppScript
             // retry. Confirming starts a new set of four.
             if (idx_reconnect < 4)
             {
-                GameControl.instance.cubeia.ConnectLobbyServer(GameConfig.pendingSessionKey, 4123);
+                GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
                 idx_reconnect += 1;
                 StartCoroutine(WaitReconnectToLeaveTable());
             }
@@ -1368,10 +1368,10 @@ public class TLMNViewScript : BaseAppScript
             {
                 StopCoroutine(WaitReconnectToLeaveTable());
                 idx_reconnect = 0;
-                PopupAndLoadingScript.instance.UnlockScreen();
+                PopupAndLoadingScript.instance.HideLoading();
                 if (PopupAndLoadingScript.instance.messageSytem != null)
                 {
-                    PopupAndLoadingScript.instance.messageSytem.ShowMessagePopup(GameBootstrap.Localization.Translate("reconect_retry"), () =>
+                    PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"), () =>
                     {
                         StartCoroutine(WaitReconnectToLeaveTable());
                     });
@@ -1407,16 +1407,16 @@ public class TLMNViewScript : BaseAppScript
 
         if (responseUserGames.Length <= 0)
         {
-            PopupAndLoadingScript.instance.UnlockScreen();
+            PopupAndLoadingScript.instance.HideLoading();
             if (InviteFriendViewScript.instance != null)
             {
                 InviteFriendViewScript.instance.OnHide();
             }
-            PopupAndLoadingScript.instance.messageSytem.ShowMessagePopup(GameBootstrap.Localization.Translate("invite_friend_busy"));
+            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("invite_friend_busy"));
         }
         else
         {
-            LoadAssetBundle.LoadAssetBundleFromFile("invite_friend", "invite_friend", () =>
+            LoadAssetBundle.LoadScene("invite_friend", "invite_friend", () =>
             {
                 InviteFriendViewScript.instance.SetInviteFriends(responseUserGames);
             }, 0.01f);
@@ -1428,7 +1428,7 @@ public class TLMNViewScript : BaseAppScript
     private void ShowUpVip(params object[] arrObjs)
     {
         trPlayerVS.SetVipLevel(1);
-        PopupAndLoadingScript.instance.messageSytem.ShowMessagePopup(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
+        PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
     }
 
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]

@@ -135,8 +135,8 @@ public class TaLaView : BaseAppScript, IHasChanged
 
 		if (card_show_mb != null)
 		{
-			card_show_mb.SetSelected(false);
-			card_show_mb.SetVisible(false);
+			card_show_mb.isSelectCard = false;
+			card_show_mb.SetActive(false);
 		}
 
 		string gameName;
@@ -149,7 +149,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 	void ShowMessage(params object[] param)
 	{
 		string msg = (string)param[0];
-		PopupAndLoadingScript.instance.toast.Show(msg);
+		PopupAndLoadingScript.instance.toast.ShowToast(msg);
 	}
 
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
@@ -178,8 +178,8 @@ public class TaLaView : BaseAppScript, IHasChanged
 						_playerView.SetFocused(true);
 					else
 					{
-						_playerView.SetReadyVisible(listPlayerInfo[i].IsReady);
-						_playerView.SetFocused(listPlayerInfo[i].IsReady);
+						_playerView.SetReadyVisible(listPlayerInfo[i].IsActive);
+						_playerView.SetFocused(listPlayerInfo[i].IsActive);
 					}
 					_playerView.gameObject.SetActive(false);
 
@@ -223,8 +223,8 @@ public class TaLaView : BaseAppScript, IHasChanged
 					_playerView.SetFocused(true);
 				else
 				{
-					_playerView.SetReadyVisible(listPlayerInfo[i].IsReady);
-					_playerView.SetFocused(listPlayerInfo[i].IsReady);
+					_playerView.SetReadyVisible(listPlayerInfo[i].IsActive);
+					_playerView.SetFocused(listPlayerInfo[i].IsActive);
 				}
 
 				if (_playerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
@@ -527,7 +527,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 	{
 		isPlaying = true;
 		SetActionButtons(false, false, false, false, false, false);
-		int[] arrData = DeckPlayRules.SortCards ((int[])param[0]);
+		int[] arrData = DeckPlayRules.SortByRank ((int[])param[0]);
 		string current = (string)param[1];
 
 		dealtCards.Clear();
@@ -571,7 +571,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 			}
 		}
 		if (current.Equals (GameBootstrap.PrefsStore.PlayerName)) {
-			PopupAndLoadingScript.instance.PlayTurnAlert ();
+			PopupAndLoadingScript.instance.ShowTurnToast ();
 		}
 	}
 
@@ -617,13 +617,13 @@ public class TaLaView : BaseAppScript, IHasChanged
 						SetActionButtons(false, false, false, true, tthaibai == 1, false, true, false);
 						if (tthaibai == 1)
 						{
-							int[] arrCardFilter = MeldFinder.FindEatCombos(_playerRun.cardTaLaManager.GetHandCardIds(), sttDanh, eatenCards.ToArray());
+							int[] arrCardFilter = MeldFinder.FindCombinableCards(_playerRun.cardTaLaManager.GetHandCardIds(), sttDanh, eatenCards.ToArray());
 							if (arrCardFilter != null)
 							{
 								_playerRun.cardTaLaManager.ArrayCardHand.HighlightCards(arrCardFilter);
 							}
 						}
-						PopupAndLoadingScript.instance.PlayTurnAlert();
+						PopupAndLoadingScript.instance.ShowTurnToast();
 					}
 				}
 				// The discarder's own buttons are cleared down to just the sort button, even if
@@ -831,7 +831,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		if (_playerViewSource != null)
 		{
 			if (!string.IsNullOrEmpty (chatStr)) {
-				_playerViewSource.ShowChat (chatStr);
+				_playerViewSource.ReceiveFromOtherUsers (chatStr);
 				GameControl.instance.AddChatHistory (sitSource, chatStr, string.Empty, 0, null);
 			} else if (chatAction.Equals ("*f1") || chatAction.Equals ("*f2") || chatAction.Equals ("*f3") || chatAction.Equals ("*f4") || chatAction.Equals ("*f5") || chatAction.Equals ("*f6") || chatAction.Equals ("*f7")) {
 				PlayerViewTaLa _playerViewTarget = FindPlayer (sitTarget);
@@ -845,7 +845,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 				GameControl.instance.AddChatHistory (sitSource, string.Empty, chatAction, 0, null);
 			}
 			// The chat event is sent for every message from a seated sender, whatever kind it is.
-			EventDispatcher.Dispatch (this, ChatEventType.ON_CHAT);
+			EventExtensions.Publish (this, ChatEventType.ON_CHAT);
 		}
 	}
 
@@ -868,10 +868,10 @@ public class TaLaView : BaseAppScript, IHasChanged
 			PopupAndLoadingScript.instance.HideLoading();
 			if (InviteFriendViewScript.instance != null)
 				InviteFriendViewScript.instance.OnHide();
-			PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("invite_friend_busy"));
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("invite_friend_busy"));
 			return;
 		}
-		LoadAssetBundle.LoadPanel("invite_friend", "invite_friend", () =>
+		LoadAssetBundle.LoadScene("invite_friend", "invite_friend", () =>
 		{
 			InviteFriendViewScript.instance.SetInviteFriends(archiveEntitys);
 		}, 0.01f);
@@ -893,7 +893,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 				_playerView.SetTurn(false, 20);
 			}
 		}
-		card_show_mb.SetVisible(false);
+		card_show_mb.SetActive(false);
 		if (autoHaBaiCoroutine != null)
 			StopCoroutine(autoHaBaiCoroutine);
 		popup_habai.HideDialog();
@@ -962,7 +962,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		}
 		canStart = true;
 		txt_num_card_loc.transform.parent.gameObject.SetActive(false);
-		View.HighLightViewScript.Instance.SetHighlight(false);
+		View.HighLightViewScript.Instance.SetShow(false);
 	}
 	/// <summary>
 	/// Khi nguoi choi roi ban
@@ -978,9 +978,9 @@ public class TaLaView : BaseAppScript, IHasChanged
 		// player being removed.
 		if (sitSource.Equals(GameBootstrap.PrefsStore.PlayerName) || sitSource.Equals(GameConfig.eventIndex.ToString()))
 		{
-			GameControl.instance.cubeia.SetTableHandler(null);
-			GameControl.instance.cubeia.SetGameHandler(null);
-			GameControl.instance.cubeia.SetLobbyHandler(null);
+			GameControl.instance.cubeia.SetSnapshotListener(null);
+			GameControl.instance.cubeia.SetCreateTableListener(null);
+			GameControl.instance.cubeia.SetTableListener(null);
 			Controller.StopController();
 			// Handlers are detached at once so no more server events reach this view during the
 			// 1.5 second exit delay.
@@ -1014,10 +1014,10 @@ public class TaLaView : BaseAppScript, IHasChanged
 		{
 			isLeaving = true;
 
-			PopupAndLoadingScript.instance.messageSytem.Hide();
-			PopupAndLoadingScript.instance.ShowLoadingScreen();
+			PopupAndLoadingScript.instance.messageSytem.HideAlert();
+			PopupAndLoadingScript.instance.ShowLoading();
 
-            LoadAssetBundle.LoadPanel("room", "room", null, 0.01f);
+            LoadAssetBundle.LoadScene("room", "room", null, 0.01f);
 
 			if (myPlayerView.IsMaster)
 			{
@@ -1057,7 +1057,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 	public void Back()
 	{
 		if (!isPlaying)
-			PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("popup_quittable"), new PanelMessageSytem.MessageCallback(() =>
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_quittable"), new PanelMessageSytem.MessageCallback(() =>
 			{
 				// isPlaying is read again inside the confirm callback, because a game may have
 				// started while the popup was open.
@@ -1066,21 +1066,21 @@ public class TaLaView : BaseAppScript, IHasChanged
 					Controller.OnHandleUIEvent("LeaveTableRequest");
 				}
 				else
-					PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("popup_ban_dang_choi_ko_thoat"));
+					PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_ban_dang_choi_ko_thoat"));
 
 			}));
 		else
-			PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("popup_ban_dang_choi_ko_thoat"));
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_ban_dang_choi_ko_thoat"));
 	}
 
 	public void ClickSetting()
 	{
-		LoadAssetBundle.LoadPanel("setting", "setting", null, 0.01f);
+		LoadAssetBundle.LoadScene("setting", "setting", null, 0.01f);
 	}
 
 	public void ClickChat()
 	{
-		LoadAssetBundle.LoadPanel("chat", "chat", null, 0.01f);
+		LoadAssetBundle.LoadScene("chat", "chat", null, 0.01f);
 	}
 
 	public void ClickSanSang()
@@ -1099,7 +1099,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 				// The start request is sent only when every seat is focused (ready or master).
 				if (!listPlayersView[i].IsFocused)
 				{
-					PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("popup_tat_ca_san_sang"));
+					PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_tat_ca_san_sang"));
 					return;
 				}
 			}
@@ -1126,20 +1126,20 @@ public class TaLaView : BaseAppScript, IHasChanged
 		int[] arrIdSelect = myPlayerView.cardTaLaManager.GetSelectedCardIds();
 		if (arrIdSelect.Length <= 0)
 		{
-			PopupAndLoadingScript.instance.toast.Show(GameBootstrap.Localization.Translate("phom_chua_chon_bai"));
+			PopupAndLoadingScript.instance.toast.ShowToast(GameBootstrap.Localization.Translate("phom_chua_chon_bai"));
 			return;
 		}
 		// Exactly one card has to be selected, and it cannot be an eaten card.
 		if (arrIdSelect.Length > 1)
 		{
-			PopupAndLoadingScript.instance.toast.Show(GameBootstrap.Localization.Translate("phom_chi_danh_1bai"));
+			PopupAndLoadingScript.instance.toast.ShowToast(GameBootstrap.Localization.Translate("phom_chi_danh_1bai"));
 			return;
 		}
 		for (int i = 0; i < arrIdSelect.Length; i++)
 		{
 			if(eatenCards.Contains(arrIdSelect[i]))
 			{
-				PopupAndLoadingScript.instance.toast.Show(GameBootstrap.Localization.Translate("phom_ko_danh_bai_an"));
+				PopupAndLoadingScript.instance.toast.ShowToast(GameBootstrap.Localization.Translate("phom_ko_danh_bai_an"));
 				return;
 			}
 		}
@@ -1154,10 +1154,10 @@ public class TaLaView : BaseAppScript, IHasChanged
 		if (!tg_ha_bai_td.isOn)
 		{
 			int [] indexCardSelect = myPlayerView.cardTaLaManager.GetSelectedCardIds();
-			List<int[]> arrAuto = MeldFinder.GroupMelds (indexCardSelect);
+			List<int[]> arrAuto = MeldFinder.FindMelds (indexCardSelect);
 			if (indexCardSelect.Length <= 0)
 			{
-				PopupAndLoadingScript.instance.toast.Show(GameBootstrap.Localization.Translate("ha_bai_chua_chon"));
+				PopupAndLoadingScript.instance.toast.ShowToast(GameBootstrap.Localization.Translate("ha_bai_chua_chon"));
 			}
 			
 			Controller.OnHandleUIEvent("SendHaBai", 0, arrAuto);
@@ -1207,11 +1207,11 @@ public class TaLaView : BaseAppScript, IHasChanged
 	}
 	public void HasDrop(Card card1 ,Card card2)
 	{
-		card_show_mb.SetVisible (false);
+		card_show_mb.SetActive (false);
 		List<Card> allCardInHand = myPlayerView.cardTaLaManager.ArrayCardHand.listCardHand;
 		int numOpenCard = allCardInHand.Count (x => x.isBatHayChua);
-		int oldindex = allCardInHand.FindIndex (x => x.CardId == card1.CardId);
-		int newIndex = allCardInHand.FindIndex (x => x.CardId == card2.CardId);
+		int oldindex = allCardInHand.FindIndex (x => x.id_Card == card1.id_Card);
+		int newIndex = allCardInHand.FindIndex (x => x.id_Card == card2.id_Card);
 		// The drop target's index is moved one step toward the dragged card's old slot, so the
 		// dragged card lands beside the target rather than past it. Example: dragging index 5 onto
 		// index 2 inserts it at 3.
@@ -1246,7 +1246,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 	}
 	public void HasBeginDrag(int index)
 	{
-		card_show_mb.SetVisible (true);
+		card_show_mb.SetActive (true);
 		card_show_mb.SetCard (index);
 		// The hand list is looked up only once and then reused, so later drags still read the same
 		// list object.
@@ -1277,9 +1277,9 @@ public class TaLaView : BaseAppScript, IHasChanged
 		// listCardEntity keeps the slot positions captured when the drag began. Here the cards
 		// between the two slots slide one slot along, and only the card reference in each slot
 		// changes.
-		int oldindex = listCardEntity.FindIndex (x => x.crtCard.CardId == card2.CardId);
+		int oldindex = listCardEntity.FindIndex (x => x.crtCard.CardId == card2.id_Card);
 		int indexFound  = -1;
-		indexFound = listCardEntity.FindIndex (x => x.crtCard.CardId == card1.CardId);
+		indexFound = listCardEntity.FindIndex (x => x.crtCard.CardId == card1.id_Card);
 		Card crt = new Card ();
 		crt = listCardEntity [indexFound].crtCard;
 		// Dragging toward the front: every card from the target+1 up to the dragged card's slot
@@ -1318,7 +1318,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 	}
 	public void HasEndDrag ()
 	{
-		card_show_mb.SetVisible (false);
+		card_show_mb.SetActive (false);
 	}
 	public void SetRemainingCards(int index)
 	{
@@ -1342,7 +1342,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 	void ShowUpVip (params object[] param)
 	{
 		myPlayerView.SetVipLevel(1);
-        PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
+        PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
     }
 
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
@@ -1358,7 +1358,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 			listPlayersView [i].SetFocused (listPlayersView [i].IsMaster);
 			listPlayersView [i].SetReadyVisible (false);
 		}
-		PopupAndLoadingScript.instance.toast.Show (string.Format (GameBootstrap.Localization.Translate("change_bet_table"),betChange));
+		PopupAndLoadingScript.instance.toast.ShowToast (string.Format (GameBootstrap.Localization.Translate("change_bet_table"),betChange));
 		GameControl.instance.UnloadSceneIfLoaded ("change_bet");
 	}
 	#endregion
@@ -1386,7 +1386,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 			// confirming starts the cycle again.
 			if (reconnectAttempts < 4)//joint lại k quá 4 lần
 			{
-				GameControl.instance.cubeia.JoinTable(GameConfig.pendingSessionKey, 4123);//nhap lai board
+				GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);//nhap lai board
 				reconnectAttempts++;
 				StartCoroutine(RetryLeaveRoutine());
 			}
@@ -1397,7 +1397,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 
 				if (PopupAndLoadingScript.instance.messageSytem != null)
 				{
-					PopupAndLoadingScript.instance.messageSytem.Show(GameBootstrap.Localization.Translate("reconect_retry"), new PanelMessageSytem.MessageCallback(() => {
+					PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"), new PanelMessageSytem.MessageCallback(() => {
 						StartCoroutine (RetryLeaveRoutine ());									
 					}));
 				}

@@ -22,11 +22,11 @@ public class TableController : BaseAppController
     {
         base.StartController();
         Listener.DataListener dataListener1 = new Listener.DataListener(this.OnServiceData);
-        GameControl.instance.cubeia.AddServiceListener(dataListener1);
+        GameControl.instance.cubeia.SetSnapshotListener(dataListener1);
         Listener.DataListener dataListener2 = new Listener.DataListener(this.OnGameData);
-        GameControl.instance.cubeia.AddGameListener(dataListener2);
+        GameControl.instance.cubeia.SetCreateTableListener(dataListener2);
         Listener.DataListener dataListener3 = new Listener.DataListener(this.OnLeaveResponse);
-        GameControl.instance.cubeia.AddLeaveListener(dataListener3);
+        GameControl.instance.cubeia.SetTableListener(dataListener3);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -38,7 +38,7 @@ public class TableController : BaseAppController
         // The invite request carries the last sync ticks under "AG"; "T" is sent as the string
         // "0".
         data["AG"] = GameConfig.lastSyncTicks;
-        GameControl.instance.cubeia.SendServiceData(data);
+        GameControl.instance.cubeia.SendServiceTransport(data);
     }
 
     public void SendVipUpdate()
@@ -46,7 +46,7 @@ public class TableController : BaseAppController
         JObject data = new JObject();
         data["evt"] = "uvip";
         data["vip"] = 1;
-        GameControl.instance.cubeia.SendServiceData(data);
+        GameControl.instance.cubeia.SendServiceTransport(data);
         // The payload is logged after sending.
         Logger.LogMessage("UP VIP: " + data);
     }
@@ -65,7 +65,7 @@ public class TableController : BaseAppController
         {
             // While disconnected, a leave cannot be sent. The client reconnects with the pending
             // session key, and the view waits for the connection before it leaves.
-            GameControl.instance.cubeia.Reconnect(GameConfig.pendingSessionKey, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
             View.OnUpdateView("WaitConnectToLeaveTable");
         }
     }
@@ -77,7 +77,7 @@ public class TableController : BaseAppController
         data["evt"] = "fc";
         // param[0] must be a boxed int, or the cast throws InvalidCastException.
         data["C"] = (int)param[0];
-        GameControl.instance.cubeia.SendGameData(data);
+        GameControl.instance.cubeia.SendGameTransport(data);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -85,7 +85,7 @@ public class TableController : BaseAppController
     {
         JObject data = new JObject();
         data["evt"] = "ba";
-        GameControl.instance.cubeia.SendGameData(data);
+        GameControl.instance.cubeia.SendGameTransport(data);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -96,7 +96,7 @@ public class TableController : BaseAppController
         int Money = (int) param[0];
         data["evt"] = "bm";
         data["M"] = Money;
-        GameControl.instance.cubeia.SendGameData(data);
+        GameControl.instance.cubeia.SendGameTransport(data);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -104,7 +104,7 @@ public class TableController : BaseAppController
     {
         JObject data = new JObject();
         data["evt"] = "bd";
-        GameControl.instance.cubeia.SendGameData(data);
+        GameControl.instance.cubeia.SendGameTransport(data);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -112,7 +112,7 @@ public class TableController : BaseAppController
     {
         JObject data = new JObject();
         data["evt"] = "bt";
-        GameControl.instance.cubeia.SendGameData(data);
+        GameControl.instance.cubeia.SendGameTransport(data);
     }
 
     // Response
@@ -133,7 +133,7 @@ public class TableController : BaseAppController
     {
         JObject data = new JObject();
         data["evt"] = "rtable";
-        GameControl.instance.cubeia.SendGameData(data);
+        GameControl.instance.cubeia.SendGameTransport(data);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -141,7 +141,7 @@ public class TableController : BaseAppController
     {
         JObject data = new JObject();
         data["evt"] = "sgame";
-        GameControl.instance.cubeia.SendGameData(data);
+        GameControl.instance.cubeia.SendGameTransport(data);
     }
 
     private void HandleLobbyResponse(JObject str)
@@ -441,7 +441,7 @@ public class TableController : BaseAppController
         item.Subtitle = json["FId"].ToString();
         item.EndTicks = long.Parse(json["AG"].ToString());
         item.Rank = int.Parse(json["VIP"].ToString());
-        item.IsStarted = bool.Parse(json["isStart"].ToString());
+        item.IsActive = bool.Parse(json["isStart"].ToString());
         // A player who joins mid-session is always shown as visible, unlike the first entry of a
         // snapshot.
         item.IsHidden = false;
@@ -471,7 +471,7 @@ public class TableController : BaseAppController
                 playerInfo.Subtitle = arrayPlayer[i]["FId"].ToString();
                 playerInfo.EndTicks = long.Parse(arrayPlayer[i]["AG"].ToString());
                 playerInfo.Rank = int.Parse(arrayPlayer[i]["VIP"].ToString());
-                playerInfo.IsStarted = bool.Parse(arrayPlayer[i]["isStart"].ToString());
+                playerInfo.IsActive = bool.Parse(arrayPlayer[i]["isStart"].ToString());
                 playerInfo.IsHidden = false;
                 // The first player in ArrP is always marked hidden and every other player visible;
                 // the view relies on this ordering.
@@ -531,7 +531,7 @@ public class TableController : BaseAppController
                 playerInfo.Title = arrayPlayer[i]["Av"].ToString();
                 playerInfo.EndTicks = long.Parse(arrayPlayer[i]["AG"].ToString());
                 playerInfo.Rank = int.Parse(arrayPlayer[i]["VIP"].ToString());
-                playerInfo.IsStarted = bool.Parse(arrayPlayer[i]["isStart"].ToString());
+                playerInfo.IsActive = bool.Parse(arrayPlayer[i]["isStart"].ToString());
                 playerInfo.Stage = int.Parse(arrayPlayer[i]["AGC"].ToString());
                 playerInfo.Subtitle = arrayPlayer[i]["FId"].ToString();
                 // Only the mid-game snapshot sets IsVisible (from "A"), Stage (from "AGC") and
@@ -563,7 +563,7 @@ public class TableController : BaseAppController
                 emptyItem.Title = GameBootstrap.PrefsStore.ExtraData;
                 emptyItem.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
                 emptyItem.Rank = GameBootstrap.PrefsStore.RetryCount;
-                emptyItem.IsStarted = false;
+                emptyItem.IsActive = false;
                 emptyItem.IsHidden = false;
                 arrayData.Add(emptyItem);
             }

@@ -44,13 +44,13 @@ public class TableController2 : BaseAppController
     {
         base.StartController();
         Listener.DataListener onDataReceived = new Listener.DataListener(OnServiceTransportReceived);
-        GameControl.instance.cubeia.xospsrwmqst(onDataReceived);
+        GameControl.instance.cubeia.SetSnapshotListener(onDataReceived);
 
         Listener.DataListener onUserInGameReceived = new Listener.DataListener(OnGameTransportReceived);
-        GameControl.instance.cubeia.jnkwsommrtn(onUserInGameReceived);
+        GameControl.instance.cubeia.SetCreateTableListener(onUserInGameReceived);
 
         Listener.DataListener onLeaveTableReceived = new Listener.DataListener(OnLeaveResponseReceived);
-        GameControl.instance.cubeia.nklsqxxnnsl(onLeaveTableReceived);
+        GameControl.instance.cubeia.SetTableListener(onLeaveTableReceived);
     }
 
     #endregion
@@ -66,7 +66,7 @@ public class TableController2 : BaseAppController
         // VIP upgrade and invite use this send call, while table actions (ready, pass, start,
         // play) use the other one. Switching them could route a request to the wrong handler on
         // the server.
-        GameControl.instance.cubeia.rjlkwtqtsnl(evtRespone);
+        GameControl.instance.cubeia.SendServiceTransport(evtRespone);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -74,7 +74,7 @@ public class TableController2 : BaseAppController
     {
         JObject evtRespone = new JObject();
         evtRespone["evt"] = "rtable";
-        GameControl.instance.cubeia.rkowjvxrjjv(evtRespone);
+        GameControl.instance.cubeia.SendGameTransport(evtRespone);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -82,7 +82,7 @@ public class TableController2 : BaseAppController
     {
         JObject evtRespone = new JObject();
         evtRespone["evt"] = "cc";
-        GameControl.instance.cubeia.rkowjvxrjjv(evtRespone);
+        GameControl.instance.cubeia.SendGameTransport(evtRespone);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -90,7 +90,7 @@ public class TableController2 : BaseAppController
     {
         JObject evtRespone = new JObject();
         evtRespone["evt"] = "sgame";
-        GameControl.instance.cubeia.rkowjvxrjjv(evtRespone);
+        GameControl.instance.cubeia.SendGameTransport(evtRespone);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -103,7 +103,7 @@ public class TableController2 : BaseAppController
         evtRespone["evt"] = "dc";
         JArray jsArr = JArray.FromObject(SelectedCard);
         evtRespone["Arr"] = jsArr;
-        GameControl.instance.cubeia.rkowjvxrjjv(evtRespone);
+        GameControl.instance.cubeia.SendGameTransport(evtRespone);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -115,7 +115,7 @@ public class TableController2 : BaseAppController
         // The server's reply arrives as "ivp" on the service channel.
         evtRespone["T"] = "0";
         evtRespone["AG"] = GameConfig.lastSyncTicks;
-        GameControl.instance.cubeia.rjlkwtqtsnl(evtRespone);
+        GameControl.instance.cubeia.SendServiceTransport(evtRespone);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -124,15 +124,15 @@ public class TableController2 : BaseAppController
         // When connected, a leave packet goes for the table held in GameConfig.eventIndex.
         // Otherwise a reconnect starts with the pending session key and the view is told to wait;
         // no leave is sent on this path.
-        if(GameControl.instance.cubeia.ylvqpsvyoso())
+        if(GameControl.instance.cubeia.IsConnected())
         {
             LeaveRequestPacket packet = new LeaveRequestPacket();
             packet.tableid = GameConfig.eventIndex;
-            GameControl.instance.cubeia.nuoouwxwklp(packet);
+            GameControl.instance.cubeia.SendPacket(packet);
         }
         else
         {
-            GameControl.instance.cubeia.nstummxsxwk(GameConfig.pendingSessionKey, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
             View.OnUpdateView("WaitConnectToLeaveTable");
         }
         
@@ -304,7 +304,7 @@ public class TableController2 : BaseAppController
                 model.Title = jsArr[i]["Av"].ToString();
                 model.EndTicks = long.Parse(jsArr[i]["AG"].ToString());
                 model.Rank = int.Parse(jsArr[i]["VIP"].ToString());
-                model.jmunspolkrs = bool.Parse(jsArr[i]["isStart"].ToString());
+                model.IsActive = bool.Parse(jsArr[i]["isStart"].ToString());
 
                 JArray jsArrCard = JArray.Parse(jsArr[i]["Arr"].ToString());
                 model.Scores = new int[jsArrCard.Count];
@@ -362,7 +362,7 @@ public class TableController2 : BaseAppController
                 model.Subtitle = jsArrP[i]["FId"].ToString();
                 model.EndTicks = long.Parse(jsArrP[i]["AG"].ToString());
                 model.Rank = int.Parse(jsArrP[i]["VIP"].ToString());
-                model.jmunspolkrs = bool.Parse(jsArrP[i]["isStart"].ToString());
+                model.IsActive = bool.Parse(jsArrP[i]["isStart"].ToString());
                 model.IsHidden = false;
                 if (i == 0)
                 {
@@ -421,7 +421,7 @@ public class TableController2 : BaseAppController
                 model.Title = jsArrP[i]["Av"].ToString();
                 model.EndTicks = long.Parse(jsArrP[i]["AG"].ToString());
                 model.Rank = int.Parse(jsArrP[i]["VIP"].ToString());
-                model.jmunspolkrs = bool.Parse(jsArrP[i]["isStart"].ToString());
+                model.IsActive = bool.Parse(jsArrP[i]["isStart"].ToString());
                 model.Subtitle = jsArrP[i]["FId"].ToString();
                 model.IsHidden = false;
                 if(i==0)
@@ -445,7 +445,7 @@ public class TableController2 : BaseAppController
                 self.Title = GameBootstrap.PrefsStore.ExtraData;
                 self.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
                 self.Rank = GameBootstrap.PrefsStore.RetryCount;
-                self.jmunspolkrs = false;
+                self.IsActive = false;
                 self.IsHidden = false;
                 playerModel.Add(self);
             }
@@ -485,7 +485,7 @@ public class TableController2 : BaseAppController
         model.Subtitle = jsData["FId"].ToString();
         model.EndTicks = long.Parse(jsData["AG"].ToString());
         model.Rank = int.Parse(jsData["VIP"].ToString());
-        model.jmunspolkrs = bool.Parse(jsData["isStart"].ToString());
+        model.IsActive = bool.Parse(jsData["isStart"].ToString());
         model.IsHidden = false;
 
 

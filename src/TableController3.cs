@@ -25,13 +25,13 @@ public class TableController3 : BaseAppController {
 		base.StartController ();
 
 		DataListener cubeiaHandle = new DataListener (new HandleResponse (OnCubeiaResponse));
-		GameControl.instance.cubeia.SetListenResponseServerGS (cubeiaHandle);
+		GameControl.instance.cubeia.SetSnapshotListener (cubeiaHandle);
 
 		DataListener cubeiaGameHandle = new DataListener (new HandleResponse (OnCubeiaGameResponse));
-		GameControl.instance.cubeia.SetListenGameResponseServerGS (cubeiaGameHandle);
+		GameControl.instance.cubeia.SetCreateTableListener (cubeiaGameHandle);
 
 		DataListener GameleaveHandle = new DataListener (new HandleResponse (OnLeaveGameHandle));
-		GameControl.instance.cubeia.SetListenLeaveResponseServerGS (GameleaveHandle);
+		GameControl.instance.cubeia.SetTableListener (GameleaveHandle);
 
 	}
 
@@ -42,7 +42,7 @@ public class TableController3 : BaseAppController {
 
 		packegeData ["vip"] = 1;
 
-		GameControl.instance.cubeia.SendServiceDataPacketToServer (packegeData);
+		GameControl.instance.cubeia.SendServiceTransport (packegeData);
 
 		Logger.LogMessage ("UP VIP: " + packegeData, null);
 
@@ -53,14 +53,14 @@ public class TableController3 : BaseAppController {
 	private void LeaveTableRequest (object [] data) {
 		// With a live connection a leave packet is sent; otherwise the client logs in again with
 		// the pending session key and the view waits to leave.
-		if (GameControl.instance.cubeia.GetIsAlive ()) {
+		if (GameControl.instance.cubeia.IsConnected ()) {
 			LeaveRequestPacket requestToLeaveTable = new LeaveRequestPacket ();
 			requestToLeaveTable.tableid = GameConfig.eventIndex;
-			GameControl.instance.cubeia.SendPacketToLeaveServer (requestToLeaveTable);
+			GameControl.instance.cubeia.SendPacket (requestToLeaveTable);
 		} else {
 			
 			// 4123 is handed to the login call as the action to run once login is done.
-			GameControl.instance.cubeia.LoginServerGSWithThreadActionWhenDone (GameConfig.pendingSessionKey, 
+			GameControl.instance.cubeia.Connect (GameConfig.pendingSessionKey, 
 				4123
 			);
 
@@ -76,7 +76,7 @@ public class TableController3 : BaseAppController {
 	private void CuocAllRequest (object [] data) {
 		JObject packegeData = new JObject ();
 		packegeData ["evt"] = "ba";
-		GameControl.instance.cubeia.SendPayloadRequestPacketToGS (packegeData);
+		GameControl.instance.cubeia.SendGameTransport (packegeData);
 	}
 
 
@@ -89,21 +89,21 @@ public class TableController3 : BaseAppController {
 		packegeData ["evt"] = "bm";
 		packegeData ["M"] = chipTo;
 
-		GameControl.instance.cubeia.SendPayloadRequestPacketToGS (packegeData);
+		GameControl.instance.cubeia.SendGameTransport (packegeData);
 	}
 
 	[HandleUIEvent (EventType = HandlerType.EVN_VIEW_HANDLER)]
 	private void UpBaiRequest (object [] data) {
 		JObject packegeData = new JObject ();
 		packegeData ["evt"] = "bd";
-		GameControl.instance.cubeia.SendPayloadRequestPacketToGS (packegeData);
+		GameControl.instance.cubeia.SendGameTransport (packegeData);
 	}
 
 	[HandleUIEvent (EventType = HandlerType.EVN_VIEW_HANDLER)]
 	private void TheoRequest (object [] data) {
 		JObject packegeData = new JObject ();
 		packegeData ["evt"] = "bt";
-		GameControl.instance.cubeia.SendPayloadRequestPacketToGS (packegeData);
+		GameControl.instance.cubeia.SendGameTransport (packegeData);
 	}
 
 	[HandleUIEvent (EventType = HandlerType.EVN_VIEW_HANDLER)]
@@ -115,7 +115,7 @@ public class TableController3 : BaseAppController {
 		packegeData ["T"] = "0";
 		packegeData ["AG"]= GameConfig.lastSyncTicks;
 
-		GameControl.instance.cubeia.SendServiceDataPacketToServer (packegeData);
+		GameControl.instance.cubeia.SendServiceTransport (packegeData);
 	}
 
 
@@ -383,7 +383,7 @@ public class TableController3 : BaseAppController {
 		playerEntity.Subtitle = dataObj ["FId"].ToString ();
 		playerEntity.EndTicks = long.Parse (dataObj ["AG"].ToString ()); 
 		playerEntity.Rank = int.Parse (dataObj ["VIP"].ToString ()); 
-        playerEntity.IsStarted = bool.Parse(dataObj["isStart"].ToString());
+        playerEntity.IsActive = bool.Parse(dataObj["isStart"].ToString());
 		playerEntity.IsHidden = false;
 
 		this.View.OnUpdateView ("HandleNguoiChoiKhacVaoBan", playerEntity);
@@ -408,7 +408,7 @@ public class TableController3 : BaseAppController {
 				playerEntity.Subtitle = arrPlayer [i] ["FId"].ToString (); 
 				playerEntity.EndTicks = long.Parse (arrPlayer [i] ["AG"].ToString ()); 
 				playerEntity.Rank = int.Parse (arrPlayer [i] ["VIP"].ToString ()); 
-                playerEntity.IsStarted = bool.Parse(arrPlayer[i]["isStart"].ToString());
+                playerEntity.IsActive = bool.Parse(arrPlayer[i]["isStart"].ToString());
 				playerEntity.IsHidden = false;
 				// The first player in the snapshot is always flagged hidden.
 				if (i == 0) {
@@ -459,7 +459,7 @@ public class TableController3 : BaseAppController {
 			playerEntity.Title = arrPlayer [i] ["Av"].ToString ();
 			playerEntity.EndTicks = long.Parse (arrPlayer [i] ["AG"].ToString ()); 
 			playerEntity.Rank = int.Parse (arrPlayer [i] ["VIP"].ToString ());
-            playerEntity.IsStarted = bool.Parse(arrPlayer[i]["isStart"].ToString());
+            playerEntity.IsActive = bool.Parse(arrPlayer[i]["isStart"].ToString());
 			playerEntity.Stage = int.Parse (arrPlayer [i] ["AGC"].ToString ());
 			playerEntity.Subtitle = arrPlayer [i] ["FId"].ToString (); 
 			playerEntity.IsVisible = bool.Parse (arrPlayer [i] ["A"].ToString ());
@@ -478,7 +478,7 @@ public class TableController3 : BaseAppController {
             playerEntity.Title = GameBootstrap.PrefsStore.ExtraData;
 			playerEntity.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
 			playerEntity.Rank = GameBootstrap.PrefsStore.RetryCount;
-            playerEntity.IsStarted = false;
+            playerEntity.IsActive = false;
 			playerEntity.IsHidden = false;
 			playerEntities.Add (playerEntity);
 		}

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using com.cubeia.firebase.io.protocol;
+using Enums = com.cubeia.firebase.io.protocol.Enums;
 using Newtonsoft.Json.Linq;
 using Styx;
 using Us.Mobile.CoreBase;
@@ -22,11 +23,11 @@ public class TableController4 : BaseAppController
     {
         base.StartController();
         DataListener dataListener = new DataListener(new HandleResponse(OnServiceData));
-        GameControl.instance.cubeia.xospsrwmqst(dataListener);
+        GameControl.instance.cubeia.SetSnapshotListener(dataListener);
         DataListener dataListener1 = new DataListener(new HandleResponse(OnGameData));
-        GameControl.instance.cubeia.jnkwsommrtn(dataListener1);
+        GameControl.instance.cubeia.SetCreateTableListener(dataListener1);
         DataListener dataListener2 = new DataListener(new HandleResponse(OnLeaveResponse));
-        GameControl.instance.cubeia.nklsqxxnnsl(dataListener2);
+        GameControl.instance.cubeia.SetTableListener(dataListener2);
     }
     
     #region Up VIP
@@ -38,7 +39,7 @@ public class TableController4 : BaseAppController
         JObject obj = new JObject();
         obj["evt"] = "uvip";
         obj["vip"] = 1;
-        GameControl.instance.cubeia.rjlkwtqtsnl(obj);
+        GameControl.instance.cubeia.SendServiceTransport(obj);
         Logger.LogMessage("UP VIP: " + obj, null);
     }
     #endregion
@@ -52,7 +53,7 @@ public class TableController4 : BaseAppController
         obj["T"] = "0";
         // AG carries the last sync ticks, not a chip amount.
         obj["AG"] = GameConfig.lastSyncTicks;
-        GameControl.instance.cubeia.rjlkwtqtsnl(obj);
+        GameControl.instance.cubeia.SendServiceTransport(obj);
     }
     #endregion
 
@@ -63,7 +64,7 @@ public class TableController4 : BaseAppController
     {
         JObject obj = new JObject();
         obj["evt"] = "rtable";
-        GameControl.instance.cubeia.rkowjvxrjjv(obj);
+        GameControl.instance.cubeia.SendGameTransport(obj);
     }
 
     #endregion
@@ -75,7 +76,7 @@ public class TableController4 : BaseAppController
     {
         JObject obj = new JObject();
         obj["evt"] = "cc";
-        GameControl.instance.cubeia.rkowjvxrjjv(obj);
+        GameControl.instance.cubeia.SendGameTransport(obj);
     }
 
     #endregion
@@ -87,7 +88,7 @@ public class TableController4 : BaseAppController
     {
         JObject obj = new JObject();
         obj["evt"] = "sgame";
-        GameControl.instance.cubeia.rkowjvxrjjv(obj);
+        GameControl.instance.cubeia.SendGameTransport(obj);
     }
 
     #endregion
@@ -106,7 +107,7 @@ public class TableController4 : BaseAppController
         obj["evt"] = "dc";
         JArray jArr = JArray.FromObject(danhbai);
         obj["Arr"] = jArr;
-        GameControl.instance.cubeia.rkowjvxrjjv(obj);
+        GameControl.instance.cubeia.SendGameTransport(obj);
     }
 
     #endregion
@@ -123,7 +124,7 @@ public class TableController4 : BaseAppController
         JObject obj = new JObject();
         obj["evt"] = "asam";
         obj["sam"] = 2;
-        GameControl.instance.cubeia.rkowjvxrjjv(obj);
+        GameControl.instance.cubeia.SendGameTransport(obj);
     }
 
     #endregion
@@ -136,7 +137,7 @@ public class TableController4 : BaseAppController
         JObject obj = new JObject();
         obj["evt"] = "asam";
         obj["sam"] = 1;
-        GameControl.instance.cubeia.rkowjvxrjjv(obj);
+        GameControl.instance.cubeia.SendGameTransport(obj);
     }
 
     #endregion
@@ -151,16 +152,16 @@ public class TableController4 : BaseAppController
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
     private void LeaveTableRequest(params object[] objects)
     {
-        if (GameControl.instance.cubeia.ylvqpsvyoso())
+        if (GameControl.instance.cubeia.IsConnected())
         {
             LeaveRequestPacket packet = new LeaveRequestPacket();
             packet.tableid = GameConfig.eventIndex;
-            GameControl.instance.cubeia.nuoouwxwklp(packet);
+            GameControl.instance.cubeia.SendPacket(packet);
         }
         else
         {
             // 4123 is passed to the reconnect call unchanged.
-            GameControl.instance.cubeia.nstummxsxwk(GameConfig.pendingSessionKey,4123);
+            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey,4123);
             this.View.OnUpdateView("WaitConnectToLeaveTable");
         }
         
@@ -371,7 +372,7 @@ public class TableController4 : BaseAppController
                 u.Rank = int.Parse(arrPlayer[i]["VIP"].ToString());
                 // isStart must be the text "True" or "False" (any case), or bool.Parse throws and
                 // the whole rejoin is dropped.
-                u.jmunspolkrs = bool.Parse(arrPlayer[i]["isStart"].ToString());
+                u.IsActive = bool.Parse(arrPlayer[i]["isStart"].ToString());
                 JArray arrCards = JArray.Parse(arrPlayer[i]["Arr"].ToString());
                 u.Scores = new int[arrCards.Count];
                 for (int j = 0; j < arrCards.Count; j++)
@@ -420,7 +421,7 @@ public class TableController4 : BaseAppController
                 u.Subtitle = allPlayer[i]["FId"].ToString();
                 u.EndTicks = long.Parse(allPlayer[i]["AG"].ToString());
                 u.Rank = int.Parse(allPlayer[i]["VIP"].ToString());
-                u.jmunspolkrs = bool.Parse(allPlayer[i]["isStart"].ToString());
+                u.IsActive = bool.Parse(allPlayer[i]["isStart"].ToString());
                 u.IsHidden = false;
                 // The first entry of ArrP is always flagged hidden, and every other entry is not.
                 if (i == 0) u.IsHidden = true;
@@ -472,7 +473,7 @@ public class TableController4 : BaseAppController
                 u.Title = allPlayer[i]["Av"].ToString();
                 u.EndTicks = long.Parse(allPlayer[i]["AG"].ToString());
                 u.Rank = int.Parse(allPlayer[i]["VIP"].ToString());
-                u.jmunspolkrs = bool.Parse(allPlayer[i]["isStart"].ToString());
+                u.IsActive = bool.Parse(allPlayer[i]["isStart"].ToString());
                 u.Subtitle = allPlayer[i]["FId"].ToString();
                 u.IsHidden = false;
                 if (i == 0) u.IsHidden = true;
@@ -491,7 +492,7 @@ public class TableController4 : BaseAppController
                 visual.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
                 // RetryCount is shown as this seat's rank. UpVip sets it to 1.
                 visual.Rank = GameBootstrap.PrefsStore.RetryCount;
-                visual.jmunspolkrs = false;
+                visual.IsActive = false;
                 visual.IsHidden = false;
                 users.Add(visual);
             }
@@ -530,7 +531,7 @@ public class TableController4 : BaseAppController
         u.Subtitle = data["FId"].ToString();
         u.EndTicks = long.Parse(data["AG"].ToString());
         u.Rank = int.Parse(data["VIP"].ToString());
-        u.jmunspolkrs = bool.Parse(data["isStart"].ToString());
+        u.IsActive = bool.Parse(data["isStart"].ToString());
         u.IsHidden = false;
         this.View.OnUpdateView("HandleNguoiChoiKhacVaoBan",u);
     }

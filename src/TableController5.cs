@@ -31,13 +31,13 @@ public class TableController5 : BaseAppController
         // Three listeners are registered: service data, game data and leave responses. Each
         // handler casts the packet to one transport type and throws on any other.
         Listener.DataListener serverlistener = new Listener.DataListener(HandleDataServer);
-        GameControl.instance.cubeia.xospsrwmqst(serverlistener);
+        GameControl.instance.cubeia.SetSnapshotListener(serverlistener);
 
         Listener.DataListener game = new Listener.DataListener(HandleGameData);
-        GameControl.instance.cubeia.jnkwsommrtn(game);
+        GameControl.instance.cubeia.SetCreateTableListener(game);
 
         Listener.DataListener leave = new Listener.DataListener(HandleLeaveResponse);
-        GameControl.instance.cubeia.nklsqxxnnsl(leave);
+        GameControl.instance.cubeia.SetTableListener(leave);
     }
     #endregion
     #region EVENT VIEW - HandleUIEvent
@@ -52,7 +52,7 @@ public class TableController5 : BaseAppController
         // The vip value is always 1. The reply arrives as a "uvip" service event and is handled in
         // HandleUpVip.
         o["vip"] = 1;
-        GameControl.instance.cubeia.rjlkwtqtsnl(o);
+        GameControl.instance.cubeia.SendServiceTransport(o);
         Logger.LogMessage("UP VIP: " + o);
     }
 
@@ -68,7 +68,7 @@ public class TableController5 : BaseAppController
         // AG carries GameConfig.lastSyncTicks alongside T "0". The reply is an "ivp" service event
         // handled in HandleInvite.
         o["AG"] = GameConfig.lastSyncTicks;
-        GameControl.instance.cubeia.rjlkwtqtsnl(o);
+        GameControl.instance.cubeia.SendServiceTransport(o);
     }
 
     /// <summary>
@@ -79,15 +79,15 @@ public class TableController5 : BaseAppController
     {
         // When ylvqpsvyoso returns false, no LeaveRequestPacket is sent. Instead the view is
         // switched to a waiting state after the nstummxsxwk call.
-        if (GameControl.instance.cubeia.ylvqpsvyoso())
+        if (GameControl.instance.cubeia.IsConnected())
         {
             LeaveRequestPacket request = new LeaveRequestPacket();
             request.tableid = GameConfig.eventIndex;
-            GameControl.instance.cubeia.nuoouwxwklp(request);
+            GameControl.instance.cubeia.SendPacket(request);
         }
         else
         {
-            GameControl.instance.cubeia.nstummxsxwk(GameConfig.pendingSessionKey, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
             View.OnUpdateView("WaitConnectToLeaveTable");
         }
     }
@@ -99,7 +99,7 @@ public class TableController5 : BaseAppController
     {
         JObject o = new JObject();
         o["evt"] = "ba";
-        GameControl.instance.cubeia.rkowjvxrjjv(o);
+        GameControl.instance.cubeia.SendGameTransport(o);
     }
 
     /// <summary>
@@ -113,7 +113,7 @@ public class TableController5 : BaseAppController
         int m = (int)objects[0];
         o["evt"] = "bm";
         o["M"] = m;
-        GameControl.instance.cubeia.rkowjvxrjjv(o);
+        GameControl.instance.cubeia.SendGameTransport(o);
     }
 
     /// <summary>
@@ -123,7 +123,7 @@ public class TableController5 : BaseAppController
     {
         JObject o = new JObject();
         o["evt"] = "bd";
-        GameControl.instance.cubeia.rkowjvxrjjv(o);
+        GameControl.instance.cubeia.SendGameTransport(o);
     }
 
     /// <summary>
@@ -133,7 +133,7 @@ public class TableController5 : BaseAppController
     {
         JObject o = new JObject();
         o["evt"] = "bt";
-        GameControl.instance.cubeia.rkowjvxrjjv(o);
+        GameControl.instance.cubeia.SendGameTransport(o);
     }
     #endregion
     #region HANDLE DATA FROM SERVER
@@ -399,7 +399,7 @@ public class TableController5 : BaseAppController
         userOut.Subtitle = data["FId"].ToString();
         userOut.EndTicks = long.Parse(data["AG"].ToString());
         userOut.Rank = int.Parse(data["VIP"].ToString());
-        userOut.jmunspolkrs = bool.Parse(data["isStart"].ToString());
+        userOut.IsActive = bool.Parse(data["isStart"].ToString());
         userOut.IsHidden = false;
 
         View.OnUpdateView("HandleNguoiChoiKhacVaoBan", userOut);
@@ -425,7 +425,7 @@ public class TableController5 : BaseAppController
                 user.Subtitle = array[i]["FId"].ToString();
                 user.EndTicks = long.Parse(array[i]["AG"].ToString());
                 user.Rank = int.Parse(array[i]["VIP"].ToString());
-                user.jmunspolkrs = bool.Parse(array[i]["isStart"].ToString());
+                user.IsActive = bool.Parse(array[i]["isStart"].ToString());
                 user.IsHidden = false;
                 // The first entry of ArrP is marked hidden. The view receives it with IsHidden
                 // set, while every other seat is left visible.
@@ -485,7 +485,7 @@ public class TableController5 : BaseAppController
                 user.Title = arrPlayers[i]["Av"].ToString();
                 user.EndTicks = long.Parse(arrPlayers[i]["AG"].ToString());
                 user.Rank = int.Parse(arrPlayers[i]["VIP"].ToString());
-                user.jmunspolkrs = bool.Parse(arrPlayers[i]["isStart"].ToString());
+                user.IsActive = bool.Parse(arrPlayers[i]["isStart"].ToString());
                 user.Stage = int.Parse(arrPlayers[i]["AGC"].ToString());
                 user.Subtitle = arrPlayers[i]["FId"].ToString();
                 user.IsHidden = false;
@@ -507,7 +507,7 @@ public class TableController5 : BaseAppController
                 // RetryCount is the value the view receives as Rank for the local player.
                 // HandleKetThucGame checks the same field.
                 user.Rank = GameBootstrap.PrefsStore.RetryCount;
-                user.jmunspolkrs = false;
+                user.IsActive = false;
                 user.IsHidden = false;
                 users.Add(user);
             }

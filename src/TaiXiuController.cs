@@ -21,10 +21,10 @@ public class TaiXiuController : BaseAppController
 	{
 		base.StartController();
 		Listener.DataListener HighLowRealtime = new Listener.DataListener(this.HighLowRealtimeReceived);
-		GameControl.instance.cubeia.addGameReceivedEvent(HighLowRealtime);
+		GameControl.instance.cubeia.SetGameListener(HighLowRealtime);
 
 		Listener.DataListener HighLow = new Listener.DataListener(this.HighLowCallback);
-		GameControl.instance.cubeia.addServiceReceivedEvent(HighLow);
+		GameControl.instance.cubeia.SetForcedLogoutListener(HighLow);
 
 	}
 
@@ -47,12 +47,12 @@ public class TaiXiuController : BaseAppController
 			UnityEngine.SceneManagement.SceneManager.GetSceneByName("room").isLoaded)
 		{
 			jBet["evt"] = "bethighlow1";
-			GameControl.instance.cubeia.sendServicePacketRequest(jBet);
+			GameControl.instance.cubeia.SendServiceTransport(jBet);
 		}
 		else
 		{
 			jBet["evt"] = "bethighlow";
-			GameControl.instance.cubeia.sendGamePacketRequest(jBet);
+			GameControl.instance.cubeia.SendGameTransport(jBet);
 		}
 
 		Logger.LogMessage(jBet.ToString(), null);
@@ -68,7 +68,7 @@ public class TaiXiuController : BaseAppController
 		jBet["evt"] = "tophighlow";
 		jBet["Typeid"] = TypeId;
 
-		GameControl.instance.cubeia.sendServicePacketRequest(jBet);
+		GameControl.instance.cubeia.SendServiceTransport(jBet);
 	}
 
     
@@ -78,7 +78,7 @@ public class TaiXiuController : BaseAppController
 		JObject jBet = new JObject();
 		jBet["evt"] = "highlowhistory1";
 
-		GameControl.instance.cubeia.sendServicePacketRequest(jBet);
+		GameControl.instance.cubeia.SendServiceTransport(jBet);
 	}
 
 	// gets the response from server 

@@ -40,7 +40,7 @@ using Utilities.Custom;
 			if (activeLoads < MaxConcurrentLoads)
 			{
 				activeLoads++;
-				MonoInstance.lmvrlxwwqsm.okjnrjoojmw(LoadRoutine(request));
+				MonoInstance.Instance.StartCoroutine(LoadRoutine(request));
 			}
 			else
 			{
@@ -149,7 +149,7 @@ using Utilities.Custom;
 			string cachePath = Application.persistentDataPath + "/" + fileName;
 			// The cache stores a JPG re-encoding, not the downloaded bytes.
 			byte[] jpgBytes = texture.EncodeToJPG();
-			kwjyqtyxlnm.rsrpjqjmyxo(LogTag, (object)("size: " + texture.GetRawTextureData().Length + ", " + jpgBytes.Length));
+			Logger.LogMessage(LogTag + ": " + "size: " + texture.GetRawTextureData().Length + ", " + jpgBytes.Length);
 			File.WriteAllBytes(cachePath, jpgBytes);
 		}
 

@@ -29,7 +29,7 @@ public class UagController : BaseAppController
     {
         JObject joData = new JObject();
         joData["evt"] = "uag";
-        GameControl.instance.cubeia.SendMessToServer(joData);
+        GameControl.instance.cubeia.SendServiceTransport(joData);
     }
 
     #endregion

@@ -139,7 +139,7 @@ public class VuaBaiViewScript : BaseAppScript
             {
                 Destroy(tfParent.GetChild(i).gameObject);
             }
-            PopupAndLoadingScript.instance.MoveTopTableView();
+            PopupAndLoadingScript.instance.ShowLoading();
             index = int.Parse(obj.name);
             listRank[index].Clear();
             // Resetting the avatar cursor and cancelling the download keeps Update from loading
@@ -191,7 +191,7 @@ public class VuaBaiViewScript : BaseAppScript
             // avatar cached at index Tier - 1.
             if (item1.Tier <= 0)
             {
-                _www1 = new WWW(UrlBuilder.FacebookAvatarLink(item1.AvatarUrl));
+                _www1 = new WWW(UrlBuilder.GetImageUrl(item1.AvatarUrl));
             }
             else
             {
@@ -206,7 +206,7 @@ public class VuaBaiViewScript : BaseAppScript
                 }
                 else
                 {
-                    _www1 = new WWW(UrlBuilder.DefaultAvatarLink(item1.Tier + ""));
+                    _www1 = new WWW(UrlBuilder.GetAvatarUrl(item1.Tier + ""));
                 }
             }
         }
@@ -259,7 +259,7 @@ public class VuaBaiViewScript : BaseAppScript
             // The prefab loads only once; after that the else branch builds the rows directly.
             if(objPreRank == null)
             {
-                LoadAssetBundle.LoadObject("prefabs", "ItemRank", delegate (GameObject prefab) {
+                LoadAssetBundle.LoadPrefab("prefabs", "ItemRank", delegate (GameObject prefab) {
                     objPreRank = prefab;
                     for (int i = 0; i < list_json.Count; i++)
                     {
@@ -311,12 +311,12 @@ public class VuaBaiViewScript : BaseAppScript
                     obj.GetComponent<ItemRankUI>().SetEntry(listRank[index][i]);
                 }
             }
-            PopupAndLoadingScript.instance.LoadingOff();
+            PopupAndLoadingScript.instance.HideLoading();
             yield return null;
         }
         else
         {
-            PopupAndLoadingScript.instance.LoadingOff();
+            PopupAndLoadingScript.instance.HideLoading();
         }
     }
     void UpdateItemForScroll(GameObject obj, int i)

@@ -159,7 +159,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 	private IEnumerator StartupSequence()
 	{
 		yield return new WaitForEndOfFrame();
-		Card.qumvkxjnlmy(69);
+		Card.SetTypeGame(69);
 		GameControl.instance.UnloadSceneIfLoaded("login");
 		GameControl.instance.UnloadSceneIfLoaded("room");
 		GameControl.instance.UnloadLobbyScenes();
@@ -167,7 +167,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		{
 			bg_change_scene.SetActive(true);
 		}
-		PopupAndLoadingScript.instance.otyvqopxovu(10f);
+		PopupAndLoadingScript.instance.ShowLoading(10f);
 		Controller.StartController();
 		objItemChatAction.transform.SetParent(objPanelPlayers.transform);
 		objItemChatAction.gameObject.SetActive(false);
@@ -199,7 +199,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 	private void ShowMessage(params object[] args)
 	{
 		string text = (string)args[0];
-		PopupAndLoadingScript.instance.toast.prnxnmxwujj(text);
+		PopupAndLoadingScript.instance.toast.ShowToast(text);
 	}
 
 	[Us.Mobile.CoreBase.HandleUpdateEvent(EventType = Us.Mobile.CoreBase.HandlerType.EVN_UPDATEUI_HANDLER)]
@@ -208,16 +208,16 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		UserSummary[] array = (UserSummary[])args[0];
 		if (array.Length <= 0)
 		{
-			PopupAndLoadingScript.instance.ussswupxrvo();
+			PopupAndLoadingScript.instance.HideLoading();
 			if ((bool)InviteFriendViewScript.instance)
 			{
 				InviteFriendViewScript.instance.OnHide();
 			}
-			PopupAndLoadingScript.instance.messageSytem.syjlrrqlulk(GameBootstrap.Localization.Translate("invite_friend_busy"));
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("invite_friend_busy"));
 		}
 		else
 		{
-			LoadAssetBundle.nlrrrjmtplu("invite_friend", "invite_friend", delegate
+			LoadAssetBundle.LoadScene("invite_friend", "invite_friend", delegate
 			{
 				InviteFriendViewScript.instance.SetInviteFriends(array);
 			}, 0.01f);
@@ -254,10 +254,10 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 				player.CardHand.qvwpyyykwvv();
 				player.CardHand.romsklonlwn(false);
 				player.gameObject.SetActive(false);
-				player.SetPassed(list[i].jmunspolkrs);
+				player.SetPassed(list[i].IsActive);
 				if (!list[i].IsHidden)
 				{
-					player.SetReady(list[i].jmunspolkrs);
+					player.SetReady(list[i].IsActive);
 				}
 				// The player whose name matches the stored PlayerName becomes localPlayer. The
 				// host sees Start only when at least two players are listed.
@@ -593,7 +593,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 
 	private void DisableBetPanelPlayer()
 	{
-		EventDispatcher.xmwyrsjljmy(this, ChatEventType.RESET_BET_PANEL);
+		EventExtensions.Publish(this, ChatEventType.RESET_BET_PANEL);
 		for (int i = 0; i < extraCards.Count; i++)
 		{
 			UnityEngine.Object.Destroy(extraCards[i].gameObject);
@@ -664,7 +664,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			{
 				if (playersViewScript.CardHand.listCardHand[i].id_Card != 53)
 				{
-					playersViewScript.CardHand.listCardHand[i].qqljqwlmlrv(false);
+					playersViewScript.CardHand.listCardHand[i].SetDimmed(false);
 					playersViewScript.CardHand.listCardHand[i].transform.SetParent(playersViewScript.CardHand.transform);
 					if (playersViewScript.CardHand.listCardHand[i].id_Card != num)
 					{
@@ -676,7 +676,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 							playersViewScript.CardHand.listCardHand[i] = playersViewScript.CardHand.listCardHand[0];
 							playersViewScript.CardHand.listCardHand[0] = value;
 						}
-						playersViewScript.CardHand.listCardHand[0].qqljqwlmlrv(true);
+						playersViewScript.CardHand.listCardHand[0].SetDimmed(true);
 					}
 					float num2 = playersViewScript.CardHand.xxrrxslywwq();
 				}
@@ -689,12 +689,12 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		}
 		else if (playersViewScript.CardHand.align_Anchor == CardAlignment.RIGHT)
 		{
-			playersViewScript.CardHand.listCardHand[0].wptuonnxtqo(num, 0f, false);
+			playersViewScript.CardHand.listCardHand[0].FlipCard(num, 0f, false);
 			playersViewScript.CardHand.listCardHand[0].transform.SetSiblingIndex(playersViewScript.CardHand.listCardHand.Count - 1);
 		}
 		else
 		{
-			playersViewScript.CardHand.listCardHand[1].wptuonnxtqo(num, 0f, false);
+			playersViewScript.CardHand.listCardHand[1].FlipCard(num, 0f, false);
 			playersViewScript.CardHand.listCardHand[1].transform.SetSiblingIndex(playersViewScript.CardHand.listCardHand.Count - 1);
 		}
 	}
@@ -728,7 +728,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		CancelInvoke("ThoatBanDelay");
 		DisableBetPanelPlayer();
 		ThoatBanDelay();
-		EventDispatcher.xmwyrsjljmy(this, ChatEventType.CREATE_BET_PANEL);
+		EventExtensions.Publish(this, ChatEventType.CREATE_BET_PANEL);
 		hasChosenCard = false;
 		StartCoroutine(TurnCountdownRoutine());
 		StartCoroutine(NewRoundRoutine(args));
@@ -950,7 +950,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		{
 			if (!string.IsNullOrEmpty(text3))
 			{
-				playersViewScript.povrmyntypt(text3);
+				playersViewScript.SetMessageChat(text3);
 				GameControl.instance.AddChatHistory(text, text3, string.Empty, 0, null);
 			}
 			else if (text4.Equals("*f1") || text4.Equals("*f2") || text4.Equals("*f3") || text4.Equals("*f4") || text4.Equals("*f5") || text4.Equals("*f6") || text4.Equals("*f7"))
@@ -966,7 +966,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 				playersViewScript.PlayEmotion(text4);
 				GameControl.instance.AddChatHistory(text, string.Empty, text4, 0, null);
 			}
-			EventDispatcher.xmwyrsjljmy(this, ChatEventType.ON_CHAT);
+			EventExtensions.Publish(this, ChatEventType.ON_CHAT);
 		}
 	}
 
@@ -1121,7 +1121,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		{
 			listPlayersView[i].SetActiveCardHand();
 		}
-		View.HighLightViewScript.Instance.tkuwqmlssjq(false);
+		View.HighLightViewScript.Instance.SetShow(false);
 		canStart = true;
 	}
 
@@ -1143,9 +1143,9 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		// handlers are cleared and the controller is stopped before the room loads.
 		if (text.Equals(GameBootstrap.PrefsStore.PlayerName) || text.Equals(GameConfig.eventIndex.ToString()))
 		{
-			GameControl.instance.cubeia.xospsrwmqst(null);
-			GameControl.instance.cubeia.jnkwsommrtn(null);
-			GameControl.instance.cubeia.nklsqxxnnsl(null);
+			GameControl.instance.cubeia.SetSnapshotListener(null);
+			GameControl.instance.cubeia.SetCreateTableListener(null);
+			GameControl.instance.cubeia.SetTableListener(null);
 			Controller.StopController();
 			Invoke("DelayOutTable", 1.5f);
 		}
@@ -1219,9 +1219,9 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		if (!isLeaving)
 		{
 			isLeaving = true;
-			PopupAndLoadingScript.instance.messageSytem.tomjsysrmrm();
-			PopupAndLoadingScript.instance.jmumvkxwpmm();
-			LoadAssetBundle.nlrrrjmtplu("room", "room");
+			PopupAndLoadingScript.instance.messageSytem.HideAlert();
+			PopupAndLoadingScript.instance.ShowLoading();
+			LoadAssetBundle.LoadScene("room", "room");
 		}
 	}
 
@@ -1259,7 +1259,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		// repeated when the confirm popup is answered, since a hand may have started meanwhile.
 		if (!isPlaying || joinedMidGame)
 		{
-			PopupAndLoadingScript.instance.messageSytem.syjlrrqlulk(GameBootstrap.Localization.Translate("popup_quittable"), delegate
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_quittable"), delegate
 			{
 				if (!isPlaying || joinedMidGame)
 				{
@@ -1267,24 +1267,24 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 				}
 				else
 				{
-					PopupAndLoadingScript.instance.messageSytem.syjlrrqlulk("Bàn đang chơi. Bạn không thể thoát bàn!");
+					PopupAndLoadingScript.instance.messageSytem.ShowMessage("Bàn đang chơi. Bạn không thể thoát bàn!");
 				}
 			});
 		}
 		else
 		{
-			PopupAndLoadingScript.instance.messageSytem.syjlrrqlulk("Bàn đang chơi. Bạn không thể thoát bàn!");
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage("Bàn đang chơi. Bạn không thể thoát bàn!");
 		}
 	}
 
 	public void ClickSetting()
 	{
-		LoadAssetBundle.nlrrrjmtplu("setting", "setting");
+		LoadAssetBundle.LoadScene("setting", "setting");
 	}
 
 	public void ClickChat()
 	{
-		LoadAssetBundle.nlrrrjmtplu("chat", "chat");
+		LoadAssetBundle.LoadScene("chat", "chat");
 	}
 
 	public void ClickTheo()
@@ -1369,7 +1369,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			{
 				if (!listPlayersView[i].IsPassed)
 				{
-					PopupAndLoadingScript.instance.messageSytem.syjlrrqlulk(GameBootstrap.Localization.Translate("popup_tat_ca_san_sang"));
+					PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_tat_ca_san_sang"));
 					return;
 				}
 			}
@@ -1446,14 +1446,14 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 	{
 		// While connected, the leave request is sent. Otherwise up to 4 reconnects are tried 1 s
 		// apart, and after that the user is asked before trying again.
-		if (GameControl.instance.cubeia.ylvqpsvyoso())
+		if (GameControl.instance.cubeia.IsConnected())
 		{
 			Controller.OnHandleUIEvent("LeaveTableRequest");
 			reconnectAttempts = 0;
 		}
 		else if (reconnectAttempts < 4)
 		{
-			GameControl.instance.cubeia.nstummxsxwk(GameConfig.pendingSessionKey, 4123);
+			GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
 			reconnectAttempts++;
 			StartCoroutine(RetryConnectRoutine());
 		}
@@ -1461,10 +1461,10 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		{
 			StopCoroutine(RetryConnectRoutine());
 			reconnectAttempts = 0;
-			PopupAndLoadingScript.instance.ussswupxrvo();
+			PopupAndLoadingScript.instance.HideLoading();
 			if ((bool)PopupAndLoadingScript.instance.messageSytem)
 			{
-				PopupAndLoadingScript.instance.messageSytem.syjlrrqlulk(GameBootstrap.Localization.Translate("reconect_retry"), delegate
+				PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"), delegate
 				{
 					StartCoroutine(RetryConnectRoutine());
 				});
@@ -1504,7 +1504,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 	private void ShowUpVip(params object[] args)
 	{
 		FindPlayer(GameBootstrap.PrefsStore.PlayerName).SetVipLevel(1);
-		PopupAndLoadingScript.instance.messageSytem.syjlrrqlulk(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
+		PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
 	}
 
 	[Us.Mobile.CoreBase.HandleUpdateEvent(EventType = Us.Mobile.CoreBase.HandlerType.EVN_UPDATEUI_HANDLER)]
@@ -1519,7 +1519,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			listPlayersView[i].SetPassed(listPlayersView[i].IsMaster);
 			listPlayersView[i].SetReady(false);
 		}
-		PopupAndLoadingScript.instance.toast.prnxnmxwujj(string.Format(GameBootstrap.Localization.Translate("change_bet_table"), newBet));
+		PopupAndLoadingScript.instance.toast.ShowToast(string.Format(GameBootstrap.Localization.Translate("change_bet_table"), newBet));
 	}
 
 	public override void UpdateMoney()

@@ -283,11 +283,11 @@ public class XocDiaView : BaseAppScript
 		// Grows the dot strip up to 24 entries. After that it scrolls: each dot takes its right
 		// neighbour's sprite, and only the last dot gets the new result.
 		if (historyImages.Count < 24) {
-			LoadAssetBundle.LoadPrefab ("prefabs", "Image_LichSu_XocDia", (prefab) => {
+			LoadAssetBundle.LoadPrefab("prefabs", "Image_LichSu_XocDia", (prefab) => {
 				Image image = prefab.GetComponent <Image> ();
 				image.transform.SetParent (tf_parent_ls_image);
 				image.transform.localScale = Vector3.one;
-				LoadAssetBundle.LoadSprite (image, "ui", (historyKind % 2 != 0) ? EmoteNames.orangeTheme : EmoteNames.whiteTheme);
+				LoadAssetBundle.LoadSpriteToImage(image, "ui", (historyKind % 2 != 0) ? EmoteNames.orangeTheme : EmoteNames.whiteTheme);
 				historyImages.Add (image);
 				if (historyKind % 2 != 0) {
 					oddCount++;
@@ -303,7 +303,7 @@ public class XocDiaView : BaseAppScript
 				if (i < historyImages.Count - 1) {
 					image.sprite = historyImages [i + 1].sprite;
 				} else {
-					LoadAssetBundle.LoadSprite (image, "ui", historyKind % 2 != 0 ? EmoteNames.orangeTheme : EmoteNames.whiteTheme);
+					LoadAssetBundle.LoadSpriteToImage(image, "ui", historyKind % 2 != 0 ? EmoteNames.orangeTheme : EmoteNames.whiteTheme);
 					if (historyKind % 2 != 0) {
 						oddCount++;
 						leTextHis.text = "Lẻ \n" + oddCount;
@@ -318,7 +318,7 @@ public class XocDiaView : BaseAppScript
 		// and only the newest shows the arrow. Once full, the values shift down the list the same
 		// way the dot strip does.
 		if (historyItems.Count < 9) {
-			LoadAssetBundle.LoadPrefab ("prefabs", "Item_Lich_Su_XD", (prefab) => {
+			LoadAssetBundle.LoadPrefab("prefabs", "Item_Lich_Su_XD", (prefab) => {
 				for (int i = 0; i < historyItems.Count; i++) {
 					historyItems [i].SetArrowVisible (false);
 				}
@@ -360,7 +360,7 @@ public class XocDiaView : BaseAppScript
 			playerView = playerObject.GetComponent<PlayersViewScript> ();
 			if (playerView != null) {
 				playerView.SetPlayerInfo (players [i].Label, players [i].EndTicks.ToString(), players [i].Rank, players [i].Title, players [i].Subtitle);
-				playerView.SetPassed (players [i].IsPassed);
+				playerView.SetPassed (players [i].IsActive);
 				listPlayersView.Add (playerView);
 			}
 		}
@@ -379,8 +379,8 @@ public class XocDiaView : BaseAppScript
 			isLeavingTable = true;
 			if (!isGameRunning) {
 				GameControl.instance.cubeia.SetTableListener (null);
-				GameControl.instance.cubeia.SetLobbyListener (null);
-				GameControl.instance.cubeia.SetServiceListener (null);
+				GameControl.instance.cubeia.SetSnapshotListener (null);
+				GameControl.instance.cubeia.SetCreateTableListener (null);
 				Controller.StopController ();
 				StartCoroutine (DelayOutTable (1.5f));
 				return;
@@ -403,8 +403,8 @@ public class XocDiaView : BaseAppScript
 	private IEnumerator DelayOutTable (float delay)
 	{
 		yield return new WaitForSeconds (delay);
-		PopupAndLoadingScript.instance.messageSytem.Hide ();
-		LoadAssetBundle.LoadScene ("room", "room");
+		PopupAndLoadingScript.instance.messageSytem.HideAlert ();
+		LoadAssetBundle.LoadScene("room", "room");
 	}
 
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
@@ -462,9 +462,9 @@ public class XocDiaView : BaseAppScript
 					for (int i = 0; i < objCuaCuoc.Length; i++) {
 						objCuaCuoc [i].SetActive (false);
 					}
-					PopupAndLoadingScript.instance.toast.Show ("Bạn đang làm cái");
+					PopupAndLoadingScript.instance.toast.ShowToast ("Bạn đang làm cái");
 				} else {
-					PopupAndLoadingScript.instance.toast.Show ("Người chơi " + playerName + " đang làm cái.");
+					PopupAndLoadingScript.instance.toast.ShowToast ("Người chơi " + playerName + " đang làm cái.");
 					for (int i = 0; i < objMucCuocs.Length; i++) {
 						objCuaCuoc [i].SetActive (true);
 					}
@@ -731,7 +731,7 @@ public class XocDiaView : BaseAppScript
 	{
 		batTf.DOLocalMoveY (0f, 0.4f).OnComplete (() => {
 			for (int i = 0; i < chanleImgs.Length; i++) {
-				LoadAssetBundle.LoadSprite (chanleImgs [i], "ui", "white");
+				LoadAssetBundle.LoadSpriteToImage(chanleImgs [i], "ui", "white");
 				chanleImgs [i].transform.localPosition = new Vector3 (-50,0,0);
 			}
 		});
@@ -752,7 +752,7 @@ public class XocDiaView : BaseAppScript
 		// On a losing door, the chips slide toward the bowl. On the winning door, each chip gets a
 		// twin of the same value, parsed from the original chip's name, and both are later flown
 		// back to their owner.
-		LoadAssetBundle.LoadPrefab ("prefabs", "Chip", (GameObject prefab) => {
+		LoadAssetBundle.LoadPrefab("prefabs", "Chip", (GameObject prefab) => {
 			for (int i = 0; i < objCuaCuoc.Length; i++) {
 				int chipCount = objCuaCuoc [i].transform.GetChild (2).transform.childCount;
 				GameObject chipParent = objCuaCuoc [i].transform.GetChild (2).gameObject;
@@ -837,7 +837,7 @@ public class XocDiaView : BaseAppScript
 		// At most 10 confirmed bet actions per round. The count resets at round start and on
 		// cancel.
 		if (betCount >= 10) {
-			PopupAndLoadingScript.instance.toast.Show (GameBootstrap.Localization.Translate ("ingame_xd_dat_10_lan"));
+			PopupAndLoadingScript.instance.toast.ShowToast (GameBootstrap.Localization.Translate ("ingame_xd_dat_10_lan"));
 			return;
 		}
 		if (!isDealer) {
@@ -853,10 +853,10 @@ public class XocDiaView : BaseAppScript
 					Controller.OnHandleUIEvent ("DatCuaCuocRequest", chipValue, door);
 				}
 			} else {
-				PopupAndLoadingScript.instance.toast.Show (GameBootstrap.Localization.Translate ("ingame_xd_chua_bd"));
+				PopupAndLoadingScript.instance.toast.ShowToast (GameBootstrap.Localization.Translate ("ingame_xd_chua_bd"));
 			}
 		} else {
-			PopupAndLoadingScript.instance.toast.Show (GameBootstrap.Localization.Translate ("ingame_xd_dang_lc_ko_dc"));
+			PopupAndLoadingScript.instance.toast.ShowToast (GameBootstrap.Localization.Translate ("ingame_xd_dang_lc_ko_dc"));
 		}
 	}
 
@@ -875,13 +875,13 @@ public class XocDiaView : BaseAppScript
 
 	public void OnClickSetting ()
 	{
-		LoadAssetBundle.LoadScene ("setting", "setting", null,0.01f);
+		LoadAssetBundle.LoadScene("setting", "setting", null,0.01f);
 	}
 
 	public void OnClickDatLai ()
 	{
 		if (betCount >= 10) {
-			PopupAndLoadingScript.instance.toast.Show (GameBootstrap.Localization.Translate ("ingame_xd_dat_10_lan"));
+			PopupAndLoadingScript.instance.toast.ShowToast (GameBootstrap.Localization.Translate ("ingame_xd_dat_10_lan"));
 			return;
 		}
 		if (!isDealer) {
@@ -897,14 +897,14 @@ public class XocDiaView : BaseAppScript
 						Controller.OnHandleUIEvent ("DatCuocX2VaLaiRequest", lastBetDoors, lastBetAmounts);
 						canRebet = false;
 					} else {
-						PopupAndLoadingScript.instance.toast.Show (GameBootstrap.Localization.Translate("not_enought_gold_dat_lai"));
+						PopupAndLoadingScript.instance.toast.ShowToast (GameBootstrap.Localization.Translate("not_enought_gold_dat_lai"));
 					}
 				}
 			} else {
-				PopupAndLoadingScript.instance.toast.Show (GameBootstrap.Localization.Translate ("ingame_xd_chua_bd"));
+				PopupAndLoadingScript.instance.toast.ShowToast (GameBootstrap.Localization.Translate ("ingame_xd_chua_bd"));
 			}
 		} else {
-			PopupAndLoadingScript.instance.toast.Show (GameBootstrap.Localization.Translate ("ingame_xd_dang_lc_ko_dc"));
+			PopupAndLoadingScript.instance.toast.ShowToast (GameBootstrap.Localization.Translate ("ingame_xd_dang_lc_ko_dc"));
 		}
 	}
 
@@ -920,7 +920,7 @@ public class XocDiaView : BaseAppScript
 	public void OnClickDatX2 ()
 	{
 		if (betCount >= 10) {
-			PopupAndLoadingScript.instance.toast.Show (GameBootstrap.Localization.Translate ("ingame_xd_dat_10_lan"));
+			PopupAndLoadingScript.instance.toast.ShowToast (GameBootstrap.Localization.Translate ("ingame_xd_dat_10_lan"));
 			return;
 		}
 		if (!isDealer) {
@@ -937,10 +937,10 @@ public class XocDiaView : BaseAppScript
 					}
 				}
 			} else {
-				PopupAndLoadingScript.instance.toast.Show (GameBootstrap.Localization.Translate ("ingame_xd_chua_bd"));
+				PopupAndLoadingScript.instance.toast.ShowToast (GameBootstrap.Localization.Translate ("ingame_xd_chua_bd"));
 			}
 		} else {
-			PopupAndLoadingScript.instance.toast.Show (GameBootstrap.Localization.Translate ("ingame_xd_dang_lc_ko_dc"));
+			PopupAndLoadingScript.instance.toast.ShowToast (GameBootstrap.Localization.Translate ("ingame_xd_dang_lc_ko_dc"));
 		}
 	}
 
@@ -953,10 +953,10 @@ public class XocDiaView : BaseAppScript
 					Controller.OnHandleUIEvent ("HuyCuocRequest");
 				}
 			} else {
-				PopupAndLoadingScript.instance.toast.Show (GameBootstrap.Localization.Translate ("ingame_xd_chua_bd"));
+				PopupAndLoadingScript.instance.toast.ShowToast (GameBootstrap.Localization.Translate ("ingame_xd_chua_bd"));
 			}
 		} else {
-			PopupAndLoadingScript.instance.toast.Show (GameBootstrap.Localization.Translate ("ingame_xd_dang_lc_ko_dc"));
+			PopupAndLoadingScript.instance.toast.ShowToast (GameBootstrap.Localization.Translate ("ingame_xd_dang_lc_ko_dc"));
 		}
 	}
 
@@ -987,7 +987,7 @@ public class XocDiaView : BaseAppScript
 
 	public void ClickChat ()
 	{
-		LoadAssetBundle.LoadScene ("chat", "chat");
+		LoadAssetBundle.LoadScene("chat", "chat");
 	}
 
 	private void UpdatePlayerMoney (string playerName, long money)
@@ -1053,7 +1053,7 @@ public class XocDiaView : BaseAppScript
 			string leavingName = leavingPlayers [i];
 			if (leavingName.Equals (GameBootstrap.PrefsStore.PlayerName) || leavingName.Equals (GameConfig.eventIndex.ToString ())) {
 				GameControl.instance.cubeia.SetTableListener (null);
-				GameControl.instance.cubeia.SetLobbyListener (null);
+				GameControl.instance.cubeia.SetSnapshotListener (null);
 				Controller.StopController ();
 				StartCoroutine (DelayOutTable(1.5f));
 				break;
@@ -1124,7 +1124,7 @@ public class XocDiaView : BaseAppScript
 	{
 		for (int i = 0; i < whiteCount; i++) {
 			Image dice = chanleImgs [i];
-			LoadAssetBundle.LoadSprite (dice, "ui", EmoteNames.whiteTheme, () => {
+			LoadAssetBundle.LoadSpriteToImage(dice, "ui", EmoteNames.whiteTheme, () => {
 				dice.SetNativeSize ();
 				float x = dice.transform.localPosition.x;
 				float y = dice.transform.localPosition.y;
@@ -1134,7 +1134,7 @@ public class XocDiaView : BaseAppScript
 		}
 		for (int i = whiteCount; i < chanleImgs.Length; i++) {
 			Image dice = chanleImgs [i];
-			LoadAssetBundle.LoadSprite (dice, "ui", EmoteNames.orangeTheme, () => {
+			LoadAssetBundle.LoadSpriteToImage(dice, "ui", EmoteNames.orangeTheme, () => {
 				dice.SetNativeSize ();
 				float x = dice.transform.localPosition.x;
 				float y = dice.transform.localPosition.y;
@@ -1172,13 +1172,13 @@ public class XocDiaView : BaseAppScript
 		PlayersViewScript player = FindPlayer (playerName);
 		if (player != null) {
 			if (!string.IsNullOrEmpty (message)) {
-				player.ShowChatMessage (message);
+				player.SetMessageChat (message);
 				GameControl.instance.AddChatHistory (playerName, message, string.Empty, 0, null);
 			} else {
 				player.PlayEmotion (emotion);
 				GameControl.instance.AddChatHistory (playerName, string.Empty, emotion, 0, null);
 			}
-			EventDispatcher.Broadcast (this, ChatEventType.ON_CHAT);
+			EventExtensions.Publish (this, ChatEventType.ON_CHAT);
 		}
 	}
 
@@ -1199,7 +1199,7 @@ public class XocDiaView : BaseAppScript
 			listPlayersView [i].SetPassed (listPlayersView [i].IsMaster);
 			listPlayersView [i].SetReady (false);
 		}
-		PopupAndLoadingScript.instance.toast.Show (string.Format (GameBootstrap.Localization.Translate ("change_bet_table"), betLevel));
+		PopupAndLoadingScript.instance.toast.ShowToast (string.Format (GameBootstrap.Localization.Translate ("change_bet_table"), betLevel));
 		GameControl.instance.UnloadSceneIfLoaded ("change_bet");
 	}
 

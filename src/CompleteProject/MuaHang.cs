@@ -160,7 +160,7 @@ namespace CompleteProject
         /// </summary>
         public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
         {
-            PopupAndLoadingScript.instance.HideLoadingPopup();
+            PopupAndLoadingScript.instance.HideLoading();
             // A consumable product has been purchased by this user.
             if (String.Equals(args.purchasedProduct.definition.id, idMuaHang, StringComparison.Ordinal))
             {
@@ -170,7 +170,7 @@ namespace CompleteProject
                 JObject joData = new JObject();
                 joData["evt"] = "iap_ios";
                 joData["receipt_encoded64"] = receipt;
-                GameControl.instance.cubeia.SendMessToServer(joData);
+                GameControl.instance.cubeia.SendServiceTransport(joData);
 
                 // Complete tells the store the transaction is finished, so it will not be
                 // delivered again. The receipt has only been sent at this point, not acknowledged.
@@ -192,7 +192,7 @@ namespace CompleteProject
         public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
         {
             PopupAndLoadingScript.instance.messageSytem.ShowMessage("Mua vật phẩm không thành công!");
-            PopupAndLoadingScript.instance.HideLoadingPopup();
+            PopupAndLoadingScript.instance.HideLoading();
         }
     }
 }

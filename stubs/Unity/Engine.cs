@@ -293,6 +293,9 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>A prefab from an asset bundle: a blank object that holds whatever component is asked of it.</summary>
+		public static GameObject NewPrefab(string name) => new GameObject(name, true);
+
 		private static GameObject NewPlaceholder(string name, Transform owner)
 		{
 			var go = new GameObject(name, true);

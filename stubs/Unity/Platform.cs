@@ -96,7 +96,7 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object => Load(path) as T;
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
@@ -182,9 +182,12 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 	}
 
+	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
+		public AudioRolloffMode rolloffMode;
 		public bool loop, mute;
 		public float volume = 1f;
 		public bool isPlaying { get; private set; }

@@ -31,7 +31,7 @@ namespace Us.Mobile.CoreBase
                         GameControl.instance.checkDisconnected = true;
                         // Confirm runs IEReconnect. Cancel clears isDisconnect and returns to
                         // login.
-                        PopupAndLoadingScript.instance.messageSytem.ShowConfirm(GameBootstrap.Localization.Translate("reconect_retry"), () =>
+                        PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"), () =>
                         {
                             StartCoroutine(IEReconnect(true));
                         }, () =>
@@ -45,7 +45,7 @@ namespace Us.Mobile.CoreBase
                         Logger.LogMessage("Trong game disconnected " + GameControl.instance.cubeia.IsConnected(), null);
                         GameControl.instance.checkDisconnected = true;
 
-                        PopupAndLoadingScript.instance.messageSytem.ShowConfirm(GameBootstrap.Localization.Translate("reconect_retry"), () =>
+                        PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"), () =>
                         {
                             StartCoroutine(IEReconnect(true));
                         }, () =>
@@ -67,7 +67,7 @@ namespace Us.Mobile.CoreBase
                         {
                             Logger.LogMessage("Mang ngoi game khong xac dinh " + (Application.internetReachability == NetworkReachability.NotReachable), null);
                             GameControl.instance.checkDisconnected = true;
-                            PopupAndLoadingScript.instance.messageSytem.ShowConfirm(GameBootstrap.Localization.Translate("reconect_retry"), () =>
+                            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"), () =>
                             {
                                 StartCoroutine(IEReconnect(true));
                             }, () =>
@@ -80,7 +80,7 @@ namespace Us.Mobile.CoreBase
                         {
                             GameControl.instance.checkDisconnected = true;
                             Logger.LogMessage("Ngoai game disconnected " + GameControl.instance.cubeia.IsConnected(), null);
-                            PopupAndLoadingScript.instance.messageSytem.ShowConfirm(GameBootstrap.Localization.Translate("reconect_retry"), () =>
+                            PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"), () =>
                             {
                                 StartCoroutine(IEReconnect(true));
                             }, () =>

@@ -1,0 +1,26 @@
+using System.Collections;
+
+namespace AssetBundles
+{
+    /// <summary>
+    /// A load that a coroutine can wait on: it runs until IsDone.
+    /// </summary>
+    public abstract class AssetBundleLoadOperation : IEnumerator
+    {
+        public object Current
+        {
+            get { return null; }
+        }
+
+        public bool MoveNext()
+        {
+            return !IsDone();
+        }
+
+        public void Reset()
+        {
+        }
+
+        public abstract bool IsDone();
+    }
+}
