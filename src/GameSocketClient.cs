@@ -215,10 +215,16 @@ public class GameSocketClient
 
 	private void asyncConnect (IAsyncResult ar)
 	{
-		allDone.Set ();
 		Socket currentSocket = (Socket)ar.AsyncState;
-		currentSocket.EndConnect (ar);
-		
+		// Connect waits for this before it starts reading, so the socket must be connected (or
+		// the attempt over) first. A refused connect is logged: it runs on a pool thread.
+		try {
+			currentSocket.EndConnect (ar);
+		} catch (Exception e) {
+			Debug.LogException (e);
+		} finally {
+			allDone.Set ();
+		}
 	}
 
 	public bool SendServiceTransport (JObject i)
@@ -261,7 +267,14 @@ public class GameSocketClient
 	{
 		StyxPacketInfo packetInfo = ((StyxPacketInfo)ar.AsyncState);
 		Socket s = packetInfo.socket;
-		int bytesReceived = s.EndReceive (ar);
+		int bytesReceived;
+		// A closed or reset connection ends the reading here; it runs on a pool thread.
+		try {
+			bytesReceived = s.EndReceive (ar);
+		} catch (Exception e) {
+			Debug.LogException (e);
+			return;
+		}
 		
 		if (bytesReceived > 0) {
 			if (packetInfo.state == StyxPacketInfo.STATE.RECEIVING_HEAD) {

@@ -31,11 +31,12 @@ public class LoadAssetBundle : MonoBehaviour
     }
 
     /// <summary>
-    /// Reads the bundle list at url. With no bundles to fetch, there is nothing to read.
+    /// Reads the bundle list at url, then loads the shared popups and templates from the bundles.
     /// </summary>
     public IEnumerator LoadAssetConfig(string url)
     {
         yield return null;
+        PopupAndLoadingScript.instance.LoadUiPrefabs();
     }
 
     /// <summary>

@@ -1,0 +1,68 @@
+// The start: it does the engine's part. It builds the boot scene, registers which view script
+// each scene holds, loads the login screen and runs the frame loop, reading the device's typed
+// commands from standard input.
+//   dotnet run --project start [-- --config URL] [--tracking URL]
+// The config address can also come from GAME_CONFIG_URL, the tracking server's from
+// GAME_TRACKING_URL.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+	public static void Main(string[] args)
+	{
+		Boot(Setting(args, "--config", "GAME_CONFIG_URL", "http://127.0.0.1:8088/config_links.json"),
+			Setting(args, "--tracking", "GAME_TRACKING_URL", "http://127.0.0.1:3000"));
+		Device.Run(Console.In);
+	}
+
+	private static string Setting(string[] args, string flag, string variable, string fallback)
+	{
+		int i = Array.IndexOf(args, flag);
+		if (i >= 0 && i + 1 < args.Length) return args[i + 1];
+		return Environment.GetEnvironmentVariable(variable) is string v && v.Length > 0 ? v : fallback;
+	}
+
+	/// <summary>
+	/// Points the game at the config server and the tracking server, builds the boot scene and asks
+	/// for the login scene.
+	/// </summary>
+	public static void Boot(string configUrl, string trackingUrl)
+	{
+		var origin = new Uri(configUrl).GetLeftPart(UriPartial.Authority);
+		ServerConfig.configLinksUrl = configUrl;
+		ServerConfig.cdnBaseUrl = origin + "/unity/";
+		ServerConfig.avatarBaseUrl = origin + "/avatar/";
+		ServerConfig.clientBaseUrl = trackingUrl;
+		RegisterScenes();
+		// Awake runs as each object is made and Start in the same order at the first frame: GameControl
+		// starts the tracking socket before SocketIOController's Start listens on it.
+		foreach (Type type in new[] { typeof(PopupAndLoadingScript), typeof(SoundControl), typeof(GameControl), typeof(SocketIOController) })
+			Engine.AddSceneComponent(new GameObject(type.Name), type);
+		UnityEngine.SceneManagement.SceneManager.LoadScene("login", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+	}
+
+	private static void RegisterScenes()
+	{
+		var table = new (string, Type)[]
+		{
+			("login", typeof(LoginViewScript)), ("register", typeof(RegisterViewScript)), ("lobby", typeof(LobbyViewScript)),
+			("room", typeof(RoomViewScripts)), ("setting", typeof(SettingViewScript)), ("mail", typeof(MailViewScript)),
+			("read_mail", typeof(ReadMailViewScript)), ("info_player", typeof(InfoPlayerViewScript)), ("banh", typeof(BanhViewScript)),
+			("invite_friend", typeof(InviteFriendViewScript)), ("vuabai", typeof(VuaBaiViewScript)), ("caothu", typeof(CaoThuViewScript)),
+			("chat", typeof(ChatViewScript)), ("dothu", typeof(DoThuViewScript)), ("poaymoenoto", typeof(PoaymoenotoViewScript)),
+			("create_table", typeof(CreateTableViewScript)), ("history_hu", typeof(HistoryHuViewScript)), ("change_bet", typeof(PanelChangeBetViewScript)),
+			("gopy", typeof(GopYViewScript)), ("noti_news", typeof(NotiNewsViewScript)), ("select_type_play", typeof(PanelSelectTypePlay)),
+			("hu_help", typeof(PanelHelpHu)), ("rule_help", null), ("taixiu", typeof(TaiXiuViewScript)),
+			("xito", typeof(XiToView)), ("maubinh", typeof(MauBinhViewScript)), ("tlmn", typeof(TLMNViewScript)), ("tala", typeof(TaLaView)),
+			("poker", typeof(PokerView)), ("lieng", typeof(LiengView)), ("sam", typeof(SamView)), ("xocdia", typeof(XocDiaView)),
+			("mini_dice", typeof(MiniDiceViewScript)),
+		};
+		foreach (var (scene, view) in table)
+			UnityEngine.SceneManagement.SceneManager.RegisterScene(scene, () =>
+			{
+				var root = new GameObject(scene);
+				if (view != null) Engine.AddSceneComponent(root, view);
+			});
+	}
+}
