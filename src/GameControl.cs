@@ -1427,22 +1427,22 @@ public class GameControl : MonoBehaviour
             switch (player.sitNumber)
             {
                 case 0:
-                    player.cardTaLaManager.ResetCards();
-                    player.cardTaLaManager.SetAlignment(CardAlignment.CENTER, CardAlignment.LEFT, CardAlignment.CENTER, player.sitNumber);
+                    player.cardTaLaManager.RefreshHandLayout();
+                    player.cardTaLaManager.ApplyAlignment(CardAlignment.CENTER, CardAlignment.LEFT, CardAlignment.CENTER, player.sitNumber);
                     player.SetChatVisible(true);
                     break;
                 case 1:
                     player.SetChatVisible(false);
-                    player.cardTaLaManager.SetAlignment(CardAlignment.RIGHT, CardAlignment.RIGHT, CardAlignment.RIGHT, player.sitNumber);
+                    player.cardTaLaManager.ApplyAlignment(CardAlignment.RIGHT, CardAlignment.RIGHT, CardAlignment.RIGHT, player.sitNumber);
                     player.ShowChatAction(CardAlignment.RIGHT);
                     break;
                 case 2:
-                    player.cardTaLaManager.SetAlignment(CardAlignment.LEFT, CardAlignment.RIGHT, CardAlignment.CENTER, player.sitNumber);
+                    player.cardTaLaManager.ApplyAlignment(CardAlignment.LEFT, CardAlignment.RIGHT, CardAlignment.CENTER, player.sitNumber);
                     player.SetChatVisible(false);
                     player.ShowChatAction(CardAlignment.BOT);
                     break;
                 case 3:
-                    player.cardTaLaManager.SetAlignment(CardAlignment.LEFT, CardAlignment.LEFT, CardAlignment.LEFT, player.sitNumber);
+                    player.cardTaLaManager.ApplyAlignment(CardAlignment.LEFT, CardAlignment.LEFT, CardAlignment.LEFT, player.sitNumber);
                     player.SetChatVisible(true);
                     player.ShowChatAction(CardAlignment.LEFT);
                     break;

@@ -188,7 +188,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 					if (_playerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
 					{
 						myPlayerView = _playerView;
-						_playerView.cardTaLaManager.SetIsMine(true);
+						_playerView.cardTaLaManager.ApplyLayout(true);
 						SetActionButtons(false, true, false, false, false, false);
 						if (_playerView.IsMaster)
 						{
@@ -205,7 +205,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 						GameBootstrap.PrefsStore.IsFirstLaunch = _playerView.IsMaster;
 					}
 					else
-						_playerView.cardTaLaManager.SetIsMine(false);
+						_playerView.cardTaLaManager.ApplyLayout(false);
 
 					// A seat is only added while there are fewer than maxPlayers; any extra or
 					// duplicate view is destroyed.
@@ -289,7 +289,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 
                 if (isCurrentUser)
 					myPlayerView = _playerView;
-				_playerView.cardTaLaManager.SetIsMine(isCurrentUser);
+				_playerView.cardTaLaManager.ApplyLayout(isCurrentUser);
 				if (listPlayerInfo[i].Levels != null)
 					tongBaiDaHaBai += listPlayerInfo[i].Levels.Length;
 				
@@ -310,7 +310,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 				// Melds and discard piles are drawn only after the seats are placed, so the cards
 				// start from the final seat positions.
 				PlayerViewTaLa _playerView = FindPlayer(listPlayerInfo[i].Label);
-				_playerView.cardTaLaManager.ShowPlayedCards(listPlayerInfo[i].Levels, listPlayerInfo[i].Grid, _playerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName));
+				_playerView.cardTaLaManager.RestoreCardState(listPlayerInfo[i].Levels, listPlayerInfo[i].Grid, _playerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName));
 			}
 		});
 	}
@@ -349,7 +349,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 						myPlayerView = _playerView;
 						GameBootstrap.PrefsStore.IsFirstLaunch = _playerView.IsMaster;
 					}
-					_playerView.cardTaLaManager.SetIsMine(isCurrent);
+					_playerView.cardTaLaManager.ApplyLayout(isCurrent);
 					_playerView.gameObject.SetActive(false);
 					if (!listPlayersView.Contains(_playerView) && listPlayersView.Count < maxPlayers)
 						listPlayersView.Add(_playerView);
@@ -435,7 +435,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		{
 			_playerView.Setup(playerInfo.Label, playerInfo.EndTicks.ToString(), playerInfo.Rank, playerInfo.Title, playerInfo.Subtitle, null, null);
 			_playerView.SetMaster(playerInfo.IsHidden);
-			_playerView.cardTaLaManager.SetIsMine(false);
+			_playerView.cardTaLaManager.ApplyLayout(false);
 			_playerView.gameObject.SetActive(false);
 			if (!listPlayersView.Contains(_playerView) && listPlayersView.Count < maxPlayers)
 				listPlayersView.Add(_playerView);
@@ -555,7 +555,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 				{
 					// The turn, the buttons and the automatic sort wait for the local deal
 					// animation to finish, so sorting never runs on a half-dealt hand.
-					listPlayersView[i].cardTaLaManager.DealCards(arrData, true, () => {
+					listPlayersView[i].cardTaLaManager.BeginDeal(arrData, true, () => {
 						FindPlayer(current).SetTurn(true, TurnTime);
 						if (current.Equals(GameBootstrap.PrefsStore.PlayerName))
 							SetActionButtons (false, false, true, false, false, false, true, false);
@@ -566,7 +566,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 				}
 				else
 				{
-					listPlayersView[i].cardTaLaManager.DealCards(arrData, false, null);
+					listPlayersView[i].cardTaLaManager.BeginDeal(arrData, false, null);
 				}
 			}
 		}
@@ -598,11 +598,11 @@ public class TaLaView : BaseAppScript, IHasChanged
 				_playerCurrent.SetTurn(false, 20);
 				if (lastDiscarderId.Equals(GameBootstrap.PrefsStore.PlayerName))
 				{
-					_playerCurrent.cardTaLaManager.DiscardCard(sttDanh, true);
+					_playerCurrent.cardTaLaManager.PlayCardToFire(sttDanh, true);
 					SoundControl.instance.PlaySound("danhbai", false);
 				}
 				else
-					_playerCurrent.cardTaLaManager.DiscardCard(sttDanh, false);
+					_playerCurrent.cardTaLaManager.PlayCardToFire(sttDanh, false);
 			}
 			if (isPlaying)
 			{
@@ -617,7 +617,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 						SetActionButtons(false, false, false, true, tthaibai == 1, false, true, false);
 						if (tthaibai == 1)
 						{
-							int[] arrCardFilter = MeldFinder.FindCombinableCards(_playerRun.cardTaLaManager.GetHandCardIds(), sttDanh, eatenCards.ToArray());
+							int[] arrCardFilter = MeldFinder.FindCombinableCards(_playerRun.cardTaLaManager.GetSelectedHandIds(), sttDanh, eatenCards.ToArray());
 							if (arrCardFilter != null)
 							{
 								_playerRun.cardTaLaManager.ArrayCardHand.HighlightCards(arrCardFilter);
@@ -654,14 +654,14 @@ public class TaLaView : BaseAppScript, IHasChanged
 		PlayerViewTaLa _playerView = FindPlayer(sitBoc);
 		if (_playerView != null)
 		{
-			_playerView.cardTaLaManager.DrawCard(cardId, sitBoc.Equals (GameBootstrap.PrefsStore.PlayerName), ()=>{
+			_playerView.cardTaLaManager.DrawCardToHand(cardId, sitBoc.Equals (GameBootstrap.PrefsStore.PlayerName), ()=>{
 				if (sitBoc.Equals(GameBootstrap.PrefsStore.PlayerName))
 				{
 					// From the third draw onward, a hand that holds melds gets the lay-down popup
 					// instead of the discard button.
-					if (_playerView.cardTaLaManager.GetDrawCount() >= 3)
+					if (_playerView.cardTaLaManager.CountFireSelections() >= 3)
 					{
-						int [] cardEat = MeldFinder.FindMelds (_playerView.cardTaLaManager.GetHandCardIds());
+						int [] cardEat = MeldFinder.GetMeldCards (_playerView.cardTaLaManager.GetSelectedHandIds());
 						if (cardEat.Length <= 0) {
 							SetActionButtons (false, false, true, false, false, false, false, true);
 						} else {
@@ -713,7 +713,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		PlayerViewTaLa _playerView = FindPlayer(sitAn);
 		if (_playerView != null)
 		{
-			int heSo = _playerView.cardTaLaManager.GetEatMultiplier();
+			int heSo = _playerView.cardTaLaManager.GetNextStage();
 			Logger.LogMessage("---------------====Score:    " + heSo, null);
 			// Only a multiplier of 4 plays the ready pulse on the eater.
 			if (heSo == 4)
@@ -721,14 +721,14 @@ public class TaLaView : BaseAppScript, IHasChanged
 				_playerView.ShowReadyPulse();
 			}
 			
-			_playerView.cardTaLaManager.EatCard(cardId, sitAn.Equals(GameBootstrap.PrefsStore.PlayerName), boCard, ()=>{
+			_playerView.cardTaLaManager.MeldCard(cardId, sitAn.Equals(GameBootstrap.PrefsStore.PlayerName), boCard, ()=>{
 				if (sitAn.Equals(GameBootstrap.PrefsStore.PlayerName))
 				{
 					myPlayerView.cardTaLaManager.ArrayCardHand.RefreshLayout(true, false);
 					// Eaten cards are tracked so they cannot be discarded (ClickDanh) and so
 					// sorting and eat-combo lookup can leave them out.
 					eatenCards.Add(cardId);
-					if (myPlayerView.cardTaLaManager.GetDrawCount() >= 3)
+					if (myPlayerView.cardTaLaManager.CountFireSelections() >= 3)
 					{
 						SetActionButtons(false, false, false, false, false, true);
 					}
@@ -764,11 +764,11 @@ public class TaLaView : BaseAppScript, IHasChanged
 
 		if (_playerViewCu != null && _playerViewMoi != null)
 		{
-			_playerViewMoi.cardTaLaManager.TransferCard(cardId, _playerViewCu, () => {
+			_playerViewMoi.cardTaLaManager.TakeFireCard(cardId, _playerViewCu, () => {
 				
 				if (sitCu.Equals (GameBootstrap.PrefsStore.PlayerName) && myPlayerView.IsTurnActive)
 				{
-					if (myPlayerView.cardTaLaManager.GetDrawCount() >= 3)
+					if (myPlayerView.cardTaLaManager.CountFireSelections() >= 3)
 					{
 						SetActionButtons(false, false, false, false, false, true);
 					}
@@ -790,9 +790,9 @@ public class TaLaView : BaseAppScript, IHasChanged
 		int[] haCards = (int[])param[1];
 		PlayerViewTaLa _playerView = FindPlayer(sitHa);
 		if (_playerView != null)
-			_playerView.cardTaLaManager.LayDownMelds(haCards, sitHa.Equals (GameBootstrap.PrefsStore.PlayerName), eatenCards);
+			_playerView.cardTaLaManager.DistributePhomCards(haCards, sitHa.Equals (GameBootstrap.PrefsStore.PlayerName), eatenCards);
 		if (sitHa.Equals(GameBootstrap.PrefsStore.PlayerName)) {
-			int []rest = MeldFinder.FindMelds (_playerView.cardTaLaManager.GetHandCardIds ());
+			int []rest = MeldFinder.GetMeldCards (_playerView.cardTaLaManager.GetSelectedHandIds ());
 			if (rest.Length <= 0) {
 				SetActionButtons(false, false, true, false, false, false ,false ,true);
 			}
@@ -816,7 +816,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		PlayerViewTaLa _playerViewMoi = FindPlayer(sitMoi);
 		if (_playerViewCu != null && _playerViewMoi != null)
 		{
-			_playerViewMoi.cardTaLaManager.AddSentCards(cardIds, _playerViewCu , sitCu.Equals (GameBootstrap.PrefsStore.PlayerName));
+			_playerViewMoi.cardTaLaManager.ApplyOpponentMelds(cardIds, _playerViewCu , sitCu.Equals (GameBootstrap.PrefsStore.PlayerName));
 		}
 	}
 
@@ -919,7 +919,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 				{
 					GameBootstrap.PrefsStore.ChipBalance = players[i].EndTicks;
 				}
-				_playerView.cardTaLaManager.ShowHandCards(players[i].Scores);
+				_playerView.cardTaLaManager.ArrangeHandCards(players[i].Scores);
 				_playerView.UpdateReadyState(players[i].Priority, countPlayerInfo, isNewRound);
 			}
 		}
@@ -1123,7 +1123,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 
 	public void ClickDanh()
 	{
-		int[] arrIdSelect = myPlayerView.cardTaLaManager.GetSelectedCardIds();
+		int[] arrIdSelect = myPlayerView.cardTaLaManager.GetHighlightedHandIds();
 		if (arrIdSelect.Length <= 0)
 		{
 			PopupAndLoadingScript.instance.toast.ShowToast(GameBootstrap.Localization.Translate("phom_chua_chon_bai"));
@@ -1153,7 +1153,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		// 0. Toggle on: mode 1, with no cards sent.
 		if (!tg_ha_bai_td.isOn)
 		{
-			int [] indexCardSelect = myPlayerView.cardTaLaManager.GetSelectedCardIds();
+			int [] indexCardSelect = myPlayerView.cardTaLaManager.GetHighlightedHandIds();
 			List<int[]> arrAuto = MeldFinder.FindMelds (indexCardSelect);
 			if (indexCardSelect.Length <= 0)
 			{
@@ -1171,7 +1171,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 
 	public void ClickGuiBaiTuDong()
 	{
-		int [] lstCard = myPlayerView.cardTaLaManager.GetSelectedCardIds();
+		int [] lstCard = myPlayerView.cardTaLaManager.GetHighlightedHandIds();
 
 		string g = "View:  ";
 		for (int i = 0; i < lstCard.Length; i++)
@@ -1185,7 +1185,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 
 	public void ClickXepBai()
 	{
-		myPlayerView.cardTaLaManager.SortHand(eatenCards);
+		myPlayerView.cardTaLaManager.SortHandCards(eatenCards);
 		SoundControl.instance.PlaySound("xepbai", false);
 	}
 
@@ -1259,9 +1259,9 @@ public class TaLaView : BaseAppScript, IHasChanged
 
 		for (int i = 0; i < handCards.Count; i++) {
 			CardDragEntry card = new CardDragEntry ();
-			card.oldIndex = i;
-			card.oldPosition = new Vector2 (handCards [i].transform.localPosition.x,handCards[i].transform.localPosition.y);
-			card.crtCard = handCards[i];
+			card.Index = i;
+			card.Position = new Vector2 (handCards [i].transform.localPosition.x,handCards[i].transform.localPosition.y);
+			card.PlacedCard = handCards[i];
 			listCardEntity.Add (card);
 		}
 	}
@@ -1277,11 +1277,11 @@ public class TaLaView : BaseAppScript, IHasChanged
 		// listCardEntity keeps the slot positions captured when the drag began. Here the cards
 		// between the two slots slide one slot along, and only the card reference in each slot
 		// changes.
-		int oldindex = listCardEntity.FindIndex (x => x.crtCard.CardId == card2.id_Card);
+		int oldindex = listCardEntity.FindIndex (x => x.PlacedCard.id_Card == card2.id_Card);
 		int indexFound  = -1;
-		indexFound = listCardEntity.FindIndex (x => x.crtCard.CardId == card1.id_Card);
+		indexFound = listCardEntity.FindIndex (x => x.PlacedCard.id_Card == card1.id_Card);
 		Card crt = new Card ();
-		crt = listCardEntity [indexFound].crtCard;
+		crt = listCardEntity [indexFound].PlacedCard;
 		// Dragging toward the front: every card from the target+1 up to the dragged card's slot
 		// moves one slot toward the back, into the position of the slot after it.
 		if (oldindex < indexFound) {
@@ -1289,24 +1289,24 @@ public class TaLaView : BaseAppScript, IHasChanged
 			for (int i = indexFound; i >= oldindex; i--) {
 				Vector3 tmp2 = Vector3.zero;
 				if (i != indexFound) {
-					tmp2.x = listCardEntity [i + 1].oldPosition.x;
+					tmp2.x = listCardEntity [i + 1].Position.x;
 					Card card = new Card ();
-					card = listCardEntity [i].crtCard;
+					card = listCardEntity [i].PlacedCard;
 					card.transform.DOLocalMove (tmp2, 0.3f);
-					listCardEntity [i + 1].crtCard = listCardEntity [i].crtCard;
+					listCardEntity [i + 1].PlacedCard = listCardEntity [i].PlacedCard;
 				}
 			}
-			listCardEntity [oldindex].crtCard = crt;
+			listCardEntity [oldindex].PlacedCard = crt;
 		} else if (oldindex > indexFound) {
 			oldindex = oldindex - 1;
 			for (int i = indexFound; i <= oldindex; i++) {
 				Vector3 tmp2 = Vector3.zero;
 				if (i != indexFound) {
-					tmp2.x = listCardEntity [i - 1].oldPosition.x;
+					tmp2.x = listCardEntity [i - 1].Position.x;
 					Card card = new Card ();
-					card = listCardEntity [i].crtCard;
+					card = listCardEntity [i].PlacedCard;
 					card.transform.DOLocalMove (tmp2, 0.3f);
-					listCardEntity [i - 1].crtCard = listCardEntity [i].crtCard;
+					listCardEntity [i - 1].PlacedCard = listCardEntity [i].PlacedCard;
 				}
 			}
 		} else {
@@ -1314,7 +1314,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		}
 		// The dragged card's reference goes into the slot that was freed; its own transform is not
 		// tweened here.
-		listCardEntity [oldindex].crtCard = crt;
+		listCardEntity [oldindex].PlacedCard = crt;
 	}
 	public void HasEndDrag ()
 	{
@@ -1368,7 +1368,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 
 		int[] arrCard1 = {1, 2, 4, 6, 7, 8, 33, 44, 34};
 
-		myPlayerView.cardTaLaManager.DealCards(arrCard1, true, null);
+		myPlayerView.cardTaLaManager.BeginDeal(arrCard1, true, null);
 		objXepBai.SetActive(true);
 	}
 
