@@ -1382,19 +1382,19 @@ public class GameControl : MonoBehaviour
             PlayersViewScriptMauBinh player = players[i];
             if (player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
             {
-                player.cardMauBinh.SetAlignment(CardAlignment.CENTER);
+                player.cardMauBinh.SetAlignAnchor(CardAlignment.CENTER);
                 player.SetChatEnabled(true);
                 isMaster = player.IsMaster;
             }
             else if (player.sitNumber == 1)
             {
-                player.cardMauBinh.SetAlignment(CardAlignment.RIGHT);
+                player.cardMauBinh.SetAlignAnchor(CardAlignment.RIGHT);
                 player.SetChatEnabled(false);
                 player.ShowChatAction(CardAlignment.RIGHT);
             }
             else
             {
-                player.cardMauBinh.SetAlignment(CardAlignment.LEFT);
+                player.cardMauBinh.SetAlignAnchor(CardAlignment.LEFT);
                 player.SetChatEnabled(true);
                 if (player.sitNumber == 2)
                     player.ShowChatAction(CardAlignment.BOT);

@@ -207,8 +207,8 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                     tmpView.SetReady(users[i].IsActive);
                     tmpView.SetActiveTurn(users[i].IsActive);
                 }
-                tmpView.cardMauBinh.HasCardDoAn();
-                tmpView.cardMauBinh.ShowFromChiaBaiTo(false);
+                tmpView.cardMauBinh.InitializeHands();
+                tmpView.cardMauBinh.ResetHandLayout(false);
                 tmpView.gameObject.SetActive(false);
 
 
@@ -218,7 +218,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 {
                     playerMe = tmpView;
                     SetActionButtons(false, true, false, false, false, false);
-                    tmpView.cardMauBinh.ShowCard(true);
+                    tmpView.cardMauBinh.SetHandsActive(true);
                     if (tmpView.IsMaster)
                     {
                         if (users.Count > 1)
@@ -233,7 +233,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 }
                 else
                 {
-                    tmpView.cardMauBinh.ShowCard(false);
+                    tmpView.cardMauBinh.SetHandsActive(false);
                 }
                 // Only up to MAX_NGUOI_CHOI views are kept. A duplicate or surplus view is
                 // destroyed, but it stays in listDestroys, which is later passed to the
@@ -272,7 +272,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 if (tmpView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
                     playerMe = tmpView;
-                    tmpView.cardMauBinh.ShowCard(true);
+                    tmpView.cardMauBinh.SetHandsActive(true);
                     if (tmpView.IsMaster)
                     {
                         SetActionButtons(true, false, false, false, false, false);
@@ -285,7 +285,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 }
                 else
                 {
-                    tmpView.cardMauBinh.ShowCard(false);
+                    tmpView.cardMauBinh.SetHandsActive(false);
                 }
 
             }
@@ -335,7 +335,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 }
 
                 tscr.gameObject.SetActive(false);
-                tscr.cardMauBinh.HasCardDoAn();
+                tscr.cardMauBinh.InitializeHands();
                 if (tscr.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
                     playerMe = tscr;
@@ -393,16 +393,16 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                         tscr.SetActiveTurn(true);
                     }
                     tscr.SetActiveTurn(users[i].IsActive);
-                    tscr.cardMauBinh.HasCardDoAn();
+                    tscr.cardMauBinh.InitializeHands();
                     tmpObj.SetActive(false);
                     if (tscr.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                     {
                         playerMe = tscr;
-                        tscr.cardMauBinh.ShowCard(true);
+                        tscr.cardMauBinh.SetHandsActive(true);
                     }
                     else
                     {
-                        tscr.cardMauBinh.ShowCard(false);
+                        tscr.cardMauBinh.SetHandsActive(false);
                     }
 
                     if (!listPlayersView.Contains(tscr))
@@ -451,12 +451,12 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
             PlayersViewScriptMauBinh tscrtemp = GetPlayersViewScript(users[i].Label);
             if (tscrtemp != null)
             {
-                // The flag is copied into a local so the ShowCardWithData callback uses this
+                // The flag is copied into a local so the DealCards callback uses this
                 // user's value.
                 bool isSynced = users[i].IsSynced;
                 if (users[i].Label.Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
-                    tscrtemp.cardMauBinh.ShowCardWithData(users[i].Scores, true, () =>
+                    tscrtemp.cardMauBinh.DealCards(users[i].Scores, true, () =>
                   {
                       SetActionButtons(false, false, true, true, false, true);
                   });
@@ -464,11 +464,11 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 }
                 else
                 {
-                    tscrtemp.cardMauBinh.ShowCardWithData(users[i].Scores, false, () =>
+                    tscrtemp.cardMauBinh.DealCards(users[i].Scores, false, () =>
                     {
                         if (isSynced)
                         {
-                            tscrtemp.cardMauBinh.ShowFinishedSort(false);
+                            tscrtemp.cardMauBinh.ArrangeHands(false);
                         }
                     });
                 }
@@ -502,8 +502,8 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         {
             tmpView.InitPlayer(users.Label, users.EndTicks.ToString(), users.Rank, users.Title, users.Subtitle);
             tmpView.SetMaster(users.IsHidden);
-            tmpView.cardMauBinh.HasCardDoAn();
-            tmpView.cardMauBinh.ShowCard(false);
+            tmpView.cardMauBinh.InitializeHands();
+            tmpView.cardMauBinh.SetHandsActive(false);
             tmpView.gameObject.SetActive(false);
 
             // During a hand (isCountEnteredTable) a newcomer is only kept in objPlayersViewTemps.
@@ -655,9 +655,9 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 // names exactly.
                 if (listPlayersView[i].GetPlayerName().ToLower().Equals(GameBootstrap.PrefsStore.PlayerName.ToLower()))
                 {
-                    listPlayersView[i].cardMauBinh.ResetSort();
-                    listPlayersView[i].cardMauBinh.ShowCard(true);
-                    listPlayersView[i].cardMauBinh.ShowCardWithData(c, true, delegate
+                    listPlayersView[i].cardMauBinh.ResetHands();
+                    listPlayersView[i].cardMauBinh.SetHandsActive(true);
+                    listPlayersView[i].cardMauBinh.DealCards(c, true, delegate
                     {
                         SetActionButtons(false, false, true, true, false, true);
 
@@ -666,8 +666,8 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 }
                 else
                 {
-                    listPlayersView[i].cardMauBinh.ShowCard(false);
-                    listPlayersView[i].cardMauBinh.ShowCardWithData(c, false, null);
+                    listPlayersView[i].cardMauBinh.SetHandsActive(false);
+                    listPlayersView[i].cardMauBinh.DealCards(c, false, null);
                 }
 
 
@@ -694,7 +694,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 // After submitting, only the Rearrange button stays, and the local cards are
                 // hidden behind the arranged effect.
                 SetActionButtons(false, false, false, false, true, false);
-                nguoinay.cardMauBinh.ShowCard(false);
+                nguoinay.cardMauBinh.SetHandsActive(false);
             }
         }
     }
@@ -710,7 +710,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
             if (accName.Equals(GameBootstrap.PrefsStore.PlayerName))
             {
                 SetActionButtons(false, false, true, true, false, true);
-                nguoinay.cardMauBinh.ShowCard(true);
+                nguoinay.cardMauBinh.SetHandsActive(true);
             }
         }
     }
@@ -806,12 +806,12 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                     // balance.
                     GameBootstrap.PrefsStore.ChipBalance = listEndGame[i].EndTicks;
                     SetActionButtons(false, false, false, false, false, false);
-                    tmpView.cardMauBinh.ShowEndGame(listEndGame[i], check4v4, checkToTrang);
-                    tmpView.cardMauBinh.ShowCard(false);
+                    tmpView.cardMauBinh.ShowResult(listEndGame[i], check4v4, checkToTrang);
+                    tmpView.cardMauBinh.SetHandsActive(false);
                 }
                 else
                 {
-                    tmpView.cardMauBinh.ShowEndGame(listEndGame[i], check4v4, checkToTrang);
+                    tmpView.cardMauBinh.ShowResult(listEndGame[i], check4v4, checkToTrang);
                 }
                 tmpView.ShowEffectText(string.Empty);
             }
@@ -1303,7 +1303,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
     {
         if (playerMe != null)
         {
-            Controller.OnHandleUIEvent("SoBaiRequest", new object[] { playerMe.cardMauBinh.GetSortCardMauBinh() });
+            Controller.OnHandleUIEvent("SoBaiRequest", new object[] { playerMe.cardMauBinh.GetAllCardIds() });
         }
         SoundControl.instance.PlaySound("click", false);
     }
@@ -1312,10 +1312,10 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
     {
         if (playerMe != null)
         {
-            playerMe.cardMauBinh.ShowCardAsListCard();
+            playerMe.cardMauBinh.SwapMiddleAndBackHands();
         }
         // playerMe is used outside the null check, so this line needs a local player.
-        ShowCardTypes(playerMe.cardMauBinh.GetSortCardMauBinh());
+        ShowCardTypes(playerMe.cardMauBinh.GetAllCardIds());
         SoundControl.instance.PlaySound("click", false);
     }
 
@@ -1323,9 +1323,9 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
     {
         if (playerMe != null)
         {
-            playerMe.cardMauBinh.AutoSortCard();
+            playerMe.cardMauBinh.RotateHandCards();
         }
-        ShowCardTypes(playerMe.cardMauBinh.GetSortCardMauBinh());
+        ShowCardTypes(playerMe.cardMauBinh.GetAllCardIds());
         SoundControl.instance.PlaySound("xepbai", false);
     }
 
@@ -1537,7 +1537,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
     {
         if (playerMe != null)
         {
-            ShowCardTypes(playerMe.cardMauBinh.GetSortCardMauBinh());
+            ShowCardTypes(playerMe.cardMauBinh.GetAllCardIds());
         }
         card_show_mb.SetActive(false);
     }
