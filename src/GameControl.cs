@@ -1302,9 +1302,9 @@ public class GameControl : MonoBehaviour
                 // Only the local hand gets owner controls. Seat 1 is placed on the right with chat
                 // disabled.
                 player.CardHand.align_Anchor = CardAlignment.CENTER;
-                player.CardHand.UpdateLayout();
+                player.CardHand.SnapToAnchor();
                 player.SetChatEnabled(true);
-                player.CardHand.EnableOwnerControls();
+                player.CardHand.RegisterCardClicks();
             }
             else
             {
@@ -1326,7 +1326,7 @@ public class GameControl : MonoBehaviour
                 // Opponents' hands are capped at 390 wide in Tien Len, against 300 in Sam, Xi To
                 // and Poker.
                 player.CardHand.MaxWidth = 390f;
-                player.CardHand.UpdateLayout();
+                player.CardHand.SnapToAnchor();
             }
         }
     }
@@ -1340,7 +1340,7 @@ public class GameControl : MonoBehaviour
             {
                 player.CardHand.align_Anchor = CardAlignment.CENTER;
                 player.SetChatEnabled(true);
-                player.CardHand.EnableOwnerControls();
+                player.CardHand.RegisterCardClicks();
             }
             else
             {
@@ -1369,8 +1369,8 @@ public class GameControl : MonoBehaviour
                 }
                 player.CardHand.MaxWidth = 300f;
             }
-            // Every hand is re-laid-out after its alignment and width are set.
-            player.CardHand.UpdateLayout();
+            // Every hand is snapped to its anchor after its alignment and width are set.
+            player.CardHand.SnapToAnchor();
         }
     }
 
@@ -1538,7 +1538,7 @@ public class GameControl : MonoBehaviour
                 }
                 player.CardHand.MaxWidth = 300f;
             }
-            player.CardHand.UpdateLayoutXiTo();
+            player.CardHand.PositionBelowChipSmall();
         }
     }
 
@@ -1610,7 +1610,7 @@ public class GameControl : MonoBehaviour
                 player.CardHand.MaxWidth = 300f;
             }
             // Seats 5 to 8 sit on the right side, with chat disabled for them.
-            player.CardHand.UpdateLayoutPoker();
+            player.CardHand.PositionBelowChipLarge();
         }
     }
 

@@ -168,14 +168,14 @@ public class LiengView : BaseAppScript
             {
                 newPlayerView.SetPlayerInfo(pendingPlayer[i].Label, pendingPlayer[i].EndTicks.ToString(), pendingPlayer[i].Rank, pendingPlayer[i].Title, pendingPlayer[i].Subtitle);
                 newPlayerView.SetMaster(pendingPlayer[i].IsHidden);
-                newPlayerView.CardHand.SetActiveMiniCardHand();
-                newPlayerView.CardHand.SetState(false);
+                newPlayerView.CardHand.CreateHandHidden();
+                newPlayerView.CardHand.SetStatus(false);
                 ((Component)newPlayerView).gameObject.SetActive(false);
                 newPlayerView.SetPassed(pendingPlayer[i].IsActive);
                 if (!pendingPlayer[i].IsHidden) { newPlayerView.SetReady(pendingPlayer[i].IsActive); }
                 if (newPlayerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
-                    newPlayerView.CardHand.SetState(true);
+                    newPlayerView.CardHand.SetStatus(true);
                 }
                 else
                 {// bài của người khác
@@ -261,11 +261,11 @@ public class LiengView : BaseAppScript
                 {
                     newPlayerView.CardHand.MaxWidth = 390;
                     newPlayerView.CardHand.isSmall = true;
-                    newPlayerView.CardHand.SetState(false);
+                    newPlayerView.CardHand.SetStatus(false);
                 }
                 else
                 {
-                    newPlayerView.CardHand.SetActiveMiniCardHand();
+                    newPlayerView.CardHand.CreateHandHidden();
                 }
 
                 if (!listPlayersView.Contains(newPlayerView) && listPlayersView.Count < soChoNgoiToiDa)
@@ -331,8 +331,8 @@ public class LiengView : BaseAppScript
                     {
                         newPlayerView.SetPassed(true);
                     }
-                    newPlayerView.CardHand.SetActiveMiniCardHand();
-                    newPlayerView.CardHand.SetState(false);
+                    newPlayerView.CardHand.CreateHandHidden();
+                    newPlayerView.CardHand.SetStatus(false);
                     ((Component)newPlayerView).gameObject.SetActive(false);
 
                     if (!listPlayersView.Contains(newPlayerView) && listPlayersView.Count < soChoNgoiToiDa)
@@ -365,7 +365,7 @@ public class LiengView : BaseAppScript
                     {
                         PlayerView.SetPassed(true);
                     }
-                    PlayerView.CardHand.SetState(false);
+                    PlayerView.CardHand.SetStatus(false);
                 }
             }
         }
@@ -376,16 +376,16 @@ public class LiengView : BaseAppScript
         {
             if (pendingPlayer[i].Label.Equals(GameBootstrap.PrefsStore.PlayerName))
             {
-                listPlayersView[i].CardHand.SetMiniCard(true, false);
-                listPlayersView[i].CardHand.ShowCards(DeckPlayRules.SortByRank(pendingPlayer[i].Scores), true);
-                listPlayersView[i].CardHand.SetState(true);
+                listPlayersView[i].CardHand.SetCardsInteractable(true, false);
+                listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(pendingPlayer[i].Scores), true);
+                listPlayersView[i].CardHand.SetStatus(true);
                 giabaimoi.Clear();
                 giabaimoi.AddRange(pendingPlayer[i].Scores);
             }
             else
             {
                 listPlayersView[i].CardHand.MaxWidth = 390;
-                listPlayersView[i].CardHand.ShowCards(pendingPlayer[i].Scores,  false);
+                listPlayersView[i].CardHand.ApplyCardIds(pendingPlayer[i].Scores,  false);
             }
         }
 
@@ -402,12 +402,12 @@ public class LiengView : BaseAppScript
             SetActionButtons(true, true, true);
             if (DeckPlayRules.tableCards.Count > 0)
             {
-                // When it is this player's turn, extra cards computed from the stored hand and the
-                // table cards are added to the hand.
+                // When it is this player's turn, the cards computed from the stored hand and the
+                // table cards are highlighted in the hand.
                 int[] cardAdd = DeckPlayRules.ComputeResponse(giabaimoi.ToArray());
                 if (bocaiView != null)
                 {
-                    bocaiView.CardHand.AddCards(cardAdd);
+                    bocaiView.CardHand.HighlightCards(cardAdd);
                 }
             }
         }
@@ -447,8 +447,8 @@ public class LiengView : BaseAppScript
             playerView.SetPlayerInfo(player.Label, player.EndTicks.ToString(), player.Rank,
                 player.Title, player.Subtitle);
             playerView.SetMaster(player.IsHidden);
-            playerView.CardHand.SetActiveMiniCardHand();
-            playerView.CardHand.SetState(false);
+            playerView.CardHand.CreateHandHidden();
+            playerView.CardHand.SetStatus(false);
             playerView.CardHand.MaxWidth = 390;
             ((Component)playerView).gameObject.SetActive(false);
             // A name already seated, or a table already at soChoNgoiToiDa seats, means the new
@@ -558,12 +558,12 @@ public class LiengView : BaseAppScript
             PokerDisplay.Reset();
             if (listPlayersView[i].GetPlayerName().ToLower().Equals(GameBootstrap.PrefsStore.PlayerName.ToLower()))
             {
-                listPlayersView[i].CardHand.SetMiniCard(true, false);
-                listPlayersView[i].CardHand.DealCardsSmooth(cardPositions, true, dealerPos, i, null);
+                listPlayersView[i].CardHand.SetCardsInteractable(true, false);
+                listPlayersView[i].CardHand.DealPokerCards(cardPositions, true, dealerPos, i, null);
             }
             else
             {
-                listPlayersView[i].CardHand.DealCardsSmooth(cardPositions, false, dealerPos, i, null);
+                listPlayersView[i].CardHand.DealPokerCards(cardPositions, false, dealerPos, i, null);
             }
 
             // The player named by the server gets the dealer mark and takes the first turn after
@@ -845,7 +845,7 @@ public class LiengView : BaseAppScript
                 {
                     if (((Component)PlayerView).GetComponent<PlayerPokerDisplay>().MyStatus != PlayerPokerDisplay.PlayerStatus.UP_BAI)
                     {
-                        PlayerView.CardHand.ShowCardsSortByMe(pendingPlayer[i].Scores, 0.1f);
+                        PlayerView.CardHand.RevealCardsTweened(pendingPlayer[i].Scores, 0.1f);
                     }
                     else
                     {

@@ -291,8 +291,8 @@ public class PokerView : BaseAppScript
 			{
 				_player.SetPlayerInfo(uList[i].Label, uList[i].EndTicks.ToString(), uList[i].Rank, uList[i].Title, uList[i].Subtitle);
 				_player.SetMaster(uList[i].IsHidden);
-				_player.CardHand.DisableAllCard();
-				_player.CardHand.showAnimation(false);
+				_player.CardHand.CreateHandHidden();
+				_player.CardHand.SetStatus(false);
 				_player.gameObject.SetActive(false);
 				_player.SetPassed(uList[i].IsActive);
 				if (!uList[i].IsHidden)
@@ -301,7 +301,7 @@ public class PokerView : BaseAppScript
 				}
 				if (_player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
 				{
-					_player.CardHand.showAnimation(true);
+					_player.CardHand.SetStatus(true);
 					GameBootstrap.PrefsStore.IsFirstLaunch = _player.IsMaster;
 				}
 				else
@@ -425,11 +425,11 @@ public class PokerView : BaseAppScript
 				{
 					playerViewScript.CardHand.MaxWidth = 390;
 					playerViewScript.CardHand.isSmall = true;
-					playerViewScript.CardHand.showAnimation(false);
+					playerViewScript.CardHand.SetStatus(false);
 				}
 				else
 				{
-					playerViewScript.CardHand.DisableAllCard();
+					playerViewScript.CardHand.CreateHandHidden();
 					GameBootstrap.PrefsStore.IsFirstLaunch = false;
 				}
 				if (!listPlayersView.Contains(playerViewScript) && listPlayersView.Count < maxPlayer)
@@ -460,7 +460,7 @@ public class PokerView : BaseAppScript
 		{
 			if (!uq.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
 			{
-				uq.CardHand.quickFlashCard(2);
+				uq.CardHand.ShowInitialCards(2);
 				PlayerPokerDisplay sns = uq.GetComponent<PlayerPokerDisplay>();
 				if (sns != null && sns.currAg > 0)
 				{
@@ -494,8 +494,8 @@ public class PokerView : BaseAppScript
 					{
 						_player.SetPassed(true);
 					}
-					_player.CardHand.DisableAllCard();
-					_player.CardHand.showAnimation(false);
+					_player.CardHand.CreateHandHidden();
+					_player.CardHand.SetStatus(false);
 					_player.gameObject.SetActive(false);
 					if (!listPlayersView.Contains(_player) && listPlayersView.Count < maxPlayer)
 					{
@@ -525,7 +525,7 @@ public class PokerView : BaseAppScript
 					{
 						_player.SetPassed(true);
 					}
-					_player.CardHand.showAnimation(false);
+					_player.CardHand.SetStatus(false);
 				}
 			}
 		}
@@ -535,18 +535,18 @@ public class PokerView : BaseAppScript
 		{
 			if (_listPlayer[i].Label.Equals(GameBootstrap.PrefsStore.PlayerName))
 			{
-				listPlayersView[i].CardHand.SetClickEvents(true, false);
+				listPlayersView[i].CardHand.SetCardsInteractable(true, false);
 				// Only this client's hole cards are converted to display indexes; other seats take
 				// the raw Scores.
-				listPlayersView[i].CardHand.AddCards(DeckPlayRules.SortByRank(_listPlayer[i].Scores), true);
-				listPlayersView[i].CardHand.showAnimation(true);
+				listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(_listPlayer[i].Scores), true);
+				listPlayersView[i].CardHand.SetStatus(true);
 				cardFinish.Clear();
 				cardFinish.AddRange(_listPlayer[i].Scores);
 			}
 			else
 			{
 				listPlayersView[i].CardHand.MaxWidth = 390;
-				listPlayersView[i].CardHand.AddCards(_listPlayer[i].Scores, false);
+				listPlayersView[i].CardHand.ApplyCardIds(_listPlayer[i].Scores, false);
 			}
 		}
 		PlayersViewScript player = GetPlayerExist(currDealPlayer);
@@ -566,7 +566,7 @@ public class PokerView : BaseAppScript
 				var list_gState = DeckPlayRules.ComputeResponse(cardFinish.ToArray());
 				if (player != null)
 				{
-					player.CardHand.initCardGetHand(list_gState);
+					player.CardHand.HighlightCards(list_gState);
 				}
 			}
 			PopupAndLoadingScript.instance.HideLoading(); 
@@ -604,8 +604,8 @@ public class PokerView : BaseAppScript
 		{
 			_player.SetPlayerInfo(gState.Label, gState.EndTicks.ToString(), gState.Rank, gState.Title, gState.Subtitle);
 			_player.SetMaster(gState.IsHidden);
-			_player.CardHand.DisableAllCard();
-			_player.CardHand.showAnimation(false);
+			_player.CardHand.CreateHandHidden();
+			_player.CardHand.SetStatus(false);
 			_player.CardHand.MaxWidth = 390;
 			_player.gameObject.SetActive(false);
 			if (GetPlayerExist(gState.Label) == null && listPlayersView.Count < maxPlayer)
@@ -735,8 +735,8 @@ public class PokerView : BaseAppScript
 			player_View_Script.Reset();
 			if (listPlayersView[i].GetPlayerName().ToLower().Equals(GameBootstrap.PrefsStore.PlayerName.ToLower()))
 			{
-				listPlayersView[i].CardHand.SetClickEvents(true, false);
-				listPlayersView[i].CardHand.CreateCard(gState, true, dealerPos, i, null);
+				listPlayersView[i].CardHand.SetCardsInteractable(true, false);
+				listPlayersView[i].CardHand.DealPokerCards(gState, true, dealerPos, i, null);
 				foreach (var card in gState)
 				{
 					handStrength.AddPlayerCard(card);
@@ -745,7 +745,7 @@ public class PokerView : BaseAppScript
 			}
 			else
 			{
-				listPlayersView[i].CardHand.CreateCard(gState, false, dealerPos, i, null);
+				listPlayersView[i].CardHand.DealPokerCards(gState, false, dealerPos, i, null);
 			}
 			if (listPlayersView[i].GetPlayerName().ToLower().Equals(cdPlayer.ToLower()))
 			{
@@ -1075,7 +1075,7 @@ public class PokerView : BaseAppScript
 				}
                 else if (_player.GetComponent<PlayerPokerDisplay>().MyStatus != default(PlayerPokerDisplay.PlayerStatus) && index < indexPlayersView - 1)
                 {
-                    _player.CardHand.ChildOnParent(_listPlayer[i].Scores, 0.1f);
+                    _player.CardHand.RevealCardsTweened(_listPlayer[i].Scores, 0.1f);
                 }
             }
 		}

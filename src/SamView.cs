@@ -166,11 +166,11 @@ public class SamView : BaseAppScript
                 _player = player.GetComponent<PlayersViewScript>();
                 _player.SetPlayerInfo(pListPlayer[i].Label, pListPlayer[i].EndTicks.ToString(), pListPlayer[i].Rank, pListPlayer[i].Title, pListPlayer[i].Subtitle);
                 _player.SetMaster(pListPlayer[i].IsHidden);
-                // Every seat starts with a 10-card placeholder hand, face down except for the
-                // local player.
+                // Every seat starts with a hidden 10-card placeholder hand, which only the local
+                // player can touch.
                 _player.CardHand.CardCount = 10;
-                _player.CardHand.FormatCard();
-                _player.CardHand.openAllCard(false);
+                _player.CardHand.CreateHandHidden();
+                _player.CardHand.SetStatus(false);
                 _player.gameObject.SetActive(false);
                 // IsHidden is passed to SetMaster, so it marks the table host. The host is always
                 // shown as ready-passed, because only non-hosts toggle readiness.
@@ -186,7 +186,7 @@ public class SamView : BaseAppScript
                 if (_player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
                     SetActionButtons(false, true, false, false);
-                    _player.CardHand.openAllCard(true);
+                    _player.CardHand.SetStatus(true);
                     // The host gets the start button only when someone else is seated; alone, no
                     // action buttons are shown.
                     if (_player.IsMaster)
@@ -234,7 +234,7 @@ public class SamView : BaseAppScript
                 if (_player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
 
-                    _player.CardHand.openAllCard(true);
+                    _player.CardHand.SetStatus(true);
                     if (_player.IsMaster)
                     {
                         SetActionButtons(true, false, false, false);
@@ -299,14 +299,14 @@ public class SamView : BaseAppScript
                 _player.CardHand.CardCount = 10;
                 if (_player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
-                    _player.CardHand.FormatCard();
+                    _player.CardHand.CreateHandHidden();
                 }
                 else
                 {
                     _player.CardHand.MaxWidth = 300;
                     _player.CardHand.isSmall = true;
                     _player.CardHand.isTouched = false;
-                    _player.CardHand.FormatCardReadyPlay();
+                    _player.CardHand.CreateHandVisible();
                 }
                 if (!checkPlayerExist(_player) && listPlayersView.Count < maxNumPlayers)
                 {
@@ -351,8 +351,8 @@ public class SamView : BaseAppScript
                         _player.SetPassed(true);
                     }
                     _player.CardHand.CardCount = 10;
-                    _player.CardHand.FormatCard();
-                    _player.CardHand.openAllCard(false);
+                    _player.CardHand.CreateHandHidden();
+                    _player.CardHand.SetStatus(false);
                     _player.gameObject.SetActive(false);
                     if (!checkPlayerExist(_player) && listPlayersView.Count < maxNumPlayers)
                     {
@@ -393,20 +393,20 @@ public class SamView : BaseAppScript
         {
             if (players[i].Label.Equals(GameBootstrap.PrefsStore.PlayerName))
             {
-                listPlayersView[i].CardHand.RefreshCards(true, false);
+                listPlayersView[i].CardHand.SetCardsInteractable(true, false);
                 // For the reconnect path, Scores carries each player's card ids, so their length
                 // is the cards left.
-                listPlayersView[i].CardHand.FormatCard(CardHintEngine.SortByRank(players[i].Scores), true);
-                listPlayersView[i].CardHand.openAllCard(true);
+                listPlayersView[i].CardHand.ApplyCardIds(CardHintEngine.SortByRank(players[i].Scores), true);
+                listPlayersView[i].CardHand.SetStatus(true);
                 cardHands.Clear();
                 cardHands.AddRange(players[i].Scores);
                 GameBootstrap.PrefsStore.IsFirstLaunch = players[i].IsHidden;
             }
             else
             {
-                listPlayersView[i].CardHand.openAllCard(false);
+                listPlayersView[i].CardHand.SetStatus(false);
                 listPlayersView[i].CardHand.MaxWidth = 300;
-                listPlayersView[i].CardHand.FormatCard(players[i].Scores, false);
+                listPlayersView[i].CardHand.ApplyCardIds(players[i].Scores, false);
             }
             listPlayersView[i].CardCount = players[i].Scores.Length;
         }
@@ -430,7 +430,7 @@ public class SamView : BaseAppScript
             {
                 int[] cardcheck = CardHintEngine.GetSuggestedResponse(cardHands.ToArray());
                 if (player_next != null)
-                    player_next.CardHand.SetSelectCardTreo(cardcheck);
+                    player_next.CardHand.HighlightCards(cardcheck);
             }
         }
         isPlayed = true;
@@ -461,8 +461,8 @@ public class SamView : BaseAppScript
             _player.SetPlayerInfo(playerInfo.Label, playerInfo.EndTicks.ToString(), playerInfo.Rank, playerInfo.Title, playerInfo.Subtitle);
             _player.SetMaster(playerInfo.IsHidden);
             _player.CardHand.CardCount = 10;
-            _player.CardHand.FormatCard();
-            _player.CardHand.openAllCard(false);
+            _player.CardHand.CreateHandHidden();
+            _player.CardHand.SetStatus(false);
             _player.CardHand.MaxWidth = 300;
             _player.gameObject.SetActive(false);
             if (!checkPlayerExist(_player) && listPlayersView.Count < maxNumPlayers)
@@ -596,11 +596,11 @@ public class SamView : BaseAppScript
                 {
                     // The same card ids are passed for every seat; the bool selects face up only
                     // for the local player.
-                    listPlayersView[i].CardHand.onShowSam(cards, true, null);
+                    listPlayersView[i].CardHand.DealCards(cards, true, null);
                 }
                 else
                 {
-                    listPlayersView[i].CardHand.onShowSam(cards, false, null);
+                    listPlayersView[i].CardHand.DealCards(cards, false, null);
                 }
                 listPlayersView[i].StartTurn(true, 20f);
                 listPlayersView[i].CardCount = 10;
@@ -709,7 +709,7 @@ public class SamView : BaseAppScript
                     }
 
                     cardTableManager.DealCardsToHand(cards, playerDanh.CardHand, delegate {
-                        playerDanh.CardHand.RefreshCards(true, false);
+                        playerDanh.CardHand.SetCardsInteractable(true, false);
                         playerDanh.AnimateCardHandIn();
                         // The count is only lowered from a positive value. An opponent whose count
                         // is unknown (0) stays at 0 instead of going negative.
@@ -750,7 +750,7 @@ public class SamView : BaseAppScript
                         if (CardHintEngine.TablePlayedValues.Count > 0)
                         {
                             int[] cardcheck = CardHintEngine.GetSuggestedResponse(cardHands.ToArray());
-                            player_next.CardHand.SetSelectCardTreo(cardcheck);
+                            player_next.CardHand.HighlightCards(cardcheck);
 
                             // With no possible response, the local player gets 5 seconds and only
                             // the pass button; then KhongDanhDuocThiBo passes on their behalf. A
@@ -808,7 +808,7 @@ public class SamView : BaseAppScript
                 player.ShowSkipEffect();
                 if (namePlayerRemove.ToLower().Equals(GameBootstrap.PrefsStore.PlayerName.ToLower()))
                 {
-                    player.CardHand.RefreshCards(true, false);
+                    player.CardHand.SetCardsInteractable(true, false);
                 }
             }
 
@@ -829,7 +829,7 @@ public class SamView : BaseAppScript
                         if (!lastUser.ToLower().Equals(GameBootstrap.PrefsStore.PlayerName.ToLower()))
                         {
                             int[] cardcheck = CardHintEngine.GetSuggestedResponse(cardHands.ToArray());
-                            player_next.CardHand.SetSelectCardTreo(cardcheck);
+                            player_next.CardHand.HighlightCards(cardcheck);
                             if(cardcheck == null)
                             {
                                 SetActionButtons(false, false, false, true);
@@ -893,10 +893,10 @@ public class SamView : BaseAppScript
                 if (_player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
                     GameBootstrap.PrefsStore.ChipBalance = allPlayers[i].EndTicks;
-                    _player.CardHand.openAllCard(false);
-                    _player.CardHand.RefreshCards(true, false);
+                    _player.CardHand.SetStatus(false);
+                    _player.CardHand.SetCardsInteractable(true, false);
                 }
-                _player.CardHand.FormatCardReadyPlay(allPlayers[i].Scores, 0.1f);
+                _player.CardHand.RevealCardsTweened(allPlayers[i].Scores, 0.1f);
                 // Only a full 13-card hand can be an instant-win pattern. The checks run in
                 // priority order, and the break also stops the loop, so any later players in the
                 // list keep their earlier results state.
@@ -1143,9 +1143,9 @@ public class SamView : BaseAppScript
         PlayersViewScript _player = GetPlayerView(GameBootstrap.PrefsStore.PlayerName);
         if (_player != null)
         {
-            for (int i = 0; i < _player.CardHand.GetMaxCount(); i++)
+            for (int i = 0; i < _player.CardHand.GetCardCount(); i++)
             {
-                Card card = _player.CardHand.GetCardAt(i);
+                Card card = _player.CardHand.GetCardAtIndex(i);
                 // Only cards that are both selected and have isBatHayChua set are sent as the
                 // play.
                 if (card.isSelectCard && card.isBatHayChua)

@@ -161,8 +161,8 @@ public class TLMNViewScript : BaseAppScript
                 {
                     playersViewScript.SetPlayerInfo(lstGameUsers[i].Label, lstGameUsers[i].EndTicks.ToString(), lstGameUsers[i].Rank, lstGameUsers[i].Title, lstGameUsers[i].Subtitle);
                     playersViewScript.SetMaster(lstGameUsers[i].IsHidden);
-                    playersViewScript.CardHand.ReturnCard();
-                    playersViewScript.CardHand.BeginPositionMe(false);
+                    playersViewScript.CardHand.CreateHandHidden();
+                    playersViewScript.CardHand.SetStatus(false);
                     playersViewScript.gameObject.SetActive(false);
 
                     if (lstGameUsers[i].IsHidden)
@@ -180,7 +180,7 @@ public class TLMNViewScript : BaseAppScript
                         GameBootstrap.PrefsStore.IsFirstLaunch = playersViewScript.IsMaster;
                         trPlayerVS = playersViewScript;
                         SetButtonsVisible(false, true, false, false);
-                        playersViewScript.CardHand.BeginPositionMe(true);
+                        playersViewScript.CardHand.SetStatus(true);
                         if (playersViewScript.IsMaster)
                         {
                             if (lstGameUsers.Count > 1)
@@ -229,7 +229,7 @@ public class TLMNViewScript : BaseAppScript
                 {
                     GameBootstrap.PrefsStore.IsFirstLaunch = playersViewScript.IsMaster;
                     trPlayerVS = playersViewScript;
-                    playersViewScript.CardHand.BeginPositionMe(true);
+                    playersViewScript.CardHand.SetStatus(true);
                     if (playersViewScript.IsMaster)
                     {
                         SetButtonsVisible(true, false, false, false);
@@ -297,7 +297,7 @@ public class TLMNViewScript : BaseAppScript
                 playerInfo.CardHand.CardCount = 13;
                 if (playerInfo.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
-                    playerInfo.CardHand.ReturnCard();
+                    playerInfo.CardHand.CreateHandHidden();
                     trPlayerVS = playerInfo;
                 }
                 else
@@ -305,7 +305,7 @@ public class TLMNViewScript : BaseAppScript
                     playerInfo.CardHand.MaxWidth = 390f;
                     playerInfo.CardHand.isSmall = true;
                     playerInfo.CardHand.isTouched = false;
-                    playerInfo.CardHand.BeginPositionOpponents();
+                    playerInfo.CardHand.CreateHandVisible();
                 }
 
                 objPlayerViewTL.gameObject.SetActive(false);
@@ -355,8 +355,8 @@ public class TLMNViewScript : BaseAppScript
                         playerInfo.SetPassed(true);
                     }
 
-                    playerInfo.CardHand.ReturnCard();
-                    playerInfo.CardHand.BeginPositionMe(false);
+                    playerInfo.CardHand.CreateHandHidden();
+                    playerInfo.CardHand.SetStatus(false);
                     playerInfo.gameObject.SetActive(false);
 
                     if (playerInfo.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
@@ -393,7 +393,7 @@ public class TLMNViewScript : BaseAppScript
                     {
                         playersView.SetPassed(true);
                     }
-                    playersView.CardHand.BeginPositionMe(false);
+                    playersView.CardHand.SetStatus(false);
                 }
             }
         }
@@ -404,11 +404,11 @@ public class TLMNViewScript : BaseAppScript
         {
             if (lstGameUsers[i].Label.Equals(GameBootstrap.PrefsStore.PlayerName))
             {
-                // The hand is placed without animation first, then sorted, then placed again so
-                // the cards settle in sorted order.
-                listPlayersView[i].CardHand.BeginPositionMe(true, false);
-                listPlayersView[i].CardHand.SortCard(DeckPlayRules.SortByRank(lstGameUsers[i].Scores), true);
-                listPlayersView[i].CardHand.BeginPositionMe(true);
+                // The hand's marks are cleared first, then the sorted cards are shown face up,
+                // then the hand is made touchable.
+                listPlayersView[i].CardHand.SetCardsInteractable(true, false);
+                listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(lstGameUsers[i].Scores), true);
+                listPlayersView[i].CardHand.SetStatus(true);
 
                 this.listIdxCardHand.Clear();
 				this.listIdxCardHand.AddRange(lstGameUsers[i].Scores);
@@ -417,7 +417,7 @@ public class TLMNViewScript : BaseAppScript
             else
             {
                 listPlayersView[i].CardHand.MaxWidth = 390f;
-				listPlayersView[i].CardHand.SortCard(lstGameUsers[i].Scores, false);
+				listPlayersView[i].CardHand.ApplyCardIds(lstGameUsers[i].Scores, false);
             }
         }
 
@@ -442,7 +442,7 @@ public class TLMNViewScript : BaseAppScript
                 int[] arrCardSuggest = DeckPlayRules.ComputeResponse(this.listIdxCardHand.ToArray());
                 if (playerChuBan != null)
                 {
-                    playerChuBan.CardHand.ShowHighLightCard(arrCardSuggest);
+                    playerChuBan.CardHand.HighlightCards(arrCardSuggest);
 
                 }
             }
@@ -474,8 +474,8 @@ public class TLMNViewScript : BaseAppScript
         {
             playerInfo.SetPlayerInfo(objUser.Label, objUser.EndTicks.ToString(), objUser.Rank, objUser.Title, objUser.Subtitle);
             playerInfo.SetMaster(objUser.IsHidden);
-            playerInfo.CardHand.ReturnCard();
-            playerInfo.CardHand.BeginPositionMe(false);
+            playerInfo.CardHand.CreateHandHidden();
+            playerInfo.CardHand.SetStatus(false);
             playerInfo.CardHand.MaxWidth = 390f;
             playerInfo.gameObject.SetActive(false);
 
@@ -596,15 +596,15 @@ public class TLMNViewScript : BaseAppScript
 
                 if (listPlayersView[i].GetPlayerName().ToLower().Equals(GameBootstrap.PrefsStore.PlayerName.ToLower()))
                 {
-                    listPlayersView[i].CardHand.BeginPositionMe(true, false);
-                    listPlayersView[i].CardHand.DealCard(cards, true, null);
-                    listPlayersView[i].CardHand.BeginPositionMe(true);
+                    listPlayersView[i].CardHand.SetCardsInteractable(true, false);
+                    listPlayersView[i].CardHand.DealCards(cards, true, null);
+                    listPlayersView[i].CardHand.SetStatus(true);
                 }
                 else
                 {
-                    // The turn timer for the first player starts when each opponent's deal
-                    // animation ends. This throws if nameChubanRev is not seated.
-                    listPlayersView[i].CardHand.DealCard(cards, false, () => {
+                    // The turn timer for the first player starts from each opponent's deal, as
+                    // soon as its cards are sent out. This throws if nameChubanRev is not seated.
+                    listPlayersView[i].CardHand.DealCards(cards, false, () => {
                         FindPlayerViewInList(nameChubanRev).StartTurn(true, 20f);
                     });
                 }
@@ -660,7 +660,7 @@ public class TLMNViewScript : BaseAppScript
 
                     cardTableManager.DealCardsToHand(cardsplay, playerOnTable.CardHand, () =>
                     {
-                        playerOnTable.CardHand.BeginPositionMe(true, false);
+                        playerOnTable.CardHand.SetCardsInteractable(true, false);
                         playerOnTable.AnimateCardHandIn();
                     });
                     SoundControl.instance.PlaySound("danhbai", false);
@@ -690,7 +690,7 @@ public class TLMNViewScript : BaseAppScript
                         if (DeckPlayRules.tableCards.Count > 0)
                         {
                             int[] arrCardSuggest = DeckPlayRules.ComputeResponse(listIdxCardHand.ToArray());
-                            playerPlayNewTurn.CardHand.ShowHighLightCard(arrCardSuggest);
+                            playerPlayNewTurn.CardHand.HighlightCards(arrCardSuggest);
                             // When nothing in hand beats the table, the turn is cut to 5 seconds,
                             // only Pass is shown, and Pass is sent on its own timeout.
                             if(arrCardSuggest == null)
@@ -750,7 +750,7 @@ public class TLMNViewScript : BaseAppScript
 
                 if (nameOut.ToLower().Equals(GameBootstrap.PrefsStore.PlayerName.ToLower()))
                 {
-                    playerOut.CardHand.BeginPositionMe (true, false);
+                    playerOut.CardHand.SetCardsInteractable (true, false);
                 }
             }
             PlayersViewScript playerPlayNewTurn = FindPlayerViewInList(namePlayOnTurn);
@@ -770,7 +770,7 @@ public class TLMNViewScript : BaseAppScript
                         if(!nameChuban.ToLower().Equals(GameBootstrap.PrefsStore.PlayerName.ToLower()))
                         {
                             int[] arrCardSuggest = DeckPlayRules.ComputeResponse(listIdxCardHand.ToArray());
-                            playerPlayNewTurn.CardHand.ShowHighLightCard(arrCardSuggest);
+                            playerPlayNewTurn.CardHand.HighlightCards(arrCardSuggest);
                             if(arrCardSuggest == null)
                             {
                                 SetButtonsVisible(false, false, false, true);
@@ -875,11 +875,11 @@ public class TLMNViewScript : BaseAppScript
                 if (pl.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
                     GameBootstrap.PrefsStore.ChipBalance = lstGameUsers[i].EndTicks;
-                    pl.CardHand.BeginPositionMe(false);
-                    pl.CardHand.BeginPositionMe(true, false);
+                    pl.CardHand.SetStatus(false);
+                    pl.CardHand.SetCardsInteractable(true, false);
                 }
 
-                pl.CardHand.ShowCardOnTableEnd(lstGameUsers[i].Scores, 0.1f);
+                pl.CardHand.RevealCardsTweened(lstGameUsers[i].Scores, 0.1f);
                 // Instant-win checks only apply to a full 13-card hand. The first match wins and
                 // stops the loop, so later players get no win or money update.
                 if (lstGameUsers[i].Scores.Length == 13)
@@ -1098,7 +1098,7 @@ public class TLMNViewScript : BaseAppScript
         {
             for (int j = 0; j < pl.CardHand.GetCardCount(); j++)
             {
-                Card card = pl.CardHand.GetIdxCard(j);
+                Card card = pl.CardHand.GetCardAtIndex(j);
                 // Only cards that are both selected and marked isBatHayChua are sent.
                 if (card.isSelectCard && card.isBatHayChua)
                 {

@@ -251,8 +251,8 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			{
 				player.SetPlayerInfo(list[i].Label, list[i].EndTicks.ToString(), list[i].Rank, list[i].Title, list[i].Subtitle);
 				player.SetMaster(list[i].IsHidden);
-				player.CardHand.qvwpyyykwvv();
-				player.CardHand.romsklonlwn(false);
+				player.CardHand.CreateHandHidden();
+				player.CardHand.SetStatus(false);
 				player.gameObject.SetActive(false);
 				player.SetPassed(list[i].IsActive);
 				if (!list[i].IsHidden)
@@ -264,7 +264,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 				if (player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
 				{
 					localPlayer = player;
-					player.CardHand.romsklonlwn(true);
+					player.CardHand.SetStatus(true);
 					if (player.IsMaster)
 					{
 						if (listPlayersView.Count < 2)
@@ -370,11 +370,11 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 					{
 						playerCards.Add(component, list[num].Scores);
 					}
-					component.CardHand.romsklonlwn(false);
+					component.CardHand.SetStatus(false);
 				}
 				else
 				{
-					component.CardHand.qvwpyyykwvv();
+					component.CardHand.CreateHandHidden();
 					localPlayer = component;
 				}
 				if (!listPlayersView.Contains(component) && listPlayersView.Count < maxPlayers)
@@ -399,7 +399,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		yield return new WaitForSeconds(0.1f);
 		foreach (KeyValuePair<PlayersViewScript, int[]> item in playerCards)
 		{
-			item.Key.CardHand.jmotrtpqqpt(item.Value);
+			item.Key.CardHand.DealInitialCards(item.Value);
 			item.Key.GetComponentInChildren<ArrayChip>().AddBetChips(item.Key.GetComponent<PlayerPokerDisplay>().currAg, false);
 		}
 	}
@@ -430,8 +430,8 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 					{
 						component.SetPassed(true);
 					}
-					component.CardHand.qvwpyyykwvv();
-					component.CardHand.romsklonlwn(false);
+					component.CardHand.CreateHandHidden();
+					component.CardHand.SetStatus(false);
 					component.gameObject.SetActive(false);
 					if (!listPlayersView.Contains(component) && listPlayersView.Count < maxPlayers)
 					{
@@ -461,7 +461,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 					{
 						playersViewScript.SetPassed(true);
 					}
-					playersViewScript.CardHand.romsklonlwn(false);
+					playersViewScript.CardHand.SetStatus(false);
 				}
 			}
 		}
@@ -471,16 +471,16 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			// are in the same order.
 			if (list[k].Label.Equals(GameBootstrap.PrefsStore.PlayerName))
 			{
-				listPlayersView[k].CardHand.jnytwkwwpro(true, false);
-				listPlayersView[k].CardHand.npsnsnllwro(DeckPlayRules.SortByRank(list[k].Scores), true);
-				listPlayersView[k].CardHand.romsklonlwn(true);
+				listPlayersView[k].CardHand.SetCardsInteractable(true, false);
+				listPlayersView[k].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(list[k].Scores), true);
+				listPlayersView[k].CardHand.SetStatus(true);
 				myCardIds.Clear();
 				myCardIds.AddRange(list[k].Scores);
 			}
 			else
 			{
 				listPlayersView[k].CardHand.MaxWidth = 390f;
-				listPlayersView[k].CardHand.npsnsnllwro(list[k].Scores, false);
+				listPlayersView[k].CardHand.ApplyCardIds(list[k].Scores, false);
 			}
 		}
 		PlayersViewScript playersViewScript2 = FindPlayer(text);
@@ -501,7 +501,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 				int[] array2 = DeckPlayRules.ComputeResponse(myCardIds.ToArray());
 				if ((bool)playersViewScript2)
 				{
-					playersViewScript2.CardHand.kurpnwtkykj(array2);
+					playersViewScript2.CardHand.HighlightCards(array2);
 				}
 			}
 		}
@@ -539,8 +539,8 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		{
 			component.SetPlayerInfo(playerInfo.Label, playerInfo.EndTicks.ToString(), playerInfo.Rank, playerInfo.Title, playerInfo.Subtitle);
 			component.SetMaster(playerInfo.IsHidden);
-			component.CardHand.qvwpyyykwvv();
-			component.CardHand.romsklonlwn(false);
+			component.CardHand.CreateHandHidden();
+			component.CardHand.SetStatus(false);
 			component.CardHand.MaxWidth = 390f;
 			component.gameObject.SetActive(false);
 			// A name that is already seated, or a full table of maxPlayers seats, discards the new
@@ -678,10 +678,10 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 						}
 						playersViewScript.CardHand.listCardHand[0].SetDimmed(true);
 					}
-					float num2 = playersViewScript.CardHand.xxrrxslywwq();
+					float num2 = playersViewScript.CardHand.GetCardSpacing();
 				}
 			}
-			playersViewScript.CardHand.spwmtlxotyn();
+			playersViewScript.CardHand.ArrangeCardsWithTween();
 			// After the local pick, the antes gathered into the pot equal the base bet times the
 			// number of seated players.
 			StartCoroutine(BetChipInTable.instance.GatherBetsRoutine((int)GameConfig.lastSyncTicks * listPlayersView.Count));
@@ -755,12 +755,12 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			if (listPlayersView[i].GetPlayerName().ToLower()
 				.Equals(GameBootstrap.PrefsStore.PlayerName.ToLower()))
 			{
-				listPlayersView[i].CardHand.jnytwkwwpro(true, false);
-				listPlayersView[i].CardHand.qrjxlqsyyxp(dealtCardIds, true, dealerPos, i, centerTable);
+				listPlayersView[i].CardHand.SetCardsInteractable(true, false);
+				listPlayersView[i].CardHand.DealCardsFromTransform(dealtCardIds, true, dealerPos, i, centerTable);
 			}
 			else
 			{
-				listPlayersView[i].CardHand.qrjxlqsyyxp(dealtCardIds, false, dealerPos, i, centerTable);
+				listPlayersView[i].CardHand.DealCardsFromTransform(dealtCardIds, false, dealerPos, i, centerTable);
 			}
 			PayAnte(listPlayersView[i], Convert.ToInt32(GameConfig.lastSyncTicks));
 			listPlayersView[i].GetComponentInChildren<ArrayChip>().AddBetChips(GameConfig.lastSyncTicks, false);
@@ -791,7 +791,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			if (num == 0)
 			{
 				component.SetStatus(PlayerPokerDisplay.PlayerStatus.UP_BAI);
-				playersViewScript.CardHand.vqtnyuynpso();
+				playersViewScript.CardHand.ShowBackOfCards();
 				foldedCount++;
 			}
 			else if (num > 0)
@@ -906,11 +906,11 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			{
 				if (playerName.Equals(GameBootstrap.PrefsStore.PlayerName))
 				{
-					playersViewScript.CardHand.tpkpjkmokpy(cardId, dealerPos, true);
+					playersViewScript.CardHand.DealCardToPlayer(cardId, dealerPos, true);
 				}
 				else
 				{
-					playersViewScript.CardHand.tpkpjkmokpy(cardId, dealerPos);
+					playersViewScript.CardHand.DealCardToPlayer(cardId, dealerPos, false);
 				}
 			}
 		}
@@ -1055,7 +1055,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 				}
 				else if (playersViewScript2.GetComponent<PlayerPokerDisplay>().MyStatus != 0)
 				{
-					playersViewScript2.CardHand.vtyvsllvuuk(results[j].Scores, 0.1f);
+					playersViewScript2.CardHand.RevealCardsTweened(results[j].Scores, 0.1f);
 				}
 				else
 				{
