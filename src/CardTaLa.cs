@@ -388,11 +388,11 @@ public class CardTaLa : MonoBehaviour
 
     public void ResetCardViews()
     {
-        ArrayCardHand.ReturnCard();
-        ArrayCardFire.ReturnCard();
-        ArrayCardPhom[0].ReturnCard();
-        ArrayCardPhom[1].ReturnCard();
-        ArrayCardPhom[2].ReturnCard();
+        ArrayCardHand.CreateHandHidden();
+        ArrayCardFire.CreateHandHidden();
+        ArrayCardPhom[0].CreateHandHidden();
+        ArrayCardPhom[1].CreateHandHidden();
+        ArrayCardPhom[2].CreateHandHidden();
     }
 
     /// <summary>

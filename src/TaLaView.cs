@@ -384,13 +384,13 @@ public class TaLaView : BaseAppScript, IHasChanged
 				// Seat 0 is the local seat: its hand is shown face up, while the other hands are
 				// cleared and set face down.
 				if (_playerView.sitNumber != 0)
-					_playerView.cardTaLaManager.ArrayCardHand.ClearCards();
-				_playerView.cardTaLaManager.ArrayCardHand.SetCards(listPlayerInfo[i].Scores, _playerView.sitNumber == 0);
-				_playerView.cardTaLaManager.ArrayCardFire.SetCards(listPlayerInfo[i].Levels, false);
+					_playerView.cardTaLaManager.ArrayCardHand.ResetCards();
+				_playerView.cardTaLaManager.ArrayCardHand.ApplyCardIds(listPlayerInfo[i].Scores, _playerView.sitNumber == 0);
+				_playerView.cardTaLaManager.ArrayCardFire.ApplyCardIds(listPlayerInfo[i].Levels, false);
 				// Grid must hold no more rows than the seat has meld rows in ArrayCardPhom.
 				for (int j = 0; j < listPlayerInfo[i].Grid.Length; j++)
 				{
-					_playerView.cardTaLaManager.ArrayCardPhom[j].SetCards(listPlayerInfo[i].Grid[j], false);
+					_playerView.cardTaLaManager.ArrayCardPhom[j].ApplyCardIds(listPlayerInfo[i].Grid[j], false);
 				}
 			}
 		}
@@ -705,7 +705,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		Card boCard = null;
 		for (int i = 0; i < listPlayersView.Count; i++)
 		{
-			boCard = listPlayersView[i].cardTaLaManager.ArrayCardFire.FindCard(cardId);
+			boCard = listPlayersView[i].cardTaLaManager.ArrayCardFire.FindCardById(cardId);
 			if (boCard != null)
 				break;
 		}
@@ -724,7 +724,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 			_playerView.cardTaLaManager.MeldCard(cardId, sitAn.Equals(GameBootstrap.PrefsStore.PlayerName), boCard, ()=>{
 				if (sitAn.Equals(GameBootstrap.PrefsStore.PlayerName))
 				{
-					myPlayerView.cardTaLaManager.ArrayCardHand.RefreshLayout(true, false);
+					myPlayerView.cardTaLaManager.ArrayCardHand.SetCardsInteractable(true, false);
 					// Eaten cards are tracked so they cannot be discarded (ClickDanh) and so
 					// sorting and eat-combo lookup can leave them out.
 					eatenCards.Add(cardId);
@@ -1242,7 +1242,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 				allCardInHand.Insert (newIndex, crt);
 			}
 
-		myPlayerView.cardTaLaManager.ArrayCardHand.ArrangeCards(true , 0.2f);
+		myPlayerView.cardTaLaManager.ArrayCardHand.LayoutHand(true , 0.2f);
 	}
 	public void HasBeginDrag(int index)
 	{
