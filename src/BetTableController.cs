@@ -41,10 +41,11 @@ public class BetTableController : BaseAppController
 
     /// <summary>
     /// Levels must stay ascending, since GetBetLevels stops at the first one reaching the balance.
-    /// They are appended to a shared list, so each call adds another full copy.
+    /// The list is shared and kept between tables, so it is filled afresh.
     /// </summary>
     private void InitBetLevels()
     {
+        GameConfig.pendingRoomIds.Clear();
         GameConfig.pendingRoomIds.Add(100L);
         GameConfig.pendingRoomIds.Add(500L);
         GameConfig.pendingRoomIds.Add(1000L);

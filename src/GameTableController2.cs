@@ -43,9 +43,9 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
 
     private void SetInitMalcai()
     {
-        // Appends to a shared list without clearing it, so calling this twice duplicates every
-        // level and shifts the indices GetListInfoMucCuoc reads. The later code relies on these
-        // levels staying in ascending order.
+        // The list is shared and kept between tables, so it is filled afresh. The later code relies
+        // on these levels staying in ascending order.
+        GameConfig.pendingRoomIds.Clear();
         GameConfig.pendingRoomIds.Add(100);
         GameConfig.pendingRoomIds.Add(500);
         GameConfig.pendingRoomIds.Add(1000);

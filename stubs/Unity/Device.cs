@@ -135,6 +135,11 @@ namespace UnityEngine
 		private static void Print(GameObject go, int depth, StringBuilder sb)
 		{
 			if (!go.activeSelf) return;
+			if (go.holder)
+			{
+				foreach (Transform child in go.transform.children.ToArray()) Print(child.gameObject, depth, sb);
+				return;
+			}
 			sb.Append(' ', depth * 2).Append(go.name);
 			foreach (Component c in go.GetComponents<Component>())
 			{

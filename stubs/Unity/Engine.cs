@@ -261,12 +261,24 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in SerializedFields(type))
 				{
-					if (f.GetValue(c) != null) continue;
+					// Fields hidden from the inspector, and fields of a base class that other
+					// scripts derive from, are set by the code at run time, not in the scene.
+					if (f.GetValue(c) != null || f.IsDefined(typeof(HideInInspector), false) || IsBaseOfOthers(f.FieldType)) continue;
 					object value = Placeholder(f.FieldType, f.Name, c.transform);
 					if (value != null) f.SetValue(c, value);
 				}
 			}
 			finally { placeholderDepth--; }
+		}
+
+		private static readonly Dictionary<Type, bool> baseTypes = new Dictionary<Type, bool>();
+
+		private static bool IsBaseOfOthers(Type t)
+		{
+			if (!typeof(Component).IsAssignableFrom(t) || t.Assembly == engineAssembly) return false;
+			if (!baseTypes.TryGetValue(t, out bool isBase))
+				baseTypes[t] = isBase = t.Assembly.GetTypes().Any(x => x.BaseType == t);
+			return isBase;
 		}
 
 		private static object Placeholder(Type t, string name, Transform owner)
@@ -296,10 +308,14 @@ namespace UnityEngine
 		/// <summary>A prefab from an asset bundle: a blank object that holds whatever component is asked of it.</summary>
 		public static GameObject NewPrefab(string name) => new GameObject(name, true);
 
+		// Each placeholder stands inside a holder of its own, as a scene's element stands inside its
+		// panel, so that code reaching for the element's parent moves only that panel.
 		private static GameObject NewPlaceholder(string name, Transform owner)
 		{
+			var holder = new GameObject(name, true) { holder = true };
+			holder.transform.SetParent(owner, false);
 			var go = new GameObject(name, true);
-			go.transform.SetParent(owner, false);
+			go.transform.SetParent(holder.transform, false);
 			return go;
 		}
 

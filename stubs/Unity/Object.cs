@@ -101,6 +101,8 @@ namespace UnityEngine
 		// True for the blank objects standing in for a scene's or prefab's references:
 		// GetComponent<T>() on them adds T, since the real object would have held it.
 		internal bool placeholder;
+		// The panel a placeholder stands in; the device's tree leaves it out.
+		internal bool holder;
 		internal SceneManagement.Scene sceneRef;
 		private string tagValue = "Untagged";
 

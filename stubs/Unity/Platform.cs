@@ -131,7 +131,7 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string deviceUniqueIdentifier => Environment.MachineName.GetHashCode().ToString("x8");
+		public static string deviceUniqueIdentifier => Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant();
 		public static string operatingSystem => Environment.OSVersion.ToString();
 		public static string deviceModel => "stand-in";
 		public static string deviceName => Environment.MachineName;

@@ -1,13 +1,11 @@
-using System.Collections;
 using UnityEngine;
-using Us.Mobile.CoreBase.Controller;
 
 namespace Us.Mobile.CoreBase
 {
     /// <summary>
-    /// The base of every screen's view script. Awake creates the screen's controller; Start runs
-    /// the view's start-up and then starts the controller, unless the view starts it itself by the
-    /// end of its first frame (the game tables do). Updates from the controller reach the view's
+    /// The base of every screen's view script. Awake creates the screen's controller; Start starts
+    /// it, so that its listeners are set before the view's start-up sends anything (the game tables
+    /// start it once more when their scene is ready). Updates from the controller reach the view's
     /// [HandleUpdateEvent] method of the same name.
     /// </summary>
     public abstract class ScreenScript : MonoBehaviour, global::Interface.IView
@@ -35,19 +33,11 @@ namespace Us.Mobile.CoreBase
 
         private void Start()
         {
-            InitGameScriptInStart();
-            StartCoroutine(StartControllerUnlessStarted());
-        }
-
-        private IEnumerator StartControllerUnlessStarted()
-        {
-            yield return new WaitForEndOfFrame();
-            yield return null;
-            BaseAppController controller = Controller as BaseAppController;
-            if (controller != null && !controller.IsStarted)
+            if (Controller != null)
             {
                 Controller.StartController();
             }
+            InitGameScriptInStart();
         }
 
         public void OnUpdateView(string name, params object[] args)

@@ -8,8 +8,6 @@ namespace Us.Mobile.CoreBase.Controller
     {
         protected global::Interface.IView View { get; private set; }
 
-        internal bool IsStarted { get; private set; }
-
         public BaseAppController(global::Interface.IView view)
         {
             View = view;
@@ -17,12 +15,10 @@ namespace Us.Mobile.CoreBase.Controller
 
         public virtual void StartController()
         {
-            IsStarted = true;
         }
 
         public virtual void StopController()
         {
-            IsStarted = false;
         }
 
         public void OnHandleUIEvent(string name, params object[] args)
