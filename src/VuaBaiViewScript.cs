@@ -51,7 +51,7 @@ public class VuaBaiViewScript : BaseAppScript
 
     protected override Interface.IController CreateController()
     {
-        return new VuaBaiController2(this);
+        return new VuaBaiController(this);
     }
 
     protected override void InitGameScriptInStart()

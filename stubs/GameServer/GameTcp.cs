@@ -274,6 +274,11 @@ namespace StandIn
                 response.status = (string)register["status"] == "FAILED" ? ResponseStatus.FAILED : ResponseStatus.OK;
                 response.code = (int?)register["code"] ?? 0;
                 response.message = (string)register["message"] ?? string.Empty;
+                // A new account is logged in at once: the client selects its game next.
+                if (response.status == ResponseStatus.OK)
+                {
+                    client.login = user;
+                }
             }
             else if (wrong != null)
             {

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -8,17 +12,158 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>A fresh player for each test: no objects, no scenes, and prefs kept in a file of the test's own.</summary>
-    public abstract class PlayerTest
+    public abstract class PlayerTest : IDisposable
     {
         protected readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".prefs.json");
+        protected readonly List<string> Log = new List<string>();
 
         protected PlayerTest()
         {
             Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", PrefsFile);
             PlayerPrefs.Reload();
             Engine.Reset();
+            ResetStatics();
+            UnityEngine.Debug.Logged += Record;
             GameBootstrap.InitializeAll();
             GameBootstrap.Localization.CurrentLanguage = GameBootstrap.Localization.FallbackLanguage;
+        }
+
+        // Each test is a new run of the program: the game's static fields start as they stood
+        // before the first test ran, as a new process would have them.
+        private static Dictionary<System.Reflection.FieldInfo, object> initialStatics;
+
+        private static void ResetStatics()
+        {
+            if (initialStatics == null)
+            {
+                initialStatics = new Dictionary<System.Reflection.FieldInfo, object>();
+                foreach (Type type in typeof(GameControl).Assembly.GetTypes())
+                {
+                    if (type.ContainsGenericParameters) continue;
+                    foreach (var field in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                        if (!field.IsLiteral && !field.IsInitOnly)
+                            initialStatics[field] = Copy(field.GetValue(null));
+                }
+            }
+            foreach (var pair in initialStatics)
+                pair.Key.SetValue(null, Copy(pair.Value));
+        }
+
+        private static object Copy(object value)
+        {
+            if (value is Array array) return array.Clone();
+            Type type = value?.GetType();
+            if (type != null && type.IsGenericType && value is System.Collections.IEnumerable && !(value is string))
+                return Activator.CreateInstance(type, value);
+            return value;
+        }
+
+        private void Record(string line)
+        {
+            lock (Log) Log.Add(line);
+        }
+
+        protected string[] Exceptions()
+        {
+            lock (Log) return Log.Where(l => l.StartsWith("Exception:")).ToArray();
+        }
+
+        public virtual void Dispose()
+        {
+            UnityEngine.Debug.Logged -= Record;
+            File.Delete(PrefsFile);
+        }
+    }
+
+    /// <summary>
+    /// The stand-in game and config server (stubs/GameServer), run once for the tests on its
+    /// usual ports; a line written to Push reaches it as if typed on its standard input.
+    /// </summary>
+    public sealed class StandInServer : IDisposable
+    {
+        public const string ConfigUrl = "http://127.0.0.1:8088/config_links.json";
+        private readonly Process process;
+        private readonly List<string> lines = new List<string>();
+
+        public StandInServer()
+        {
+            var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "GameServer.dll"))
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+            };
+            process = Process.Start(info);
+            var ready = new ManualResetEventSlim();
+            process.OutputDataReceived += (s, e) =>
+            {
+                if (e.Data == null) return;
+                lock (lines) lines.Add(e.Data);
+                if (e.Data.StartsWith("config http")) ready.Set();
+            };
+            process.BeginOutputReadLine();
+            if (!ready.Wait(30000)) throw new InvalidOperationException("the stand-in server did not start");
+        }
+
+        public void Push(string line) => process.StandardInput.WriteLine(line);
+
+        /// <summary>The lines the server printed since the mark.</summary>
+        public string[] Since(int mark)
+        {
+            lock (lines) return lines.Skip(mark).ToArray();
+        }
+
+        public int Mark()
+        {
+            lock (lines) return lines.Count;
+        }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+        }
+    }
+
+    [CollectionDefinition("program")]
+    public class ProgramCollection : ICollectionFixture<StandInServer> { }
+
+    /// <summary>The program as start/ starts it, against the stand-in server.</summary>
+    [Collection("program")]
+    public abstract class ProgramTest : PlayerTest
+    {
+        protected readonly StandInServer Server;
+        protected readonly int ServerMark;
+
+        protected ProgramTest(StandInServer server)
+        {
+            Server = server;
+            ServerMark = server.Mark();
+            Program.Boot(StandInServer.ConfigUrl, "http://127.0.0.1:3000");
+            Assert.True(Until(() => LoginViewScript.instance != null && GameConfig.pendingSessionKey == "127.0.0.1"), "the login screen with the served config");
+        }
+
+        protected static bool Until(Func<bool> condition, float seconds = 10f) => Engine.RunUntil(condition, seconds);
+
+        protected static void Run(float seconds) => Engine.RunFor(seconds);
+
+        protected static bool Loaded(string scene) => UnityEngine.SceneManagement.SceneManager.GetSceneByName(scene).isLoaded;
+
+        protected bool ServerSaw(string text) => Server.Since(ServerMark).Any(l => l.Contains(text));
+
+        protected static string Shown(string name) => GameObject.Find(name)?.GetComponent<UnityEngine.UI.Text>()?.text;
+
+        protected void LogIn(string user = "alice01", string password = "secret12")
+        {
+            Device.Type("ip_user", user);
+            Device.Type("ip_pass", password);
+            Device.Click("LoginRequest");
+        }
+
+        public override void Dispose()
+        {
+            GameControl.instance?.cubeia?.CloseSocket();
+            base.Dispose();
         }
     }
 }
