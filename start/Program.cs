@@ -39,6 +39,7 @@ public static class Program
 		// starts the tracking socket before SocketIOController's Start listens on it.
 		foreach (Type type in new[] { typeof(PopupAndLoadingScript), typeof(SoundControl), typeof(GameControl), typeof(SocketIOController) })
 			Engine.AddSceneComponent(new GameObject(type.Name), type);
+		new GameObject("Camera").AddComponent<Camera>();
 		UnityEngine.SceneManagement.SceneManager.LoadScene("login", UnityEngine.SceneManagement.LoadSceneMode.Additive);
 	}
 

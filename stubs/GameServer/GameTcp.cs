@@ -11,7 +11,9 @@
 //   "events": { key: [ message, ... ] }
 //      key: "service:EVT" or "game:EVT" (JSON on that channel), else a bare "EVT" (either
 //      channel); or a packet name: "LoginRequest", "Logout", "Ping", "JoinRequest",
-//      "LeaveRequest", "CreateTableRequest", sent after that packet's own answer.
+//      "LeaveRequest", "CreateTableRequest", sent after that packet's own answer. A key may start
+//      with a game id ("8005:game:dc"): it is used for a client whose game that is (the last
+//      selectG's gameid, or the game of the table it created) before the key without it.
 //      message: { "channel": "service", "json": {...} } | { "channel": "game", "json": {...} }
 //             | { "channel": "join", "status": "OK"|"FAILED", "tableid": int }   (JoinResponse)
 //             | { "channel": "seated", "tableid": int, "seat": int }           (NotifySeated)
@@ -53,6 +55,8 @@ namespace StandIn
             public NetworkStream stream;
             public JObject login = new JObject();
             public int tableid;
+            // The game the client selected last (selectG, or a table it created).
+            public string gameid;
         }
 
         public GameTcp(int port, JObject scenario)
@@ -213,6 +217,7 @@ namespace StandIn
                 int tableid = Interlocked.Increment(ref lastTableId);
                 fields["tableid"] = tableid;
                 fields["gameid"] = create.gameid;
+                client.gameid = create.gameid.ToString();
                 fields["seats"] = create.seats;
                 foreach (Param p in create.parameters)
                 {
@@ -235,12 +240,12 @@ namespace StandIn
                     return;
                 }
                 string evt = json["evt"] == null ? string.Empty : json["evt"].ToString();
-                string key = (game ? "game:" : "service:") + evt;
-                if (Events(key) == null)
+                if (evt == "selectG" && json["gameid"] != null)
                 {
-                    key = evt;
+                    client.gameid = json["gameid"].ToString();
                 }
-                if (Events(key) == null)
+                string key = Key(client, (game ? "game:" : "service:") + evt, evt);
+                if (key == null)
                 {
                     Log(client, "   no scenario entry for evt " + evt);
                     return;
@@ -248,10 +253,32 @@ namespace StandIn
                 Reply(client, key, json);
                 return;
             }
-            if (Events(name) != null)
+            string packetKey = Key(client, name);
+            if (packetKey != null)
             {
-                Reply(client, name, fields);
+                Reply(client, packetKey, fields);
             }
+        }
+
+        // The first key the scenario has: each one for the client's game ("8005:game:dc"), then as
+        // it is.
+        private string Key(Client client, params string[] keys)
+        {
+            foreach (string key in keys)
+            {
+                if (client.gameid != null && Events(client.gameid + ":" + key) != null)
+                {
+                    return client.gameid + ":" + key;
+                }
+            }
+            foreach (string key in keys)
+            {
+                if (Events(key) != null)
+                {
+                    return key;
+                }
+            }
+            return null;
         }
 
         private void AnswerLogin(Client client, LoginRequestPacket request)

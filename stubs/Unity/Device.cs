@@ -1,8 +1,10 @@
 // Stand-in for the device the player runs on (not rebuilt): the frame loop paced to the wall clock,
 // and typed commands read from standard input between frames, in place of a screen and a finger:
-//   tree [NAME]          print the active objects (of NAME's subtree) with their texts
-//   click NAME [ARGS]    press the button or toggle named NAME; where no such object is active, call
-//                        the script method NAME that the scene's button would have been bound to
+//   tree [NAME]          print the active objects (of NAME's subtree) with their texts; a NAME
+//                        may end in #N for the Nth object of that name
+//   click NAME [ARGS]    press the button or toggle named NAME; else call the script method NAME
+//                        that the scene's button would have been bound to; click ITEM METHOD [ARGS]
+//                        calls it on the list item named ITEM
 //   type NAME TEXT       set the text of the input field named NAME
 //   wait SECONDS         let the game run before the next command
 //   quit                 close the player
@@ -74,8 +76,16 @@ namespace UnityEngine
 			}
 		}
 
-		private static GameObject FindActive(string name, Func<GameObject, bool> filter = null) =>
-			Engine.AllObjects().LastOrDefault(g => g.name == name && g.activeInHierarchy && (filter == null || filter(g)));
+		// NAME is the newest active object of that name; NAME#N the Nth of them, in the tree's order.
+		private static GameObject FindActive(string name, Func<GameObject, bool> filter = null)
+		{
+			int hash = name.LastIndexOf('#');
+			int nth = hash > 0 && int.TryParse(name.Substring(hash + 1), out int n) ? n : 0;
+			if (nth > 0) name = name.Substring(0, hash);
+			var found = Engine.AllObjects().Where(g => g.name == name && g.activeInHierarchy && (filter == null || filter(g))).ToList();
+			if (nth > 0) return nth <= found.Count ? found[nth - 1] : null;
+			return found.LastOrDefault();
+		}
 
 		public static bool Click(string name, params string[] args)
 		{
@@ -86,7 +96,18 @@ namespace UnityEngine
 					Guard(() => h.OnPointerClick(new PointerEventData()));
 				return true;
 			}
-			foreach (GameObject g in Engine.AllObjects().Reverse().Where(x => x.activeInHierarchy))
+			// An item of a list: the method its button would call, on that object.
+			GameObject item = FindActive(name);
+			if (item != null && args.Length > 0 && CallBound(new[] { item }, args[0], args.Skip(1).ToArray())) return true;
+			if (CallBound(Engine.AllObjects().Reverse().Where(x => x.activeInHierarchy), name, args)) return true;
+			Console.WriteLine("[device] nothing to click named " + name);
+			return false;
+		}
+
+		// Calls the public method a scene's button would be bound to, on the newest object that has it.
+		private static bool CallBound(System.Collections.Generic.IEnumerable<GameObject> objects, string name, string[] args)
+		{
+			foreach (GameObject g in objects)
 				foreach (MonoBehaviour mb in g.GetComponents<MonoBehaviour>())
 				{
 					MethodInfo m = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
@@ -96,7 +117,6 @@ namespace UnityEngine
 					Guard(() => m.Invoke(mb, values));
 					return true;
 				}
-			Console.WriteLine("[device] nothing to click named " + name);
 			return false;
 		}
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -51,8 +52,10 @@ namespace Game.Tests
         [Fact]
         public void ACoroutineWaitsItsSecondsAndATweenEndsOnTheFrames()
         {
-            // With a config stored, GameControl applies the stored copy after the wait.
-            Run(2f);
+            // With a config stored, GameControl applies the stored copy after the wait; first the
+            // start's second download, which refreshes the stored copy, is let through.
+            Assert.True(Until(() => Server.Since(ServerMark).Count(l => l.Contains("GET /update_info.json")) >= 2));
+            Run(0.5f);
             GameBootstrap.PrefsStore.PushToken = GameBootstrap.PrefsStore.PushToken.Replace("0123456789", "0999");
             GameControl.instance.StartCoroutine(GameControl.instance.WaitThenLoadConfig(2f));
             Run(1.9f);
