@@ -15,14 +15,16 @@ namespace StandIn
         private readonly string dir;
         private readonly int port;
         private readonly int trackingPort;
+        private readonly string host;
         private readonly HttpListener listener = new HttpListener();
 
-        public ConfigHttp(string dir, int port, int trackingPort)
+        public ConfigHttp(string dir, string host, int port, int trackingPort)
         {
             this.dir = Path.GetFullPath(dir);
+            this.host = host;
             this.port = port;
             this.trackingPort = trackingPort;
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Prefixes.Add("http://" + host + ":" + port + "/");
         }
 
         public void Start()
@@ -78,9 +80,9 @@ namespace StandIn
 
         private string Fill(string text)
         {
-            return text.Replace("{{HTTP}}", "http://127.0.0.1:" + port)
-                .Replace("{{HOST}}", "127.0.0.1")
-                .Replace("{{TRACKING}}", "http://127.0.0.1:" + trackingPort);
+            return text.Replace("{{HTTP}}", "http://" + host + ":" + port)
+                .Replace("{{HOST}}", host)
+                .Replace("{{TRACKING}}", "http://" + host + ":" + trackingPort);
         }
     }
 }

@@ -59,15 +59,18 @@ namespace StandIn
             public string gameid;
         }
 
-        public GameTcp(int port, JObject scenario)
+        private readonly string host;
+
+        public GameTcp(string host, int port, JObject scenario)
         {
+            this.host = host;
             this.port = port;
             this.scenario = scenario;
         }
 
         public void Start()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+            TcpListener listener = new TcpListener(IPAddress.Parse(host), port);
             listener.Start();
             new Thread(() =>
             {

@@ -1,5 +1,6 @@
 // The stand-in game and config server (PLAN.md "The server stand-ins"): a plain stand-in for the
-// game's servers, which are not rebuilt. Everything binds to 127.0.0.1 only.
+// game's servers, which are not rebuilt. Everything binds to one loopback address: --host
+// (GS_HOST, default 127.0.0.1).
 //   HTTP (--http-port, GS_HTTP_PORT, default 8088): serves the files of the http folder by path;
 //     in .json files {{HTTP}}, {{HOST}} and {{TRACKING}} become this server's base URL, host and
 //     the tracking (Socket.IO) URL. The links document is /config_links.json.
@@ -23,6 +24,7 @@ namespace StandIn
         private static int Main(string[] args)
         {
             string baseDir = AppContext.BaseDirectory;
+            string host = Setting(args, "--host", "GS_HOST", "127.0.0.1");
             int httpPort = int.Parse(Setting(args, "--http-port", "GS_HTTP_PORT", "8088"));
             int tcpPort = int.Parse(Setting(args, "--tcp-port", "GS_TCP_PORT", "4123"));
             int trackingPort = int.Parse(Setting(args, "--tracking-port", "GS_TRACKING_PORT", "3000"));
@@ -31,11 +33,11 @@ namespace StandIn
 
             JObject scenario = JObject.Parse(File.ReadAllText(scenarioPath));
 
-            ConfigHttp http = new ConfigHttp(httpDir, httpPort, trackingPort);
+            ConfigHttp http = new ConfigHttp(httpDir, host, httpPort, trackingPort);
             http.Start();
-            GameTcp game = new GameTcp(tcpPort, scenario);
+            GameTcp game = new GameTcp(host, tcpPort, scenario);
             game.Start();
-            Console.WriteLine("config http://127.0.0.1:" + httpPort + "/config_links.json, game 127.0.0.1:" + tcpPort + ", scenario " + scenarioPath);
+            Console.WriteLine("config http://" + host + ":" + httpPort + "/config_links.json, game " + host + ":" + tcpPort + ", scenario " + scenarioPath);
 
             string line;
             while ((line = Console.ReadLine()) != null)

@@ -77,17 +77,19 @@ namespace Game.Tests
 
     /// <summary>
     /// The stand-in game and config server (stubs/GameServer), run once for the tests on its
-    /// usual ports; a line written to Push reaches it as if typed on its standard input.
+    /// usual ports, at the loopback address GAME_TEST_HOST (default 127.0.0.1); a line written to
+    /// Push reaches it as if typed on its standard input.
     /// </summary>
     public sealed class StandInServer : IDisposable
     {
-        public const string ConfigUrl = "http://127.0.0.1:8088/config_links.json";
+        public static readonly string Host = Environment.GetEnvironmentVariable("GAME_TEST_HOST") is string h && h.Length > 0 ? h : "127.0.0.1";
+        public static readonly string ConfigUrl = "http://" + Host + ":8088/config_links.json";
         private readonly Process process;
         private readonly List<string> lines = new List<string>();
 
         public StandInServer()
         {
-            var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "GameServer.dll"))
+            var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + " --host " + Host)
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
@@ -139,8 +141,8 @@ namespace Game.Tests
         {
             Server = server;
             ServerMark = server.Mark();
-            Program.Boot(StandInServer.ConfigUrl, "http://127.0.0.1:3000");
-            Assert.True(Until(() => LoginViewScript.instance != null && GameConfig.pendingSessionKey == "127.0.0.1"), "the login screen with the served config");
+            Program.Boot(StandInServer.ConfigUrl, "http://" + StandInServer.Host + ":3000");
+            Assert.True(Until(() => LoginViewScript.instance != null && GameConfig.pendingSessionKey == StandInServer.Host), "the login screen with the served config");
         }
 
         protected static bool Until(Func<bool> condition, float seconds = 10f) => Engine.RunUntil(condition, seconds);

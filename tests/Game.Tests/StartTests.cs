@@ -15,7 +15,7 @@ namespace Game.Tests
         {
             Assert.True(Loaded("login"));
             Assert.Equal("8005", GameConfig.menuLabels[0]);
-            Assert.Equal("127.0.0.1", GameConfig.stringCache["8005"]);
+            Assert.Equal(StandInServer.Host, GameConfig.stringCache["8005"]);
             Assert.Equal(1, GameBootstrap.PrefsStore.StoredCounter);
             Assert.True(ServerSaw("GET /update_info.json"));
             Assert.Empty(Exceptions());
