@@ -272,7 +272,7 @@ public class GameSocketClient
 		try {
 			bytesReceived = s.EndReceive (ar);
 		} catch (Exception e) {
-			Debug.LogException (e);
+			Debug.Log ("connection closed: " + e.Message);
 			return;
 		}
 		

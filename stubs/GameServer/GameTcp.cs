@@ -12,8 +12,9 @@
 //      key: "service:EVT" or "game:EVT" (JSON on that channel), else a bare "EVT" (either
 //      channel); or a packet name: "LoginRequest", "Logout", "Ping", "JoinRequest",
 //      "LeaveRequest", "CreateTableRequest", sent after that packet's own answer. A key may start
-//      with a game id ("8005:game:dc"): it is used for a client whose game that is (the last
-//      selectG's gameid, or the game of the table it created) before the key without it.
+//      with a game id ("8005:game:dc"): it is used for a client whose game that is (the login's
+//      gameid, then the last selectG's, or the game of the table it created) before the key
+//      without it.
 //      message: { "channel": "service", "json": {...} } | { "channel": "game", "json": {...} }
 //             | { "channel": "join", "status": "OK"|"FAILED", "tableid": int }   (JoinResponse)
 //             | { "channel": "seated", "tableid": int, "seat": int }           (NotifySeated)
@@ -55,7 +56,8 @@ namespace StandIn
             public NetworkStream stream;
             public JObject login = new JObject();
             public int tableid;
-            // The game the client selected last (selectG, or a table it created).
+            // The client's game: the one it logged in for, then the one it selected last (selectG)
+            // or created a table of.
             public string gameid;
         }
 
@@ -296,6 +298,10 @@ namespace StandIn
                 user = new JObject();
             }
             JObject login = (JObject)scenario["login"] ?? new JObject();
+            if (user["gameid"] != null)
+            {
+                client.gameid = user["gameid"].ToString();
+            }
             LoginResponsePacket response = new LoginResponsePacket { status = ResponseStatus.OK, message = string.Empty };
             JToken wrong = login["wrong_passwords"] == null ? null : login["wrong_passwords"][request.password ?? string.Empty];
             if (user["Reg"] != null)

@@ -18,6 +18,7 @@ namespace UnityEngine
 		private static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 		private static readonly Dictionary<(Type, string), MethodInfo> messageCache = new Dictionary<(Type, string), MethodInfo>();
 		private static int placeholderDepth;
+		private const int PlaceholderArrayLength = 13;
 
 		/// <summary>Runs once a frame after Update, with the scaled and unscaled frame times (tweens use it).</summary>
 		public static event Action<float, float> FrameTick;
@@ -297,7 +298,16 @@ namespace UnityEngine
 				asset.name = name;
 				return asset;
 			}
-			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+			if (t.IsArray)
+			{
+				// The scene's list of elements: its length is not known here, so it holds as many as
+				// the longest list the game uses (a hand of 13 cards).
+				Type element = t.GetElementType();
+				bool objects = typeof(Object).IsAssignableFrom(element);
+				Array array = Array.CreateInstance(element, objects ? PlaceholderArrayLength : 0);
+				for (int i = 0; i < array.Length; i++) array.SetValue(Placeholder(element, name, owner), i);
+				return array;
+			}
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
 			if (typeof(Events.UnityEventBase).IsAssignableFrom(t) && !t.IsAbstract) return Activator.CreateInstance(t);
 			if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(t))

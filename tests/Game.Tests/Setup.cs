@@ -162,6 +162,36 @@ namespace Game.Tests
             Device.Click("LoginRequest");
         }
 
+        /// <summary>Logs in, then picks the game's tile in the lobby and waits for its room.</summary>
+        protected void EnterRoom(string gameId)
+        {
+            LogIn();
+            Assert.True(Until(() => Loaded("lobby") && LobbyViewScript.instance.GetComponentsInChildren<ItemGame>().Any(i => i.GetGameKey() == gameId)), "the lobby's game list");
+            LobbyViewScript.instance.GetComponentsInChildren<ItemGame>().First(i => i.GetGameKey() == gameId).ClickItemGame();
+            Assert.True(Until(() => Loaded("room") && GameObject.Find("ItemBet(Clone)") != null), "the room's stake list");
+        }
+
+        /// <summary>
+        /// Seats the player at a table of the game: through the game's room and its first stake for
+        /// the six games of the lobby; for the others, by logging in with the game stored as the
+        /// last one played, at which the server seats the player again (its scenario's
+        /// "GAMEID:LoginRequest").
+        /// </summary>
+        protected void EnterTable(string gameId)
+        {
+            if (new[] { "8005", "8012", "8006", "8004", "8008", "8013" }.Contains(gameId))
+            {
+                EnterRoom(gameId);
+                Device.Click("ItemBet(Clone)#1", "ClickItemMC");
+            }
+            else
+            {
+                GameBootstrap.PrefsStore.DeviceId = gameId;
+                LogIn();
+            }
+            Assert.True(Until(() => Loaded(GameConfig.idMap[gameId])), "the table's scene");
+        }
+
         public override void Dispose()
         {
             GameControl.instance?.cubeia?.CloseSocket();
