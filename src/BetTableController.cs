@@ -286,7 +286,7 @@ public class BetTableController : BaseAppController
 
     private void HandleViewTable(JObject message)
     {
-        // The view-table path sends no state or timer and leaves each player's Subtitle unset,
+        // The view-table path sends state 0 with no timer and leaves each player's Subtitle unset,
         // unlike the create path.
         JObject jObject = JObject.Parse(message["data"].ToString());
 
@@ -306,8 +306,8 @@ public class BetTableController : BaseAppController
                 playerData.IsActive = bool.Parse(jArray[i]["isStart"].ToString());
                 list.Add(playerData);
             }
-            View.OnUpdateView("SetInfoTable", tableId, betAmount);
-            View.OnUpdateView("HandleVaoBanDangDanh", list);
+            View.OnUpdateView("SetInfoTable", tableId, betAmount, 0, 0);
+            View.OnUpdateView("HandleVaoBanBinhThuong", list);
         }
         catch (Exception e)
         {
@@ -366,8 +366,32 @@ public class BetTableController : BaseAppController
         View.OnUpdateView("HandleSetDuaLamCai", text);
     }
 
+    /// <summary>
+    /// A bet the server took: N is the player, M and Num the amounts and the doors joined by ";"
+    /// ("100;500", "1;7"); the view gets the doors counted from 0.
+    /// </summary>
     private void HandleBet(JObject message)
     {
+        string playerName = message["N"].ToString();
+        string[] amountTexts = message["M"].ToString().Split(';');
+        List<long> amounts = new List<long>();
+        for (int i = 0; i < amountTexts.Length; i++)
+        {
+            if (!string.IsNullOrEmpty(amountTexts[i]))
+            {
+                amounts.Add(long.Parse(amountTexts[i]));
+            }
+        }
+        string[] doorTexts = message["Num"].ToString().Split(';');
+        List<int> doors = new List<int>();
+        for (int i = 0; i < doorTexts.Length; i++)
+        {
+            if (!string.IsNullOrEmpty(doorTexts[i]))
+            {
+                doors.Add(int.Parse(doorTexts[i]) - 1);
+            }
+        }
+        View.OnUpdateView("HandleDatCuaCuoc", amounts.ToArray(), playerName, doors.ToArray());
     }
 
     private void HandleUnbet(JObject message)
@@ -376,10 +400,24 @@ public class BetTableController : BaseAppController
         View.OnUpdateView("HandleHuyCuoc", playerName);
     }
 
+    /// <summary>
+    /// The round's end: each row of data gives a player's win or loss (M) and new balance (AG), and
+    /// result the three dice joined by ";" ("3;5;6").
+    /// </summary>
     private void HandleFinish(JObject message)
     {
         JArray jArray = JArray.Parse(message["data"].ToString());
-
+        List<TableStateData> list = new List<TableStateData>();
+        for (int i = 0; i < jArray.Count; i++)
+        {
+            TableStateData playerData = new TableStateData();
+            playerData.Label = jArray[i]["N"].ToString();
+            playerData.EndTicks = long.Parse(jArray[i]["AG"].ToString());
+            playerData.Timeout = long.Parse(jArray[i]["M"].ToString());
+            list.Add(playerData);
+        }
+        string[] dice = message["result"].ToString().Split(';');
+        View.OnUpdateView("HandleKetThucGame", list, dice[0], dice[1], dice[2]);
     }
 
     private void HandleChat(JObject message)

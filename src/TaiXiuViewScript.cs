@@ -111,6 +111,14 @@ public class TaiXiuViewScript : BaseAppScript
     private void SetMoney(long money)
     {
         GameBootstrap.PrefsStore.ChipBalance = money;
+        if (LobbyViewScript.instance != null)
+        {
+            LobbyViewScript.instance.UpdateMoney();
+        }
+        if (RoomViewScripts.instance != null)
+        {
+            RoomViewScripts.instance.UpdateMoney();
+        }
         if (GameControl.instance.CurrentCasino != null)
         {
             GameControl.instance.CurrentCasino.UpdateMoney();
@@ -151,7 +159,6 @@ public class TaiXiuViewScript : BaseAppScript
     private void HighLowStart(params object[] args)
     {
         txt_result.text = string.Empty;
-        txt_time.text = args[0].ToString();
         ShowMine(0, 0);
     }
 

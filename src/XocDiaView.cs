@@ -456,7 +456,7 @@ public class XocDiaView : BaseAppScript
 					objDatLai.SetActive (false);
 					objDatX2.SetActive (false);
 					for (int i = 0; i < objMucCuocs.Length; i++) {
-						objCuaCuoc [i].SetActive (false);
+						objMucCuocs [i].SetActive (false);
 					}
 					objCuaCuocTatCa.SetActive (false);
 					for (int i = 0; i < objCuaCuoc.Length; i++) {
@@ -466,7 +466,7 @@ public class XocDiaView : BaseAppScript
 				} else {
 					PopupAndLoadingScript.instance.toast.ShowToast ("Người chơi " + playerName + " đang làm cái.");
 					for (int i = 0; i < objMucCuocs.Length; i++) {
-						objCuaCuoc [i].SetActive (true);
+						objMucCuocs [i].SetActive (true);
 					}
 					objCuaCuocTatCa.SetActive (true);
 					for (int i = 0; i < objCuaCuoc.Length; i++) {
@@ -1180,6 +1180,27 @@ public class XocDiaView : BaseAppScript
 			}
 			EventExtensions.Publish (this, ChatEventType.ON_CHAT);
 		}
+	}
+
+	/// <summary>
+	/// Opens the invite list with the players the server offers; an empty list closes it and says
+	/// they are busy.
+	/// </summary>
+	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
+	private void HandleInvite (params object[] args)
+	{
+		UserSummary[] players = (UserSummary[])args [0];
+		if (players.Length <= 0) {
+			PopupAndLoadingScript.instance.HideLoading ();
+			if (InviteFriendViewScript.instance != null) {
+				InviteFriendViewScript.instance.OnHide ();
+			}
+			PopupAndLoadingScript.instance.messageSytem.ShowMessage (GameBootstrap.Localization.Translate ("invite_friend_busy"));
+			return;
+		}
+		LoadAssetBundle.LoadScene ("invite_friend", "invite_friend", () => {
+			InviteFriendViewScript.instance.SetInviteFriends (players);
+		}, 0.01f);
 	}
 
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]

@@ -59,11 +59,15 @@ public static class Program
 			("poker", typeof(PokerView)), ("lieng", typeof(LiengView)), ("sam", typeof(SamView)), ("xocdia", typeof(XocDiaView)),
 			("mini_dice", typeof(MiniDiceViewScript)),
 		};
+		// The scenes whose lists are shorter than the stand-in's, where the code keeps arrays of their
+		// length: the betting doors of Xoc Dia and Mini Dice.
+		var listLengths = new System.Collections.Generic.Dictionary<string, int> { { "xocdia", 6 }, { "mini_dice", 8 } };
 		foreach (var (scene, view) in table)
 			UnityEngine.SceneManagement.SceneManager.RegisterScene(scene, () =>
 			{
 				var root = new GameObject(scene);
-				if (view != null) Engine.AddSceneComponent(root, view);
+				if (view != null && listLengths.TryGetValue(scene, out int length)) Engine.AddSceneComponent(root, view, length);
+				else if (view != null) Engine.AddSceneComponent(root, view);
 			});
 	}
 }

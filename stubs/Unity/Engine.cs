@@ -18,7 +18,7 @@ namespace UnityEngine
 		private static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 		private static readonly Dictionary<(Type, string), MethodInfo> messageCache = new Dictionary<(Type, string), MethodInfo>();
 		private static int placeholderDepth;
-		private const int PlaceholderArrayLength = 13;
+		private static int placeholderArrayLength = 13;
 
 		/// <summary>Runs once a frame after Update, with the scaled and unscaled frame times (tweens use it).</summary>
 		public static event Action<float, float> FrameTick;
@@ -202,6 +202,14 @@ namespace UnityEngine
 		/// <summary>Adds a component as the scene or prefab would have held it: its references get blank placeholders.</summary>
 		public static T AddSceneComponent<T>(GameObject go) where T : Component => (T)AddComponent(go, typeof(T), true);
 		public static Component AddSceneComponent(GameObject go, Type type) => AddComponent(go, type, true);
+		/// <summary>The same, for a scene whose lists hold listLength elements where the code keeps arrays of that length.</summary>
+		public static Component AddSceneComponent(GameObject go, Type type, int listLength)
+		{
+			int usual = placeholderArrayLength;
+			placeholderArrayLength = listLength;
+			try { return AddComponent(go, type, true); }
+			finally { placeholderArrayLength = usual; }
+		}
 
 		private static void Awaken(MonoBehaviour mb)
 		{
@@ -301,10 +309,10 @@ namespace UnityEngine
 			if (t.IsArray)
 			{
 				// The scene's list of elements: its length is not known here, so it holds as many as
-				// the longest list the game uses (a hand of 13 cards).
+				// the longest list the game uses (a hand of 13 cards), or the scene's own length.
 				Type element = t.GetElementType();
 				bool objects = typeof(Object).IsAssignableFrom(element);
-				Array array = Array.CreateInstance(element, objects ? PlaceholderArrayLength : 0);
+				Array array = Array.CreateInstance(element, objects ? placeholderArrayLength : 0);
 				for (int i = 0; i < array.Length; i++) array.SetValue(Placeholder(element, name, owner), i);
 				return array;
 			}

@@ -23,7 +23,14 @@ namespace UnityEngine
 			get { Transform t = this; while (t.parentRef != null) t = t.parentRef; return t; }
 		}
 		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
+		// A placeholder stands in a scene's element, whose children the scene would have held: asked
+		// for one it lacks, it gets blank ones up to that index.
+		public Transform GetChild(int index)
+		{
+			while (gameObject.placeholder && index >= children.Count)
+				new GameObject(gameObject.name + "." + children.Count, true).transform.SetParent(this, false);
+			return children[index];
+		}
 
 		public void SetParent(Transform newParent) => SetParent(newParent, true);
 		public void SetParent(Transform newParent, bool worldPositionStays)
