@@ -8,7 +8,8 @@ public class ChatActionViewScript : BaseAppScript
 {
     public string display_name;
     /// <summary>
-    /// The player may be kicked: set when the local player owns the table and outranks the seat.
+    /// The player may be kicked: set by the seat scripts when the local player is ready, the
+    /// seat's VIP level and balance are not above the local player's, and the stake is above 2000.
     /// </summary>
     public bool isMienPhi;
     private CardAlignment side;

@@ -41,7 +41,8 @@ public class LoadAssetBundle : MonoBehaviour
 
     /// <summary>
     /// Loads a scene after delay seconds, additively, and calls onLoaded once it is loaded. A scene
-    /// that is already loaded is not loaded twice.
+    /// that is already loaded is not loaded twice: its screen, hidden when it was closed, is shown
+    /// again.
     /// </summary>
     public static void LoadScene(string bundle, string scene, UnityAction onLoaded = null, float delay = 0.01f)
     {
@@ -59,6 +60,16 @@ public class LoadAssetBundle : MonoBehaviour
                 yield break;
             }
             yield return operation;
+        }
+        else
+        {
+            foreach (GameObject root in SceneManager.GetSceneByName(scene).GetRootGameObjects())
+            {
+                if (root.GetComponent<Us.Mobile.CoreBase.ScreenScript>() != null)
+                {
+                    root.SetActive(true);
+                }
+            }
         }
         if (onLoaded != null)
         {

@@ -59,11 +59,19 @@ public static class Program
 			("poker", typeof(PokerView)), ("lieng", typeof(LiengView)), ("sam", typeof(SamView)), ("xocdia", typeof(XocDiaView)),
 			("mini_dice", typeof(MiniDiceViewScript)),
 		};
+		// A scene comes from its bundle as blank as a prefab: its root holds whatever component is
+		// asked of it (a popup's UIPopUp). The chat popup also holds the chat history panel.
 		foreach (var (scene, view) in table)
 			UnityEngine.SceneManagement.SceneManager.RegisterScene(scene, () =>
 			{
-				var root = new GameObject(scene);
+				var root = Engine.NewPrefab(scene);
 				if (view != null) Engine.AddSceneComponent(root, view);
+				if (scene == "chat")
+				{
+					var history = Engine.NewPrefab("history");
+					history.transform.SetParent(root.transform, false);
+					Engine.AddSceneComponent(history, typeof(HistoryMessage));
+				}
 			});
 	}
 }

@@ -14,7 +14,8 @@
 //      "LeaveRequest", "CreateTableRequest", sent after that packet's own answer. A key may start
 //      with a game id ("8005:game:dc"): it is used for a client whose game that is (the login's
 //      gameid, then the last selectG's, or the game of the table it created) before the key
-//      without it.
+//      without it. A JSON request with a "T" field (its kind, e.g. "15" T=7) is answered first by
+//      the entry for that kind, "service:15 T=7" (or "15 T=7"), then by the evt's.
 //      message: { "channel": "service", "json": {...} } | { "channel": "game", "json": {...} }
 //             | { "channel": "join", "status": "OK"|"FAILED", "tableid": int }   (JoinResponse)
 //             | { "channel": "seated", "tableid": int, "seat": int }           (NotifySeated)
@@ -249,7 +250,9 @@ namespace StandIn
                 {
                     client.gameid = json["gameid"].ToString();
                 }
-                string key = Key(client, (game ? "game:" : "service:") + evt, evt);
+                string channel = game ? "game:" : "service:";
+                string kind = json["T"] == null ? null : " T=" + json["T"];
+                string key = kind == null ? Key(client, channel + evt, evt) : Key(client, channel + evt + kind, evt + kind, channel + evt, evt);
                 if (key == null)
                 {
                     Log(client, "   no scenario entry for evt " + evt);
