@@ -59,15 +59,23 @@ public static class Program
 			("poker", typeof(PokerView)), ("lieng", typeof(LiengView)), ("sam", typeof(SamView)), ("xocdia", typeof(XocDiaView)),
 			("mini_dice", typeof(MiniDiceViewScript)),
 		};
-		// The scenes whose lists are shorter than the stand-in's, where the code keeps arrays of their
-		// length: the betting doors of Xoc Dia and Mini Dice.
+		// A scene comes from its bundle as blank as a prefab: its root holds whatever component is
+		// asked of it (a popup's UIPopUp). The chat popup also holds the chat history panel. Where
+		// the code keeps arrays of a scene's list length, the scene's lists are that long: the
+		// betting doors of Xoc Dia and Mini Dice.
 		var listLengths = new System.Collections.Generic.Dictionary<string, int> { { "xocdia", 6 }, { "mini_dice", 8 } };
 		foreach (var (scene, view) in table)
 			UnityEngine.SceneManagement.SceneManager.RegisterScene(scene, () =>
 			{
-				var root = new GameObject(scene);
+				var root = Engine.NewPrefab(scene);
 				if (view != null && listLengths.TryGetValue(scene, out int length)) Engine.AddSceneComponent(root, view, length);
 				else if (view != null) Engine.AddSceneComponent(root, view);
+				if (scene == "chat")
+				{
+					var history = Engine.NewPrefab("history");
+					history.transform.SetParent(root.transform, false);
+					Engine.AddSceneComponent(history, typeof(HistoryMessage));
+				}
 			});
 	}
 }
