@@ -14,7 +14,8 @@ using UnityEngine.UI;
 public class ArrayCard : MonoBehaviour
 {
 	public float MaxWidth;
-	public int CardCount;
+	// The seat prefab sets the hand's size; a hand that is not given one holds a full hand of 13.
+	public int CardCount = 13;
 
 	public bool isSmall;
 

@@ -222,6 +222,7 @@ public class Card : MonoBehaviour, IPointerClickHandler
     /// </summary>
     public void FlipCard(int id, float delay, bool small)
     {
+        SetActive(true);
         SetID_Card(53);
         if (small)
         {

@@ -60,7 +60,7 @@ public class TableController5 : BaseAppController
     /// Request the invitation list.
     /// </summary>
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
-    void yovrjpkntlk(params object[] objects)
+    void InviteRequest(params object[] objects)
     {
         JObject o = new JObject();
         o["evt"] = "ivp";
@@ -75,10 +75,10 @@ public class TableController5 : BaseAppController
     /// Leave.
     /// </summary>
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
-    void xkxoprjwlju(object[] objects)
+    void LeaveTableRequest(object[] objects)
     {
-        // When ylvqpsvyoso returns false, no LeaveRequestPacket is sent. Instead the view is
-        // switched to a waiting state after the nstummxsxwk call.
+        // When IsConnected returns false, no LeaveRequestPacket is sent. Instead the view is
+        // switched to a waiting state after the Connect call.
         if (GameControl.instance.cubeia.IsConnected())
         {
             LeaveRequestPacket request = new LeaveRequestPacket();
@@ -95,7 +95,7 @@ public class TableController5 : BaseAppController
     /// <summary>
     ///BASI PLAY</summary>
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
-    void quknsrqnrrn(object[] objects)
+    void CuocAllRequest(object[] objects)
     {
         JObject o = new JObject();
         o["evt"] = "ba";
@@ -105,7 +105,7 @@ public class TableController5 : BaseAppController
     /// <summary>
     ///DAT CUOC</summary>
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
-    void uxywyopoxms(object[] objects)
+    void ToRequest(object[] objects)
     {
         JObject o = new JObject();
         // The first UI argument must be a boxed int. Any other type makes the unboxing cast throw
@@ -119,7 +119,7 @@ public class TableController5 : BaseAppController
     /// <summary>
     ///BOO</summary>
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
-    void qyqmxpwqljv(object[] objects)
+    void UpBaiRequest(object[] objects)
     {
         JObject o = new JObject();
         o["evt"] = "bd";
@@ -129,7 +129,7 @@ public class TableController5 : BaseAppController
     /// <summary>
     /// Xac Nhan</summary>
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
-    void nkprmtsumko(object[] objects)
+    void TheoRequest(object[] objects)
     {
         JObject o = new JObject();
         o["evt"] = "bt";
@@ -457,7 +457,7 @@ public class TableController5 : BaseAppController
                 }
                 leftPlayerNames.Clear();
             }
-            View.OnUpdateView("SetInfoTable", roomid, blance);
+            View.OnUpdateView("HandleUpdateIDtable", roomid, blance);
             View.OnUpdateView("HandleVaoBanBinhThuong", users);
         }
         catch (Exception ex)
@@ -529,7 +529,7 @@ public class TableController5 : BaseAppController
                 }
                 leftPlayerNames.Clear();
             }
-            View.OnUpdateView("SetInfoTable", roomid, blance);
+            View.OnUpdateView("HandleUpdateIDtable", roomid, blance);
             View.OnUpdateView("HandleVaoBanDangDanh", users);
         }
         catch (Exception ex)

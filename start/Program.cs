@@ -64,6 +64,9 @@ public static class Program
 			{
 				var root = new GameObject(scene);
 				if (view != null) Engine.AddSceneComponent(root, view);
+				// The poker-style tables also hold the pot, a script no view refers to.
+				if (view == typeof(PokerView) || view == typeof(XiToView) || view == typeof(LiengView))
+					Engine.AddSceneComponent(new GameObject("BetChipInTable"), typeof(BetChipInTable)).transform.SetParent(root.transform);
 			});
 	}
 }

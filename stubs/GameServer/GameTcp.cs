@@ -18,6 +18,8 @@
 //      message: { "channel": "service", "json": {...} } | { "channel": "game", "json": {...} }
 //             | { "channel": "join", "status": "OK"|"FAILED", "tableid": int }   (JoinResponse)
 //             | { "channel": "seated", "tableid": int, "seat": int }           (NotifySeated)
+//      A message may have "wait": seconds to let pass before it is sent (a hand dealt a moment
+//      after the player sits down).
 //      In any string of a message, "{{NAME}}" is replaced by the request's field NAME (a JSON
 //      request's top-level field; for packets tableid, seat, gameid, seats and the create-table
 //      params), else by the login's field (the user JSON's fields, e.g. Username, and pid). A
@@ -343,6 +345,10 @@ namespace StandIn
             {
                 JToken message = Fill(entry.DeepClone(), request, client.login);
                 string channel = (string)message["channel"] ?? "service";
+                if (message["wait"] != null)
+                {
+                    Thread.Sleep((int)((double)message["wait"] * 1000));
+                }
                 if (channel == "service" || channel == "game")
                 {
                     SendJson(client, channel == "game", (JObject)message["json"]);

@@ -265,11 +265,22 @@ namespace UnityEngine
 					// Fields hidden from the inspector, and fields of a base class that other
 					// scripts derive from, are set by the code at run time, not in the scene.
 					if (f.GetValue(c) != null || f.IsDefined(typeof(HideInInspector), false) || IsBaseOfOthers(f.FieldType)) continue;
-					object value = Placeholder(f.FieldType, f.Name, c.transform);
+					object value = Held(c, f.FieldType) ?? Placeholder(f.FieldType, f.Name, c.transform);
 					if (value != null) f.SetValue(c, value);
 				}
 			}
 			finally { placeholderDepth--; }
+		}
+
+		// A script of the game's own that the object or one of its parents already holds: a prefab's
+		// reference to it points there (a seat's parts refer to the seat's script).
+		private static Component Held(Component c, Type t)
+		{
+			if (!typeof(Component).IsAssignableFrom(t) || t.Assembly == engineAssembly) return null;
+			for (Transform p = c.transform; p != null; p = p.parent)
+				foreach (Component held in p.gameObject.components)
+					if (held != c && t.IsInstanceOfType(held)) return held;
+			return null;
 		}
 
 		private static readonly Dictionary<Type, bool> baseTypes = new Dictionary<Type, bool>();
