@@ -60,9 +60,14 @@ public static class Program
 			("mini_dice", typeof(MiniDiceViewScript)),
 		};
 		// A scene comes from its bundle as blank as a prefab: its root holds whatever component is
-		// asked of it (a popup's UIPopUp). The chat popup also holds the chat history panel. Where
-		// the code keeps arrays of a scene's list length, the scene's lists are that long: the
-		// betting doors of Xoc Dia and Mini Dice.
+		// asked of it (a popup's UIPopUp). Some scenes hold a script no view refers to: the chat
+		// history panel, and the pot of the poker-style tables. Where the code keeps arrays of a
+		// scene's list length, the scene's lists are that long: the betting doors of Xoc Dia and
+		// Mini Dice.
+		var parts = new System.Collections.Generic.Dictionary<string, Type>
+		{
+			{ "chat", typeof(HistoryMessage) }, { "poker", typeof(BetChipInTable) }, { "xito", typeof(BetChipInTable) }, { "lieng", typeof(BetChipInTable) },
+		};
 		var listLengths = new System.Collections.Generic.Dictionary<string, int> { { "xocdia", 6 }, { "mini_dice", 8 } };
 		foreach (var (scene, view) in table)
 			UnityEngine.SceneManagement.SceneManager.RegisterScene(scene, () =>
@@ -70,11 +75,11 @@ public static class Program
 				var root = Engine.NewPrefab(scene);
 				if (view != null && listLengths.TryGetValue(scene, out int length)) Engine.AddSceneComponent(root, view, length);
 				else if (view != null) Engine.AddSceneComponent(root, view);
-				if (scene == "chat")
+				if (parts.TryGetValue(scene, out Type part))
 				{
-					var history = Engine.NewPrefab("history");
-					history.transform.SetParent(root.transform, false);
-					Engine.AddSceneComponent(history, typeof(HistoryMessage));
+					var holder = Engine.NewPrefab(part.Name);
+					holder.transform.SetParent(root.transform, false);
+					Engine.AddSceneComponent(holder, part);
 				}
 			});
 	}
