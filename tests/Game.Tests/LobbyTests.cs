@@ -182,7 +182,7 @@ namespace Game.Tests
             // The chat history shows both lines.
             Device.Click("ClickChat");
             Assert.True(Until(() => Opened("chat")));
-            ChatHistoryEntity[] lines = GameObject.Find("history").GetComponentsInChildren<ChatHistoryEntity>();
+            ChatHistoryEntity[] lines = GameObject.Find("HistoryMessage").GetComponentsInChildren<ChatHistoryEntity>();
             Assert.Equal(2, lines.Length);
             Assert.EndsWith("] alice01: xin chao", lines[0].GetComponentInChildren<Text>().text);
             Assert.Empty(Exceptions());
