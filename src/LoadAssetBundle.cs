@@ -41,7 +41,7 @@ public class LoadAssetBundle : MonoBehaviour
 
     /// <summary>
     /// Loads a scene after delay seconds, additively, and calls onLoaded once it is loaded. A scene
-    /// that is already loaded is not loaded twice.
+    /// that is already loaded is not loaded twice. The tracking socket is then told the scene.
     /// </summary>
     public static void LoadScene(string bundle, string scene, UnityAction onLoaded = null, float delay = 0.01f)
     {
@@ -64,6 +64,7 @@ public class LoadAssetBundle : MonoBehaviour
         {
             onLoaded();
         }
+        SocketIOController.instance.ChangeScene(scene);
     }
 
     /// <summary>

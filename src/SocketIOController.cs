@@ -22,6 +22,8 @@ public class SocketIOController : MonoBehaviour
   public float timeSendSelectG;
   private Quobject.SocketIoClientDotNet.Client.Socket _sockerClient;
   private static UnityEngine.Events.UnityAction m_notiViewCallback;
+  // The socket calls back on its own threads; its messages wait here for the main thread.
+  private readonly System.Collections.Concurrent.ConcurrentQueue<string> _messages = new System.Collections.Concurrent.ConcurrentQueue<string>();
   #region init connect
   void Awake()
   {
@@ -46,9 +48,19 @@ public class SocketIOController : MonoBehaviour
     _sockerClient.Connect();
   }
 
+  void Update()
+  {
+    string message;
+    if(_messages.TryDequeue(out message))
+    {
+      HandleMessage(message);
+    }
+  }
+
   void OnEventIO(object data)
   {
     Logger.LogMessage("1.============OnEventIO:   " + data.ToString());
+    _messages.Enqueue(data.ToString());
   }
 
   void OnErrorIO(object data)

@@ -39,7 +39,9 @@ public static class Program
 		// starts the tracking socket before SocketIOController's Start listens on it.
 		foreach (Type type in new[] { typeof(PopupAndLoadingScript), typeof(SoundControl), typeof(GameControl), typeof(SocketIOController) })
 			Engine.AddSceneComponent(new GameObject(type.Name), type);
-		UnityEngine.SceneManagement.SceneManager.LoadScene("login", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+		// Through the game's own loader, as every later screen; it reports each scene to the tracking
+		// socket.
+		LoadAssetBundle.LoadScene("login", "login");
 	}
 
 	private static void RegisterScenes()

@@ -135,11 +135,11 @@ namespace Game.Tests
         protected readonly StandInServer Server;
         protected readonly int ServerMark;
 
-        protected ProgramTest(StandInServer server)
+        protected ProgramTest(StandInServer server, string trackingUrl = "http://127.0.0.1:3000")
         {
             Server = server;
             ServerMark = server.Mark();
-            Program.Boot(StandInServer.ConfigUrl, "http://127.0.0.1:3000");
+            Program.Boot(StandInServer.ConfigUrl, trackingUrl);
             Assert.True(Until(() => LoginViewScript.instance != null && GameConfig.pendingSessionKey == "127.0.0.1"), "the login screen with the served config");
         }
 
@@ -163,6 +163,7 @@ namespace Game.Tests
         public override void Dispose()
         {
             GameControl.instance?.cubeia?.CloseSocket();
+            SocketIOController.instance?.CloseSocket();
             base.Dispose();
         }
     }
