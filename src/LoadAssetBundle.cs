@@ -42,7 +42,7 @@ public class LoadAssetBundle : MonoBehaviour
     /// <summary>
     /// Loads a scene after delay seconds, additively, and calls onLoaded once it is loaded. A scene
     /// that is already loaded is not loaded twice: its screen, hidden when it was closed, is shown
-    /// again.
+    /// again. The tracking socket is then told the scene.
     /// </summary>
     public static void LoadScene(string bundle, string scene, UnityAction onLoaded = null, float delay = 0.01f)
     {
@@ -75,6 +75,7 @@ public class LoadAssetBundle : MonoBehaviour
         {
             onLoaded();
         }
+        SocketIOController.instance.ChangeScene(scene);
     }
 
     /// <summary>

@@ -40,7 +40,9 @@ public static class Program
 		foreach (Type type in new[] { typeof(PopupAndLoadingScript), typeof(SoundControl), typeof(GameControl), typeof(SocketIOController) })
 			Engine.AddSceneComponent(new GameObject(type.Name), type);
 		new GameObject("Camera").AddComponent<Camera>();
-		UnityEngine.SceneManagement.SceneManager.LoadScene("login", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+		// Through the game's own loader, as every later screen; it reports each scene to the tracking
+		// socket.
+		LoadAssetBundle.LoadScene("login", "login");
 	}
 
 	private static void RegisterScenes()

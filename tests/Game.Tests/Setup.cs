@@ -137,11 +137,11 @@ namespace Game.Tests
         protected readonly StandInServer Server;
         protected readonly int ServerMark;
 
-        protected ProgramTest(StandInServer server)
+        protected ProgramTest(StandInServer server, string trackingUrl = null)
         {
             Server = server;
             ServerMark = server.Mark();
-            Program.Boot(StandInServer.ConfigUrl, "http://" + StandInServer.Host + ":3000");
+            Program.Boot(StandInServer.ConfigUrl, trackingUrl ?? "http://" + StandInServer.Host + ":3000");
             Assert.True(Until(() => LoginViewScript.instance != null && GameConfig.pendingSessionKey == StandInServer.Host), "the login screen with the served config");
         }
 
@@ -195,6 +195,7 @@ namespace Game.Tests
         public override void Dispose()
         {
             GameControl.instance?.cubeia?.CloseSocket();
+            SocketIOController.instance?.CloseSocket();
             base.Dispose();
         }
     }
