@@ -7,7 +7,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// One card on the table or in a hand. Card ids run from 1 to 52; 53 is the back of a card. A tap
-/// runs the click set on it while the card can be touched; a selected card is raised.
+/// runs the click set on it while the card can be touched, or else selects or unselects it; a
+/// selected card is raised.
 /// </summary>
 public class Card : MonoBehaviour, IPointerClickHandler
 {
@@ -26,9 +27,12 @@ public class Card : MonoBehaviour, IPointerClickHandler
 
     public int id_Card = 53;
     /// <summary>
-    /// The card is in the hand and can be played.
+    /// The slot holds a card (not the back, 53): it is in the hand and can be played.
     /// </summary>
-    public bool isBatHayChua = true;
+    public bool isBatHayChua
+    {
+        get { return id_Card != 53; }
+    }
     /// <summary>
     /// Greyed out: the rules found no play for it.
     /// </summary>
@@ -200,8 +204,8 @@ public class Card : MonoBehaviour, IPointerClickHandler
         else
         {
             SetID_Card(53);
+            SetActive(active);
         }
-        SetActive(active);
     }
 
     public void SetOnClick(UnityAction action)
@@ -214,6 +218,10 @@ public class Card : MonoBehaviour, IPointerClickHandler
         if (isTouchable && onClick != null)
         {
             onClick();
+        }
+        else if (isTouchable)
+        {
+            isSelectCard = !isSelectCard;
         }
     }
 

@@ -19,7 +19,7 @@ public class CardMauBinh : MonoBehaviour
     public bool IsXepXong;
 
     [SerializeField]
-    ArrayCard[] arrayCard;
+    ArrayCard[] arrayCard = new ArrayCard[3];
     [SerializeField]
     Text txt_sum_score;
     public PlayersViewScriptMauBinh player;

@@ -355,8 +355,8 @@ public class CardTaLa : MonoBehaviour
                 arrCardPhom.Add(card.id_Card);
             }
         }
-        // Only the occupied slots are re-filled, in sort-key order. The slots past the count are
-        // cleared by ResetCard and stay empty.
+        // Only the occupied slots are re-filled, in rank order. The slots past the count only have
+        // their marks cleared and stay empty.
         int[] arrangeCardPhom = arrCardPhom.OrderBy(MeldFinder.GetRank).ToArray();
         for (int i = 0; i < cardPhom.listCardHand.Count; i++)
         {
@@ -504,7 +504,7 @@ public class CardTaLa : MonoBehaviour
                 dicCardPosition.Add(card.id_Card, cardPos);
             }
         }
-        // ArrangeByMelds takes indexCardHand by ref and may change it. MeldCard and DrawCardToHand
+        // ArrangeHand takes indexCardHand by ref and may change it. MeldCard and DrawCardToHand
         // set it back to 1, so the sort order starts fresh after each draw or meld.
         int[] cardSort = MeldFinder.ArrangeHand(cardPhom.ToArray(), listPhomTaken, ref indexCardHand);
         for (int r = 0; r < ArrayCardHand.listCardHand.Count; r++)
@@ -515,7 +515,7 @@ public class CardTaLa : MonoBehaviour
                 card.ResetCard(true);
                 card.ResetCard(true, true);
                 Vector3 localPosHelp = card.transform.localPosition;
-                // Lookup by sorted id. This needs every id returned by ArrangeByMelds to be among
+                // Lookup by sorted id. This needs every id returned by ArrangeHand to be among
                 // the selected hand ids gathered above, or the indexer throws
                 // KeyNotFoundException.
                 Vector3 worldPosHelp = dicCardPosition[cardSort[r]];

@@ -1088,6 +1088,46 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         playerMe.SetVipLevel(1);
         PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
     }
+    private int countReconnect;
+    /// <summary>
+    /// A leave asked for while disconnected: once connected again the leave is sent; until then
+    /// the connection is retried up to 4 times, one second apart, before the user is asked to
+    /// retry.
+    /// </summary>
+    [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
+    void WaitConnectToLeaveTable(params object[] vars)
+    {
+        if (GameControl.instance.cubeia.IsConnected())
+        {
+            Controller.OnHandleUIEvent("LeaveTableRequest");
+            countReconnect = 0;
+        }
+        else if (countReconnect < 4)
+        {
+            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+            countReconnect++;
+            StartCoroutine(DelayWaitConnectToLeaveTable());
+        }
+        else
+        {
+            countReconnect = 0;
+            PopupAndLoadingScript.instance.HideLoading();
+            if (PopupAndLoadingScript.instance.messageSytem != null)
+            {
+                PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("reconect_retry"), delegate
+                {
+                    StartCoroutine(DelayWaitConnectToLeaveTable());
+                });
+            }
+        }
+    }
+
+    IEnumerator DelayWaitConnectToLeaveTable()
+    {
+        yield return new WaitForSeconds(1.0f);
+        WaitConnectToLeaveTable();
+    }
+
     bool isDismissPlay = false;
     /// <summary>
     /// The guard makes sure the return to the room happens once, even if both leave paths schedule
@@ -1639,6 +1679,23 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 Txt_Jackpot.text = MoneyFormatter.FormatInteger(value_jackpot);
             });
         });
+    }
+
+    /// <summary>
+    /// Someone hit the jackpot: the prize rises over the winner's seat, and the jackpot amount,
+    /// paid out, is asked for again.
+    /// </summary>
+    [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
+    void JackpotWin(params object[] vars)
+    {
+        string accName = (string)vars[0];
+        long value = (long)vars[1];
+        PlayersViewScriptMauBinh playerWin = GetPlayersViewScript(accName);
+        if (playerWin != null)
+        {
+            playerWin.ShowMoneyChange(value);
+        }
+        SetJackpot();
     }
 
     [SerializeField]

@@ -264,12 +264,32 @@ namespace UnityEngine
 				{
 					// Fields hidden from the inspector, and fields of a base class that other
 					// scripts derive from, are set by the code at run time, not in the scene.
-					if (f.GetValue(c) != null || f.IsDefined(typeof(HideInInspector), false) || IsBaseOfOthers(f.FieldType)) continue;
+					if (f.IsDefined(typeof(HideInInspector), false) || IsBaseOfOthers(f.FieldType)) continue;
+					// A list the script declares with its length (new T[n]) holds that many elements.
+					if (f.GetValue(c) is Array slots && typeof(Object).IsAssignableFrom(slots.GetType().GetElementType()))
+						for (int i = 0; i < slots.Length; i++)
+							if (slots.GetValue(i) == null) slots.SetValue(Placeholder(slots.GetType().GetElementType(), f.Name, c.transform), i);
+					if (f.GetValue(c) != null) continue;
+					// A prefab's reference to a script an object above it holds (its root's) is that script.
+					if (typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly != engineAssembly && c.transform.parent != null
+						&& Above(c.transform.parent, f.FieldType) is Component above)
+					{
+						f.SetValue(c, above);
+						continue;
+					}
 					object value = Placeholder(f.FieldType, f.Name, c.transform);
 					if (value != null) f.SetValue(c, value);
 				}
 			}
 			finally { placeholderDepth--; }
+		}
+
+		private static Component Above(Transform t, Type type)
+		{
+			for (; t != null; t = t.parent)
+				foreach (Component x in t.gameObject.components)
+					if (!x.destroyed && type.IsInstanceOfType(x)) return x;
+			return null;
 		}
 
 		private static readonly Dictionary<Type, bool> baseTypes = new Dictionary<Type, bool>();
