@@ -272,7 +272,12 @@ namespace UnityEngine
 				{
 					// Fields hidden from the inspector, and fields of a base class that other
 					// scripts derive from, are set by the code at run time, not in the scene.
-					if (f.GetValue(c) != null || f.IsDefined(typeof(HideInInspector), false) || IsBaseOfOthers(f.FieldType)) continue;
+					if (f.IsDefined(typeof(HideInInspector), false) || IsBaseOfOthers(f.FieldType)) continue;
+					// A list the script declares with its length (new T[n]) holds that many elements.
+					if (f.GetValue(c) is Array slots && typeof(Object).IsAssignableFrom(slots.GetType().GetElementType()))
+						for (int i = 0; i < slots.Length; i++)
+							if (slots.GetValue(i) == null) slots.SetValue(Placeholder(slots.GetType().GetElementType(), f.Name, c.transform), i);
+					if (f.GetValue(c) != null) continue;
 					object value = Held(c, f.FieldType) ?? Placeholder(f.FieldType, f.Name, c.transform);
 					if (value != null) f.SetValue(c, value);
 				}
@@ -287,7 +292,7 @@ namespace UnityEngine
 			if (!typeof(Component).IsAssignableFrom(t) || t.Assembly == engineAssembly) return null;
 			for (Transform p = c.transform; p != null; p = p.parent)
 				foreach (Component held in p.gameObject.components)
-					if (held != c && t.IsInstanceOfType(held)) return held;
+					if (held != c && !held.destroyed && t.IsInstanceOfType(held)) return held;
 			return null;
 		}
 
