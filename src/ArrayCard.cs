@@ -14,7 +14,10 @@ using UnityEngine.UI;
 public class ArrayCard : MonoBehaviour
 {
 	public float MaxWidth;
-	public int CardCount;
+	/// <summary>
+	/// Slots of the hand: a Tien Len hand of 13 unless the game sets another count.
+	/// </summary>
+	public int CardCount = 13;
 
 	public bool isSmall;
 

@@ -26,9 +26,12 @@ public class Card : MonoBehaviour, IPointerClickHandler
 
     public int id_Card = 53;
     /// <summary>
-    /// The card is in the hand and can be played.
+    /// The card is shown ("bật"): in a hand, it is still held and can be played.
     /// </summary>
-    public bool isBatHayChua = true;
+    public bool isBatHayChua
+    {
+        get { return gameObject.activeSelf; }
+    }
     /// <summary>
     /// Greyed out: the rules found no play for it.
     /// </summary>
@@ -44,7 +47,6 @@ public class Card : MonoBehaviour, IPointerClickHandler
     private bool isSelected;
     private bool isTouchable;
     private bool isFlipped;
-    private bool faceUp = true;
     private int dragIndex;
     private UnityAction onClick;
 
@@ -88,16 +90,12 @@ public class Card : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Shows the face, or the back.
+    /// Shows the card, or takes it off (a card played from the hand).
     /// </summary>
     public bool showUp
     {
-        get { return faceUp; }
-        set
-        {
-            faceUp = value;
-            ShowSprite();
-        }
+        get { return gameObject.activeSelf; }
+        set { SetActive(value); }
     }
 
     public float width
@@ -119,11 +117,18 @@ public class Card : MonoBehaviour, IPointerClickHandler
 
     private void ShowSprite()
     {
-        LoadAssetBundle.LoadSpriteToImage(img_card, "card", faceUp ? typeGame + "_" + id_Card : "53");
+        LoadAssetBundle.LoadSpriteToImage(img_card, "card", typeGame + "_" + id_Card);
     }
 
+    /// <summary>
+    /// Shows or takes off the card; a card taken off is no longer raised to be played.
+    /// </summary>
     public void SetActive(bool active)
     {
+        if (!active)
+        {
+            isSelectCard = false;
+        }
         gameObject.SetActive(active);
     }
 
@@ -257,7 +262,8 @@ public class Card : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Flies from a point in the parent's space to where the card stands, then calls onDone.
+    /// Flies from a point in the parent's space to where the card stands, then calls onDone; a card
+    /// set to scale zero (the table's cards) grows back to full size on the way.
     /// </summary>
     public IEnumerator MoveFrom(Vector3 from, float duration, float delay = 0f, UnityAction onDone = null)
     {
@@ -266,6 +272,10 @@ public class Card : MonoBehaviour, IPointerClickHandler
         yield return new WaitForSeconds(delay);
         SetActive(true);
         transform.DOLocalMove(target, duration);
+        if (transform.localScale == Vector3.zero)
+        {
+            transform.DOScale(1f, duration);
+        }
         yield return new WaitForSeconds(duration);
         if (onDone != null)
         {

@@ -35,7 +35,7 @@ public class TLMNViewScript : BaseAppScript
     private int nhanDoi = 1;
     PlayersViewScript trPlayerVS;
     bool isBegin;
-    bool isYourTurn;
+    bool isYourTurn = true;
     bool isOut;
     int idx_reconnect;
     [SerializeField] GameObject bg_change_scene;
