@@ -14,7 +14,9 @@ using UnityEngine.UI;
 public class ArrayCard : MonoBehaviour
 {
 	public float MaxWidth;
-	// The seat prefab sets the hand's size; a hand that is not given one holds a full hand of 13.
+	/// <summary>
+	/// Slots of the hand: a Tien Len hand of 13 unless the game sets another count.
+	/// </summary>
 	public int CardCount = 13;
 
 	public bool isSmall;

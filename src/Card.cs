@@ -27,11 +27,11 @@ public class Card : MonoBehaviour, IPointerClickHandler
 
     public int id_Card = 53;
     /// <summary>
-    /// The slot holds a card (not the back, 53): it is in the hand and can be played.
+    /// The card is shown ("bật"): in a hand, it is still held and can be played.
     /// </summary>
     public bool isBatHayChua
     {
-        get { return id_Card != 53; }
+        get { return gameObject.activeSelf; }
     }
     /// <summary>
     /// Greyed out: the rules found no play for it.
@@ -48,7 +48,6 @@ public class Card : MonoBehaviour, IPointerClickHandler
     private bool isSelected;
     private bool isTouchable;
     private bool isFlipped;
-    private bool faceUp = true;
     private int dragIndex;
     private UnityAction onClick;
 
@@ -92,16 +91,12 @@ public class Card : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Shows the face, or the back.
+    /// Shows the card, or takes it off (a card played from the hand).
     /// </summary>
     public bool showUp
     {
-        get { return faceUp; }
-        set
-        {
-            faceUp = value;
-            ShowSprite();
-        }
+        get { return gameObject.activeSelf; }
+        set { SetActive(value); }
     }
 
     public float width
@@ -123,11 +118,18 @@ public class Card : MonoBehaviour, IPointerClickHandler
 
     private void ShowSprite()
     {
-        LoadAssetBundle.LoadSpriteToImage(img_card, "card", faceUp ? typeGame + "_" + id_Card : "53");
+        LoadAssetBundle.LoadSpriteToImage(img_card, "card", typeGame + "_" + id_Card);
     }
 
+    /// <summary>
+    /// Shows or takes off the card; a card taken off is no longer raised to be played.
+    /// </summary>
     public void SetActive(bool active)
     {
+        if (!active)
+        {
+            isSelectCard = false;
+        }
         gameObject.SetActive(active);
     }
 
@@ -230,7 +232,6 @@ public class Card : MonoBehaviour, IPointerClickHandler
     /// </summary>
     public void FlipCard(int id, float delay, bool small)
     {
-        SetActive(true);
         SetID_Card(53);
         if (small)
         {
@@ -266,7 +267,8 @@ public class Card : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Flies from a point in the parent's space to where the card stands, then calls onDone.
+    /// Flies from a point in the parent's space to where the card stands, then calls onDone; a card
+    /// set to scale zero (the table's cards) grows back to full size on the way.
     /// </summary>
     public IEnumerator MoveFrom(Vector3 from, float duration, float delay = 0f, UnityAction onDone = null)
     {
@@ -275,6 +277,10 @@ public class Card : MonoBehaviour, IPointerClickHandler
         yield return new WaitForSeconds(delay);
         SetActive(true);
         transform.DOLocalMove(target, duration);
+        if (transform.localScale == Vector3.zero)
+        {
+            transform.DOScale(1f, duration);
+        }
         yield return new WaitForSeconds(duration);
         if (onDone != null)
         {
