@@ -232,6 +232,7 @@ public class Card : MonoBehaviour, IPointerClickHandler
     /// </summary>
     public void FlipCard(int id, float delay, bool small)
     {
+        SetActive(true);
         SetID_Card(53);
         if (small)
         {
@@ -267,15 +268,16 @@ public class Card : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Flies from a point in the parent's space to where the card stands, then calls onDone; a card
-    /// set to scale zero (the table's cards) grows back to full size on the way.
+    /// Shows the card at a point in the parent's space, and after delay seconds flies it to where it
+    /// stands, then calls onDone; a card set to scale zero (the table's cards) grows back to full
+    /// size on the way.
     /// </summary>
     public IEnumerator MoveFrom(Vector3 from, float duration, float delay = 0f, UnityAction onDone = null)
     {
         Vector3 target = transform.localPosition;
         transform.localPosition = from;
-        yield return new WaitForSeconds(delay);
         SetActive(true);
+        yield return new WaitForSeconds(delay);
         transform.DOLocalMove(target, duration);
         if (transform.localScale == Vector3.zero)
         {
