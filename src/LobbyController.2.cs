@@ -349,10 +349,6 @@ public partial class LobbyController : BaseAppController {
 				{
 					BanhViewScript.instance.UpdateMoney();
 				}
-				if(DoThuViewScript.instance!=null)
-				{
-					DoThuViewScript.instance.RefreshAll();
-				}
 				break;
 			}
 		case "iap_ios":

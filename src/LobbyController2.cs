@@ -179,8 +179,7 @@ public class LobbyController2 : BaseAppController
                 case "15":
                     break;
                 case "20":
-                    // The case label guarantees the comparison is always true, so LoadMailList
-                    // always receives isM = true from here.
+                case "21":
                     LoadMailList(jplay,evt.Equals("20"));
                     PopupAndLoadingScript.instance.HideLoading();
                         Logger.LogMessage("1.=========================", null);

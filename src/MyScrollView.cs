@@ -1,7 +1,10 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// A list of items made from one prefab; UpdateInfo fills each item with the data at its index.
+/// The items are filled as the list shows them, from the next frame on, so UpdateInfo may be set
+/// after InitScrollView.
 /// </summary>
 public class MyScrollView : MonoBehaviour
 {
@@ -10,6 +13,8 @@ public class MyScrollView : MonoBehaviour
     public UpdateItem UpdateInfo;
     public int totalCount;
     [SerializeField] private Transform content;
+    private readonly List<GameObject> items = new List<GameObject>();
+    private int filledCount;
 
     public void resetContent()
     {
@@ -17,6 +22,8 @@ public class MyScrollView : MonoBehaviour
         {
             Destroy(child.gameObject);
         }
+        items.Clear();
+        filledCount = 0;
         totalCount = 0;
     }
 
@@ -28,10 +35,16 @@ public class MyScrollView : MonoBehaviour
         {
             GameObject item = Instantiate(prefab, content);
             item.SetActive(true);
-            if (UpdateInfo != null)
-            {
-                UpdateInfo(item, i);
-            }
+            items.Add(item);
+        }
+    }
+
+    private void Update()
+    {
+        while (UpdateInfo != null && filledCount < items.Count)
+        {
+            UpdateInfo(items[filledCount], filledCount);
+            filledCount++;
         }
     }
 }

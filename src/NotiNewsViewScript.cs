@@ -400,7 +400,7 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
 
         string _shopItemKey = m_currentData.arrButton[index].itemID;
         string _shopItemPrice = m_currentData.arrButton[index].cost;
-        CompleteProject.MuaHang.instance.BuyProduct(_shopItemPrice);
+        CompleteProject.MuaHang.instance.BuyProduct(_shopItemKey);
 
     }
     void _ProccessBTNPlayAdsVideo()

@@ -57,6 +57,7 @@ public class VuaBaiViewScript : BaseAppScript
     protected override void InitGameScriptInStart()
     {
         base.InitGameScriptInStart();
+        InitVuabai();
     }
     void OnDisable()
     {

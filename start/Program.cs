@@ -36,8 +36,9 @@ public static class Program
 		ServerConfig.clientBaseUrl = trackingUrl;
 		RegisterScenes();
 		// Awake runs as each object is made and Start in the same order at the first frame: GameControl
-		// starts the tracking socket before SocketIOController's Start listens on it.
-		foreach (Type type in new[] { typeof(PopupAndLoadingScript), typeof(SoundControl), typeof(GameControl), typeof(SocketIOController) })
+		// starts the tracking socket before SocketIOController's Start listens on it. The in-app
+		// purchase listener (MuaHang) serves the shop and the news popups, so it lives here too.
+		foreach (Type type in new[] { typeof(PopupAndLoadingScript), typeof(SoundControl), typeof(GameControl), typeof(SocketIOController), typeof(CompleteProject.MuaHang) })
 			Engine.AddSceneComponent(new GameObject(type.Name), type);
 		new GameObject("Camera").AddComponent<Camera>();
 		UnityEngine.SceneManagement.SceneManager.LoadScene("login", UnityEngine.SceneManagement.LoadSceneMode.Additive);

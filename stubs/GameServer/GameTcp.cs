@@ -14,7 +14,8 @@
 //      "LeaveRequest", "CreateTableRequest", sent after that packet's own answer. A key may start
 //      with a game id ("8005:game:dc"): it is used for a client whose game that is (the login's
 //      gameid, then the last selectG's, or the game of the table it created) before the key
-//      without it.
+//      without it. A JSON request with a "T" field (the action of evt "15") looks for its evt
+//      with that T ("15 T=10") before its bare evt.
 //      message: { "channel": "service", "json": {...} } | { "channel": "game", "json": {...} }
 //             | { "channel": "join", "status": "OK"|"FAILED", "tableid": int }   (JoinResponse)
 //             | { "channel": "seated", "tableid": int, "seat": int }           (NotifySeated)
@@ -249,7 +250,9 @@ namespace StandIn
                 {
                     client.gameid = json["gameid"].ToString();
                 }
-                string key = Key(client, (game ? "game:" : "service:") + evt, evt);
+                string channel = game ? "game:" : "service:";
+                string action = json["T"] == null ? evt : evt + " T=" + json["T"];
+                string key = Key(client, channel + action, action, channel + evt, evt);
                 if (key == null)
                 {
                     Log(client, "   no scenario entry for evt " + evt);
