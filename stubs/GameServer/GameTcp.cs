@@ -253,8 +253,8 @@ namespace StandIn
                     client.gameid = json["gameid"].ToString();
                 }
                 string channel = game ? "game:" : "service:";
-                string kind = json["T"] == null ? null : " T=" + json["T"];
-                string key = kind == null ? Key(client, channel + evt, evt) : Key(client, channel + evt + kind, evt + kind, channel + evt, evt);
+                string action = json["T"] == null ? evt : evt + " T=" + json["T"];
+                string key = Key(client, channel + action, action, channel + evt, evt);
                 if (key == null)
                 {
                     Log(client, "   no scenario entry for evt " + evt);
