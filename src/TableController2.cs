@@ -630,7 +630,7 @@ public class TableController2 : BaseAppController
             dataArr[i].Balance = long.Parse(obj["AG"].ToString());
             dataArr[i].Level = int.Parse(obj["V"].ToString());
         }
-        View.OnUpdateView("HandleInvite", (object)dataArr);
+        View.OnUpdateView("HandleInvite", dataArr);
     }
 
     private void HandleNhanTienVip(JObject jsonMessage)

@@ -200,7 +200,7 @@ namespace Game.Tests
             Device.Click("btn_ok");
             Device.Type("ip_text", "Game hay lam");
             Device.Click("OnClickSend");
-            Assert.True(Until(() => Shown("txt_message") == "Da gui gop y"));
+            Assert.True(Until(() => Shown("txt_message") == "Da gui: Game hay lam"));
             Assert.True(ServerSaw("{\"evt\":\"15\",\"T\":7,\"NN\":\"<API_SALT>\",\"D\":\"Game hay lam\"}"));
             Assert.Equal(1, Server.Since(ServerMark).Count(l => l.Contains("\"evt\":\"15\"")));
         }

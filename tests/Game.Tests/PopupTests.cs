@@ -65,7 +65,7 @@ namespace Game.Tests
 
             Device.Type("inputContent", "Chao ban");
             Device.Click("SendMail");
-            Assert.True(Says("Da gui thu"));
+            Assert.True(Says("Da gui: Chao ban"));
             Assert.True(Until(() => ServerSaw("{\"evt\":\"15\",\"T\":7,\"NN\":\"Lan\",\"D\":\"Chao ban\"}")));
             Assert.Empty(Exceptions());
         }

@@ -75,36 +75,51 @@ namespace Game.Tests
         }
     }
 
+    /// <summary>A stand-in server run as a process, the lines it prints kept.</summary>
+    public abstract class StandInProcess : IDisposable
+    {
+        protected Process process;
+        protected readonly List<string> lines = new List<string>();
+
+        /// <summary>Starts the process and waits until it prints a line starting with ready.</summary>
+        protected void Run(ProcessStartInfo info, string ready, string failure)
+        {
+            info.RedirectStandardInput = true;
+            info.RedirectStandardOutput = true;
+            info.UseShellExecute = false;
+            process = Process.Start(info);
+            var started = new ManualResetEventSlim();
+            process.OutputDataReceived += (s, e) =>
+            {
+                if (e.Data == null) return;
+                lock (lines) lines.Add(e.Data);
+                if (e.Data.StartsWith(ready)) started.Set();
+            };
+            process.BeginOutputReadLine();
+            if (!started.Wait(30000)) throw new InvalidOperationException(failure);
+        }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+        }
+    }
+
     /// <summary>
     /// The stand-in game and config server (stubs/GameServer), run once for the tests on its
     /// usual ports, at the loopback address GAME_TEST_HOST (default 127.0.0.1); a line written to
     /// Push reaches it as if typed on its standard input.
     /// </summary>
-    public sealed class StandInServer : IDisposable
+    public sealed class StandInServer : StandInProcess
     {
         public static readonly string Host = Environment.GetEnvironmentVariable("GAME_TEST_HOST") is string h && h.Length > 0 ? h : "127.0.0.1";
         public static readonly string ConfigUrl = "http://" + Host + ":8088/config_links.json";
-        private readonly Process process;
-        private readonly List<string> lines = new List<string>();
 
         public StandInServer()
         {
-            var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + " --host " + Host)
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                UseShellExecute = false,
-            };
-            process = Process.Start(info);
-            var ready = new ManualResetEventSlim();
-            process.OutputDataReceived += (s, e) =>
-            {
-                if (e.Data == null) return;
-                lock (lines) lines.Add(e.Data);
-                if (e.Data.StartsWith("config http")) ready.Set();
-            };
-            process.BeginOutputReadLine();
-            if (!ready.Wait(30000)) throw new InvalidOperationException("the stand-in server did not start");
+            Run(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + " --host " + Host),
+                "config http", "the stand-in server did not start");
         }
 
         public void Push(string line) => process.StandardInput.WriteLine(line);
@@ -118,12 +133,6 @@ namespace Game.Tests
         public int Mark()
         {
             lock (lines) return lines.Count;
-        }
-
-        public void Dispose()
-        {
-            process.Kill();
-            process.WaitForExit();
         }
     }
 

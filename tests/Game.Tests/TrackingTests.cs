@@ -14,11 +14,9 @@ namespace Game.Tests
     /// The stand-in tracking server (stubs/TrackingServer, `node server.js PORT`; its npm install is
     /// done beforehand, as .ci/run does), run for these tests on a free port of 127.0.0.1.
     /// </summary>
-    public sealed class StandInTrackingServer : IDisposable
+    public sealed class StandInTrackingServer : StandInProcess
     {
         public readonly string Url;
-        private readonly Process process;
-        private readonly List<string> lines = new List<string>();
 
         public StandInTrackingServer()
         {
@@ -29,23 +27,8 @@ namespace Game.Tests
             Url = "http://127.0.0.1:" + port;
             string dir = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "stubs", "TrackingServer", "server.js"))) dir = Path.GetDirectoryName(dir);
-            var info = new ProcessStartInfo("node", "server.js " + port)
-            {
-                WorkingDirectory = Path.Combine(dir, "stubs", "TrackingServer"),
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                UseShellExecute = false,
-            };
-            process = Process.Start(info);
-            var ready = new ManualResetEventSlim();
-            process.OutputDataReceived += (s, e) =>
-            {
-                if (e.Data == null) return;
-                lock (lines) lines.Add(e.Data);
-                if (e.Data.StartsWith("tracking server on")) ready.Set();
-            };
-            process.BeginOutputReadLine();
-            if (!ready.Wait(30000)) throw new InvalidOperationException("the stand-in tracking server did not start (npm install in stubs/TrackingServer?)");
+            Run(new ProcessStartInfo("node", "server.js " + port) { WorkingDirectory = Path.Combine(dir, "stubs", "TrackingServer") },
+                "tracking server on", "the stand-in tracking server did not start (npm install in stubs/TrackingServer?)");
             // The Socket.IO client waits on pool threads while it talks to a live server; with only
             // the few the pool starts with, the config download queues behind it for longer than
             // the frames a test allows it.
@@ -57,12 +40,6 @@ namespace Game.Tests
         public bool Saw(params string[] texts)
         {
             lock (lines) return lines.Any(l => texts.All(l.Contains));
-        }
-
-        public void Dispose()
-        {
-            process.Kill();
-            process.WaitForExit();
         }
     }
 
