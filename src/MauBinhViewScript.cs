@@ -155,7 +155,6 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         if (card_show_mb != null)
         {
             card_show_mb.SetActive(false);
-            card_show_mb.SetActive(false);
         }
         string stringtemps;
         // The game name label is looked up by device ID in nameMap. If there is no entry, the
