@@ -4,7 +4,9 @@
 //   node server.js [port]     (or TRACKING_PORT; default 3000)
 const port = Number(process.argv[2] || process.env.TRACKING_PORT || 3000);
 const server = require('http').createServer();
-const io = require('socket.io')(server, { serveClient: false });
+// Clients stay on long polling: the game's Socket.IO client holds what it emits while it upgrades
+// to a websocket, at times for longer than a session's first screens.
+const io = require('socket.io')(server, { serveClient: false, allowUpgrades: false });
 const readline = require('readline');
 
 io.on('connection', (socket) => {

@@ -66,8 +66,7 @@ namespace Game.Tests
                 new[] { "event changeScene {", "\"username\":\"alice01\"", "\"scene_name\":\"GAMELIST_VIEW\"" },
                 new[] { "event Event {\"event\":\"login_success\",\"d1\":" },
             };
-            // The socket sends on its own threads and holds what is emitted while it upgrades from
-            // polling to a websocket, which can take seconds.
+            // The socket sends on its own threads.
             SpinWait.SpinUntil(() => events.All(tracking.Saw), 30000);
             foreach (string[] texts in events)
                 Assert.True(tracking.Saw(texts), string.Join(" ", texts));
