@@ -43,8 +43,9 @@ public class SocketIOController : MonoBehaviour
 
   public void Connect()
   {
-    // Each call makes a new socket; handlers bound in Start stay on the earlier one.
-    _sockerClient = IO.Socket(ServerConfig.clientBaseUrl);
+    // Each call makes a new socket; handlers bound in Start stay on the earlier one. The socket
+    // opens at Connect alone: opened on creation too, it raced Connect into a second connection.
+    _sockerClient = IO.Socket(ServerConfig.clientBaseUrl, new IO.Options { AutoConnect = false });
     _sockerClient.Connect();
   }
 
