@@ -34,7 +34,7 @@ public class CreateTableController : Us.Mobile.CoreBase.Controller.BaseAppContro
         packet.seq = 1;
         packet.parameters.Clear();
         packet.parameters.Add(new com.cubeia.firebase.io.protocol.Param("gameId", (byte)1, UrlBuilder.IntToBytes(gameId)));
-        packet.parameters.Add(new com.cubeia.firebase.io.protocol.Param("Name", (byte)0, UrlBuilder.StringToBytes("zo zo")));
+        packet.parameters.Add(new com.cubeia.firebase.io.protocol.Param("Name", (byte)0, UrlBuilder.ConvertStringToBytes("zo zo")));
         packet.parameters.Add(new com.cubeia.firebase.io.protocol.Param("Mark", (byte)1, UrlBuilder.IntToBytes(betAG)));
         // The entry requirement is ten times the bet; for example, a bet of 500 needs 5000.
         packet.parameters.Add(new com.cubeia.firebase.io.protocol.Param("AG", (byte)1, UrlBuilder.IntToBytes(10 * betAG)));

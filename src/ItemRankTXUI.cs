@@ -21,7 +21,7 @@ public class ItemRankTXUI : MonoBehaviour {
 		// rank hides it.
 		if (rank.Index <= 3) {
 			this.img_rank.gameObject.SetActive (true);
-			LoadAssetBundle.LoadSpriteToImage(this.img_rank, "ui", "rank_" + rank.Index);
+			LoadAssetBundle.LoadSpriteToImage (this.img_rank, "ui", "rank_" + rank.Index);
 		} else {
 			this.img_rank.gameObject.SetActive (false);
 		}

@@ -256,7 +256,7 @@ public partial class LobbyController : BaseAppController {
                             });
                         }
                     };
-                    LoadAssetBundle.LoadScene("room", "room", action, 0.01f);
+                    LoadAssetBundle.LoadScene ("room", "room", action, 0.01f);
                 }
 				PopupAndLoadingScript.instance.HideLoading();
 				break;
@@ -483,7 +483,7 @@ public partial class LobbyController : BaseAppController {
 
 				PopupAndLoadingScript.instance.HideLoading();
 			};
-			LoadAssetBundle.LoadScene("room", "room", action, 0.01f);
+			LoadAssetBundle.LoadScene ("room", "room", action, 0.01f);
 		}
 	}
 

@@ -53,7 +53,7 @@ public class PopupAndLoadingScript : MonoBehaviour {
 	/// </summary>
 	public void LoadUiPrefabs () {
 		if (objLoading == null) {
-			LoadAssetBundle.LoadPrefab("panelwait", "PanelWait", 
+			LoadAssetBundle.LoadPrefab ("panelwait", "PanelWait", 
 				delegate(GameObject objBundle) {
 					objLoading = objBundle;
 					// Templates are parented under objParent, reset to local origin and unit
@@ -66,7 +66,7 @@ public class PopupAndLoadingScript : MonoBehaviour {
 		}
 
 		if (toast == null) {
-			LoadAssetBundle.LoadPrefab("toast", "Toast", 
+			LoadAssetBundle.LoadPrefab ("toast", "Toast", 
 				delegate(GameObject objBundle) {
 					toast = objBundle.GetComponent<Toast> ();
 					toast.transform.SetParent (objParent.transform);
@@ -77,7 +77,7 @@ public class PopupAndLoadingScript : MonoBehaviour {
 		}
 
 		if (alert == null) {
-			LoadAssetBundle.LoadPrefab("alert", "Alert", 
+			LoadAssetBundle.LoadPrefab ("alert", "Alert", 
 				delegate(GameObject objBundle) {
 					alert = objBundle.GetComponent<Alert> ();
 					alert.transform.SetParent (parentAlert.transform);
@@ -89,7 +89,7 @@ public class PopupAndLoadingScript : MonoBehaviour {
 		}
 
 		if (objCard == null) {
-			LoadAssetBundle.LoadPrefab("prefabs", "card", 
+			LoadAssetBundle.LoadPrefab ("prefabs", "card", 
 				delegate(GameObject objBundle) {
 					objCard = objBundle;
 					objCard.transform.SetParent (objParent.transform);
@@ -100,7 +100,7 @@ public class PopupAndLoadingScript : MonoBehaviour {
 		}
 
 		if (objPlayer == null) {
-			LoadAssetBundle.LoadPrefab("prefabs", "Player", 
+			LoadAssetBundle.LoadPrefab ("prefabs", "Player", 
 				delegate(GameObject objBundle) {
 					objPlayer = objBundle;
 					objPlayer.transform.SetParent (objParent.transform);
@@ -111,7 +111,7 @@ public class PopupAndLoadingScript : MonoBehaviour {
 		}
 
 		if (objPlayerTaLa == null) {
-			LoadAssetBundle.LoadPrefab("prefabs", "PlayerTaLa", 
+			LoadAssetBundle.LoadPrefab ("prefabs", "PlayerTaLa", 
 				delegate(GameObject objBundle) {
 					objPlayerTaLa = objBundle;
 					objPlayerTaLa.transform.SetParent (objParent.transform);
@@ -122,7 +122,7 @@ public class PopupAndLoadingScript : MonoBehaviour {
 		}
 
 		if (objPlayerPoker == null) {
-			LoadAssetBundle.LoadPrefab("prefabs", "PlayerPoker", 
+			LoadAssetBundle.LoadPrefab ("prefabs", "PlayerPoker", 
 				delegate(GameObject objBundle) {
 					objPlayerPoker = objBundle;
 					objPlayerPoker.transform.SetParent (objParent.transform);
@@ -133,7 +133,7 @@ public class PopupAndLoadingScript : MonoBehaviour {
 		}
 
 		if (objPlayerMauBinh == null) {
-			LoadAssetBundle.LoadPrefab("prefabs", "PlayerMauBinh", 
+			LoadAssetBundle.LoadPrefab ("prefabs", "PlayerMauBinh", 
 				delegate(GameObject objBundle) {
 					objPlayerMauBinh = objBundle;
 					objPlayerMauBinh.transform.SetParent (objParent.transform);
@@ -144,7 +144,7 @@ public class PopupAndLoadingScript : MonoBehaviour {
 		}
 
 		if (objItemBet == null) {
-			LoadAssetBundle.LoadPrefab("prefabs", "ItemBet", 
+			LoadAssetBundle.LoadPrefab ("prefabs", "ItemBet", 
 				delegate(GameObject objBundle) {
 					objItemBet = objBundle;
 					objItemBet.transform.SetParent (objParent.transform);

@@ -16,11 +16,6 @@ public static class UrlBuilder
         return Encoding.UTF8.GetBytes(text);
     }
 
-    public static byte[] StringToBytes(string text)
-    {
-        return Encoding.UTF8.GetBytes(text);
-    }
-
     /// <summary>
     /// Four bytes, the most significant first.
     /// </summary>

@@ -283,11 +283,11 @@ public class XocDiaView : BaseAppScript
 		// Grows the dot strip up to 24 entries. After that it scrolls: each dot takes its right
 		// neighbour's sprite, and only the last dot gets the new result.
 		if (historyImages.Count < 24) {
-			LoadAssetBundle.LoadPrefab("prefabs", "Image_LichSu_XocDia", (prefab) => {
+			LoadAssetBundle.LoadPrefab ("prefabs", "Image_LichSu_XocDia", (prefab) => {
 				Image image = prefab.GetComponent <Image> ();
 				image.transform.SetParent (tf_parent_ls_image);
 				image.transform.localScale = Vector3.one;
-				LoadAssetBundle.LoadSpriteToImage(image, "ui", (historyKind % 2 != 0) ? EmoteNames.orangeTheme : EmoteNames.whiteTheme);
+				LoadAssetBundle.LoadSpriteToImage (image, "ui", (historyKind % 2 != 0) ? EmoteNames.orangeTheme : EmoteNames.whiteTheme);
 				historyImages.Add (image);
 				if (historyKind % 2 != 0) {
 					oddCount++;
@@ -303,7 +303,7 @@ public class XocDiaView : BaseAppScript
 				if (i < historyImages.Count - 1) {
 					image.sprite = historyImages [i + 1].sprite;
 				} else {
-					LoadAssetBundle.LoadSpriteToImage(image, "ui", historyKind % 2 != 0 ? EmoteNames.orangeTheme : EmoteNames.whiteTheme);
+					LoadAssetBundle.LoadSpriteToImage (image, "ui", historyKind % 2 != 0 ? EmoteNames.orangeTheme : EmoteNames.whiteTheme);
 					if (historyKind % 2 != 0) {
 						oddCount++;
 						leTextHis.text = "Lẻ \n" + oddCount;
@@ -318,7 +318,7 @@ public class XocDiaView : BaseAppScript
 		// and only the newest shows the arrow. Once full, the values shift down the list the same
 		// way the dot strip does.
 		if (historyItems.Count < 9) {
-			LoadAssetBundle.LoadPrefab("prefabs", "Item_Lich_Su_XD", (prefab) => {
+			LoadAssetBundle.LoadPrefab ("prefabs", "Item_Lich_Su_XD", (prefab) => {
 				for (int i = 0; i < historyItems.Count; i++) {
 					historyItems [i].SetArrowVisible (false);
 				}
@@ -404,7 +404,7 @@ public class XocDiaView : BaseAppScript
 	{
 		yield return new WaitForSeconds (delay);
 		PopupAndLoadingScript.instance.messageSytem.HideAlert ();
-		LoadAssetBundle.LoadScene("room", "room");
+		LoadAssetBundle.LoadScene ("room", "room");
 	}
 
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
@@ -731,7 +731,7 @@ public class XocDiaView : BaseAppScript
 	{
 		batTf.DOLocalMoveY (0f, 0.4f).OnComplete (() => {
 			for (int i = 0; i < chanleImgs.Length; i++) {
-				LoadAssetBundle.LoadSpriteToImage(chanleImgs [i], "ui", "white");
+				LoadAssetBundle.LoadSpriteToImage (chanleImgs [i], "ui", "white");
 				chanleImgs [i].transform.localPosition = new Vector3 (-50,0,0);
 			}
 		});
@@ -752,7 +752,7 @@ public class XocDiaView : BaseAppScript
 		// On a losing door, the chips slide toward the bowl. On the winning door, each chip gets a
 		// twin of the same value, parsed from the original chip's name, and both are later flown
 		// back to their owner.
-		LoadAssetBundle.LoadPrefab("prefabs", "Chip", (GameObject prefab) => {
+		LoadAssetBundle.LoadPrefab ("prefabs", "Chip", (GameObject prefab) => {
 			for (int i = 0; i < objCuaCuoc.Length; i++) {
 				int chipCount = objCuaCuoc [i].transform.GetChild (2).transform.childCount;
 				GameObject chipParent = objCuaCuoc [i].transform.GetChild (2).gameObject;
@@ -875,7 +875,7 @@ public class XocDiaView : BaseAppScript
 
 	public void OnClickSetting ()
 	{
-		LoadAssetBundle.LoadScene("setting", "setting", null,0.01f);
+		LoadAssetBundle.LoadScene ("setting", "setting", null,0.01f);
 	}
 
 	public void OnClickDatLai ()
@@ -987,7 +987,7 @@ public class XocDiaView : BaseAppScript
 
 	public void ClickChat ()
 	{
-		LoadAssetBundle.LoadScene("chat", "chat");
+		LoadAssetBundle.LoadScene ("chat", "chat");
 	}
 
 	private void UpdatePlayerMoney (string playerName, long money)
@@ -1124,7 +1124,7 @@ public class XocDiaView : BaseAppScript
 	{
 		for (int i = 0; i < whiteCount; i++) {
 			Image dice = chanleImgs [i];
-			LoadAssetBundle.LoadSpriteToImage(dice, "ui", EmoteNames.whiteTheme, () => {
+			LoadAssetBundle.LoadSpriteToImage (dice, "ui", EmoteNames.whiteTheme, () => {
 				dice.SetNativeSize ();
 				float x = dice.transform.localPosition.x;
 				float y = dice.transform.localPosition.y;
@@ -1134,7 +1134,7 @@ public class XocDiaView : BaseAppScript
 		}
 		for (int i = whiteCount; i < chanleImgs.Length; i++) {
 			Image dice = chanleImgs [i];
-			LoadAssetBundle.LoadSpriteToImage(dice, "ui", EmoteNames.orangeTheme, () => {
+			LoadAssetBundle.LoadSpriteToImage (dice, "ui", EmoteNames.orangeTheme, () => {
 				dice.SetNativeSize ();
 				float x = dice.transform.localPosition.x;
 				float y = dice.transform.localPosition.y;

@@ -1,6 +1,5 @@
-// The stand-in game and config server (PLAN.md "The server stand-ins"): a plain stand-in for the
-// game's servers, which are not rebuilt. Everything binds to one loopback address: --host
-// (GS_HOST, default 127.0.0.1).
+// The stand-in game and config server: a plain stand-in for the game's servers, which are not
+// rebuilt. Everything binds to one loopback address: --host (GS_HOST, default 127.0.0.1).
 //   HTTP (--http-port, GS_HTTP_PORT, default 8088): serves the files of the http folder by path;
 //     in .json files {{HTTP}}, {{HOST}} and {{TRACKING}} become this server's base URL, host and
 //     the tracking (Socket.IO) URL. The links document is /config_links.json.
