@@ -98,15 +98,15 @@ public class CreateTableViewScript : BaseAppScript
         slider_nuser.maxValue = (float)dMax1;
 
         
-        // Listeners are attached before the values are set, so the assignments below run the
-        // handlers and fill the labels and buttons.
         slider_bet.onValueChanged.AddListener(OnValueChanged_Bet_Slider);
         slider_nuser.onValueChanged.AddListener(OnValueChanged_UserTab_Slider);
-        // If the slider already sits at 0, assigning 0 does not fire onValueChanged. defaultBet
-        // then stays 0 and txt_bet stays as authored.
         slider_bet.value = 0;
         // Setting 1 gets clamped to the minimum of 2, so the table starts at two seats.
         slider_nuser.value = 1;
+        // A slider set to the value it already holds fires no onValueChanged, so the handlers run
+        // here once to fill the stake, the seats, their labels and buttons from the sliders.
+        OnValueChanged_Bet_Slider(slider_bet.value);
+        OnValueChanged_UserTab_Slider(slider_nuser.value);
     }
     public void OnClickOk()
     {

@@ -50,9 +50,10 @@ public class PanelChangeBetViewScript : Us.Mobile.CoreBase.BaseAppScript
         slider_bet.minValue = MinValueBet;
         slider_bet.maxValue = MaxValueBet;
         slider_bet.onValueChanged.AddListener(_EventOnSliderChange);
-        // If the slider is already at 0, setting 0 may not raise onValueChanged, and then
-        // value_select and the label stay unset.
         slider_bet.value = 0;
+        // Setting the value the slider already holds raises no onValueChanged, so the handler runs
+        // here once to fill value_select and the label.
+        _EventOnSliderChange(slider_bet.value);
     }
     #endregion
     public void OnClickOk()

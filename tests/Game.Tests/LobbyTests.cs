@@ -99,18 +99,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OkAtOnceCreatesATableAtTheFirstStakeAndTheFewestSeats()
+        {
+            EnterRoom("8005");
+            Device.Click("OnClickCreateTable");
+            Assert.True(Until(() => Opened("create_table") && ShownIn("create_table", "txt_bet") == "100"));
+            Assert.Equal("2", ShownIn("create_table", "txt_nuser"));
+            Device.Click("OnClickOk");
+            Assert.True(Until(() => Loaded("tlmn") && Shown("muccuocTxt") == "Mức cược 100"));
+            Assert.True(ServerSaw("CreateTableRequest gameid=8005 seats=2 seq=1 gameId=8005 Name=zo zo Mark=100 AG=1000 Vip=0 Player=2"));
+        }
+
+        [Fact]
         public void TheTableOwnerChangesTheStake()
         {
             EnterTable("8005");
-            Device.Click("ClickSetting");
-            Assert.True(Until(() => Opened("setting")));
-            Device.Click("OnClickChangeBet");
-            Assert.True(Until(() => Opened("change_bet") && !Opened("setting")));
-            Device.Click("OnClickAddBet");
-            Assert.Equal("500", ShownIn("change_bet", "txt_bet"));
-            Device.Click("OnClickOk");
-            Assert.True(Until(() => Shown("muccuocTxt") == "Mức cược 500" && !Loaded("change_bet")));
-            Assert.True(ServerSaw("{\"evt\":\"setting\",\"M\":500,\"AG\":5000,\"Vip\":0,\"T\":0}"));
+            // OK at once sends the first stake, which the dialog shows; one step up sends the next.
+            foreach (int stake in new[] { 100, 500 })
+            {
+                Device.Click("ClickSetting");
+                Assert.True(Until(() => Opened("setting")));
+                Device.Click("OnClickChangeBet");
+                Assert.True(Until(() => Opened("change_bet") && !Opened("setting")));
+                if (stake == 500) Device.Click("OnClickAddBet");
+                Assert.Equal(stake.ToString(), ShownIn("change_bet", "txt_bet"));
+                Device.Click("OnClickOk");
+                Assert.True(Until(() => Shown("muccuocTxt") == "Mức cược " + stake && !Loaded("change_bet")));
+                Assert.True(ServerSaw("{\"evt\":\"setting\",\"M\":" + stake + ",\"AG\":" + stake * 10 + ",\"Vip\":0,\"T\":0}"));
+            }
         }
 
         [Fact]
