@@ -161,7 +161,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
 
         JObject jo = new JObject();
 
-        // A bet above the cached chip balance is dropped with no message to the view.
+        // A bet above the cached chip balance is dropped; PlaceBet hands on none, so no view flag is left set.
         if (moneycuoc <= GameBootstrap.PrefsStore.ChipBalance)
         {
             jo["evt"] = "bet";

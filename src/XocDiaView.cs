@@ -842,7 +842,7 @@ public class XocDiaView : BaseAppScript
 		}
 		if (!isDealer) {
 			if (isBettingOpen) {
-				if (!isBetRequestSent) {
+				if (!isBetRequestSent && selectedChip.ChipId <= GameBootstrap.PrefsStore.ChipBalance) {
 					isBetRequestSent = true;
 					isBetPending = true;
 					huycuocImg.color = new Color32 (98, 98, 98, 255);

@@ -141,6 +141,14 @@ namespace Game.Tests
             Assert.True(Until(() => ServerSaw("game tableid=101 {\"N\":0,\"M\":1000,\"evt\":\"bethighlow\"}")));
             Run(1f);
             Assert.False(ServerSaw("\"evt\":\"unbet\"") || ServerSaw("{\"evt\":\"bet\""));
+            // The refused bet leaves the view free: a bet the balance covers and its cancel are sent
+            // (the echo carries the stand-in's own balance of 500.000).
+            Device.Click("500");
+            Device.Click("4");
+            Assert.True(Until(() => SentBet("\"M\":500,\"N\":4") && Balance == 499500));
+            Run(0.5f);
+            Device.Click("OnClickHuyCuoc");
+            Assert.True(Until(() => ServerSaw("{\"evt\":\"unbet\",\"N\":0}")));
 
             Server.Push("service {\"evt\":\"ivp\",\"data\":[{\"Id\":7,\"N\":\"Minh\",\"AG\":90000,\"V\":1}]}");
             Assert.True(Until(() => Loaded("invite_friend") && InviteFriendViewScript.instance.list.Single().Name == "Minh"));
