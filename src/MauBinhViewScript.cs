@@ -92,7 +92,8 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         base.Update();
         // Auto-submits the local arrangement once the countdown shows under 2 seconds, but only
         // once per deal: HandleChiaBai sets ischiabai and isCountEnteredTable, and clearing
-        // ischiabai here stops a repeat submit on later frames.
+        // ischiabai here stops a repeat submit on later frames, as the round's end clearing it
+        // stops a submit when it sets the countdown to 0.
         if (timeCountDown.DisplayedSeconds < 2.0f && ischiabai && isCountEnteredTable)
         {
             ClickSoBai();
@@ -820,6 +821,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
             txt_typecards[i].gameObject.SetActive(false);
             txt_score_chi[i].gameObject.SetActive(false);
         }
+        ischiabai = false;
         timeCountDown.StartCountDown(0f, false, null);
     }
 

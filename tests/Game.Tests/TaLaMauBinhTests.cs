@@ -182,6 +182,9 @@ namespace Game.Tests
             Assert.Equal(MauBinhSeat("Lan").transform.localPosition, GameObject.Find("obj_sap_ham(Clone)").transform.localPosition);
             Assert.False(MauBinhSeat("alice01").GetComponentInChildren<TankViewScript>().GetComponentsInChildren<Spine.Unity.SkeletonGraphic>().Any());
             Assert.True(Until(() => Shown(MauBinhSeat("alice01"), "moneyTxt").Single() == "500.300"));
+            // The two submits by hand were all: the round's end submits nothing by itself.
+            Assert.Equal(2, Server.Since(ServerMark).Count(l => l.Contains("{\"evt\":\"fsc\",\"Arr\"")));
+            Assert.False(Showing("objXepLai"));
             Assert.Empty(Exceptions());
         }
 
