@@ -384,7 +384,8 @@ public class BanhViewScript : BaseAppScript
         }
         list_item_rut_ve.Clear();
         list_item_rut_ve.AddRange((List<GoldMessage>)objects[0]);
-        StartCoroutine(UpdateInfomationKet());
+        StopCoroutine("UpdateInfomationKet");
+        StartCoroutine("UpdateInfomationKet");
     }
     IEnumerator UpdateInfomationKet()
     {

@@ -140,6 +140,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TwoSafeListsInARowCountEachEntryOnce()
+        {
+            OpenFromLobby("ClickBanh", "banh");
+            Assert.True(Until(() => Count<ItemReceiveGold>("banh") == 2), "the first list");
+            Server.Push("service {\"evt\":\"22\",\"P\":1,\"data\":[{\"Id\":12,\"From\":\"Lan\",\"AG\":50000,\"Msg\":\"\",\"S\":false,\"Time\":0},"
+                + "{\"Id\":64,\"From\":\"alice01\",\"AG\":200000,\"Msg\":\"\",\"S\":true,\"Time\":0},{\"Id\":65,\"From\":\"alice01\",\"AG\":200000,\"Msg\":\"\",\"S\":true,\"Time\":0}]}");
+            Assert.True(Until(() => Count<ItemReceiveGold>("banh") == 1), "the second list");
+            Device.Click("tg_ketbac");
+            Assert.True(Until(() => Shown("txt_sum_ket") == "Tổng " + MoneyFormatter.FormatInteger(400000)));
+            Device.Click("ItemSafeGold(Clone)#2", "OnClick");
+            Assert.True(Until(() => Shown("txt_sum") == "Bạn có 2"));
+            Slider slider = GameObject.Find("slider").GetComponent<Slider>();
+            slider.value = slider.maxValue;
+            Device.Click("OnValueChangeSlider");
+            Device.Click("ClickOk");
+            Assert.True(Until(() => ServerSaw("\"Arr\":[64,65]}")));
+        }
+
+        [Fact]
         public void ACardTopUpIsSentOverHttpAndItsAnswerShownButNotWithoutItsPin()
         {
             OpenFromLobby("ClickNapThe", "poaymoenoto");
