@@ -66,18 +66,28 @@ public static class Program
 		// asked of it (a popup's UIPopUp). Some scenes hold a script no view refers to: the chat
 		// history panel, and the pot of the poker-style tables. Where the code keeps arrays of a
 		// scene's list length, the scene's lists are that long: the betting doors of Xoc Dia and
-		// Mini Dice.
+		// Mini Dice, and the leaderboards' tabs, one for each list of hosts. The caothu list's
+		// content, which its scroll view clears, is the object the rows go under. The poker table's
+		// strength bar ranges over the meter's levels and recolours itself on a change.
 		var parts = new System.Collections.Generic.Dictionary<string, Type>
 		{
 			{ "chat", typeof(HistoryMessage) }, { "poker", typeof(BetChipInTable) }, { "xito", typeof(BetChipInTable) }, { "lieng", typeof(BetChipInTable) },
 		};
-		var listLengths = new System.Collections.Generic.Dictionary<string, int> { { "xocdia", 6 }, { "mini_dice", 8 } };
+		var listLengths = new System.Collections.Generic.Dictionary<string, int> { { "xocdia", 6 }, { "mini_dice", 8 }, { "vuabai", 5 }, { "caothu", 5 } };
+		var oneObject = new System.Collections.Generic.Dictionary<string, string[]> { { "caothu", new[] { "content", "tfParent" } } };
 		foreach (var (scene, view) in table)
 			UnityEngine.SceneManagement.SceneManager.RegisterScene(scene, () =>
 			{
 				var root = Engine.NewPrefab(scene);
-				if (view != null && listLengths.TryGetValue(scene, out int length)) Engine.AddSceneComponent(root, view, length);
+				if (view != null && listLengths.TryGetValue(scene, out int length)) Engine.AddSceneComponent(root, view, length, oneObject.TryGetValue(scene, out string[] same) ? same : new string[0]);
 				else if (view != null) Engine.AddSceneComponent(root, view);
+				if (scene == "poker")
+				{
+					HandStrength meter = root.GetComponentInChildren<HandStrength>(true);
+					var bar = meter.GetComponentInChildren<UnityEngine.UI.Slider>(true);
+					bar.maxValue = 8;
+					bar.onValueChanged.AddListener(value => meter.UpdateStrengthSprite());
+				}
 				if (parts.TryGetValue(scene, out Type part))
 				{
 					var holder = Engine.NewPrefab(part.Name);

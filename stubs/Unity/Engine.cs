@@ -19,6 +19,8 @@ namespace UnityEngine
 		private static readonly Dictionary<(Type, string), MethodInfo> messageCache = new Dictionary<(Type, string), MethodInfo>();
 		private static int placeholderDepth;
 		private static int placeholderArrayLength = 13;
+		private static string[] oneObject = new string[0];
+		private static GameObject oneObjectMade;
 
 		/// <summary>Runs once a frame after Update, with the scaled and unscaled frame times (tweens use it).</summary>
 		public static event Action<float, float> FrameTick;
@@ -202,13 +204,17 @@ namespace UnityEngine
 		/// <summary>Adds a component as the scene or prefab would have held it: its references get blank placeholders.</summary>
 		public static T AddSceneComponent<T>(GameObject go) where T : Component => (T)AddComponent(go, typeof(T), true);
 		public static Component AddSceneComponent(GameObject go, Type type) => AddComponent(go, type, true);
-		/// <summary>The same, for a scene whose lists hold listLength elements where the code keeps arrays of that length.</summary>
-		public static Component AddSceneComponent(GameObject go, Type type, int listLength)
+		/// <summary>
+		/// The same, for a scene whose lists hold listLength elements where the code keeps arrays of that length,
+		/// and whose references named in oneObject are one object (the first made serves the others).
+		/// </summary>
+		public static Component AddSceneComponent(GameObject go, Type type, int listLength, params string[] oneObject)
 		{
 			int usual = placeholderArrayLength;
 			placeholderArrayLength = listLength;
+			Engine.oneObject = oneObject;
 			try { return AddComponent(go, type, true); }
-			finally { placeholderArrayLength = usual; }
+			finally { placeholderArrayLength = usual; Engine.oneObject = new string[0]; oneObjectMade = null; }
 		}
 
 		private static void Awaken(MonoBehaviour mb)
@@ -346,10 +352,12 @@ namespace UnityEngine
 		// panel, so that code reaching for the element's parent moves only that panel.
 		private static GameObject NewPlaceholder(string name, Transform owner)
 		{
+			if (oneObjectMade != null && oneObject.Contains(name)) return oneObjectMade;
 			var holder = new GameObject(name, true) { holder = true };
 			holder.transform.SetParent(owner, false);
 			var go = new GameObject(name, true);
 			go.transform.SetParent(holder.transform, false);
+			if (oneObject.Contains(name)) oneObjectMade = go;
 			return go;
 		}
 

@@ -19,6 +19,9 @@ namespace Game.Tests
 
         private static string T(string key) => GameBootstrap.Localization.Translate(key);
 
+        // The hand-strength bar's level and colour.
+        private static string Meter() => Math.Round(GameObject.Find("handStrengthLevel").GetComponentInChildren<UnityEngine.UI.Slider>().value) + " " + GameObject.Find("sliderSprite").GetComponentInChildren<UnityEngine.UI.Image>().sprite?.name;
+
         private static void Raise(params string[] steps)
         {
             Device.Click("ClickTo");
@@ -44,6 +47,7 @@ namespace Game.Tests
             Assert.Contains("\"199,8K\"", Tree("Lan"));
             Assert.Equal("Theo $100", Shown("theoTxt"));
             Assert.Equal(T("poker_mauthau"), Shown("handStrengthTxt"));
+            Assert.True(Wait(() => Meter() == "6 greenLine"), "the bar at the hole cards' level");
 
             Device.Click("ClickTheo");
             Assert.True(Wait(() => Shown("chipTxt") == "$ 400"), "the pot after the call");
@@ -51,6 +55,7 @@ namespace Game.Tests
             Assert.Contains("\"499,8K\"", Tree("alice01"));
             Assert.Contains("28 {Card}", Tree("centerTable"));
             Assert.Equal(T("poker_doi"), Shown("handStrengthTxt"));
+            Assert.True(Wait(() => Meter() == "3 orangeLine"), "the bar at the flop's level");
             Assert.Equal(T("ingame_theo_hay_to"), Shown("message"));
 
             // The presets are shares of the stack; + and - step by the small blind.

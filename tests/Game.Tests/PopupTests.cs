@@ -209,6 +209,10 @@ namespace Game.Tests
             Assert.True(Until(() => Count<ItemRankUI>("caothu") == 3));
             Assert.Equal(800000, GameObject.Find("caothu").GetComponentsInChildren<ItemRankUI>()[2].Entry.Score);
             Assert.True(Until(() => ServerSaw("GET /caothu_homqua.json?gameid=8005")));
+
+            var firstTabRows = GameObject.Find("caothu").GetComponentsInChildren<ItemRankUI>();
+            Device.Click("1");
+            Assert.True(Until(() => ServerSaw("GET /caothu_ngay.json") && Count<ItemRankUI>("caothu") == 3 && firstTabRows.All(r => r == null)), "the second tab's rows alone");
         }
 
         [Fact]
