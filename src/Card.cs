@@ -8,9 +8,10 @@ using UnityEngine.UI;
 /// <summary>
 /// One card on the table or in a hand. Card ids run from 1 to 52; 53 is the back of a card. A tap
 /// runs the click set on it while the card can be touched, or else selects or unselects it; a
-/// selected card is raised.
+/// selected card is raised. A card of the player's own hand at Ta La and Mau Binh is dragged onto
+/// another card of it to arrange the hand.
 /// </summary>
-public class Card : MonoBehaviour, IPointerClickHandler
+public class Card : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, IDragHandler, IDropHandler, IEndDragHandler
 {
     /// <summary>
     /// Maps a Mau Binh or Poker card id (ranks 2 to A) to the mini-card sprite id, whose ranks run
@@ -48,7 +49,10 @@ public class Card : MonoBehaviour, IPointerClickHandler
     private bool isSelected;
     private bool isTouchable;
     private bool isFlipped;
-    private int dragIndex;
+    /// <summary>
+    /// The table arranging the hand while the card is dragged.
+    /// </summary>
+    private IHasChanged dragTable;
     private UnityAction onClick;
 
     /// <summary>
@@ -253,11 +257,79 @@ public class Card : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// The drag image of a hand: it shows the card at index of the hand being arranged.
+    /// The drag image of a hand: it shows the card being dragged, whose id is index.
     /// </summary>
     public void SetCard(int index)
     {
-        dragIndex = index;
+        SetID_Card(index);
+    }
+
+    /// <summary>
+    /// The table that arranges the hand, when the card is a touchable card of the player's own seat
+    /// at Ta La or Mau Binh: the IHasChanged up the card's parents.
+    /// </summary>
+    private IHasChanged OwnHandTable()
+    {
+        PlayerViewTaLa taLaSeat = GetComponentInParent<PlayerViewTaLa>();
+        PlayersViewScriptMauBinh mauBinhSeat = GetComponentInParent<PlayersViewScriptMauBinh>();
+        string seatName = taLaSeat != null ? taLaSeat.GetPlayerName() : mauBinhSeat != null ? mauBinhSeat.GetPlayerName() : null;
+        return isTouchable && GameBootstrap.PrefsStore.PlayerName.Equals(seatName) ? GetComponentInParent<IHasChanged>() : null;
+    }
+
+    public void OnBeginDrag(PointerEventData eventData)
+    {
+        dragTable = OwnHandTable();
+        if (dragTable != null)
+        {
+            dragTable.HasBeginDrag(id_Card);
+        }
+    }
+
+    /// <summary>
+    /// The drag image follows the pointer; over another card of the hand, the table makes room.
+    /// </summary>
+    public void OnDrag(PointerEventData eventData)
+    {
+        if (dragTable == null)
+        {
+            return;
+        }
+        dragTable.HasDrag(eventData.position);
+        Card over = eventData.pointerEnter != null ? eventData.pointerEnter.GetComponent<Card>() : null;
+        if (over != null && over != this && over.OwnHandTable() == dragTable)
+        {
+            dragTable.HasDrag(this, over);
+        }
+    }
+
+    /// <summary>
+    /// A card of the hand dropped on this one: Ta La moves it here; at Mau Binh the two cards trade
+    /// places, and the rows are named again.
+    /// </summary>
+    public void OnDrop(PointerEventData eventData)
+    {
+        Card dragged = eventData.pointerDrag != null ? eventData.pointerDrag.GetComponent<Card>() : null;
+        if (dragged == null || dragged == this || dragged.dragTable == null || OwnHandTable() != dragged.dragTable)
+        {
+            return;
+        }
+        if (dragged.dragTable is MauBinhViewScript)
+        {
+            int id = id_Card;
+            SetID_Card(dragged.id_Card);
+            dragged.SetID_Card(id);
+        }
+        dragged.dragTable.HasDrop(dragged, this);
+        dragged.dragTable.HasDrop();
+    }
+
+    public void OnEndDrag(PointerEventData eventData)
+    {
+        if (dragTable != null)
+        {
+            dragTable.HasEndDrag();
+        }
+        dragTable = null;
     }
 
     public IEnumerator MoveTo(Vector3 target, float duration, float delay)

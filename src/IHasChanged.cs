@@ -4,5 +4,9 @@
 public interface IHasChanged
 {
     void HasDrop(Card A, Card B);
+    void HasDrop();
     void HasBeginDrag(int index);
+    void HasDrag(UnityEngine.Vector3 pos);
+    void HasDrag(Card A, Card B);
+    void HasEndDrag();
 }

@@ -6,6 +6,8 @@
 //                        that the scene's button would have been bound to; click ITEM METHOD [ARGS]
 //                        calls it on the list item named ITEM
 //   type NAME TEXT       set the text of the input field named NAME
+//   drag NAME ONTO       drag the object named NAME onto the one named ONTO (a card of the hand
+//                        onto another), as a finger would: begin, drag, drop, end
 //   wait SECONDS         let the game run before the next command
 //   quit                 close the player
 using System;
@@ -70,9 +72,10 @@ namespace UnityEngine
 						Type(name, rest.Length > name.Length ? rest.Substring(name.Length).Trim() : "");
 						return 0;
 					}
+				case "drag": Drag(parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? parts[2] : ""); return 0;
 				case "wait": return parts.Length > 1 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float s) ? s : 1f;
 				case "quit": Application.Quit(); return 0;
-				default: Console.WriteLine("[device] commands: tree [NAME] | click NAME [ARGS] | type NAME TEXT | wait SECONDS | quit"); return 0;
+				default: Console.WriteLine("[device] commands: tree [NAME] | click NAME [ARGS] | type NAME TEXT | drag NAME ONTO | wait SECONDS | quit"); return 0;
 			}
 		}
 
@@ -118,6 +121,20 @@ namespace UnityEngine
 					return true;
 				}
 			return false;
+		}
+
+		// The pointer events the event system sends a finger that drags one object onto another: the
+		// drag begins and moves over the other, which gets the drop, and the drag ends.
+		public static void Drag(string name, string onto)
+		{
+			GameObject go = FindActive(name, g => g.GetComponents<IDragHandler>().Length > 0);
+			GameObject target = FindActive(onto);
+			if (go == null || target == null) { Console.WriteLine("[device] nothing to drag named " + name + " onto " + onto); return; }
+			var data = new PointerEventData { position = target.transform.position, pointerEnter = target, pointerDrag = go };
+			foreach (IBeginDragHandler h in go.GetComponents<IBeginDragHandler>()) Guard(() => h.OnBeginDrag(data));
+			foreach (IDragHandler h in go.GetComponents<IDragHandler>()) Guard(() => h.OnDrag(data));
+			foreach (IDropHandler h in target.GetComponents<IDropHandler>()) Guard(() => h.OnDrop(data));
+			foreach (IEndDragHandler h in go.GetComponents<IEndDragHandler>()) Guard(() => h.OnEndDrag(data));
 		}
 
 		public static bool Type(string name, string text)

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not rebuilt): UnityEvent and UnityAction, and the pointer-click
-// interface the device stand-in uses to press buttons.
+// and drag interfaces the device stand-in uses to press buttons and drag cards.
 using System;
 using System.Collections.Generic;
 
@@ -41,11 +41,36 @@ namespace UnityEngine.EventSystems
 	public class PointerEventData
 	{
 		public Vector2 position;
+		/// <summary>The object under the pointer.</summary>
+		public GameObject pointerEnter;
+		/// <summary>The object being dragged.</summary>
+		public GameObject pointerDrag { get; set; }
 	}
 
 	/// <summary>Pressed by the device stand-in's click command.</summary>
 	public interface IPointerClickHandler
 	{
 		void OnPointerClick(PointerEventData eventData);
+	}
+
+	/// <summary>Sent by the device stand-in's drag command: begin, drag, drop on the object under the pointer, end.</summary>
+	public interface IBeginDragHandler
+	{
+		void OnBeginDrag(PointerEventData eventData);
+	}
+
+	public interface IDragHandler
+	{
+		void OnDrag(PointerEventData eventData);
+	}
+
+	public interface IDropHandler
+	{
+		void OnDrop(PointerEventData eventData);
+	}
+
+	public interface IEndDragHandler
+	{
+		void OnEndDrag(PointerEventData eventData);
 	}
 }

@@ -133,6 +133,16 @@ namespace Game.Tests
             Assert.Equal(Hand(), Offered());
         }
 
+        [Fact]
+        public void ATaLaCardDraggedOntoTheFourthMovesBesideIt()
+        {
+            StartTaLa();
+            Assert.Equal(new[] { 1, 15, 16, 31, 44, 46, 34, 9, 10, 52 }, Cards(TaLaSeat("alice01").cardTaLaManager.ArrayCardHand));
+            Device.Drag("1", "31");
+            Assert.Equal(new[] { 15, 16, 1, 31, 44, 46, 34, 9, 10, 52 }, Cards(TaLaSeat("alice01").cardTaLaManager.ArrayCardHand));
+            Assert.Empty(Exceptions());
+        }
+
         private static PlayersViewScriptMauBinh MauBinhSeat(string name) => MauBinhViewScript.instance.listPlayersView.First(p => p.GetPlayerName() == name);
 
         private static int[] Row(int index) => MauBinhSeat("alice01").cardMauBinh.GetHandCardIds(index);
@@ -199,6 +209,21 @@ namespace Game.Tests
 
             Push("{'evt':'lc','data':[1,14,2,15,3,16,4,17,5,18,6,19,33],'T':60}");
             Assert.True(Until(() => Shown(MauBinhViewScript.instance, "txt_typecards").SequenceEqual(new[] { "6 Đôi <color=yellow>(+12)</color>" })));
+        }
+
+        [Fact]
+        public void AMauBinhFrontCardDraggedOntoABackCardTradesPlacesAndIsSubmitted()
+        {
+            StartMauBinh();
+            Device.Click("ClickXepBai");
+            Assert.True(Until(() => Row(0).SequenceEqual(new[] { 18, 19, 33 })));
+            // The 6 taken to the back makes it a pair of sixes, under the aces in the middle: a foul.
+            Device.Drag("18", "7");
+            Assert.Equal(new[] { 7, 19, 33 }, Row(0));
+            Assert.Equal(new[] { 18, 5, 10, 4, 2 }, Row(2));
+            Assert.Equal(new[] { "Binh Lủng (-5)" }, Shown(MauBinhViewScript.instance, "txt_typecards"));
+            Device.Click("ClickSoBai");
+            Assert.True(Until(() => ServerSaw("{\"evt\":\"fsc\",\"Arr\":[7,19,33,34,48,49,13,26,18,5,10,4,2]}")));
         }
 
         [Fact]
