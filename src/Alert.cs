@@ -64,8 +64,8 @@ public class Alert : MonoBehaviour {
 		pos.x -= Time.deltaTime * speed;
 		this.txt_alert.transform.localPosition = pos; 
 		if (pos.x <= startPos.x) {
-			if (listMsg.Count > 0) {
-				// The head of the queue is dropped at the end of each pass.
+			if (listMsg.Count > 0 && this.txt_alert.text == this.listMsg [0]) {
+				// The head of the queue is dropped at the end of its own pass.
 				listMsg.RemoveAt (0);
 			}
 			if (listMsg.Count <= 0) {
