@@ -193,10 +193,14 @@ public class ArrayCard : MonoBehaviour
 			if (card != null)
 			{
 				// For cards whose isBatHayChua flag is false, the tail from i onward is shifted
-				// down even when card i already holds a real id. Flagged cards are left alone
+				// down only when card i is blank. Flagged cards are likewise left alone
 				// unless they are blank.
 				if (!card.isBatHayChua)
 				{
+					if (card.id_Card != 53)
+					{
+						continue;
+					}
 					for (int j = i; j < listCardHand.Count; j++)
 					{
 						Card card2 = listCardHand[j];
