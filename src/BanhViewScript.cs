@@ -111,9 +111,9 @@ public class BanhViewScript : BaseAppScript
                 RoomViewScripts.instance.RefreshMailBadge();
             }
         }
-        // A list the same size as the last one shown is treated as unchanged and is not rebuilt.
-        // An empty list also keeps whatever items are currently shown.
-        if (list.Count == _safes || list.Count <= 0)
+        // Every non-empty list is rebuilt.
+        // An empty list keeps whatever items are currently shown.
+        if (list.Count <= 0)
         {
             PopupAndLoadingScript.instance.HideLoading();
             return;
