@@ -25,6 +25,7 @@ public class CaoThuViewScript : BaseAppScript
     int start_index, curIndexTab;
     bool isPlaySound;
     GameObject obPrefabItem;
+    Coroutine rankLoading;
 
     protected override void InitGameScriptInAwake()
     {
@@ -86,6 +87,7 @@ public class CaoThuViewScript : BaseAppScript
             // index. Renaming the toggles elsewhere breaks this parse.
             curIndexTab = int.Parse(toggle.name);
             list_rank_users[curIndexTab].Clear();
+            texture_avatas[curIndexTab].Clear();
 
             start_index = 0;
             pPlayer = null;
@@ -102,7 +104,9 @@ public class CaoThuViewScript : BaseAppScript
             my_scroll_view.resetContent();
             PopupAndLoadingScript.instance.ShowLoading();
 
-            StartCoroutine(LoadRank());
+            if (rankLoading != null)
+                StopCoroutine(rankLoading);
+            rankLoading = StartCoroutine(LoadRank());
             isTabDoned[curIndexTab] = true;
         }
     }
@@ -183,6 +187,11 @@ public class CaoThuViewScript : BaseAppScript
         string URL = ServerConfig.backupHosts[curIndexTab] + GameBootstrap.PrefsStore.DeviceId;
         WWW request = new WWW(URL);
         yield return request;
+        if (!string.IsNullOrEmpty(request.error))
+        {
+            PopupAndLoadingScript.instance.HideLoading();
+            yield break;
+        }
         JArray resultArr = JArray.Parse(request.text.Trim());
         Logger.LogMessage("-=-=-=-=-=    " + resultArr.ToString(), null);
 
