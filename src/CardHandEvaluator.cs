@@ -360,11 +360,11 @@ public class CardHandEvaluator
             HandRank2 firtsType = EvaluateThreeCardHand(firstcards);
             HandRank2 secondType = EvaluateStraightFlush(secondcards);
             HandRank2 thirdType = EvaluateStraightFlush(thirdcards);
-            if (firtsType == HandRank2.THUNG && secondType == HandRank2.THUNG && thirdType == HandRank2.THUNG)
+            if (firtsType == HandRank2.THUNG && (secondType == HandRank2.THUNG || secondType == HandRank2.THUNG_PHA_SANH) && (thirdType == HandRank2.THUNG || thirdType == HandRank2.THUNG_PHA_SANH))
             {
                 return 1;
             }
-            if (firtsType == HandRank2.SANH && secondType == HandRank2.SANH && thirdType == HandRank2.SANH)
+            if (firtsType == HandRank2.SANH && (secondType == HandRank2.SANH || secondType == HandRank2.THUNG_PHA_SANH) && (thirdType == HandRank2.SANH || thirdType == HandRank2.THUNG_PHA_SANH))
             {
                 return 0;
             }
@@ -566,7 +566,7 @@ public class CardHandEvaluator
                                         priority = 7;
                                         bestbid = FindPair(cards);
                                         if(bestbid == null){
-                                            bestbid = SortByRank(cards);
+                                            bestbid = SortByRank(cards).Reverse().ToArray();
                                         }
                                     }
                                 }
@@ -599,7 +599,7 @@ public class CardHandEvaluator
                                     bestbid = FindPair(cards);
                                     if (bestbid == null)
                                     {
-                                        bestbid = SortByRank(cards);
+                                        bestbid = SortByRank(cards).Reverse().ToArray();
                                     }
                                 }
                             }
@@ -627,7 +627,7 @@ public class CardHandEvaluator
                                 bestbid = FindPair(cards);
                                 if (bestbid == null)
                                 {
-                                    bestbid = SortByRank(cards);
+                                    bestbid = SortByRank(cards).Reverse().ToArray();
                                 }
                             }
                         }
@@ -650,7 +650,7 @@ public class CardHandEvaluator
                             bestbid = FindPair(cards);
                             if (bestbid == null)
                             {
-                                bestbid = SortByRank(cards);
+                                bestbid = SortByRank(cards).Reverse().ToArray();
                             }
                         }
                     }
@@ -668,7 +668,7 @@ public class CardHandEvaluator
                         bestbid = FindPair(cards);
                         if (bestbid == null)
                         {
-                            bestbid = SortByRank(cards);
+                            bestbid = SortByRank(cards).Reverse().ToArray();
                         }
                     }
                 }
@@ -681,7 +681,7 @@ public class CardHandEvaluator
                     bestbid = FindPair(cards);
                     if (bestbid == null)
                     {
-                        bestbid = SortByRank(cards);
+                        bestbid = SortByRank(cards).Reverse().ToArray();
                     }
                 }
             } break;
@@ -689,7 +689,7 @@ public class CardHandEvaluator
                 bestbid = FindPair(cards);
                 if (bestbid == null)
                 {
-                    bestbid = SortByRank(cards);
+                    bestbid = SortByRank(cards).Reverse().ToArray();
                 }
                 break;
         }
