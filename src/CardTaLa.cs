@@ -402,7 +402,6 @@ public class CardTaLa : MonoBehaviour
     /// </summary>
     public void DistributePhomCards(int[] idCardHuy, bool isCardMe, List<int> arrCardPhom)
     {
-        listHuyCard.Clear();
         listHuyCard.AddRange(idCardHuy);
         if (isCardMe)
         {
