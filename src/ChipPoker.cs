@@ -27,9 +27,9 @@ public class ChipPoker : MonoBehaviour
 
     public void MoveToPosition(Vector2 pos, float time = 0.5f, UnityAction onCompleteAnim = null)
     {
-        // pos is treated as a world point and turned into this chip's local space before the local
+        // pos is treated as a world point and turned into this chip's parent space before the local
         // move.
-        Vector2 targetPos = transform.InverseTransformPoint(pos);
+        Vector2 targetPos = transform.parent != null ? (Vector2)transform.parent.InverseTransformPoint(pos) : pos;
 
         transform.DOLocalMove(targetPos, time).OnComplete(() =>
         {
