@@ -818,8 +818,9 @@ public class DeckPlayRules
     private static List<int> RespondToThreePairs(int[] tableHand, int[] hand)
     {
         List<int> pair = new List<int>();
-        int num = GetRank(tableHand[tableHand.Length - 1]);
-        int num3 = GetSuit(tableHand[tableHand.Length - 1]);
+        int[] sortedTable = SortByRank(tableHand);
+        int num = GetRank(sortedTable[sortedTable.Length - 1]);
+        int num3 = GetSuit(sortedTable[sortedTable.Length - 1]);
         int num4 = num * 10 + num3;
 
         //Đánh ba đôi thông
@@ -854,7 +855,8 @@ public class DeckPlayRules
     private static List<int> RespondToFourPairs(int[] tableHand, int[] hand)
     {
         List<int> pair = new List<int>();
-        int num = GetRank(tableHand[tableHand.Length - 1]) * 10 + GetSuit(tableHand[tableHand.Length - 1]);
+        int[] sortedTable = SortByRank(tableHand);
+        int num = GetRank(sortedTable[sortedTable.Length - 1]) * 10 + GetSuit(sortedTable[sortedTable.Length - 1]);
 
         //Đánh bốn đôi thông
         List<int> fourPairs = FindConsecutiveGroups(hand, 4);
