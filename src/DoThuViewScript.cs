@@ -216,6 +216,10 @@ public class DoThuViewScript : BaseAppScript
         yield return new WaitForEndOfFrame();
         WWW theCao = new WWW(ServerConfig.CdnUrl);
         yield return theCao;
+        if (!string.IsNullOrEmpty(theCao.error))
+        {
+            yield break;
+        }
 
         // The response must be a JSON array whose entries have name, type, img and cost fields,
         // with cost parsing as a long; a missing field or a non-JSON body throws and no cards are
