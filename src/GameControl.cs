@@ -22,6 +22,7 @@ public class GameControl : MonoBehaviour
     public static GameControl instance;
     public GameSocketClient cubeia;
     private WWW linkwww;
+    private HashSet<ProtocolObject> deferredGamePackets = new HashSet<ProtocolObject>();
     public GameObject objCard;
     public int numberMailInBanh = 0;
     public int NumGames;
@@ -334,9 +335,9 @@ public class GameControl : MonoBehaviour
             {
                 PopupAndLoadingScript.instance.HideLoading();
             }
-            // The failed attempt leaves the counter above 0 before scheduling the next call one
+            // The failed attempt resets the counter to 0 before scheduling the next call one
             // second later.
-            countUpdateConfig++;
+            countUpdateConfig = 0;
             isLoadedConfig = false;
             StartCoroutine(RetryConfigDownload(1f));
             yield break;
@@ -372,6 +373,12 @@ public class GameControl : MonoBehaviour
 
             linkwww = new WWW(registerUrl, form);
             yield return linkwww;
+            if (!string.IsNullOrEmpty(linkwww.error))
+            {
+                countUpdateConfig = 0;
+                StartCoroutine(RetryConfigDownload(1f));
+                yield break;
+            }
 
             JObject jsonParse = JObject.Parse(linkwww.text);
             GameBootstrap.PrefsStore.LastRegion = jsonParse["id"].ToString();
@@ -385,7 +392,11 @@ public class GameControl : MonoBehaviour
         linkwww = new WWW(ServerConfig.ApiUrl);
         yield return linkwww;
         if (!string.IsNullOrEmpty(linkwww.error))
+        {
+            countUpdateConfig = 0;
+            StartCoroutine(RetryConfigDownload(1f));
             yield break;
+        }
 
         // The raw response is stored before parsing, so the next launch can apply it through
         // ParseServerConfig without a network call.
@@ -916,7 +927,7 @@ public class GameControl : MonoBehaviour
             nameScene = GameConfig.idMap[GameBootstrap.PrefsStore.DeviceId];
         }
 
-        if (SceneManager.GetSceneByName(nameScene).isLoaded)
+        if (SceneManager.GetSceneByName(nameScene).isLoaded && cubeia.SnapshotListener != null)
         {
             StartCoroutine(DispatchProtocolToListener(packet, cubeia.SnapshotListener));
         }
@@ -977,8 +988,9 @@ public class GameControl : MonoBehaviour
         timeToQuitGame = 0;
 
         string nameScene = string.Empty;
+        bool isRetry = deferredGamePackets.Remove(packet);
 
-        if (cubeia.ForcedLogoutListener != null)
+        if (!isRetry && cubeia.ForcedLogoutListener != null)
         {
             StartCoroutine(DispatchProtocolToListener(packet, cubeia.ForcedLogoutListener));
         }
@@ -992,10 +1004,12 @@ public class GameControl : MonoBehaviour
         // loaded. There is no retry limit.
         if (SceneManager.GetSceneByName(nameScene).isLoaded)
         {
-            StartCoroutine(DispatchProtocolToListener(packet, cubeia.CreateTableListener));
+            if (cubeia.CreateTableListener != null)
+                StartCoroutine(DispatchProtocolToListener(packet, cubeia.CreateTableListener));
         }
         else
         {
+            deferredGamePackets.Add(packet);
             StartCoroutine(DelayGameTransport(packet));
         }
     }
@@ -1036,7 +1050,8 @@ public class GameControl : MonoBehaviour
         // The same 0.05 s retry holds scene packets until the current game's scene is loaded.
         if (SceneManager.GetSceneByName(nameScene).isLoaded)
         {
-            StartCoroutine(DispatchProtocolToListener(packet, cubeia.TableListener));
+            if (cubeia.TableListener != null)
+                StartCoroutine(DispatchProtocolToListener(packet, cubeia.TableListener));
         }
         else
         {
