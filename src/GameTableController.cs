@@ -673,6 +673,7 @@ public class GameTableController : BaseAppController {
 		LeaveResponsePacket leavePacket = (LeaveResponsePacket)lcPacket;
 		string leaveID = leavePacket.tableid.ToString ();
 		if (leavePacket.status == Enums.ResponseStatus.OK) {
+			leaveTableList.Clear ();
 			View.OnUpdateView ("LeaveTable", leaveID);
 		}
 		yield return null;
