@@ -40,6 +40,11 @@ public class ItemAvata : MonoBehaviour
     public void SetAvatar(int id)
     {
         _id = id;
+        if (wwwAvata != null)
+        {
+            wwwAvata.Dispose();
+            wwwAvata = null;
+        }
         // The id must be between 1 and the length of avatarTextures, or the index throws.
         if(GameConfig.avatarTextures[id - 1] != null)
         {
