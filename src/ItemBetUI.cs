@@ -79,6 +79,7 @@ public class ItemBetUI : MonoBehaviour
             Tween t1 = this.nhapNhay.DOFade(0, 0.6f).SetDelay(0.8f);
             Tween t2 = this.nhapNhay.DOFade(1, 0.6f);
             Sequence mySequence = DOTween.Sequence();
+            mySequence.SetTarget(this.nhapNhay);
             mySequence.Append(t1);
             mySequence.Append(t2);
             // -1 loops forever. Each cycle waits 0.8 s, fades out over 0.6 s and fades back in

@@ -167,6 +167,7 @@ namespace DG.Tweening
 		public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
 		public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.unscaled = isIndependentUpdate; return t; }
 		public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
+		public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
 		public static T Play<T>(this T t) where T : Tween => t;
 	}
 
