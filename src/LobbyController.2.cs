@@ -200,6 +200,7 @@ public partial class LobbyController : BaseAppController {
 				// above 0 triggers the admin-mail popup after the room loads.
 				GameConfig.retryAttempts = int.Parse (data0 ["NM"].ToString ()) % 100;
 				int mailInBanh = int.Parse (data0 ["MT"].ToString ());
+				GameControl.instance.numberMailInBanh = mailInBanh;
                 string url = data0["Tinyurl"].ToString();
 
                 // When ExtraData is "0" and the URL contains "fb.", the first 3 characters are
@@ -232,8 +233,8 @@ public partial class LobbyController : BaseAppController {
                             });
                         }
 
-                        // The mail count is stored only when the room-load callback runs, not when
-                        // the event arrives. SendRequestItemBet reads the stored value.
+                        // The mail count is stored when the event arrives and again when the
+                        // room-load callback runs. SendRequestItemBet reads the stored value.
                         GameControl.instance.numberMailInBanh = mailInBanh;
                         if (RoomViewScripts.instance != null)
                             RoomViewScripts.instance.RefreshMailBadge();
