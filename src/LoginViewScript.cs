@@ -21,6 +21,7 @@ public class LoginViewScript : BaseAppScript
     #region Parama
     public int countReconnect2 = 0; //count number reconnect
     private int count_recon_fb;
+    private Coroutine waitConnectRoutine;
    
     #endregion
 
@@ -225,7 +226,7 @@ public class LoginViewScript : BaseAppScript
         else {
             if (countReconnect2 < 4)
             {
-                StartCoroutine(WaitConnect());
+                waitConnectRoutine = StartCoroutine(WaitConnect());
                 countReconnect2++;
             }
             else
@@ -266,7 +267,11 @@ public class LoginViewScript : BaseAppScript
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
     public void StopWait(params object[] data)
     {
-        StopCoroutine(WaitConnect());
+        if (waitConnectRoutine != null)
+        {
+            StopCoroutine(waitConnectRoutine);
+            waitConnectRoutine = null;
+        }
         countReconnect2 = 0;
     }
 
