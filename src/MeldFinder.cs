@@ -258,7 +258,7 @@ public class MeldFinder  {
             // Leftovers omit cards that were removed as short runs but also sat in a rank group of
             // three or more, and cards in a kept meld. Those cards are never offered for
             // combining.
-            int[] combinable = FindCombinableCards(leftovers.ToArray(), playedCard);
+            int[] combinable = FindCombinableCards(leftovers.Distinct().ToArray(), playedCard);
             return combinable;
         }
         return FindCombinableCards(cards, playedCard);
