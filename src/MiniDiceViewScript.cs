@@ -696,10 +696,13 @@ public class MiniDiceViewScript : BaseAppScript
             });
         }
 
-        for (int i = 0; i < txt_money_dat_cuoc.Length; i++)
+        if (playerName.Equals(GameBootstrap.PrefsStore.PlayerName))
         {
-            doorBetTotals[i] = 0;
-            txt_money_dat_cuoc[i].transform.parent.gameObject.SetActive(false);
+            for (int i = 0; i < txt_money_dat_cuoc.Length; i++)
+            {
+                doorBetTotals[i] = 0;
+                txt_money_dat_cuoc[i].transform.parent.gameObject.SetActive(false);
+            }
         }
 
         // The whole round stake is refunded at once from Bet, not from the chip values.
@@ -714,9 +717,12 @@ public class MiniDiceViewScript : BaseAppScript
         player.Bet = 0;
         UpdatePlayerMoney(playerName, player.Money);
 
-        betDoors.Clear();
-        betAmounts.Clear();
-        canRebet = true;
+        if (playerName.Equals(GameBootstrap.PrefsStore.PlayerName))
+        {
+            betDoors.Clear();
+            betAmounts.Clear();
+            canRebet = true;
+        }
         player.listChip.Clear();
     }
 
@@ -968,9 +974,9 @@ public class MiniDiceViewScript : BaseAppScript
         long amount = (long)args[1];
         if (player != null)
         {
-            // The shown money is set to the received amount, while Money is raised by it.
-            player.SetMoney(amount);
+            // Money is raised by the received amount and the shown money follows it.
             player.Money += amount;
+            player.SetMoney(player.Money);
         }
     }
 
