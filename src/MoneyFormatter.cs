@@ -199,11 +199,11 @@ using System.Collections.Generic;
 
         public static string FormatGrouped(long amount)
         {
-            // The "0,0" pattern would print 0 as "00". It uses the thread culture, not the game
+            // Zero is returned directly. It uses the thread culture, not the game
             // language.
             if (amount == 0)
                 return "0";
-            return amount.ToString("0,0");
+            return amount.ToString("#,0");
         }
 
         private static string GetCultureName(string currentLanguage)
