@@ -171,6 +171,11 @@ public class PlayerViewTaLa : MonoBehaviour
             if (GameConfig.avatarTextures[numberAvatar - 1] != null)
             {
 
+                if (www != null)
+                {
+                    www.Dispose();
+                    www = null;
+                }
                 avatarImg.texture = GameConfig.avatarTextures[numberAvatar - 1];
 
             }
