@@ -146,6 +146,11 @@ public class PlayersViewScript : MonoBehaviour
         {
             if (GameConfig.avatarTextures[posAvatar - 1] != null)
             {
+                if (wwwAvatarInGame != null)
+                {
+                    wwwAvatarInGame.Dispose();
+                    wwwAvatarInGame = null;
+                }
                 avatarImg.texture = GameConfig.avatarTextures[posAvatar - 1];
             }
             else
