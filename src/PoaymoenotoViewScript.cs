@@ -189,6 +189,11 @@ public class PoaymoenotoViewScript : BaseAppScript
     private List<GameObject> itemList = new List<GameObject>();
 
     /// <summary>
+    /// The current card list build.
+    /// </summary>
+    private int cardListVersion;
+
+    /// <summary>
     /// The www1.
     /// </summary>
     private WWW www1;
@@ -407,9 +412,13 @@ public class PoaymoenotoViewScript : BaseAppScript
     /// </summary>
     public void ShowSmsPanel()
     {
+        bool wasOn = this.tg_somoso.isOn;
         this.tg_somoso.isOn = true;
         this.obj_panel_somoso.SetActive(true);
-        this.SelectToggleSoMoSo(true);
+        if (wasOn)
+        {
+            this.SelectToggleSoMoSo(true);
+        }
     }
 
     /// <summary>
@@ -556,7 +565,13 @@ public class PoaymoenotoViewScript : BaseAppScript
     /// <param name="trans">Trans.</param>
     private IEnumerator AddListTabs(List<DetailedRecord> listNapthe, Transform trans, int add = 0)
     {
+        int version = add == 0 ? ++this.cardListVersion : this.cardListVersion;
         yield return new WaitForEndOfFrame();
+        if (add == 0 && version != this.cardListVersion)
+        {
+            yield break;
+        }
+
         // Mode 0 (card tab) destroys the items built by the previous carrier before building the
         // new list, so carriers do not pile up. Modes 1 and 2 never add to itemList, so they are
         // not cleared here.
@@ -607,6 +622,10 @@ public class PoaymoenotoViewScript : BaseAppScript
 
                 itemInstance.transform.DOScale(1f, 0.2f);
                 yield return new WaitForSeconds(0.1f);
+                if (add == 0 && version != this.cardListVersion)
+                {
+                    yield break;
+                }
             }
 
             yield break;
@@ -641,6 +660,10 @@ public class PoaymoenotoViewScript : BaseAppScript
 
             itemInstance.transform.DOScale(1f, 0.2f);
             yield return new WaitForSeconds(0.1f);
+            if (add == 0 && version != this.cardListVersion)
+            {
+                yield break;
+            }
         }
     }
 
