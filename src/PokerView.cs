@@ -1094,6 +1094,7 @@ public class PokerView : BaseAppScript
 		for (int i = 0; i < _listPlayer.Count; i++)
 		{
 			PlayersViewScript _player = GetPlayerExist(_listPlayer[i].Label);
+			if (_player == null) continue;
 			_player.ShowWinEffect(_listPlayer[i].Timeout);
 			StartCoroutine(AnimateChipCountRoutine(_player, (int)_listPlayer[i].EndTicks));
 		}
@@ -1542,6 +1543,7 @@ public class PokerView : BaseAppScript
 		if (_player != null)
 		{
 			winmoney += _player.Money;
+			_player.Money = winmoney;
 			_player.SetMoney(winmoney);
 		}
 	}
