@@ -223,22 +223,25 @@ public class PopupAndLoadingScript : MonoBehaviour {
 			}
 		}
 
+		bool stateError=false;
 		if (listMiniCardImage [index] == null) {
-			bool stateError=false;
 			LoadAssetBundle.loadSprite (delegate(Sprite obj) {
 				listMiniCardImage[index]=obj;
 				}, 
 				"minicard", "MCard_" + (index + 1), delegate {
 				}, delegate {
-					listMiniCardImage.Clear();
+					listMiniCardImage[index]=null;
 					stateError=true;
 				});
 			if (stateError) {
 				Logger.LogMessage("fail :v", null);
 			}
 		}
-		// Waits across frames until the load callback fills the slot, then assigns the sprite.
-		yield return new WaitUntil (() => listMiniCardImage [index] != null);
+		// Waits across frames until the load callback fills the slot or the load fails, then assigns the sprite.
+		yield return new WaitUntil (() => stateError || listMiniCardImage [index] != null);
+		if (stateError) {
+			yield break;
+		}
 		image.sprite=listMiniCardImage [index];
 	}
 
