@@ -56,9 +56,11 @@ public class PositionTween : TweenTransitionBase
 
     public void Hide(Transform changedObjet, float animationDuration)
     {
-        // Hide always tweens localPosition, even when UseAnchors is set, so it moves in local
-        // rather than anchored coordinates.
-        changedObjet.DOLocalMove(HiddenPosition, animationDuration, true).SetEase(HideEase).OnComplete(OnOutAnimationComplete);
+        // Hide tweens in anchored coordinates when UseAnchors is set, otherwise in local ones.
+        if (UseAnchors)
+            changedObjet.GetComponent<RectTransform>().DOAnchorPos(HiddenPosition, animationDuration, true).SetEase(HideEase).OnComplete(OnOutAnimationComplete);
+        else
+            changedObjet.DOLocalMove(HiddenPosition, animationDuration, true).SetEase(HideEase).OnComplete(OnOutAnimationComplete);
     }
 
     void OnOutAnimationComplete()
