@@ -198,7 +198,8 @@ public class RoomViewScripts : BaseAppScript
 				}
 				else
 				{
-					GameControl.instance.lItemBet.Add(list[7 + num2 * 2]);
+					GameControl.instance.lItemBet.Add(list[5 + num + num2]);
+					num2++;
 				}
 			}
 		}
