@@ -264,13 +264,13 @@ public class SocketIOController : MonoBehaviour
         if(string.IsNullOrEmpty(jData["type"].ToString())
           || string.IsNullOrEmpty(jData["arrButton"].ToString()))
         {
-          return;
+          continue;
         }
         // Only type 20 items are built into news popups.
         data.type = int.Parse(jData["type"].ToString());
         if(data.type != 20)
         {
-          return;
+          continue;
         }
         if(!string.IsNullOrEmpty(jData["_id"].ToString()))
         {
