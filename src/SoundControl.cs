@@ -105,8 +105,17 @@ public class SoundControl : MonoBehaviour
       AudioClip audioClip = getClipByName(clip);
       if (audioClip != null)
       {
-        audioSource_1.PlayOneShot(audioClip);
-        audioSource_1.loop = isLoop;
+        if (isLoop)
+        {
+          audioSource_1.clip = audioClip;
+          audioSource_1.loop = true;
+          audioSource_1.Play();
+        }
+        else
+        {
+          audioSource_1.PlayOneShot(audioClip);
+          audioSource_1.loop = isLoop;
+        }
       }
     }
   }
