@@ -953,7 +953,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 			listPlayersView[i].cardTaLaManager.SetActiveCardHand();
 		}
 		// With only one player seated, the start/ready buttons stay as they were.
-		if (listPlayersView.Count > 1)
+		if (listPlayersView.Count > 1 && myPlayerView != null)
 		{
 			if (myPlayerView.IsMaster)
 				SetActionButtons(true, false, false, false, false, false);
