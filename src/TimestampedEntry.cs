@@ -40,7 +40,7 @@ public class TimestampedEntry
 			// The epoch has Kind Unspecified, so ToLocalTime treats it as UTC. For example,
 			// "86400000" on a UTC machine gives "02/01/1970" and "00:00:00" split across two lines
 			// by the newline.
-			localDate = new System.DateTime(1970, 1, 1).ToLocalTime().AddMilliseconds(milliseconds).ToString("dd/MM/yyyy\nHH:mm:ss");
+			localDate = new System.DateTime(1970, 1, 1).AddMilliseconds(milliseconds).ToLocalTime().ToString("dd/MM/yyyy\nHH:mm:ss");
 		}
 	}
 
