@@ -19,6 +19,7 @@ public class Toast : MonoBehaviour {
 			this.gameObject.SetActive (true);
 			// Alpha is reset to 0 so each call fades in from transparent.
 			this.img.color=new Color32(255,255,255,0);
+			this.img.DOKill ();
 			this.img.DOFade (1, 0.2f).OnComplete(StartCountdownToAlert);
 		} else {
 			this.gameObject.SetActive (false);
@@ -39,6 +40,7 @@ public class Toast : MonoBehaviour {
 			this.txt.text = str.Trim();
 			this.gameObject.SetActive (true);
 			this.img.color=new Color32(255,255,255,0);
+			this.img.DOKill ();
 			this.img.DOFade (1, 0.2f);
 		} else {
 			this.gameObject.SetActive (false);
