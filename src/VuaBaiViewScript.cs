@@ -40,6 +40,10 @@ public class VuaBaiViewScript : BaseAppScript
     /// Index of the tab that is selected, used for listRank, texture_avatas and the server host.
     /// </summary>
     private int index = 0;
+    /// <summary>
+    /// Counts ranking requests; only the latest one may fill the list.
+    /// </summary>
+    private int loadRankId = 0;
 
     #region init
 
@@ -143,6 +147,7 @@ public class VuaBaiViewScript : BaseAppScript
             PopupAndLoadingScript.instance.ShowLoading();
             index = int.Parse(obj.name);
             listRank[index].Clear();
+            texture_avatas[index].Clear();
             // Resetting the avatar cursor and cancelling the download keeps Update from loading
             // avatars for the old tab.
             indexItem = 0;
@@ -250,11 +255,28 @@ public class VuaBaiViewScript : BaseAppScript
     IEnumerator LoadRank()
     {
         // Each tab has its own ranking URL, indexed by the tab number.
+        int requestId = ++loadRankId;
         WWW _www = new WWW(ServerConfig.serverHosts[index]);
         yield return _www;
-        JArray list_json;
+        if (requestId != loadRankId)
+        {
+            yield break;
+        }
+        JArray list_json = null;
         // Expects a JSON array of objects with the fields N, A, Av and Faid.
-        list_json = JArray.Parse(_www.text.Trim());
+        try
+        {
+            list_json = JArray.Parse(_www.text.Trim());
+        }
+        catch (Exception e)
+        {
+            Logger.LogException(e, null);
+        }
+        if (list_json == null)
+        {
+            PopupAndLoadingScript.instance.HideLoading();
+            yield break;
+        }
         if (list_json.Count > 0)
 		{
             // The prefab loads only once; after that the else branch builds the rows directly.
@@ -262,6 +284,10 @@ public class VuaBaiViewScript : BaseAppScript
             {
                 LoadAssetBundle.LoadPrefab("prefabs", "ItemRank", delegate (GameObject prefab) {
                     objPreRank = prefab;
+                    if (requestId != loadRankId)
+                    {
+                        return;
+                    }
                     for (int i = 0; i < list_json.Count; i++)
                     {
                         RankEntry rankVuaBai = new RankEntry();
