@@ -131,6 +131,11 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
         {
             if (GameConfig.avatarTextures[this.avatarId - 1] != null)
             {
+                if (this.link != null)
+                {
+                    this.link.Dispose();
+                    this.link = null;
+                }
                 this.avatarImg.texture = GameConfig.avatarTextures[this.avatarId - 1];
             }
             else
