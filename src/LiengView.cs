@@ -1229,6 +1229,7 @@ public class LiengView : BaseAppScript
         if (PlayerView != null)
         {
             moneyPlus = moneyPlus + PlayerView.Money;
+            PlayerView.Money = moneyPlus;
             PlayerView.SetMoney(moneyPlus);
         }
     }

@@ -1079,6 +1079,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         {
             // The server sends a change, not a total, so it is added to the displayed money.
             getPlayerReceiveFromSV = getPlayerReceiveFromSV + playerReceive.Money;
+            playerReceive.Money = getPlayerReceiveFromSV;
             playerReceive.SetMoney(getPlayerReceiveFromSV);
         }
     }

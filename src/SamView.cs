@@ -1274,6 +1274,7 @@ public class SamView : BaseAppScript
         {
             // The server message carries a delta, which is added to the displayed balance.
             _money += _player.Money;
+            _player.Money = _money;
             _player.SetMoney(_money);
         }
 

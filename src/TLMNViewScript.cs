@@ -1397,6 +1397,7 @@ public class TLMNViewScript : BaseAppScript
         {
             // The server value is added to the shown balance as a delta, not set as a total.
             money += player.Money;
+            player.Money = money;
             player.SetMoney(money);
         }
     }

@@ -1428,6 +1428,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 			// Money is added locally: the shown balance becomes the stored Money plus the amount
 			// received.
 			thang = thang + _pl.Money;
+			_pl.Money = thang;
 			_pl.SetMoney (thang);
 		}
 	}

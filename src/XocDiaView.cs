@@ -1158,6 +1158,7 @@ public class XocDiaView : BaseAppScript
 		long money = (long)args [1];
 		if (player != null) {
 			money += player.Money;
+			player.Money = money;
 			player.SetMoney (money);
 		}
 	}
