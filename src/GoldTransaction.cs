@@ -22,8 +22,8 @@ public class GoldTransaction {
 		// "86400000" gives 02/01/1970 in UTC. Non-numeric text throws.
 		set {
 			double timeS =  double.Parse(value);
-			var dtDateTime = new DateTime(1970,1,1).ToLocalTime();
-			dtDateTime = dtDateTime.AddMilliseconds( timeS);
+			var dtDateTime = new DateTime(1970,1,1);
+			dtDateTime = dtDateTime.AddMilliseconds( timeS).ToLocalTime();
 			createDate = dtDateTime.ToString ("dd/MM/yyyy");
 		}
 	}

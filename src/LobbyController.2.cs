@@ -504,10 +504,9 @@ public partial class LobbyController : BaseAppController {
 			message.Content = items[i]["Msg"].ToString();
 			message.IsRead = bool.Parse (items[i]["S"].ToString());
 			double time = double.Parse (items[i]["Time"].ToString());
-			// Time is milliseconds since the Unix epoch. Because the epoch is shifted with
-			// ToLocalTime before the milliseconds are added, the date is in local time. For
-			// example, 86400000 gives 02/01/1970 in UTC+0.
-			string date = new DateTime (1970, 1, 1).ToLocalTime ().AddMilliseconds (time).ToString ("dd/MM/yyyy");
+			// Time is milliseconds since the Unix epoch, turned into local time once they are
+			// added. For example, 86400000 gives 02/01/1970 in UTC+0.
+			string date = new DateTime (1970, 1, 1).AddMilliseconds (time).ToLocalTime ().ToString ("dd/MM/yyyy");
 			message.Date = date;
 			// Items are split by sender. Items sent by this player go to the safe-gold list and
 			// all others to the received list, compared without regard to case.
@@ -651,7 +650,7 @@ public partial class LobbyController : BaseAppController {
 					double time = double.Parse (wins[i]["timeWin"].ToString());
 					// This uses the same epoch conversion as the gold messages, with the time put
 					// on a second line.
-					item.Code = new DateTime (1970, 1, 1).ToLocalTime ().AddMilliseconds (time).ToString ("dd/MM/yyyy\nHH:mm:ss");
+					item.Code = new DateTime (1970, 1, 1).AddMilliseconds (time).ToLocalTime ().ToString ("dd/MM/yyyy\nHH:mm:ss");
 					item.Priority = int.Parse (wins[i]["vip"].ToString());
 					item.Flags = int.Parse (wins[i]["diamondType"].ToString());
 					history.Add(item);

@@ -305,9 +305,9 @@ public class LobbyController2 : BaseAppController
             double mlSecond = double.Parse(jdata1[i]["Time"].ToString());
 
 
-            // The epoch is converted to local time before adding the milliseconds, so only the
-            // date part is kept. For example, 86400000 ms is one day after the epoch.
-            String TimeData = new DateTime(1970, 1, 1).ToLocalTime().AddMilliseconds(mlSecond).ToShortDateString();
+            // The milliseconds are added to the epoch before it is converted to local time, and
+            // only the date part is kept. For example, 86400000 ms is one day after the epoch.
+            String TimeData = new DateTime(1970, 1, 1).AddMilliseconds(mlSecond).ToLocalTime().ToShortDateString();
             objMg.Date = TimeData;
 
             // Messages whose sender matches the local player name go to the sent list and all
@@ -484,7 +484,7 @@ public class LobbyController2 : BaseAppController
 
                     // The format string embeds a newline so the date and time display on two
                     // lines, e.g. "01/02/2024\n13:05:00".
-                    String TimeData = new DateTime(1970, 1, 1).ToLocalTime().AddMilliseconds(mlSecond).ToString("dd/MM/yyyy\nHH:mm:ss");
+                    String TimeData = new DateTime(1970, 1, 1).AddMilliseconds(mlSecond).ToLocalTime().ToString("dd/MM/yyyy\nHH:mm:ss");
                     item.Code = TimeData;
 
 
