@@ -87,6 +87,9 @@ namespace Game.Tests
             Device.Click("1");
             Device.Click("8");
             Assert.True(Until(() => Balance == 480000));
+            // Lan's cancel leaves alice01's bets, which the next round bets again.
+            Server.Push("game {\"evt\":\"unbet\",\"N\":\"Lan\"}");
+            Run(1f);
             Server.Push("game {\"evt\":\"finish\",\"data\":[{\"N\":\"alice01\",\"AG\":510000,\"M\":10000}],\"result\":\"1;5;6\"}");
             // 1+5+6 = 12: the faces 1, 5 and 6 and big (door 8) win.
             Assert.True(Until(() => new[] { "1", "5", "6", "8" }.All(Lit) && Shown("Text_LichSu_MiniDice") == "12"));

@@ -100,6 +100,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHandEndsWhenItsResultListsAPlayerWithoutASeat()
+        {
+            EnterTable("8008");
+            Assert.True(Wait(() => Tree("alice01").Contains("10 {Card}")), "the hole cards");
+            Server.Push("game {\"evt\":\"finish\",\"data\":[{\"N\":\"Minh\",\"M\":0,\"AG\":90000,\"ArrCard\":[],\"S\":0,\"ArrWin\":[]},"
+                + "{\"N\":\"alice01\",\"M\":200,\"AG\":500100,\"ArrCard\":[9,10],\"S\":2,\"ArrWin\":[9,10,11,12,28]},"
+                + "{\"N\":\"Lan\",\"M\":-200,\"AG\":199800,\"ArrCard\":[1,14],\"S\":0,\"ArrWin\":[]}]}");
+            Assert.True(Wait(() => Tree("alice01").Contains("\"500,1K\"")), "the winner's new balance");
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
         public void XiToSendsTheChosenCardAndNamesEachHandAtTheEnd()
         {
             EnterTable("8003");

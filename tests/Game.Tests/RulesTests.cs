@@ -37,6 +37,11 @@ namespace Game.Tests
             DeckPlayRules.tableCards = new System.Collections.Generic.List<int> { 7, 20, 8, 21, 9, 22 };
             int[] answer = DeckPlayRules.ComputeResponse(new[] { 5, 18, 31, 44, 11 });
             Assert.Equal(new[] { 5, 18, 31, 44 }, answer.OrderBy(x => x));
+
+            // Pairs of 4s, 5s and 6s, the 4s of the highest suits: the pairs of 3s, 4s and 5s
+            // are lower, whatever their suits.
+            DeckPlayRules.tableCards = new System.Collections.Generic.List<int> { 28, 41, 3, 16, 4, 17 };
+            Assert.Empty(DeckPlayRules.ComputeResponse(new[] { 1, 14, 2, 15, 29, 42 }));
         }
 
         [Fact]
@@ -81,6 +86,13 @@ namespace Game.Tests
             Assert.True(CardHandEvaluator.IsInvalidSplit(foul));
             int[] fair = { 3, 5, 7, 2, 15, 30, 32, 47, 1, 14, 27, 40, 9 };
             Assert.False(CardHandEvaluator.IsInvalidSplit(fair));
+
+            // Three flushes, the middle row a straight flush.
+            int[] threeFlushes = { 1, 3, 5, 14, 15, 16, 17, 18, 28, 30, 32, 34, 36 };
+            Assert.Equal(1, CardHandEvaluator.EvaluateSpecialHand(threeFlushes));
+            // Arranged from the pairs down, a hand without a pair puts its highest cards at the back.
+            int priority = 7;
+            Assert.False(CardHandEvaluator.IsInvalidSplit(CardHandEvaluator.ArrangeHandByPriority(dragon, ref priority)));
         }
 
         [Fact]
