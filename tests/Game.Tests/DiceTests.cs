@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Step 9: Xoc Dia (8013) and Mini Dice (8027), whose doors are named 1..n and whose rounds the
+    // Xoc Dia (8013) and Mini Dice (8027), whose doors are named 1..n and whose rounds the
     // stand-in server starts on joining and ends when the result is pushed, and Tai Xiu, loaded
     // over the lobby from the login screen.
     public class DiceTests : ProgramTest

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Step 5: the room, create table, change stake, settings, invite, chat and feedback screens.
+    // The room, create table, change stake, settings, invite, chat and feedback screens.
     public class LobbyTests : ProgramTest
     {
         public LobbyTests(StandInServer server) : base(server) { }

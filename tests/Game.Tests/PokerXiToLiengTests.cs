@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Step 8: the Poker, Xi To and Lieng tables, each played through a round of the stand-in
+    // The Poker, Xi To and Lieng tables, each played through a round of the stand-in
     // server's scenario (the "8008:", "8003:" and "8010:" entries): Lan sits with alice01, the
     // server deals, answers each bet with both players' moves and ends the round.
     public class PokerXiToLiengTests : ProgramTest

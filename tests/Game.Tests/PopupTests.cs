@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Step 10: the lobby's and room's popups (mail, profile, bank, top-up, cash-out, leaderboards,
+    // The lobby's and room's popups (mail, profile, bank, top-up, cash-out, leaderboards,
     // jackpot history, news), their replies coming through the lobby or room controller.
     public class PopupTests : ProgramTest
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Steps 2 to 4: the screen framework on the engine stand-in, the start against the config
+    // The screen framework on the engine stand-in, the start against the config
     // server, and logging in and registering on the game server.
     public class StartTests : ProgramTest
     {

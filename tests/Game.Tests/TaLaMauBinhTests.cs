@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Step 7: a round of Ta La (8006) and of Mau Binh (8004) through each table's view and
+    // A round of Ta La (8006) and of Mau Binh (8004) through each table's view and
     // controller, against the stand-in server's scenario, and what the rules refuse. Ta La ranks
     // the ids 1..13 in each suit (id 17 is the 4 of the second suit), Mau Binh 2..14.
     public class TaLaMauBinhTests : ProgramTest

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Step 6: a round at the Tien Len (8005) and Sam (8012) tables, as the scenario's "8005:" and
+    // A round at the Tien Len (8005) and Sam (8012) tables, as the scenario's "8005:" and
     // "8012:" entries play it (the player hosts the Tien Len table and starts it, Lan hosts the Sam
     // table; Minh joins both), and the faults the rules catch. Card ids rank as (id - 1) % 13 + 3:
     // both deals hold a pair of 7s (5, 18), a lone 3 (1) and no 2.

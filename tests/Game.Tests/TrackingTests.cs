@@ -43,7 +43,7 @@ namespace Game.Tests
         }
     }
 
-    // Step 11: the tracking socket.
+    // The tracking socket.
     public class TrackingTests : ProgramTest, IClassFixture<StandInTrackingServer>
     {
         private readonly StandInTrackingServer tracking;
