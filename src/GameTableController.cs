@@ -21,8 +21,8 @@ public class GameTableController : BaseAppController {
 		Listener.DataListener daSerViceTrans = new Listener.DataListener(HandleServiceTransport);
 		GameControl.instance.cubeia.SetSnapshotListener(daSerViceTrans);
 		//handle các gói tin gửi trực tiếp tới game service
-		Listener.DataListener dgsss = new Listener.DataListener(HandleGameTransport);
-		GameControl.instance.cubeia.SetCreateTableListener(dgsss);
+		Listener.DataListener dGameTrans = new Listener.DataListener(HandleGameTransport);
+		GameControl.instance.cubeia.SetCreateTableListener(dGameTrans);
 
 		Listener.DataListener dLeaveT = new Listener.DataListener(HandleLeaveResponse);
 		GameControl.instance.cubeia.SetTableListener(dLeaveT);

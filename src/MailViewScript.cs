@@ -14,7 +14,7 @@ public class MailViewScript : BaseAppScript
     public GameObject hethongImg;
     public GameObject nguoichoiImg;
     
-    private GameObject tecorl_current;
+    private GameObject current_selected_image;
     
     public GameObject objSoanThu;
     public GameObject objHeThong;
@@ -43,7 +43,7 @@ public class MailViewScript : BaseAppScript
     protected override void InitGameScriptInStart()
     {
         base.InitGameScriptInStart();            
-        tecorl_current = soanthuImg;
+        current_selected_image = soanthuImg;
 
         StartCoroutine(IEwaitLoading());
     }
@@ -89,11 +89,11 @@ public class MailViewScript : BaseAppScript
     void Swap_Selected_Button_Image(GameObject selected_image)
     {
         // A repeat click on the current tab changes nothing, so the image never blinks off and on.
-        if (tecorl_current != selected_image)
+        if (current_selected_image != selected_image)
         {
-            tecorl_current.SetActive(false);
-            tecorl_current = selected_image;
-            tecorl_current.SetActive(true);
+            current_selected_image.SetActive(false);
+            current_selected_image = selected_image;
+            current_selected_image.SetActive(true);
         }
     }
 

@@ -111,9 +111,9 @@ public class MiniDiceViewScript : BaseAppScript
         yield return new WaitForEndOfFrame();
         Controller.StartController();
 
-        for (int conb = 0; conb < skeletonAnimations.Length; conb++)
+        for (int i = 0; i < skeletonAnimations.Length; i++)
         {
-            skeletonAnimations[conb].gameObject.SetActive(false);
+            skeletonAnimations[i].gameObject.SetActive(false);
         }
 
         // Control dat muc cuoc

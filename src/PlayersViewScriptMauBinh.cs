@@ -344,7 +344,7 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
         StartCoroutine(objWinEffect());
     }
 
-    public void ShowCardType(string type, Vector3 amove, bool yyy = false)
+    public void ShowCardType(string type, Vector3 position, bool isLargeText = false)
     {
         if (string.IsNullOrEmpty(type))
         {
@@ -352,7 +352,7 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
             return;
         }
         // When the flag is set the label uses 60-point text instead of 50.
-        if (yyy)
+        if (isLargeText)
         {
             txt_type_card.fontSize = 60;
         }
@@ -360,7 +360,7 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
         {
             txt_type_card.fontSize = 50;
         }
-        txt_type_card.transform.localPosition = amove;
+        txt_type_card.transform.localPosition = position;
         this.txt_type_card.gameObject.SetActive(true);
         this.txt_type_card.text = type.ToUpper();
     }

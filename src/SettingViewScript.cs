@@ -21,7 +21,7 @@ public class SettingViewScript : Us.Mobile.CoreBase.BaseAppScript
     private GameObject btn_ca_nhan;
 
     /// <summary>
-    /// This flag stays true until the first Startss run completes, so OnEnable does not refresh
+    /// This flag stays true until the first StartAfterFrame run completes, so OnEnable does not refresh
     /// toggles before setup.
     /// </summary>
     bool isFist = true;
@@ -37,9 +37,9 @@ public class SettingViewScript : Us.Mobile.CoreBase.BaseAppScript
     protected override void InitGameScriptInStart()
     {
         base.InitGameScriptInStart();
-        StartCoroutine(Startss());
+        StartCoroutine(StartAfterFrame());
     }
-    IEnumerator Startss()
+    IEnumerator StartAfterFrame()
     {
         yield return new WaitForEndOfFrame();
         // Toggle states are set before the listeners are attached, so the initial assignment does

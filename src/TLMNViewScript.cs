@@ -1154,7 +1154,7 @@ public class TLMNViewScript : BaseAppScript
     {
         try
         {
-            HandKind Enteye = DeckPlayRules.ClassifyHand(arr);
+            HandKind handKind = DeckPlayRules.ClassifyHand(arr);
 
 			// Multi-card plays get one of four random voice lines. Range(0,4) excludes 4, so every
 			// case can be hit.
@@ -1210,7 +1210,7 @@ public class TLMNViewScript : BaseAppScript
                 return;
             }
 
-            switch (Enteye)
+            switch (handKind)
             {
                 // A single card breaks a bomb chain. The chain restarts only if the single is
                 // itself a 2.

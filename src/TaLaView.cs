@@ -1030,7 +1030,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 	/// <summary>
 	/// Set view button phom
 	/// </summary>
-	public void SetActionButtons(bool showBatDau, bool showSanSang, bool showDanh, bool showBocBai, bool showAnBai, bool showHaBai, bool tjqsxmjjxnq = false, bool tuwsstkxmws = false)
+	public void SetActionButtons(bool showBatDau, bool showSanSang, bool showDanh, bool showBocBai, bool showAnBai, bool showHaBai, bool showXepBai = false, bool showGuiBai = false)
 	{
 		if (objBatdau != null)
 			objBatdau.SetActive(showBatDau);
@@ -1048,9 +1048,9 @@ public class TaLaView : BaseAppScript, IHasChanged
 			objHaBai.SetActive(showHaBai);
 
 		if (objXepBai != null)
-			objXepBai.SetActive(tjqsxmjjxnq);
+			objXepBai.SetActive(showXepBai);
 		if (objGuiBai != null)
-			objGuiBai.SetActive(tuwsstkxmws);
+			objGuiBai.SetActive(showGuiBai);
 
 	}
 	#region action
