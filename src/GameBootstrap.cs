@@ -10,8 +10,8 @@ public class GameBootstrap
         // Parses the bundled language table and raises a language-changed message, so any listener
         // for that message must already be able to handle it at this point.
         Localization.Initialize();
-        // Missing toggle keys default to 1, so a fresh install starts with music, sound and
-        // vibration on.
+        // Missing toggle keys default to 1, so a fresh install starts with sound, vibration and
+        // invitations on.
         ToggleSettings.LoadToggles();
         // Each cached address is read and then written straight back through its setter, so this
         // step saves preferences once per URL.

@@ -301,25 +301,11 @@ public class ServerConfig
 /// </summary>
 public class ToggleSettings
 {
-    private static int musicFlag;
-
     private static int soundFlag;
 
-    private static int vibrationFlag;
+    private static int vibrateFlag;
 
-    internal static bool MusicEnabled
-    {
-        get
-        {
-            return musicFlag == 1;
-        }
-        set
-        {
-            musicFlag = value ? 1 : 0;
-            UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsSoundKey, musicFlag);
-            UnityEngine.PlayerPrefs.Save();
-        }
-    }
+    private static int inviteFlag;
 
     internal static bool SoundEnabled
     {
@@ -330,30 +316,44 @@ public class ToggleSettings
         set
         {
             soundFlag = value ? 1 : 0;
-            UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsVibrateKey, soundFlag);
+            UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsSoundKey, soundFlag);
             UnityEngine.PlayerPrefs.Save();
         }
     }
 
-    internal static bool VibrationEnabled
+    internal static bool VibrateEnabled
     {
         get
         {
-            return vibrationFlag == 1;
+            return vibrateFlag == 1;
         }
         set
         {
-            vibrationFlag = value ? 1 : 0;
-            UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsInviteKey, vibrationFlag);
+            vibrateFlag = value ? 1 : 0;
+            UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsVibrateKey, vibrateFlag);
+            UnityEngine.PlayerPrefs.Save();
+        }
+    }
+
+    internal static bool InviteEnabled
+    {
+        get
+        {
+            return inviteFlag == 1;
+        }
+        set
+        {
+            inviteFlag = value ? 1 : 0;
+            UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsInviteKey, inviteFlag);
             UnityEngine.PlayerPrefs.Save();
         }
     }
 
     internal static void LoadToggles()
     {
-        MusicEnabled = (UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsSoundKey, 1) == 1);
-        SoundEnabled = (UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsVibrateKey, 1) == 1);
-        VibrationEnabled = (UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsInviteKey, 1) == 1);
+        SoundEnabled = (UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsSoundKey, 1) == 1);
+        VibrateEnabled = (UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsVibrateKey, 1) == 1);
+        InviteEnabled = (UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsInviteKey, 1) == 1);
     }
 }
 public class PlayerState

@@ -253,7 +253,7 @@ public class LobbyController2 : BaseAppController
 
                     // Invite fields are only parsed when this setting is on, so with it off a
                     // malformed invite is ignored instead of throwing.
-                    if (ToggleSettings.VibrationEnabled)
+                    if (ToggleSettings.InviteEnabled)
                     {
                         string name = jplay["N"].ToString();
                         int money = int.Parse(jplay["AG"].ToString());

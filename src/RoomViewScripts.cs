@@ -598,9 +598,9 @@ public class RoomViewScripts : BaseAppScript
 		string title = (string)args[2];
 		int tableId = (int)args[3];
 		int num2 = (int)args[4];
-		// The invite prompt appears only when ToggleSettings.VibrationEnabled is set. Accepting it
+		// The invite prompt appears only when ToggleSettings.InviteEnabled is set. Accepting it
 		// searches for the table by its id as a string.
-		if (ToggleSettings.VibrationEnabled)
+		if (ToggleSettings.InviteEnabled)
 		{
 			PopupAndLoadingScript.instance.messageSytem.ShowMessage(string.Format(GameBootstrap.Localization.Translate("popup_msg_invire"), text, num2), delegate
 			{

@@ -81,12 +81,11 @@ public class SettingViewScript : Us.Mobile.CoreBase.BaseAppScript
     }
     public void RefreshToggles()
     {
-        // The pairing is crossed: the sound toggle maps to MusicEnabled, the vibrate toggle to
-        // SoundEnabled, and the invite toggle to VibrationEnabled. The handlers below must keep
-        // this same mapping.
-        tg_sound.isOn = ToggleSettings.MusicEnabled;
-        tg_vibrate.isOn = ToggleSettings.SoundEnabled;
-        tg_invite.isOn = ToggleSettings.VibrationEnabled;
+        // The sound toggle maps to SoundEnabled, the vibrate toggle to VibrateEnabled, and the
+        // invite toggle to InviteEnabled. The handlers below must keep this same mapping.
+        tg_sound.isOn = ToggleSettings.SoundEnabled;
+        tg_vibrate.isOn = ToggleSettings.VibrateEnabled;
+        tg_invite.isOn = ToggleSettings.InviteEnabled;
     }
 
     public void OnClickCaNhan()
@@ -159,15 +158,15 @@ public class SettingViewScript : Us.Mobile.CoreBase.BaseAppScript
     /// </summary>
     public void OnSoundToggled(bool isOn)
     {
-        ToggleSettings.MusicEnabled = isOn;
+        ToggleSettings.SoundEnabled = isOn;
     }
     public void OnInviteToggled(bool isOn)
     {
-        ToggleSettings.VibrationEnabled = isOn;
+        ToggleSettings.InviteEnabled = isOn;
     }
     public void OnVibrateToggled(bool isOn)
     {
-        ToggleSettings.SoundEnabled = isOn;
+        ToggleSettings.VibrateEnabled = isOn;
     }
     #endregion
 }

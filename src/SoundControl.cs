@@ -99,8 +99,8 @@ public class SoundControl : MonoBehaviour
 
   public void PlaySound(string clip, bool isLoop = false)
   {
-    // Nothing plays when MusicEnabled is off.
-    if (ToggleSettings.MusicEnabled)
+    // Nothing plays when SoundEnabled is off.
+    if (ToggleSettings.SoundEnabled)
     {
       AudioClip audioClip = getClipByName(clip);
       if (audioClip != null)
@@ -135,8 +135,8 @@ public class SoundControl : MonoBehaviour
 
   public void Vibrate()
   {
-    // Vibration depends on SoundEnabled, not MusicEnabled.
-    if (ToggleSettings.SoundEnabled)
+    // Vibration depends on VibrateEnabled, not SoundEnabled.
+    if (ToggleSettings.VibrateEnabled)
     {
       Handheld.Vibrate();
     }

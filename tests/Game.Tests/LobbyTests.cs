@@ -77,12 +77,12 @@ namespace Game.Tests
         {
             EnterRoom("8005");
             const string invitation = "service {\"evt\":\"ivp\",\"N\":\"Lan\",\"AG\":100,\"T\":\"\",\"TID\":107,\"AGU\":100}";
-            ToggleSettings.VibrationEnabled = false;
+            ToggleSettings.InviteEnabled = false;
             Server.Push(invitation);
             Run(1f);
             Assert.Null(Shown("txt_message"));
 
-            ToggleSettings.VibrationEnabled = true;
+            ToggleSettings.InviteEnabled = true;
             Server.Push(invitation);
             Assert.True(Until(() => Shown("txt_message") == string.Format(T("popup_msg_invire"), "Lan", 100)));
             Device.Click("btn_ok");
@@ -152,9 +152,9 @@ namespace Game.Tests
 
             PlayerPrefs.Reload();
             GameBootstrap.InitializeAll();
-            Assert.False(ToggleSettings.MusicEnabled);
-            Assert.True(ToggleSettings.SoundEnabled);
-            Assert.False(ToggleSettings.VibrationEnabled);
+            Assert.False(ToggleSettings.SoundEnabled);
+            Assert.True(ToggleSettings.VibrateEnabled);
+            Assert.False(ToggleSettings.InviteEnabled);
 
             // The screen opened again shows the stored settings.
             SettingViewScript.instance.GetComponent<UIPopUp>().HideDialog();
