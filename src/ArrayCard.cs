@@ -1309,10 +1309,10 @@ public class ArrayCard : MonoBehaviour
 				Card oldCard = listCardHand[i];
 				oldCard.SetOnClick(delegate
 				{
-					// The game mode is chosen from the parsed PrefsStore.DeviceId value. Any other
+					// The game mode is chosen from the parsed PrefsStore.CurrentGameId value. Any other
 					// value makes clicks do nothing, and a value that is not an integer throws a
 					// FormatException when the click happens.
-					switch (int.Parse(GameBootstrap.PrefsStore.DeviceId))
+					switch (int.Parse(GameBootstrap.PrefsStore.CurrentGameId))
 					{
 					case 8005:
 						// The handler passes a fresh snapshot of the hand each time it is clicked.

@@ -60,9 +60,9 @@ public class BanhViewScript : BaseAppScript
     private void OnEnable()
     {
         txt_chip.text = MoneyFormatter.FormatInteger(GameBootstrap.PrefsStore.ChipBalance);
-        // While RetryCount is below seatCount, the transfer and safe toggles are disabled and
+        // While Vip is below seatCount, the transfer and safe toggles are disabled and
         // their overlay buttons are shown in their place. This check runs on every enable.
-        if (GameBootstrap.PrefsStore.RetryCount < PlayerState.seatCount)
+        if (GameBootstrap.PrefsStore.Vip < PlayerState.seatCount)
         {
             tg_chuyengold.enabled = false;
             btn_chuyen_vang.SetActive(true);
@@ -206,9 +206,9 @@ public class BanhViewScript : BaseAppScript
 
     void UpdateItemChuyenTien()
     {
-        // Clamps RetryCount to the last index of recentScores so the fee lookup cannot go out of
-        // range. For example, with a RetryCount of 9 and 4 entries, type becomes 3.
-        int type = GameBootstrap.PrefsStore.RetryCount;
+        // Clamps Vip to the last index of recentScores so the fee lookup cannot go out of
+        // range. For example, with a Vip of 9 and 4 entries, type becomes 3.
+        int type = GameBootstrap.PrefsStore.Vip;
         if (type > PlayerState.recentScores.Count - 1)
         {
             type = PlayerState.recentScores.Count - 1;

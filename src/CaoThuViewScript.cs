@@ -184,7 +184,7 @@ public class CaoThuViewScript : BaseAppScript
     /// </summary>
     IEnumerator LoadRank()
     {
-        string URL = ServerConfig.backupHosts[curIndexTab] + GameBootstrap.PrefsStore.DeviceId;
+        string URL = ServerConfig.backupHosts[curIndexTab] + GameBootstrap.PrefsStore.CurrentGameId;
         WWW request = new WWW(URL);
         yield return request;
         if (!string.IsNullOrEmpty(request.error))

@@ -187,7 +187,7 @@ public class ChatViewScript : BaseAppScript
     {
         // int.Parse throws if the stored value isn't numeric; the coroutine then stops before any
         // button is created.
-        int game_id = int.Parse(GameBootstrap.PrefsStore.DeviceId);
+        int game_id = int.Parse(GameBootstrap.PrefsStore.CurrentGameId);
         // Unknown ids fall back to _nomals, so _emotions is never null once this switch runs.
         switch (game_id)
         {

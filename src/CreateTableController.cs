@@ -24,9 +24,9 @@ public class CreateTableController : Us.Mobile.CoreBase.Controller.BaseAppContro
         int betAG = (int)param[0];
         int playerCount = (int)param[1];
 
-        // The game id is parsed from DeviceId, so a non-numeric value throws before anything is
+        // The game id is parsed from CurrentGameId, so a non-numeric value throws before anything is
         // sent.
-        int gameId = int.Parse(GameBootstrap.PrefsStore.DeviceId);
+        int gameId = int.Parse(GameBootstrap.PrefsStore.CurrentGameId);
 
         var packet = new com.cubeia.firebase.io.protocol.CreateTableRequestPacket();
         packet.gameid = gameId;

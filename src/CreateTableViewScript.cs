@@ -70,9 +70,9 @@ public class CreateTableViewScript : BaseAppScript
         slider_bet.minValue = (float)dMin;
         slider_bet.maxValue = (float)dMax;
         int userLimit = 4;
-        // The seat limit depends on the game id stored in DeviceId, which is parsed as an int. A
+        // The seat limit depends on the game id stored in CurrentGameId, which is parsed as an int. A
         // value that is not numeric throws here and stops the rest of the set-up.
-        switch (int.Parse(GameBootstrap.PrefsStore.DeviceId))
+        switch (int.Parse(GameBootstrap.PrefsStore.CurrentGameId))
         {
             case (int) EnumEventGame.TienLenDien:
             case (int) EnumEventGame.XapXeNam:

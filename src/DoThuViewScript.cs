@@ -98,10 +98,10 @@ public class DoThuViewScript : BaseAppScript
     {
         txt_name.text = GameBootstrap.PrefsStore.PlayerName;
         UpdateMoney();
-        // ExtraData must parse as an int, or int.Parse throws and the rest of setup, including the
+        // AvatarId must parse as an int, or int.Parse throws and the rest of setup, including the
         // card and item loads started after InitData, never runs. Zero means the player has no
         // chosen avatar and gets the shared default.
-        int id = int.Parse(GameBootstrap.PrefsStore.ExtraData);
+        int id = int.Parse(GameBootstrap.PrefsStore.AvatarId);
         if (id != 0)
         {
             // Avatar ids start at 1, so id 3 reads avatarTextures[2]; an id larger than the array
@@ -112,7 +112,7 @@ public class DoThuViewScript : BaseAppScript
             }
             else
             {
-                _wwwAvatar = new WWW(UrlBuilder.GetAvatarUrl(GameBootstrap.PrefsStore.ExtraData));
+                _wwwAvatar = new WWW(UrlBuilder.GetAvatarUrl(GameBootstrap.PrefsStore.AvatarId));
                 StartCoroutine(YieldLoadAvatar(false, id));
             }
         }
@@ -124,7 +124,7 @@ public class DoThuViewScript : BaseAppScript
             }
             else
             {
-                _wwwAvatar = new WWW(UrlBuilder.GetImageUrl(GameBootstrap.PrefsStore.LastServerHost));
+                _wwwAvatar = new WWW(UrlBuilder.GetImageUrl(GameBootstrap.PrefsStore.FacebookAvatarId));
                 StartCoroutine(YieldLoadAvatar(true, 0));
             }
         }

@@ -32,10 +32,10 @@ public class GameBootstrap
         {
             playerName = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UnameKey, string.Empty);
             displayName = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.DispNameKey, string.Empty);
-            levelIndex = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.UserIdKey, 0);
+            userId = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.UserIdKey, 0);
             accountToken = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.LipKey, string.Empty);
-            refreshToken = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.PasswordKey, string.Empty);
-            extraData = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.MarkidKey, string.Empty);
+            password = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.PasswordKey, string.Empty);
+            avatarId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.MarkidKey, string.Empty);
             sessionId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.SessionKey, string.Empty);
             // Balances are stored as floats, which hold whole numbers exactly only up to
             // 16,777,216; a stored 123,456,789 reads back as 123,456,792, so large balances drift
@@ -44,24 +44,24 @@ public class GameBootstrap
             chipBalance = (long)UnityEngine.PlayerPrefs.GetFloat(PreferenceKeys.CashSilverKey, 0);
             // The same float storage applies here, so large tick or epoch values lose their low
             // digits.
-            sessionStartTime = (long)UnityEngine.PlayerPrefs.GetFloat(PreferenceKeys.UserLqKey, 0);
-            retryCount = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.LevelKey, 0);
-            lastRoomId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.LevelNameKey, string.Empty);
-            lastServerHost = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.FacebookIdSnakeKey, string.Empty);
-            tableSeat = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsFirstTimeLoginFacebookKey, 0);
-            lastRegion = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.DisIdKey, string.Empty);
-            deviceId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.CurrentGameIdKey, string.Empty);
+            userLq = (long)UnityEngine.PlayerPrefs.GetFloat(PreferenceKeys.UserLqKey, 0);
+            vip = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.LevelKey, 0);
+            levelName = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.LevelNameKey, string.Empty);
+            facebookAvatarId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.FacebookIdSnakeKey, string.Empty);
+            loginType = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsFirstTimeLoginFacebookKey, 0);
+            disId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.DisIdKey, string.Empty);
+            currentGameId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.CurrentGameIdKey, string.Empty);
             facebookId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.FacebookIdKey, string.Empty);
             profileImageUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.AvatarUrlKey, string.Empty);
-            inviteCode = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.DefaultipKey, string.Empty);
-            pendingGiftId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.IplistKey, string.Empty);
-            lastChatMessage = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.ListGameKey, string.Empty);
-            storedCounter = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsLoadedConfigKey, 0);
-            pushToken = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.ConfigKey, string.Empty);
+            defaultIp = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.DefaultipKey, string.Empty);
+            ipList = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.IplistKey, string.Empty);
+            listGame = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.ListGameKey, string.Empty);
+            isLoadedConfig = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsLoadedConfigKey, 0);
+            configJson = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.ConfigKey, string.Empty);
             // The public setters run here, so each of these two values is written back and saved
             // during loading.
-            TutorialStep = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.TypePlayGameTlmnKey, 0);
-            DailyBonusDay = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.TypePlayGameSamKey, 0);
+            TypePlayGameTlmn = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.TypePlayGameTlmnKey, 0);
+            TypePlayGameSam = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.TypePlayGameSamKey, 0);
         }
 
         private static string playerName = string.Empty;
@@ -96,33 +96,33 @@ public class GameBootstrap
             }
         }
 
-        private static long sessionStartTime = 0;
-        public static long SessionStartTime
+        private static long userLq = 0;
+        public static long UserLq
         {
             get
             {
-                return sessionStartTime;
+                return userLq;
             }
             set
             {
-                sessionStartTime = value;
+                userLq = value;
                 // Narrowed to float before saving; see the precision note in LoadAll.
-                UnityEngine.PlayerPrefs.SetFloat(PreferenceKeys.UserLqKey, (float)sessionStartTime);
+                UnityEngine.PlayerPrefs.SetFloat(PreferenceKeys.UserLqKey, (float)userLq);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
 
-        private static int levelIndex = 0;
-        public static int LevelIndex
+        private static int userId = 0;
+        public static int UserId
         {
             get
             {
-                return levelIndex;
+                return userId;
             }
             set
             {
-                levelIndex = value;
-                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.UserIdKey, levelIndex);
+                userId = value;
+                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.UserIdKey, userId);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -142,17 +142,17 @@ public class GameBootstrap
             }
         }
 
-        private static string refreshToken = string.Empty;
-        public static string RefreshToken
+        private static string password = string.Empty;
+        public static string Password
         {
             get
             {
-                return refreshToken;
+                return password;
             }
             set
             {
-                refreshToken = value;
-                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.PasswordKey, refreshToken);
+                password = value;
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.PasswordKey, password);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -161,7 +161,7 @@ public class GameBootstrap
         /// Loaded from preferences but never written back by its setter, so changes last only until
         /// the process ends unless another path saves them.
         /// </summary>
-        private static string extraData = string.Empty;
+        private static string avatarId = string.Empty;
 
 
         private static string sessionId = string.Empty;
@@ -211,17 +211,17 @@ public class GameBootstrap
             }
         }
 
-        private static int retryCount = 0;
-        public static int RetryCount
+        private static int vip = 0;
+        public static int Vip
         {
             get
             {
-                return retryCount;
+                return vip;
             }
             set
             {
-                retryCount = value;
-                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.LevelKey, retryCount);
+                vip = value;
+                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.LevelKey, vip);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -229,121 +229,121 @@ public class GameBootstrap
         /// <summary>
         /// LoadAll never reads this value, so it stays 0 after a restart until something sets it.
         /// </summary>
-        private static int musicVolume;
-        public static int MusicVolume
+        private static int levelPercent;
+        public static int LevelPercent
         {
             get
             {
-                return musicVolume;
+                return levelPercent;
             }
             set
             {
-                musicVolume = value;
-                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.LevelPercentKey, musicVolume);
+                levelPercent = value;
+                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.LevelPercentKey, levelPercent);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
 
-        private static string lastRoomId = string.Empty;
-        public static string LastRoomId
+        private static string levelName = string.Empty;
+        public static string LevelName
         {
             get
             {
-                return lastRoomId;
+                return levelName;
             }
             set
             {
-                lastRoomId = value;
-                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.LevelNameKey, lastRoomId);
+                levelName = value;
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.LevelNameKey, levelName);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
 
-        private static string lastServerHost = string.Empty;
-        public static string LastServerHost
+        private static string facebookAvatarId = string.Empty;
+        public static string FacebookAvatarId
         {
             get
             {
-                return lastServerHost;
+                return facebookAvatarId;
             }
             set
             {
-                lastServerHost = value;
-                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.FacebookIdSnakeKey, lastServerHost);
+                facebookAvatarId = value;
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.FacebookIdSnakeKey, facebookAvatarId);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
 
-        private static int tableSeat = 0;
-        public static int TableSeat
+        private static int loginType = 0;
+        public static int LoginType
         {
             get
             {
-                return tableSeat;
+                return loginType;
             }
             set
             {
-                tableSeat = value;
-                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsFirstTimeLoginFacebookKey, tableSeat);
+                loginType = value;
+                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsFirstTimeLoginFacebookKey, loginType);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
 
-        private static string lastRegion = string.Empty;
-        public static string LastRegion
+        private static string disId = string.Empty;
+        public static string DisId
         {
             get
             {
-                return lastRegion;
+                return disId;
             }
             set
             {
-                lastRegion = value;
-                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.DisIdKey, lastRegion);
+                disId = value;
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.DisIdKey, disId);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
 
-        public static string ExtraData
+        public static string AvatarId
         {
             get
             {
-                return extraData;
+                return avatarId;
             }
             set
             {
-                extraData = value;
+                avatarId = value;
             }
         }
 
-        private static bool isFirstLaunch = false;
+        private static bool isTableMaster = false;
         /// <summary>
         /// Held in memory only and never persisted, so it always starts false on launch.
         /// </summary>
-        public static bool IsFirstLaunch
+        public static bool IsTableMaster
         {
             get
             {
-                return isFirstLaunch;
+                return isTableMaster;
             }
             set
             {
-                isFirstLaunch = value;
+                isTableMaster = value;
             }
         }
 
 
-        private static string deviceId = string.Empty;
-        public static string DeviceId
+        private static string currentGameId = string.Empty;
+        public static string CurrentGameId
         {
             get
             {
-                return deviceId;
+                return currentGameId;
             }
             set
             {
-                deviceId = value;
-                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.CurrentGameIdKey, deviceId);
+                currentGameId = value;
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.CurrentGameIdKey, currentGameId);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -378,128 +378,128 @@ public class GameBootstrap
             }
         }
 
-        private static string inviteCode = string.Empty;
-        public static string InviteCode
+        private static string defaultIp = string.Empty;
+        public static string DefaultIp
         {
             get
             {
-                return inviteCode;
+                return defaultIp;
             }
             set
             {
-                inviteCode = value;
-                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.DefaultipKey, inviteCode);
+                defaultIp = value;
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.DefaultipKey, defaultIp);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
 
-        private static string pendingGiftId = string.Empty;
-        public static string PendingGiftId
+        private static string ipList = string.Empty;
+        public static string IpList
         {
             get
             {
-                return pendingGiftId;
+                return ipList;
             }
             set
             {
-                pendingGiftId = value;
-                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.IplistKey, pendingGiftId);
+                ipList = value;
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.IplistKey, ipList);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
 
-        private static string lastChatMessage = string.Empty;
-        public static string LastChatMessage
+        private static string listGame = string.Empty;
+        public static string ListGame
         {
             get
             {
-                return lastChatMessage;
+                return listGame;
             }
             set
             {
-                lastChatMessage = value;
-                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.ListGameKey, lastChatMessage);
+                listGame = value;
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.ListGameKey, listGame);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
 
-        private static int storedCounter = 0;
-        public static int StoredCounter
+        private static int isLoadedConfig = 0;
+        public static int IsLoadedConfig
         {
             get
             {
-                return storedCounter;
+                return isLoadedConfig;
             }
             set
             {
-                storedCounter = value;
-                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsLoadedConfigKey, storedCounter);
+                isLoadedConfig = value;
+                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.IsLoadedConfigKey, isLoadedConfig);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
 
-        private static string pushToken = string.Empty;
-        public static string PushToken
+        private static string configJson = string.Empty;
+        public static string ConfigJson
         {
             get
             {
-                return pushToken;
+                return configJson;
             }
             set
             {
-                pushToken = value;
-                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.ConfigKey, pushToken);
+                configJson = value;
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.ConfigKey, configJson);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
 
-        private static int tutorialStep = 0;
-        public static int TutorialStep
+        private static int typePlayGameTlmn = 0;
+        public static int TypePlayGameTlmn
         {
             get
             {
-                return tutorialStep;
+                return typePlayGameTlmn;
             }
             set
             {
-                tutorialStep = value;
-                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.TypePlayGameTlmnKey, tutorialStep);
+                typePlayGameTlmn = value;
+                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.TypePlayGameTlmnKey, typePlayGameTlmn);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
 
-        private static int dailyBonusDay = 0;
-        public static int DailyBonusDay
+        private static int typePlayGameSam = 0;
+        public static int TypePlayGameSam
         {
             get
             {
-                return dailyBonusDay;
+                return typePlayGameSam;
             }
             set
             {
-                dailyBonusDay = value;
-                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.TypePlayGameSamKey, dailyBonusDay);
+                typePlayGameSam = value;
+                UnityEngine.PlayerPrefs.SetInt(PreferenceKeys.TypePlayGameSamKey, typePlayGameSam);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
 
         /// <summary>
-        /// Overwrites the whole session in one call at the cost of nine separate saves; extraValue
+        /// Overwrites the whole session in one call at the cost of nine separate saves; avatarId
         /// goes straight to the field and is not persisted.
         /// </summary>
-        public static void SaveAll(string playerName, string displayName, string refreshToken, string accountToken, string sessionId,
-            long goldBalance, long chipBalance, int retryCount, string lastRoomId, string extraValue)
+        public static void SaveAll(string playerName, string displayName, string password, string accountToken, string sessionId,
+            long goldBalance, long chipBalance, int vip, string levelName, string avatarId)
         {
             PlayerName = playerName;
             DisplayName = displayName;
-            RefreshToken = refreshToken;
+            Password = password;
             AccountToken = accountToken;
             SessionId = sessionId;
             GoldBalance = goldBalance;
             ChipBalance = chipBalance;
-            RetryCount = retryCount;
-            LastRoomId = lastRoomId;
-            extraData = extraValue;
+            Vip = vip;
+            LevelName = levelName;
+            avatarId = avatarId;
         }
 
         /// <summary>
@@ -509,15 +509,15 @@ public class GameBootstrap
         public static void ClearSession()
         {
             DisplayName = string.Empty;
-            RefreshToken = string.Empty;
+            Password = string.Empty;
             AccountToken = string.Empty;
             SessionId = string.Empty;
             GoldBalance = 0L;
             ChipBalance = 0L;
-            RetryCount = 0;
-            LastRoomId = string.Empty;
-            ExtraData = string.Empty;
-            IsFirstLaunch = false;
+            Vip = 0;
+            LevelName = string.Empty;
+            AvatarId = string.Empty;
+            IsTableMaster = false;
         }
 
     }

@@ -113,9 +113,9 @@ public class GameControl : MonoBehaviour
     public IEnumerator WaitThenLoadConfig(float timeWait)
     {
         yield return new WaitForSeconds(timeWait);
-        // StoredCounter 0 means no server config has been stored yet, so it must be downloaded. After
+        // IsLoadedConfig 0 means no server config has been stored yet, so it must be downloaded. After
         // a successful download it is set to 1, and later launches parse the stored copy first.
-        if (GameBootstrap.PrefsStore.StoredCounter == 0)
+        if (GameBootstrap.PrefsStore.IsLoadedConfig == 0)
         {
             StartCoroutine(RetryConfigDownload(0f));
         }
@@ -131,7 +131,7 @@ public class GameControl : MonoBehaviour
         // key throws, the catch logs it, and every setting after that key keeps its old value.
         try
         {
-            JObject jsonParse = JObject.Parse(GameBootstrap.PrefsStore.PushToken);
+            JObject jsonParse = JObject.Parse(GameBootstrap.PrefsStore.ConfigJson);
             Logger.LogMessage(jsonParse.ToString(), null);
 
             if (jsonParse["urldt1"] != null)
@@ -266,9 +266,9 @@ public class GameControl : MonoBehaviour
 
             // The first listGame entry becomes the default game id only when none is stored. An
             // empty listGame throws here.
-            if (string.IsNullOrEmpty(GameBootstrap.PrefsStore.DeviceId))
+            if (string.IsNullOrEmpty(GameBootstrap.PrefsStore.CurrentGameId))
             {
-                GameBootstrap.PrefsStore.DeviceId = GameConfig.menuLabels[0];
+                GameBootstrap.PrefsStore.CurrentGameId = GameConfig.menuLabels[0];
             }
             // This runs last, so isUpdatedData becomes true only after the whole config above has
             // parsed without an exception.
@@ -360,9 +360,9 @@ public class GameControl : MonoBehaviour
         string updateInfoUrl = jsonLinks["url_dis_get_update_info"].ToString();
         ServerConfig.ApiUrl = updateInfoUrl;
 
-        // Registration runs once per install. The returned id is stored in LastRegion, and later
+        // Registration runs once per install. The returned id is stored in DisId, and later
         // launches skip this request.
-        if (string.IsNullOrEmpty(GameBootstrap.PrefsStore.LastRegion))
+        if (string.IsNullOrEmpty(GameBootstrap.PrefsStore.DisId))
         {
             WWWForm form = new WWWForm();
             form.AddField("bundleID", Application.identifier);
@@ -381,12 +381,12 @@ public class GameControl : MonoBehaviour
             }
 
             JObject jsonParse = JObject.Parse(linkwww.text);
-            GameBootstrap.PrefsStore.LastRegion = jsonParse["id"].ToString();
+            GameBootstrap.PrefsStore.DisId = jsonParse["id"].ToString();
         }
 
         // The update-info URL carries two placeholders, replaced with the registration id and the
         // device's unique identifier.
-        ServerConfig.ApiUrl = ServerConfig.ApiUrl.Replace("%dis_id%", GameBootstrap.PrefsStore.LastRegion);
+        ServerConfig.ApiUrl = ServerConfig.ApiUrl.Replace("%dis_id%", GameBootstrap.PrefsStore.DisId);
         ServerConfig.ApiUrl = ServerConfig.ApiUrl.Replace("%dev_id%", SystemInfo.deviceUniqueIdentifier);
 
         linkwww = new WWW(ServerConfig.ApiUrl);
@@ -400,8 +400,8 @@ public class GameControl : MonoBehaviour
 
         // The raw response is stored before parsing, so the next launch can apply it through
         // ParseServerConfig without a network call.
-        GameBootstrap.PrefsStore.PushToken = linkwww.text;
-        GameBootstrap.PrefsStore.StoredCounter = 1;
+        GameBootstrap.PrefsStore.ConfigJson = linkwww.text;
+        GameBootstrap.PrefsStore.IsLoadedConfig = 1;
         ParseServerConfig();
 
         PanelMessageSytem messageUpdate = PopupAndLoadingScript.instance.messageUpdate;
@@ -565,15 +565,15 @@ public class GameControl : MonoBehaviour
         LoginRequestPacket loginPacket = new LoginRequestPacket();
         JObject loginData = new JObject();
         loginData["Userid"] = 1;
-        // When TableSeat is 1, the literal "1" is sent as the username instead of the stored
+        // When LoginType is 1, the literal "1" is sent as the username instead of the stored
         // player name.
-        loginData["Username"] = GameBootstrap.PrefsStore.TableSeat == 1 ? "1" : GameBootstrap.PrefsStore.PlayerName;
+        loginData["Username"] = GameBootstrap.PrefsStore.LoginType == 1 ? "1" : GameBootstrap.PrefsStore.PlayerName;
         loginData["From"] = "mbacay";
-        loginData["gameid"] = GameBootstrap.PrefsStore.DeviceId;
+        loginData["gameid"] = GameBootstrap.PrefsStore.CurrentGameId;
         loginData["deviceId"] = SystemInfo.deviceUniqueIdentifier;
         loginData["Signid"] = "YOUR_SIGN_ID";
         loginPacket.user = loginData.ToString();
-        loginPacket.password = GameBootstrap.PrefsStore.RefreshToken;
+        loginPacket.password = GameBootstrap.PrefsStore.Password;
         loginPacket.operatorid = 5200;
         // Nothing is sent while disconnected, and GameConfig.isConnecting stays unchanged.
         if (cubeia.IsConnected())
@@ -652,9 +652,9 @@ public class GameControl : MonoBehaviour
 
     public void LoadCasinoForGameId()
     {
-        // DeviceId holds the selected game id and must parse as an int. 8002, 8007 and 8011 load
+        // CurrentGameId holds the selected game id and must parse as an int. 8002, 8007 and 8011 load
         // no scene, so CurrentCasino stays unset for them.
-        switch (int.Parse(GameBootstrap.PrefsStore.DeviceId))
+        switch (int.Parse(GameBootstrap.PrefsStore.CurrentGameId))
         {
             case 8002: //Ba Cay
                 Card.SetTypeGame(0);
@@ -710,9 +710,9 @@ public class GameControl : MonoBehaviour
         // A game missing from that table leaves the button's state unchanged.
         if (GameConfig.showTutorial)
         {
-            if (GameConfig.flagCache.ContainsKey(GameBootstrap.PrefsStore.DeviceId))
+            if (GameConfig.flagCache.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
             {
-                var isTaixiu = GameConfig.flagCache[GameBootstrap.PrefsStore.DeviceId];
+                var isTaixiu = GameConfig.flagCache[GameBootstrap.PrefsStore.CurrentGameId];
                 PopupAndLoadingScript.instance.objTaiXiu.SetActive(isTaixiu);
             }
         }
@@ -922,9 +922,9 @@ public class GameControl : MonoBehaviour
         // When the game id has no entry in idMap, the scene name stays empty, no scene matches,
         // and the snapshot dispatch is skipped.
         string nameScene = string.Empty;
-        if (GameConfig.idMap.ContainsKey(GameBootstrap.PrefsStore.DeviceId))
+        if (GameConfig.idMap.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
         {
-            nameScene = GameConfig.idMap[GameBootstrap.PrefsStore.DeviceId];
+            nameScene = GameConfig.idMap[GameBootstrap.PrefsStore.CurrentGameId];
         }
 
         if (SceneManager.GetSceneByName(nameScene).isLoaded && cubeia.SnapshotListener != null)
@@ -995,9 +995,9 @@ public class GameControl : MonoBehaviour
             StartCoroutine(DispatchProtocolToListener(packet, cubeia.ForcedLogoutListener));
         }
 
-        if (GameConfig.idMap.ContainsKey(GameBootstrap.PrefsStore.DeviceId))
+        if (GameConfig.idMap.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
         {
-            nameScene = GameConfig.idMap[GameBootstrap.PrefsStore.DeviceId];
+            nameScene = GameConfig.idMap[GameBootstrap.PrefsStore.CurrentGameId];
         }
 
         // Game packets are held and retried every 0.05 s until the current game's scene has
@@ -1042,9 +1042,9 @@ public class GameControl : MonoBehaviour
     public void HandleSceneTransport(ProtocolObject packet)
     {
         string nameScene = string.Empty;
-        if (GameConfig.idMap.ContainsKey(GameBootstrap.PrefsStore.DeviceId))
+        if (GameConfig.idMap.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
         {
-            nameScene = GameConfig.idMap[GameBootstrap.PrefsStore.DeviceId];
+            nameScene = GameConfig.idMap[GameBootstrap.PrefsStore.CurrentGameId];
         }
 
         // The same 0.05 s retry holds scene packets until the current game's scene is loaded.
@@ -1137,7 +1137,7 @@ public class GameControl : MonoBehaviour
             offset++;
         }
 
-        switch (int.Parse(GameBootstrap.PrefsStore.DeviceId))
+        switch (int.Parse(GameBootstrap.PrefsStore.CurrentGameId))
         {
             case 8005:
                 ApplyTienLenLayout(players);
@@ -1291,8 +1291,8 @@ public class GameControl : MonoBehaviour
             onComplete();
 
         // onComplete has already run at this point, so a callback sees the seat markers and
-        // IsFirstLaunch as they were before this call.
-        GameBootstrap.PrefsStore.IsFirstLaunch = isMaster;
+        // IsTableMaster as they were before this call.
+        GameBootstrap.PrefsStore.IsTableMaster = isMaster;
         // Here the marker rule depends on maxPlayers == 2 rather than on loginStep, unlike the
         // Tien Len and Sam branches.
         if (GameConfig.maxPlayers == 2 && isMaster && players.Count == 1)
@@ -1418,9 +1418,9 @@ public class GameControl : MonoBehaviour
             }
         }
 
-        // ApplyMauBinhLayout also decides seat-marker visibility and IsFirstLaunch. Calling it
+        // ApplyMauBinhLayout also decides seat-marker visibility and IsTableMaster. Calling it
         // outside ArrangeMauBinhSeats changes both.
-        GameBootstrap.PrefsStore.IsFirstLaunch = isMaster;
+        GameBootstrap.PrefsStore.IsTableMaster = isMaster;
         if (GameConfig.maxPlayers == 2 && isMaster && players.Count == 1)
         {
             for (int i = 1; i < seats.Length; i++)
@@ -1685,9 +1685,9 @@ public class GameControl : MonoBehaviour
     public void HandleForcedLogout(ProtocolObject packet)
     {
         string nameScene = string.Empty;
-        if (GameConfig.idMap.ContainsKey(GameBootstrap.PrefsStore.DeviceId))
+        if (GameConfig.idMap.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
         {
-            nameScene = GameConfig.idMap[GameBootstrap.PrefsStore.DeviceId];
+            nameScene = GameConfig.idMap[GameBootstrap.PrefsStore.CurrentGameId];
         }
 
         // The logout prompt is shown only when a lobby, room or game scene is open. On the login
@@ -1922,11 +1922,11 @@ public class GameControl : MonoBehaviour
         tags.Add("version", Application.version);
         tags.Add("publisher", GameConfig.platformId);
         tags.Add("username", GameBootstrap.PrefsStore.PlayerName);
-        tags.Add("uservip", GameBootstrap.PrefsStore.RetryCount + "");
-        tags.Add("userid", GameBootstrap.PrefsStore.LevelIndex + "");
+        tags.Add("uservip", GameBootstrap.PrefsStore.Vip + "");
+        tags.Add("userid", GameBootstrap.PrefsStore.UserId + "");
         tags.Add("usergold", GameBootstrap.PrefsStore.ChipBalance + "");
         tags.Add("gameport", 5200 + "");
-        tags.Add("userlq", GameBootstrap.PrefsStore.SessionStartTime + "");
+        tags.Add("userlq", GameBootstrap.PrefsStore.UserLq + "");
         OneSignal.SendTags(tags);
     }
 

@@ -66,16 +66,16 @@ public class GameLoginController : BaseAppController
                     LoginRequestPacket loginRequestPacket = new LoginRequestPacket();
                     JObject jObject = new JObject();
                     jObject["Userid"] = 1;
-                    // When TableSeat is 1, the literal "1" is sent instead of the stored player
+                    // When LoginType is 1, the literal "1" is sent instead of the stored player
                     // name.
-                    jObject["Username"] = GameBootstrap.PrefsStore.TableSeat == 1 ? "1" : GameBootstrap.PrefsStore.PlayerName;
+                    jObject["Username"] = GameBootstrap.PrefsStore.LoginType == 1 ? "1" : GameBootstrap.PrefsStore.PlayerName;
                     jObject["From"] = "mbacay";
-                    jObject["gameid"] = GameBootstrap.PrefsStore.DeviceId;
+                    jObject["gameid"] = GameBootstrap.PrefsStore.CurrentGameId;
                     jObject["deviceId"] = SystemInfo.deviceUniqueIdentifier;
                     jObject["Signid"] = "YOUR_SIGN_ID";
                     loginRequestPacket.user = jObject.ToString();
 
-                    loginRequestPacket.password = GameBootstrap.PrefsStore.RefreshToken;
+                    loginRequestPacket.password = GameBootstrap.PrefsStore.Password;
                     loginRequestPacket.operatorid = 5200;
                     // Timestamps taken here and at the later steps feed SocketIOController's login
                     // reports, so they must be set before the packet is sent.
@@ -87,16 +87,16 @@ public class GameLoginController : BaseAppController
                 }
                 else
                 {
-                    // ip stays empty when the cache has no entry for DeviceId and the "8027"
+                    // ip stays empty when the cache has no entry for CurrentGameId and the "8027"
                     // fallback does not apply. Connect then receives an empty host.
                     string ip = string.Empty;
-                    if (GameConfig.stringCache.ContainsKey(GameBootstrap.PrefsStore.DeviceId))
+                    if (GameConfig.stringCache.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
                     {
-                        ip = GameConfig.stringCache[GameBootstrap.PrefsStore.DeviceId];
+                        ip = GameConfig.stringCache[GameBootstrap.PrefsStore.CurrentGameId];
                     }
                     else
                     {
-                        if (GameBootstrap.PrefsStore.DeviceId.Equals("8027"))
+                        if (GameBootstrap.PrefsStore.CurrentGameId.Equals("8027"))
                         {
                             ip = GameConfig.stringCache[8005.ToString()];
                         }
@@ -155,8 +155,8 @@ public class GameLoginController : BaseAppController
         {
             if (loginResponsePacket.status == ResponseStatus.OK && loginResponsePacket.pid > 0)
             {
-                string gameId = GameBootstrap.PrefsStore.DeviceId;
-                // If DeviceId is empty, the first menu label is used instead. That label must
+                string gameId = GameBootstrap.PrefsStore.CurrentGameId;
+                // If CurrentGameId is empty, the first menu label is used instead. That label must
                 // parse as an integer, or int.Parse throws here.
                 if (string.IsNullOrEmpty(gameId))
                 {
@@ -253,14 +253,14 @@ public class GameLoginController : BaseAppController
                 if (jObject["data"] != null)
                 {
                     JObject jlog = JObject.Parse(jObject["data"].ToString());
-                    GameBootstrap.PrefsStore.LevelIndex = int.Parse(jlog["Userid"].ToString());
+                    GameBootstrap.PrefsStore.UserId = int.Parse(jlog["Userid"].ToString());
                     GameBootstrap.PrefsStore.PlayerName = jlog["Username"].ToString();
                     GameBootstrap.PrefsStore.DisplayName = GameBootstrap.PrefsStore.PlayerName;
                     GameBootstrap.PrefsStore.ChipBalance = long.Parse(jlog["AG"].ToString());
-                    GameBootstrap.PrefsStore.SessionStartTime = long.Parse(jlog["LQ"].ToString());
-                    GameBootstrap.PrefsStore.RetryCount = int.Parse(jlog["VIP"].ToString());
-                    GameBootstrap.PrefsStore.MusicVolume = int.Parse(jlog["MVip"].ToString());
-                    GameBootstrap.PrefsStore.ExtraData = jlog["A"].ToString();
+                    GameBootstrap.PrefsStore.UserLq = long.Parse(jlog["LQ"].ToString());
+                    GameBootstrap.PrefsStore.Vip = int.Parse(jlog["VIP"].ToString());
+                    GameBootstrap.PrefsStore.LevelPercent = int.Parse(jlog["MVip"].ToString());
+                    GameBootstrap.PrefsStore.AvatarId = jlog["A"].ToString();
                     // Only the last two digits are kept, e.g. an NM of 205 gives 5.
                     GameConfig.retryAttempts = int.Parse(jlog["NM"].ToString()) % 100;
                     int mailCount = int.Parse(jlog["MT"].ToString());
@@ -268,9 +268,9 @@ public class GameLoginController : BaseAppController
                     // Substring(3) drops the first three characters whatever their position, e.g.
                     // "fb.12345" gives "12345". Contains also matches "fb." placed later in the
                     // string.
-                    if (GameBootstrap.PrefsStore.ExtraData.Equals("0") && ava.Contains("fb."))
+                    if (GameBootstrap.PrefsStore.AvatarId.Equals("0") && ava.Contains("fb."))
                     {
-                        GameBootstrap.PrefsStore.LastServerHost = ava.Substring(3);
+                        GameBootstrap.PrefsStore.FacebookAvatarId = ava.Substring(3);
                     }
                     GameControl.instance.SendUserTags();
                     SendRef();

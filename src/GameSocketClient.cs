@@ -252,7 +252,7 @@ public class GameSocketClient
 		try
 		{
 			GameTransportPacket pk = new GameTransportPacket();
-			pk.pid = GameBootstrap.PrefsStore.LevelIndex;
+			pk.pid = GameBootstrap.PrefsStore.UserId;
 			pk.tableid = GameConfig.eventIndex;
 			byte[] bytearray = UrlBuilder.ConvertStringToBytes(map.ToString());
 			pk.gamedata = bytearray;

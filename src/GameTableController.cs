@@ -377,9 +377,9 @@ public class GameTableController : BaseAppController {
 			if (users.Count < 4) {
 				TableStateData user = new TableStateData ();
 				user.Label = GameBootstrap.PrefsStore.PlayerName;
-				user.Title = GameBootstrap.PrefsStore.ExtraData;
+				user.Title = GameBootstrap.PrefsStore.AvatarId;
 				user.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
-				user.Rank = GameBootstrap.PrefsStore.RetryCount;
+				user.Rank = GameBootstrap.PrefsStore.Vip;
 				user.IsActive = false;
 				user.IsHidden = false;
 				users.Add (user);
@@ -627,7 +627,7 @@ public class GameTableController : BaseAppController {
 		// The bonus is added to the locally stored chip balance, and the stored rank field is set
 		// to 1 before the view is notified.
 		GameBootstrap.PrefsStore.ChipBalance += bonus;
-		GameBootstrap.PrefsStore.RetryCount = 1;
+		GameBootstrap.PrefsStore.Vip = 1;
 		View.OnUpdateView ("NhanTienTuSV", GameBootstrap.PrefsStore.PlayerName, bonus);
 		View.OnUpdateView ("ShowMessage", GameBootstrap.Localization.Translate ("popup_msg_up_vip"));
 		View.OnUpdateView ("ShowUpVip");

@@ -567,7 +567,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
         // The balance is raised locally by the reward, and the usual money animation is reused
         // under the player's own name.
         GameBootstrap.PrefsStore.ChipBalance += addmoney;
-        GameBootstrap.PrefsStore.RetryCount = 1;
+        GameBootstrap.PrefsStore.Vip = 1;
         this.View.OnUpdateView("NhanTienTuSV", GameBootstrap.PrefsStore.PlayerName, addmoney);
         this.View.OnUpdateView("ShowUpVip");
     }

@@ -473,15 +473,15 @@ public class GameTableController3 : BaseAppController
 			}
 
 			// With fewer than 4 entries, the local player is appended from stored prefs as a
-			// waiting player. The RetryCount value becomes Rank, the same field OnUpVip sets to 1.
+			// waiting player. The Vip value becomes Rank, the same field OnUpVip sets to 1.
 			// This runs before the leave filter, so a stale leave using the local name would
 			// remove it too.
 			if (Players.Count < 4) {
 				TableStateData player = new TableStateData();
 				player.Label = GameBootstrap.PrefsStore.PlayerName;
-				player.Title = GameBootstrap.PrefsStore.ExtraData;
+				player.Title = GameBootstrap.PrefsStore.AvatarId;
 				player.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
-				player.Rank = GameBootstrap.PrefsStore.RetryCount;
+				player.Rank = GameBootstrap.PrefsStore.Vip;
 				player.IsActive = false;
 				player.IsHidden = false;
 				Players.Add (player);
@@ -735,7 +735,7 @@ public class GameTableController3 : BaseAppController
 		//update thong tin
 		long phanThuongNhanDucVip = long.Parse(jo["AG"].ToString ());
 		GameBootstrap.PrefsStore.ChipBalance += phanThuongNhanDucVip;
-		GameBootstrap.PrefsStore.RetryCount = 1;
+		GameBootstrap.PrefsStore.Vip = 1;
 		// The reward amount is sent here, not the new balance.
 		this.View.OnUpdateView ("NhanTienTuSV", GameBootstrap.PrefsStore.PlayerName, phanThuongNhanDucVip);
         this.View.OnUpdateView("ShowUpVip");

@@ -50,11 +50,11 @@ public class InfoPlayerViewScript : Us.Mobile.CoreBase.BaseAppScript
         base.InitGameScriptInStart();
         StartCoroutine(Cor_Start());
         //doi ten
-        obj_doiten.SetActive((GameBootstrap.PrefsStore.TableSeat > 0));
+        obj_doiten.SetActive((GameBootstrap.PrefsStore.LoginType > 0));
         //doi mat khau
-        obj_doimk.SetActive((GameBootstrap.PrefsStore.TableSeat <= 0));
+        obj_doimk.SetActive((GameBootstrap.PrefsStore.LoginType <= 0));
         //doi avata
-        obj_avata.SetActive((GameBootstrap.PrefsStore.TableSeat <= 0));
+        obj_avata.SetActive((GameBootstrap.PrefsStore.LoginType <= 0));
     }
 
     public void OnClickUpdateInfo()
@@ -93,9 +93,9 @@ public class InfoPlayerViewScript : Us.Mobile.CoreBase.BaseAppScript
             return;
         }
 
-        // The old password is checked locally against the stored RefreshToken value, so a mismatch
+        // The old password is checked locally against the stored Password value, so a mismatch
         // never reaches the server.
-        if (!old_pass.Equals(GameBootstrap.PrefsStore.RefreshToken))
+        if (!old_pass.Equals(GameBootstrap.PrefsStore.Password))
         {
             PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("setting_oldpasserr"));
             return;

@@ -48,7 +48,7 @@ public partial class LobbyController : BaseAppController {
 		int operatorId = (int)data[2];
 		// The game id is stored before the empty check, so an empty id still overwrites the stored
 		// one.
-		GameBootstrap.PrefsStore.DeviceId = gameId;
+		GameBootstrap.PrefsStore.CurrentGameId = gameId;
 		if(!String.IsNullOrEmpty(gameId) && !String.IsNullOrEmpty(host)) {
 			if(!host.Equals(GameConfig.pendingSessionKey)) {
 				GameConfig.pendingSessionKey = host;
@@ -89,14 +89,14 @@ public partial class LobbyController : BaseAppController {
 		LoginRequestPacket request = new LoginRequestPacket();
 		JObject user = new JObject();
 		user["Userid"] = 1;
-		// A TableSeat of 1 sends the fixed name "1" instead of the stored player name.
-		user["Username"] = (GameBootstrap.PrefsStore.TableSeat == 1)?"1":GameBootstrap.PrefsStore.PlayerName;
+		// A LoginType of 1 sends the fixed name "1" instead of the stored player name.
+		user["Username"] = (GameBootstrap.PrefsStore.LoginType == 1)?"1":GameBootstrap.PrefsStore.PlayerName;
 		user["From"] = "mbacay";
-		user["gameid"] = GameBootstrap.PrefsStore.DeviceId;
+		user["gameid"] = GameBootstrap.PrefsStore.CurrentGameId;
 		user["deviceId"] = SystemInfo.deviceUniqueIdentifier;
 		user["Signid"] = "YOUR_SIGN_ID";
 		request.user = user.ToString ();
-		request.password = GameBootstrap.PrefsStore.RefreshToken;
+		request.password = GameBootstrap.PrefsStore.Password;
 		request.operatorid = 5200;
 		GameConfig.isConnecting = false;
 		GameControl.instance.cubeia.SendPacket (request);
@@ -126,7 +126,7 @@ public partial class LobbyController : BaseAppController {
 			SocketIOController.instance.timeReceiveLoginSuccess = Time.realtimeSinceStartup;
 			// A successful login goes straight to game select using the stored game id, which must
 			// parse as an int.
-			SendSelectGame (int.Parse (GameBootstrap.PrefsStore.DeviceId));
+			SendSelectGame (int.Parse (GameBootstrap.PrefsStore.CurrentGameId));
 		} else {
 			// Code -1 logs out of any live connection and queues a login with argument 2. Every
 			// failure clears pendingSessionKey, so the next SendGameIdRequest treats the host as
@@ -189,13 +189,13 @@ public partial class LobbyController : BaseAppController {
 			{
 				Logger.LogMessage("login info: "+jobject.ToString());
 				JObject data0 = JObject.Parse (jobject ["data"].ToString ());
-				GameBootstrap.PrefsStore.LevelIndex = int.Parse (data0 ["Userid"].ToString ());
+				GameBootstrap.PrefsStore.UserId = int.Parse (data0 ["Userid"].ToString ());
 				GameBootstrap.PrefsStore.PlayerName = data0 ["Username"].ToString ();
 				GameBootstrap.PrefsStore.DisplayName = GameBootstrap.PrefsStore.PlayerName;
 				GameBootstrap.PrefsStore.ChipBalance = long.Parse (data0 ["AG"].ToString ());
-				GameBootstrap.PrefsStore.RetryCount = int.Parse (data0 ["VIP"].ToString ());
-				GameBootstrap.PrefsStore.MusicVolume = int.Parse (data0 ["MVip"].ToString ());
-				GameBootstrap.PrefsStore.ExtraData = data0 ["A"].ToString ();
+				GameBootstrap.PrefsStore.Vip = int.Parse (data0 ["VIP"].ToString ());
+				GameBootstrap.PrefsStore.LevelPercent = int.Parse (data0 ["MVip"].ToString ());
+				GameBootstrap.PrefsStore.AvatarId = data0 ["A"].ToString ();
 				// Only the last two digits of NM are kept. For example, 1203 gives 3. A value
 				// above 0 triggers the admin-mail popup after the room loads.
 				GameConfig.retryAttempts = int.Parse (data0 ["NM"].ToString ()) % 100;
@@ -203,12 +203,12 @@ public partial class LobbyController : BaseAppController {
 				GameControl.instance.numberMailInBanh = mailInBanh;
                 string url = data0["Tinyurl"].ToString();
 
-                // When ExtraData is "0" and the URL contains "fb.", the first 3 characters are
+                // When AvatarId is "0" and the URL contains "fb.", the first 3 characters are
                 // dropped before storing. For example, "fb.abc" becomes "abc". The code assumes
                 // the marker sits at the start.
-                if(GameBootstrap.PrefsStore.ExtraData.Equals("0") && url.Contains("fb."))
+                if(GameBootstrap.PrefsStore.AvatarId.Equals("0") && url.Contains("fb."))
                 {
-                    GameBootstrap.PrefsStore.LastServerHost = url.Substring(3);
+                    GameBootstrap.PrefsStore.FacebookAvatarId = url.Substring(3);
                 }
     
                 SendReferReward();
@@ -332,9 +332,9 @@ public partial class LobbyController : BaseAppController {
 				GameBootstrap.PrefsStore.ChipBalance = long.Parse(aggold);
 				// The VIP level only ever goes up here. A lower value from the server is not
 				// stored and shows no popup.
-				if(vip > GameBootstrap.PrefsStore.RetryCount)
+				if(vip > GameBootstrap.PrefsStore.Vip)
 				{
-					GameBootstrap.PrefsStore.RetryCount = vip;
+					GameBootstrap.PrefsStore.Vip = vip;
 					PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
 				}
 				View.OnUpdateView("UpdateInfo");
@@ -380,7 +380,7 @@ public partial class LobbyController : BaseAppController {
 						{
 							// The stored password is what SendLoginRequest sends. Changing it only
 							// when the settings view exists leaves the old one in place otherwise.
-							GameBootstrap.PrefsStore.RefreshToken = InfoPlayerViewScript.instance.new_pass;
+							GameBootstrap.PrefsStore.Password = InfoPlayerViewScript.instance.new_pass;
 						}
 					}
 					else
@@ -388,7 +388,7 @@ public partial class LobbyController : BaseAppController {
 						PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("setting_changepassfail"));
 						if(InfoPlayerViewScript.instance!=null)
 						{
-							GameBootstrap.PrefsStore.RefreshToken = InfoPlayerViewScript.instance.old_pass;
+							GameBootstrap.PrefsStore.Password = InfoPlayerViewScript.instance.old_pass;
 						}
 					}
 				}
@@ -546,9 +546,9 @@ public partial class LobbyController : BaseAppController {
 		{
 			if(InfoPlayerViewScript.instance!=null)
 			{
-				// The avatar id is kept as its string form in ExtraData. That is the same field
+				// The avatar id is kept as its string form in AvatarId. That is the same field
 				// checked against "0" at login.
-				GameBootstrap.PrefsStore.ExtraData = InfoPlayerViewScript.instance.Id_Avata_Select + string.Empty;
+				GameBootstrap.PrefsStore.AvatarId = InfoPlayerViewScript.instance.Id_Avata_Select + string.Empty;
 			}
 			PopupAndLoadingScript.instance.messageSytem.ShowMessage("Đổi avata thành công!");
 			View.OnUpdateView("UpdateAvata");

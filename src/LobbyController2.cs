@@ -41,7 +41,7 @@ public class LobbyController2 : BaseAppController
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
     void SendSelectGame(params object[] args)
     {
-        int id = int.Parse(GameBootstrap.PrefsStore.DeviceId);
+        int id = int.Parse(GameBootstrap.PrefsStore.CurrentGameId);
 
         JObject data = new JObject();
 
@@ -97,7 +97,7 @@ public class LobbyController2 : BaseAppController
         
         JObject data = new JObject();        
         data["evt"] = "searchT";
-        data["gameid"] = GameBootstrap.PrefsStore.DeviceId;
+        data["gameid"] = GameBootstrap.PrefsStore.CurrentGameId;
 
         GameControl.instance.cubeia.SendServiceTransport(data);
     }
@@ -196,9 +196,9 @@ public class LobbyController2 : BaseAppController
 
                     // Up mức vip lên cao hơn 
 
-                    if (vip > GameBootstrap.PrefsStore.RetryCount)
+                    if (vip > GameBootstrap.PrefsStore.Vip)
                     {
-                        GameBootstrap.PrefsStore.RetryCount = vip;
+                        GameBootstrap.PrefsStore.Vip = vip;
                         PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_msg_up_vip"));
                     }
                     View.OnUpdateView("UpdateInfo");
@@ -381,7 +381,7 @@ public class LobbyController2 : BaseAppController
             {
                 // The stored avatar is only updated when the info view still exists to supply the
                 // selected id; the success message is shown either way.
-                GameBootstrap.PrefsStore.ExtraData = InfoPlayerViewScript.instance.Id_Avata_Select + "";
+                GameBootstrap.PrefsStore.AvatarId = InfoPlayerViewScript.instance.Id_Avata_Select + "";
             }
 
             PopupAndLoadingScript.instance.messageSytem.ShowMessage("Đổi avata thành công!");

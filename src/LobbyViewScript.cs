@@ -51,7 +51,7 @@ public class LobbyViewScript : BaseAppScript
         StartCoroutine(RetryServerScoket());
         StartCoroutine(GameService());
         StartCoroutine(DelayDoChuyen());
-        txt_info_ver.text = string.Format("Ver: {0}  Ref:  {1}\nDis_Id: {2}  Package: {3}",Application.version, GameConfig.platformId, GameBootstrap.PrefsStore.LastRegion, Application.identifier);
+        txt_info_ver.text = string.Format("Ver: {0}  Ref:  {1}\nDis_Id: {2}  Package: {3}",Application.version, GameConfig.platformId, GameBootstrap.PrefsStore.DisId, Application.identifier);
         SocketIOController.instance.SendRegisterInfo();
         PopupAndLoadingScript.instance.objTaiXiu.SetActive(GameConfig.showTutorial);
     }
@@ -79,7 +79,7 @@ public class LobbyViewScript : BaseAppScript
 
         // hiển thị tên user chơi.
         txt_name.text = GameBootstrap.PrefsStore.PlayerName;
-        txt_vip.text = "V" + GameBootstrap.PrefsStore.RetryCount;
+        txt_vip.text = "V" + GameBootstrap.PrefsStore.Vip;
 
         RefreshMailCount();
         // thiết lập VIP_POINT
@@ -88,11 +88,11 @@ public class LobbyViewScript : BaseAppScript
             img_star[i].gameObject.SetActive(false);
         }
         slider_level.maxValue = 100;
-        slider_level.value = (float)GameBootstrap.PrefsStore.MusicVolume;
-        Logger.LogMessage("ClientConfig.UserInfo.LEVEL_PERCENT      " + GameBootstrap.PrefsStore.MusicVolume);
+        slider_level.value = (float)GameBootstrap.PrefsStore.LevelPercent;
+        Logger.LogMessage("ClientConfig.UserInfo.LEVEL_PERCENT      " + GameBootstrap.PrefsStore.LevelPercent);
         // Above 10 every star is shown yellow, whatever the array length. At 0 or below, all stars
         // stay hidden from the loop above.
-        if (GameBootstrap.PrefsStore.RetryCount > 10)
+        if (GameBootstrap.PrefsStore.Vip > 10)
         {
             for (int i = 0; i < img_star.Length; i++)
             {
@@ -100,13 +100,13 @@ public class LobbyViewScript : BaseAppScript
                 img_star[i].gameObject.SetActive(true);
             }
         }
-        else if (GameBootstrap.PrefsStore.RetryCount > 0)
+        else if (GameBootstrap.PrefsStore.Vip > 0)
         {
-            // Stars come in pairs: each full pair of RetryCount shows one yellow star, and an odd
+            // Stars come in pairs: each full pair of Vip shows one yellow star, and an odd
             // remainder adds one gray star after them. For example, 7 gives three yellow stars and
             // a gray fourth, and 10 gives five yellow stars with no gray one.
-            int star_yellow = GameBootstrap.PrefsStore.RetryCount / 2;
-            int star_gray = GameBootstrap.PrefsStore.RetryCount % 2;
+            int star_yellow = GameBootstrap.PrefsStore.Vip / 2;
+            int star_gray = GameBootstrap.PrefsStore.Vip % 2;
             for (int i = 0; i < img_star.Length; i++)
             {
 
@@ -198,16 +198,16 @@ public class LobbyViewScript : BaseAppScript
                 // The downloaded image is cut into a 180x180 circle with its centre and radius at
                 // 90.
                 Texture2D tex = GameControl.instance.MakeCircularTexture(wwwAvata.texture, 180 , 180 , 90, 90, 90);
-                // ExtraData must parse as an int, or int.Parse throws. A value of 0 or below
+                // AvatarId must parse as an int, or int.Parse throws. A value of 0 or below
                 // caches the texture as the default avatar, and a value of N caches it in slot
                 // N-1.
-                if (int.Parse(GameBootstrap.PrefsStore.ExtraData) <= 0)
+                if (int.Parse(GameBootstrap.PrefsStore.AvatarId) <= 0)
                 {
                     GameConfig.defaultAvatar = tex;
                 }
                 else
                 {
-                    GameConfig.avatarTextures[int.Parse(GameBootstrap.PrefsStore.ExtraData)-1] = tex;
+                    GameConfig.avatarTextures[int.Parse(GameBootstrap.PrefsStore.AvatarId)-1] = tex;
                 }
 
                 img_avata.texture = tex;
@@ -491,10 +491,10 @@ public class LobbyViewScript : BaseAppScript
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
     private void UpdateAvata(params object[] objs)
     {
-        // Index 0 means the avatar is looked up by LastServerHost. Any other value N uses the
+        // Index 0 means the avatar is looked up by FacebookAvatarId. Any other value N uses the
         // cached texture in avatarTextures[N-1], and if that slot is empty it downloads by
-        // ExtraData. A negative value would index out of range.
-        int indexAvatar = int.Parse(GameBootstrap.PrefsStore.ExtraData);
+        // AvatarId. A negative value would index out of range.
+        int indexAvatar = int.Parse(GameBootstrap.PrefsStore.AvatarId);
        if(indexAvatar != 0)
        {
             if (GameConfig.avatarTextures[indexAvatar - 1] != null)
@@ -503,7 +503,7 @@ public class LobbyViewScript : BaseAppScript
             }
             else
             {
-                wwwAvata = new WWW(UrlBuilder.GetAvatarUrl(GameBootstrap.PrefsStore.ExtraData));
+                wwwAvata = new WWW(UrlBuilder.GetAvatarUrl(GameBootstrap.PrefsStore.AvatarId));
             }
         }
         else
@@ -514,7 +514,7 @@ public class LobbyViewScript : BaseAppScript
             }
             else
             {
-                wwwAvata = new WWW(UrlBuilder.GetImageUrl (GameBootstrap.PrefsStore.LastServerHost));
+                wwwAvata = new WWW(UrlBuilder.GetImageUrl (GameBootstrap.PrefsStore.FacebookAvatarId));
             }
         }
     }

@@ -70,8 +70,8 @@ public class LoginViewScript : BaseAppScript
         {
             PopupAndLoadingScript.instance.HideLoading(); //tat nen trang loading
         }
-        ip_user.text = GameBootstrap.PrefsStore.TableSeat <= 0 ? GameBootstrap.PrefsStore.PlayerName : string.Empty;
-        ip_pass.text = GameBootstrap.PrefsStore.TableSeat <= 0 ? GameBootstrap.PrefsStore.RefreshToken : string.Empty;
+        ip_user.text = GameBootstrap.PrefsStore.LoginType <= 0 ? GameBootstrap.PrefsStore.PlayerName : string.Empty;
+        ip_pass.text = GameBootstrap.PrefsStore.LoginType <= 0 ? GameBootstrap.PrefsStore.Password : string.Empty;
         if (GameControl.instance.cubeia != null)
         {                        
             if (GameControl.instance.cubeia.IsConnected())
@@ -130,7 +130,7 @@ public class LoginViewScript : BaseAppScript
                 }
             }
             GameConfig.isReconnecting = false;
-            if (GameBootstrap.PrefsStore.TableSeat <= 0)
+            if (GameBootstrap.PrefsStore.LoginType <= 0)
             {
                 SendLoginRequest();
             }
@@ -151,7 +151,7 @@ public class LoginViewScript : BaseAppScript
                 GameControl.instance.cubeia.Disconnect();
             }
         }
-        if (GameBootstrap.PrefsStore.TableSeat <= 0)
+        if (GameBootstrap.PrefsStore.LoginType <= 0)
         {
             SendLoginRequest();
         }
@@ -180,9 +180,9 @@ public class LoginViewScript : BaseAppScript
             return;
         }
 
-        GameBootstrap.PrefsStore.TableSeat = 0;
+        GameBootstrap.PrefsStore.LoginType = 0;
         GameBootstrap.PrefsStore.PlayerName = username.Trim();
-        GameBootstrap.PrefsStore.RefreshToken = pass.Trim();
+        GameBootstrap.PrefsStore.Password = pass.Trim();
 
         SendLoginRequest(); //goi ham send request de gui len max infomation user
     }
@@ -201,7 +201,7 @@ public class LoginViewScript : BaseAppScript
     public void ClickRegister() //call when click button Register
     {
         GameConfig.isLoggedIn = true;
-        GameBootstrap.PrefsStore.TableSeat = 0;
+        GameBootstrap.PrefsStore.LoginType = 0;
         transform.DOMoveX(5000.0f, 1.0f).OnComplete(() =>
         {
             LoadAssetBundle.LoadScene("register", "register");
@@ -242,8 +242,8 @@ public class LoginViewScript : BaseAppScript
                             GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
                         }
                         else {
-                            GameBootstrap.PrefsStore.StoredCounter = 0;
-                            GameBootstrap.PrefsStore.LastChatMessage = string.Empty;
+                            GameBootstrap.PrefsStore.IsLoadedConfig = 0;
+                            GameBootstrap.PrefsStore.ListGame = string.Empty;
                             StartCoroutine(GameControl.instance.WaitThenLoadConfig(0f));
                             SendLoginRequest();
                             return;
@@ -359,8 +359,8 @@ public class LoginViewScript : BaseAppScript
             var aToken = AccessToken.CurrentAccessToken.TokenString;
 
             GameBootstrap.PrefsStore.PlayerName = "1";
-            GameBootstrap.PrefsStore.RefreshToken = aToken;
-            GameBootstrap.PrefsStore.TableSeat = 1;
+            GameBootstrap.PrefsStore.Password = aToken;
+            GameBootstrap.PrefsStore.LoginType = 1;
 
             Logger.LogErrorMessage("Token received");
             SendLoginRequest();

@@ -160,7 +160,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         string stringtemps;
         // The game name label is looked up by device ID in nameMap. If there is no entry, the
         // label keeps its current text.
-        GameConfig.nameMap.TryGetValue(GameBootstrap.PrefsStore.DeviceId, out stringtemps);
+        GameConfig.nameMap.TryGetValue(GameBootstrap.PrefsStore.CurrentGameId, out stringtemps);
         if (!string.IsNullOrEmpty(stringtemps))
         {
             txt_game_name.text = stringtemps;
@@ -827,9 +827,9 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
 
     public void SetActiveCardHand()
     {
-        // Counts finished games only while RetryCount is 0 or less. From the second such game
+        // Counts finished games only while Vip is 0 or less. From the second such game
         // onward, every call sends UpVipRequest again.
-        if (GameBootstrap.PrefsStore.RetryCount <= 0)
+        if (GameBootstrap.PrefsStore.Vip <= 0)
         {
             GameControl.instance.NumGames++;
             GameControl.instance.NumGamesXD = 0;

@@ -19,7 +19,7 @@ public class NotiNewsController : Us.Mobile.CoreBase.Controller.BaseAppControlle
         int betAG = (int)param[0];
         Newtonsoft.Json.Linq.JObject newEvent = new Newtonsoft.Json.Linq.JObject();
         // A positive bet sends "playnow" with that stake as M; zero or less sends "searchT" for
-        // the game id from DeviceId.
+        // the game id from CurrentGameId.
         if (betAG > 0)
         {
             newEvent["evt"] = "playnow";
@@ -30,7 +30,7 @@ public class NotiNewsController : Us.Mobile.CoreBase.Controller.BaseAppControlle
         else
         {
             newEvent["evt"] = "searchT";
-            newEvent["gameid"] = GameBootstrap.PrefsStore.DeviceId;
+            newEvent["gameid"] = GameBootstrap.PrefsStore.CurrentGameId;
         }
         GameControl.instance.cubeia.SendServiceTransport(newEvent);
     }

@@ -293,10 +293,10 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
     {
         string _urlOpenLink = m_currentData.arrButton[index].urllink;
 
-        string userRegist = GameBootstrap.PrefsStore.LevelIndex + string.Empty;
+        string userRegist = GameBootstrap.PrefsStore.UserId + string.Empty;
         // Takes the first two characters of the refresh token as the login type, so a token
         // shorter than two characters throws here.
-        string loginType = GameBootstrap.PrefsStore.RefreshToken.Substring(0, 2);
+        string loginType = GameBootstrap.PrefsStore.Password.Substring(0, 2);
         // Replaces the %logintype% and %userid% placeholders in the configured link before it is
         // opened.
         _urlOpenLink = _urlOpenLink.Replace("%logintype%", loginType);

@@ -198,7 +198,7 @@ public class PlayersViewScript : MonoBehaviour
                 // The paid chat action becomes free only if the local player is ready, this seat's
                 // VIP level and balance are not above the local player's values, and lastSyncTicks
                 // exceeds 2000; all four must hold.
-                if (TLMNViewScript.instance.IsLocalPlayerReady() && userVipPoint <= GameBootstrap.PrefsStore.RetryCount && Money <= GameBootstrap.PrefsStore.ChipBalance
+                if (TLMNViewScript.instance.IsLocalPlayerReady() && userVipPoint <= GameBootstrap.PrefsStore.Vip && Money <= GameBootstrap.PrefsStore.ChipBalance
                     && GameConfig.lastSyncTicks > 2000)
                 {
                     chatAction.isMienPhi = true;
@@ -246,7 +246,7 @@ public class PlayersViewScript : MonoBehaviour
             if (!chatAction.IsShowing())
             {
                 SamView.instance.ResetPlayersUi();
-                if (SamView.instance.IsLocalPlayerActive() && userVipPoint <= GameBootstrap.PrefsStore.RetryCount && Money <= GameBootstrap.PrefsStore.ChipBalance
+                if (SamView.instance.IsLocalPlayerActive() && userVipPoint <= GameBootstrap.PrefsStore.Vip && Money <= GameBootstrap.PrefsStore.ChipBalance
                     && GameConfig.lastSyncTicks > 2000)
                 {
                     chatAction.isMienPhi = true;

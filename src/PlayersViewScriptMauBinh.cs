@@ -180,7 +180,7 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
                 // player's VIP level and money are within the local thresholds, and the sync tick
                 // count is above 2000.
                 if (MauBinhViewScript.instance.IsLocalPlayerOwner() &&
-                    vipLevel <= GameBootstrap.PrefsStore.RetryCount &&
+                    vipLevel <= GameBootstrap.PrefsStore.Vip &&
                     Money <= GameBootstrap.PrefsStore.ChipBalance &&
                     GameConfig.lastSyncTicks > 2000)
                 {

@@ -436,10 +436,10 @@ public class PoaymoenotoViewScript : BaseAppScript
     {
         this.txt_name.text = GameBootstrap.PrefsStore.PlayerName;
         this.UpdateMoney();
-        int platFormID = int.Parse(GameBootstrap.PrefsStore.ExtraData);
+        int platFormID = int.Parse(GameBootstrap.PrefsStore.AvatarId);
         if (platFormID != 0)
         {
-            // ExtraData is parsed as a 1-based avatar index: for example, 3 reads slot 2 of
+            // AvatarId is parsed as a 1-based avatar index: for example, 3 reads slot 2 of
             // avatarTextures. A non-numeric value throws here, and 0 selects the default avatar.
             if (GameConfig.avatarTextures[platFormID - 1] != null)
             {
@@ -449,7 +449,7 @@ public class PoaymoenotoViewScript : BaseAppScript
             {
                 // www1 is a single shared field, so a second RefreshProfile before the download
                 // finishes replaces the request that LoadAvatar is waiting on.
-                this.www1 = new WWW(UrlBuilder.GetAvatarUrl(GameBootstrap.PrefsStore.ExtraData));
+                this.www1 = new WWW(UrlBuilder.GetAvatarUrl(GameBootstrap.PrefsStore.AvatarId));
                 this.StartCoroutine(this.LoadAvatar(false, platFormID));
             }
         }
@@ -461,7 +461,7 @@ public class PoaymoenotoViewScript : BaseAppScript
             }
             else
             {
-                this.www1 = new WWW(UrlBuilder.GetImageUrl(GameBootstrap.PrefsStore.LastServerHost));
+                this.www1 = new WWW(UrlBuilder.GetImageUrl(GameBootstrap.PrefsStore.FacebookAvatarId));
                 StartCoroutine(this.LoadAvatar(true, 0));
             }
         }
@@ -585,9 +585,9 @@ public class PoaymoenotoViewScript : BaseAppScript
             this.itemList.Clear();
         }
 
-        // With RetryCount at 4 or more, the items are built from last to first; otherwise they are
+        // With Vip at 4 or more, the items are built from last to first; otherwise they are
         // built in list order.
-        if (GameBootstrap.PrefsStore.RetryCount >= 4)
+        if (GameBootstrap.PrefsStore.Vip >= 4)
         {
             for (int i = listNapthe.Count - 1; i >= 0; i--)
             {

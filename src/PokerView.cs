@@ -302,7 +302,7 @@ public class PokerView : BaseAppScript
 				if (_player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
 				{
 					_player.CardHand.SetStatus(true);
-					GameBootstrap.PrefsStore.IsFirstLaunch = _player.IsMaster;
+					GameBootstrap.PrefsStore.IsTableMaster = _player.IsMaster;
 				}
 				else
 				{
@@ -430,7 +430,7 @@ public class PokerView : BaseAppScript
 				else
 				{
 					playerViewScript.CardHand.CreateHandHidden();
-					GameBootstrap.PrefsStore.IsFirstLaunch = false;
+					GameBootstrap.PrefsStore.IsTableMaster = false;
 				}
 				if (!listPlayersView.Contains(playerViewScript) && listPlayersView.Count < maxPlayer)
 				{
@@ -681,7 +681,7 @@ public class PokerView : BaseAppScript
 
 		if (gState.Equals(GameBootstrap.PrefsStore.PlayerName))
 		{
-			GameBootstrap.PrefsStore.IsFirstLaunch = true;
+			GameBootstrap.PrefsStore.IsTableMaster = true;
 		}
 	}
 

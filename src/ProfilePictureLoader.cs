@@ -14,7 +14,7 @@ public class ProfilePictureLoader
     {
         get
         {
-            return string.Format("http://graph.facebook.com/{0}/picture?width=200&height=200", GameBootstrap.PrefsStore.LastServerHost);
+            return string.Format("http://graph.facebook.com/{0}/picture?width=200&height=200", GameBootstrap.PrefsStore.FacebookAvatarId);
         }
     }
 

@@ -54,7 +54,7 @@ public class RegisterViewScript : BaseAppScript {
             Controller.OnHandleUIEvent("SendRegisterRequest", userName, pass);
             PopupAndLoadingScript.instance.ShowLoading();
             GameBootstrap.PrefsStore.PlayerName = userName.Trim();
-            GameBootstrap.PrefsStore.RefreshToken = pass.Trim();
+            GameBootstrap.PrefsStore.Password = pass.Trim();
             StopCoroutine(TryLinkConnect());
 		}
 		else{

@@ -72,23 +72,23 @@ public class RoomViewScripts : BaseAppScript
 		StartCoroutine(UpdateRoomRoutine());
 		StartCoroutine(MailBadgeRoutine());
 		// These device ids hide the btn_caothu button, and only 8004 shows the jackpot button.
-		if (GameBootstrap.PrefsStore.DeviceId.Equals(8013.ToString()) || GameBootstrap.PrefsStore.DeviceId.Equals(8027.ToString()))
+		if (GameBootstrap.PrefsStore.CurrentGameId.Equals(8013.ToString()) || GameBootstrap.PrefsStore.CurrentGameId.Equals(8027.ToString()))
 		{
 			btn_caothu.SetActive(false);
 		}
-		btn_hu.SetActive(GameBootstrap.PrefsStore.DeviceId.Equals(8004.ToString()));
+		btn_hu.SetActive(GameBootstrap.PrefsStore.CurrentGameId.Equals(8004.ToString()));
 		PopupAndLoadingScript.instance.ShowLoading(120f);
 		// maxPlayers is reset each time the lobby opens.
 		GameConfig.maxPlayers = 0;
-		if (GameBootstrap.PrefsStore.DeviceId.Equals(8005.ToString()))
+		if (GameBootstrap.PrefsStore.CurrentGameId.Equals(8005.ToString()))
 		{
 			tg_solo.gameObject.SetActive(true);
-			tg_solo.isOn = GameBootstrap.PrefsStore.TutorialStep == 1;
+			tg_solo.isOn = GameBootstrap.PrefsStore.TypePlayGameTlmn == 1;
 		}
-		else if (GameBootstrap.PrefsStore.DeviceId.Equals(8012.ToString()))
+		else if (GameBootstrap.PrefsStore.CurrentGameId.Equals(8012.ToString()))
 		{
 			tg_solo.gameObject.SetActive(true);
-			tg_solo.isOn = GameBootstrap.PrefsStore.DailyBonusDay == 1;
+			tg_solo.isOn = GameBootstrap.PrefsStore.TypePlayGameSam == 1;
 		}
 		else
 		{
@@ -127,7 +127,7 @@ public class RoomViewScripts : BaseAppScript
 		UpdateMoney();
 		UpdateMailBadge();
 		string gameId;
-		GameConfig.nameMap.TryGetValue(GameBootstrap.PrefsStore.DeviceId, out gameId);
+		GameConfig.nameMap.TryGetValue(GameBootstrap.PrefsStore.CurrentGameId, out gameId);
 		if (!string.IsNullOrEmpty(gameId))
 		{
 			txt_game_name.text = gameId;
@@ -208,8 +208,8 @@ public class RoomViewScripts : BaseAppScript
 			GameControl.instance.lItemBet.AddRange(list);
 		}
 		// Only one stake is marked as suggested (IsClaimed), because each loop breaks at its first
-		// match. DeviceId must parse as an integer here, or int.Parse throws.
-		if (int.Parse(GameBootstrap.PrefsStore.DeviceId) == 8013 || int.Parse(GameBootstrap.PrefsStore.DeviceId) == 8027)
+		// match. CurrentGameId must parse as an integer here, or int.Parse throws.
+		if (int.Parse(GameBootstrap.PrefsStore.CurrentGameId) == 8013 || int.Parse(GameBootstrap.PrefsStore.CurrentGameId) == 8027)
 		{
 			// For these two ids, the suggestion is the first stake in display order whose
 			// StartGold is strictly below the chip balance.
@@ -393,15 +393,15 @@ public class RoomViewScripts : BaseAppScript
 			// choice is stored so the toggle starts the same way next time.
 			GameConfig.loginStep = 0;
 			PopupAndLoadingScript.instance.ShowLoading();
-			if (GameBootstrap.PrefsStore.DeviceId.Equals(8005.ToString()))
+			if (GameBootstrap.PrefsStore.CurrentGameId.Equals(8005.ToString()))
 			{
 				GameConfig.loginStep = ((!tg_solo.isOn) ? 0 : 1);
-				GameBootstrap.PrefsStore.TutorialStep = GameConfig.loginStep;
+				GameBootstrap.PrefsStore.TypePlayGameTlmn = GameConfig.loginStep;
 			}
-			else if (GameBootstrap.PrefsStore.DeviceId.Equals(8012.ToString()))
+			else if (GameBootstrap.PrefsStore.CurrentGameId.Equals(8012.ToString()))
 			{
 				GameConfig.loginStep = ((!tg_solo.isOn) ? 0 : 1);
-				GameBootstrap.PrefsStore.DailyBonusDay = GameConfig.loginStep;
+				GameBootstrap.PrefsStore.TypePlayGameSam = GameConfig.loginStep;
 			}
 			SendSelectedBet();
 		}

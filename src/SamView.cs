@@ -130,7 +130,7 @@ public class SamView : BaseAppScript
         muccuocTxt.text = "Mức cược " + GameConfig.lastSyncTicks;
 
         string gameName;
-        GameConfig.nameMap.TryGetValue(GameBootstrap.PrefsStore.DeviceId, out gameName);
+        GameConfig.nameMap.TryGetValue(GameBootstrap.PrefsStore.CurrentGameId, out gameName);
         if (!string.IsNullOrEmpty(gameName))
         {
             this.txt_game_name.text = gameName;
@@ -200,7 +200,7 @@ public class SamView : BaseAppScript
                             SetActionButtons(false, false, false, false);
                         }
                     }
-                    GameBootstrap.PrefsStore.IsFirstLaunch = _player.IsMaster;
+                    GameBootstrap.PrefsStore.IsTableMaster = _player.IsMaster;
 
                 }
                 else
@@ -243,7 +243,7 @@ public class SamView : BaseAppScript
                     {
                         SetActionButtons(false, true, false, false);
                     }
-                    GameBootstrap.PrefsStore.IsFirstLaunch = _player.IsMaster;
+                    GameBootstrap.PrefsStore.IsTableMaster = _player.IsMaster;
                 }
                 else
                 {
@@ -276,9 +276,9 @@ public class SamView : BaseAppScript
             }
             listPlayersView.Clear();
         }
-        // IsFirstLaunch is set wherever the host is decided, and follows whether the local player
+        // IsTableMaster is set wherever the host is decided, and follows whether the local player
         // is host; a spectator is never host.
-        GameBootstrap.PrefsStore.IsFirstLaunch = false;
+        GameBootstrap.PrefsStore.IsTableMaster = false;
         for (int i = 0; i < pListPlayer.Count; i++)
         {
             //create player controll
@@ -400,7 +400,7 @@ public class SamView : BaseAppScript
                 listPlayersView[i].CardHand.SetStatus(true);
                 cardHands.Clear();
                 cardHands.AddRange(players[i].Scores);
-                GameBootstrap.PrefsStore.IsFirstLaunch = players[i].IsHidden;
+                GameBootstrap.PrefsStore.IsTableMaster = players[i].IsHidden;
             }
             else
             {
@@ -555,14 +555,14 @@ public class SamView : BaseAppScript
             _player.SetReady(false);
         }
 
-        GameBootstrap.PrefsStore.IsFirstLaunch = false;
+        GameBootstrap.PrefsStore.IsTableMaster = false;
 
         if (_nameMaster.Equals(GameBootstrap.PrefsStore.PlayerName))
         {
             SetActionButtons(true, false, false, false);
             // A new host may start at once, even if results are still on screen.
             isReady = true;
-            GameBootstrap.PrefsStore.IsFirstLaunch = true;
+            GameBootstrap.PrefsStore.IsTableMaster = true;
         }
     }
 
@@ -934,12 +934,12 @@ public class SamView : BaseAppScript
     }
 
     /// <summary>
-    /// RetryCount at or below zero counts this as a completed game. From the second game on, a VIP
+    /// Vip at or below zero counts this as a completed game. From the second game on, a VIP
     /// upgrade request is sent each round.
     /// </summary>
     void ClearCardTable()
     {
-        if (GameBootstrap.PrefsStore.RetryCount <= 0)
+        if (GameBootstrap.PrefsStore.Vip <= 0)
         {
             GameControl.instance.NumGames++;
             GameControl.instance.NumGamesXD = 0;

@@ -19,9 +19,9 @@ public class SettingController : BaseAppController
         JObject jsonDataLogout = new JObject();
         jsonDataLogout["evt"] = "logout";
         GameControl.instance.cubeia.SendServiceTransport(jsonDataLogout);
-        // The Facebook session is cleared only when TableSeat is positive, which matches the
+        // The Facebook session is cleared only when LoginType is positive, which matches the
         // condition that shows the rename panel on the profile page.
-        if (GameBootstrap.PrefsStore.TableSeat > 0)
+        if (GameBootstrap.PrefsStore.LoginType > 0)
         {
             // The cached token is nulled together with FB.LogOut so that no stale token remains on
             // the client.

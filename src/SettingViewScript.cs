@@ -134,9 +134,9 @@ public class SettingViewScript : Us.Mobile.CoreBase.BaseAppScript
     {
         DismissDialog(() =>
         {
-            // The bet screen opens only while IsFirstLaunch is true; otherwise a toast message is
+            // The bet screen opens only while IsTableMaster is true; otherwise a toast message is
             // shown instead.
-            if (GameBootstrap.PrefsStore.IsFirstLaunch)
+            if (GameBootstrap.PrefsStore.IsTableMaster)
             {
                 LoadAssetBundle.LoadScene("change_bet", "change_bet", null, 0.01f);
             }

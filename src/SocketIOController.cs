@@ -91,7 +91,7 @@ public class SocketIOController : MonoBehaviour
   public void SendRegisterInfo()
   {    
     JObject param = new JObject();
-    param["disid"] = GameBootstrap.PrefsStore.LastRegion;
+    param["disid"] = GameBootstrap.PrefsStore.DisId;
     param["bundle"] = Application.identifier;
     param["app_version"] = "4.63";
     param["operator"] = 1001;
@@ -102,13 +102,13 @@ public class SocketIOController : MonoBehaviour
     if(!string.IsNullOrEmpty(GameBootstrap.PrefsStore.PlayerName))
     {
       param["username"] = GameBootstrap.PrefsStore.PlayerName;
-      param["userid"] = GameBootstrap.PrefsStore.LevelIndex;
+      param["userid"] = GameBootstrap.PrefsStore.UserId;
       param["logged_in_game_host"] = GameConfig.pendingSessionKey;
-      // int.Parse throws FormatException if the stored DeviceId is not numeric.
-      param["gameid"] = int.Parse(GameBootstrap.PrefsStore.DeviceId);
+      // int.Parse throws FormatException if the stored CurrentGameId is not numeric.
+      param["gameid"] = int.Parse(GameBootstrap.PrefsStore.CurrentGameId);
       param["ag"] = GameBootstrap.PrefsStore.ChipBalance;
-      param["vip"] = GameBootstrap.PrefsStore.RetryCount;
-      param["lq"] = GameBootstrap.PrefsStore.SessionStartTime;
+      param["vip"] = GameBootstrap.PrefsStore.Vip;
+      param["lq"] = GameBootstrap.PrefsStore.UserLq;
       param["dm"] = 0;
     }
     param["scene_name"] = "LOGIN_VIEW";
@@ -126,12 +126,12 @@ public class SocketIOController : MonoBehaviour
     if(GameBootstrap.PrefsStore.PlayerName != null)
     {
       param["username"] = GameBootstrap.PrefsStore.PlayerName;
-      param["userid"] = GameBootstrap.PrefsStore.LevelIndex;
+      param["userid"] = GameBootstrap.PrefsStore.UserId;
       param["logged_in_game_host"] = GameConfig.pendingSessionKey;
-      param["gameid"] = GameBootstrap.PrefsStore.DeviceId;
+      param["gameid"] = GameBootstrap.PrefsStore.CurrentGameId;
       param["ag"] = GameBootstrap.PrefsStore.ChipBalance;
-      param["vip"] = GameBootstrap.PrefsStore.RetryCount;
-      param["lq"] = GameBootstrap.PrefsStore.SessionStartTime;
+      param["vip"] = GameBootstrap.PrefsStore.Vip;
+      param["lq"] = GameBootstrap.PrefsStore.UserLq;
       param["dm"] = 0;
       param["provider"] = "truemoney";
       param["operator"] = 1001;
@@ -210,7 +210,7 @@ public class SocketIOController : MonoBehaviour
     JObject param = new JObject();
     param["event"] = "login_failed";
     param["host"] = GameConfig.pendingSessionKey;
-    param["gameid"] = GameBootstrap.PrefsStore.DeviceId;
+    param["gameid"] = GameBootstrap.PrefsStore.CurrentGameId;
     param["username"] = GameBootstrap.PrefsStore.PlayerName;
     param["errorcode"] = code;
     param["errormsg"] = mess;
@@ -226,7 +226,7 @@ public class SocketIOController : MonoBehaviour
     JObject param = new JObject();
     param["event"] = "finish"; 
     param["player"] = GameBootstrap.PrefsStore.PlayerName;
-    param["vip"] = GameBootstrap.PrefsStore.RetryCount;
+    param["vip"] = GameBootstrap.PrefsStore.Vip;
     _sockerClient.Emit("Event", param.ToString());
     Logger.LogMessage("TRACK LOGIN FAIL ====> " + param.ToString());
   }

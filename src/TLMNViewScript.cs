@@ -124,7 +124,7 @@ public class TLMNViewScript : BaseAppScript
         muccuocTxt.text = "Mức cược " + GameConfig.lastSyncTicks;
 
         string gameName;
-        GameConfig.nameMap.TryGetValue(GameBootstrap.PrefsStore.DeviceId, out gameName);
+        GameConfig.nameMap.TryGetValue(GameBootstrap.PrefsStore.CurrentGameId, out gameName);
         if (!string.IsNullOrEmpty(gameName))
         {
             txt_game_name.text = gameName;
@@ -177,7 +177,7 @@ public class TLMNViewScript : BaseAppScript
 
                     if (playersViewScript.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                     {
-                        GameBootstrap.PrefsStore.IsFirstLaunch = playersViewScript.IsMaster;
+                        GameBootstrap.PrefsStore.IsTableMaster = playersViewScript.IsMaster;
                         trPlayerVS = playersViewScript;
                         SetButtonsVisible(false, true, false, false);
                         playersViewScript.CardHand.SetStatus(true);
@@ -227,7 +227,7 @@ public class TLMNViewScript : BaseAppScript
 
                 if (playersViewScript.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
-                    GameBootstrap.PrefsStore.IsFirstLaunch = playersViewScript.IsMaster;
+                    GameBootstrap.PrefsStore.IsTableMaster = playersViewScript.IsMaster;
                     trPlayerVS = playersViewScript;
                     playersViewScript.CardHand.SetStatus(true);
                     if (playersViewScript.IsMaster)
@@ -271,7 +271,7 @@ public class TLMNViewScript : BaseAppScript
             listPlayersView.Clear();
         }
 
-        GameBootstrap.PrefsStore.IsFirstLaunch = false;
+        GameBootstrap.PrefsStore.IsTableMaster = false;
         for (int i = 0; i < lstGameUsers.Count; i++)
         {
             // Tao object player tunglam va set vi tri theo thu tu dau tien 
@@ -361,7 +361,7 @@ public class TLMNViewScript : BaseAppScript
 
                     if (playerInfo.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                     {
-                        GameBootstrap.PrefsStore.IsFirstLaunch = playerInfo.IsMaster;
+                        GameBootstrap.PrefsStore.IsTableMaster = playerInfo.IsMaster;
                     }
 
                     if (!listPlayersView.Contains(playerInfo) && listPlayersView.Count < numberCount)
@@ -551,13 +551,13 @@ public class TLMNViewScript : BaseAppScript
             pl.SetReady(false);
             
         }
-        GameBootstrap.PrefsStore.IsFirstLaunch = false;
+        GameBootstrap.PrefsStore.IsTableMaster = false;
 
         if (nameTurnBoard.Equals(GameBootstrap.PrefsStore.PlayerName))
         {
             SetButtonsVisible(true, false, false, false);
             isYourTurn = true;
-            GameBootstrap.PrefsStore.IsFirstLaunch = true;
+            GameBootstrap.PrefsStore.IsTableMaster = true;
         }
     }
 
@@ -919,9 +919,9 @@ public class TLMNViewScript : BaseAppScript
 
     void ClearCardTable()
     {
-        // The game count only grows when RetryCount is zero or less. From the second such game on,
+        // The game count only grows when Vip is zero or less. From the second such game on,
         // each game sends a VIP upgrade request.
-        if(GameBootstrap.PrefsStore.RetryCount <= 0)
+        if(GameBootstrap.PrefsStore.Vip <= 0)
         {
             GameControl.instance.NumGames += 1; 
             GameControl.instance.NumGamesXD = 0;

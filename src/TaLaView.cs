@@ -140,7 +140,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		}
 
 		string gameName;
-		GameConfig.nameMap.TryGetValue(GameBootstrap.PrefsStore.DeviceId, out gameName);
+		GameConfig.nameMap.TryGetValue(GameBootstrap.PrefsStore.CurrentGameId, out gameName);
 		if (!string.IsNullOrEmpty(gameName))
 			txt_game_name.text = gameName;
 	}
@@ -202,7 +202,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 							else
 								SetActionButtons(false, false, false, false, false, false);
 						}
-						GameBootstrap.PrefsStore.IsFirstLaunch = _playerView.IsMaster;
+						GameBootstrap.PrefsStore.IsTableMaster = _playerView.IsMaster;
 					}
 					else
 						_playerView.cardTaLaManager.ApplyLayout(false);
@@ -234,7 +234,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 						SetActionButtons(true, false, false, false, false, false);
 					else
 						SetActionButtons(false, true, false, false, false, false);
-					GameBootstrap.PrefsStore.IsFirstLaunch = _playerView.IsMaster;
+					GameBootstrap.PrefsStore.IsTableMaster = _playerView.IsMaster;
 				}
 			}
 		}
@@ -264,7 +264,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 			}
 			listPlayersView.Clear();
 		}
-		GameBootstrap.PrefsStore.IsFirstLaunch = false;
+		GameBootstrap.PrefsStore.IsTableMaster = false;
 		int tongBaiDaHaBai = 0;
 		for (int i = 0; i < listPlayerInfo.Count; i++)
 		{
@@ -347,7 +347,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 					if (isCurrent)
 					{
 						myPlayerView = _playerView;
-						GameBootstrap.PrefsStore.IsFirstLaunch = _playerView.IsMaster;
+						GameBootstrap.PrefsStore.IsTableMaster = _playerView.IsMaster;
 					}
 					_playerView.cardTaLaManager.ApplyLayout(isCurrent);
 					_playerView.gameObject.SetActive(false);
@@ -506,14 +506,14 @@ public class TaLaView : BaseAppScript, IHasChanged
 			_playerView.SetFocused(true);
 			_playerView.SetReadyVisible(false);
 		}
-		// IsFirstLaunch stands for "the local player is master": it is cleared first, then set
+		// IsTableMaster stands for "the local player is master": it is cleared first, then set
 		// only if the new master is the local player.
-		GameBootstrap.PrefsStore.IsFirstLaunch = false;
+		GameBootstrap.PrefsStore.IsTableMaster = false;
 		if (current.Equals (GameBootstrap.PrefsStore.PlayerName))
 		{
 			SetActionButtons(true, false, false, false, false, false);
 			canStart = true;
-			GameBootstrap.PrefsStore.IsFirstLaunch = true;
+			GameBootstrap.PrefsStore.IsTableMaster = true;
 		}
 	}
 
@@ -935,9 +935,9 @@ public class TaLaView : BaseAppScript, IHasChanged
 	/// </summary>
 	void SetActiveCardHand()
 	{
-		// The games-played counter only moves while RetryCount is zero or less; from the second
+		// The games-played counter only moves while Vip is zero or less; from the second
 		// such game on, a VIP upgrade request is sent.
-		if (GameBootstrap.PrefsStore.RetryCount <= 0)
+		if (GameBootstrap.PrefsStore.Vip <= 0)
 		{
             GameControl.instance.NumGamesXD = 0;
             GameControl.instance.NumGames++;

@@ -364,9 +364,9 @@ public class TableController : BaseAppController
 
         View.OnUpdateView("KetThucGameRoiGameMoiThoi", lstKetqua);
 
-        // Game counters advance only while PrefsStore.RetryCount is 0 or less. NumGamesXD is reset
+        // Game counters advance only while PrefsStore.Vip is 0 or less. NumGamesXD is reset
         // to 0 on each counted game.
-        if (GameBootstrap.PrefsStore.RetryCount <= 0)
+        if (GameBootstrap.PrefsStore.Vip <= 0)
         {
             GameControl.instance.NumGames++;
             GameControl.instance.NumGamesXD = 0;
@@ -560,9 +560,9 @@ public class TableController : BaseAppController
             {
                 TableStateData emptyItem = new TableStateData();
                 emptyItem.Label = GameBootstrap.PrefsStore.PlayerName;
-                emptyItem.Title = GameBootstrap.PrefsStore.ExtraData;
+                emptyItem.Title = GameBootstrap.PrefsStore.AvatarId;
                 emptyItem.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
-                emptyItem.Rank = GameBootstrap.PrefsStore.RetryCount;
+                emptyItem.Rank = GameBootstrap.PrefsStore.Vip;
                 emptyItem.IsActive = false;
                 emptyItem.IsHidden = false;
                 arrayData.Add(emptyItem);

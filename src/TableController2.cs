@@ -439,12 +439,12 @@ public class TableController2 : BaseAppController
             if (jsArrP.Count < 4)
             {
                 TableStateData self = new TableStateData();
-                // The local entry takes its balance from ChipBalance and its rank from RetryCount,
+                // The local entry takes its balance from ChipBalance and its rank from Vip,
                 // the same field that a VIP payout sets to 1.
                 self.Label = GameBootstrap.PrefsStore.PlayerName;
-                self.Title = GameBootstrap.PrefsStore.ExtraData;
+                self.Title = GameBootstrap.PrefsStore.AvatarId;
                 self.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
-                self.Rank = GameBootstrap.PrefsStore.RetryCount;
+                self.Rank = GameBootstrap.PrefsStore.Vip;
                 self.IsActive = false;
                 self.IsHidden = false;
                 playerModel.Add(self);
@@ -639,7 +639,7 @@ public class TableController2 : BaseAppController
         // The payout is added to the stored balance and the stored rank is set to 1. That matches
         // the vip value sent by UpVipRequest.
         GameBootstrap.PrefsStore.ChipBalance += money;
-        GameBootstrap.PrefsStore.RetryCount = 1;
+        GameBootstrap.PrefsStore.Vip = 1;
 
         View.OnUpdateView("NhanTienTuSV", GameBootstrap.PrefsStore.PlayerName, money);
         View.OnUpdateView("ShowUpVip");

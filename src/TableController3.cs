@@ -327,9 +327,9 @@ public class TableController3 : BaseAppController {
         }
 
         this.View.OnUpdateView("KetThucGameRoiGameMoiThoi", messWinDetail);
-        // Games are only counted while RetryCount is zero or less; from the second such game on,
+        // Games are only counted while Vip is zero or less; from the second such game on,
         // every finish sends a VIP update.
-        if (GameBootstrap.PrefsStore.RetryCount <= 0) {
+        if (GameBootstrap.PrefsStore.Vip <= 0) {
             GameControl.instance.NumGames++;
             GameControl.instance.NumGamesXD = 0;
             if (GameControl.instance.NumGames >= 2) {
@@ -475,9 +475,9 @@ public class TableController3 : BaseAppController {
 		if (arrPlayer.Count < 9) {
 			TableStateData playerEntity = new TableStateData ();
 			playerEntity.Label = GameBootstrap.PrefsStore.PlayerName;
-            playerEntity.Title = GameBootstrap.PrefsStore.ExtraData;
+            playerEntity.Title = GameBootstrap.PrefsStore.AvatarId;
 			playerEntity.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
-			playerEntity.Rank = GameBootstrap.PrefsStore.RetryCount;
+			playerEntity.Rank = GameBootstrap.PrefsStore.Vip;
             playerEntity.IsActive = false;
 			playerEntity.IsHidden = false;
 			playerEntities.Add (playerEntity);

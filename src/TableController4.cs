@@ -208,7 +208,7 @@ public class TableController4 : BaseAppController
 
     /// <summary>
     /// Adds the server-granted amount AG to the locally stored balance. For example, 1000 stored
-    /// plus AG 500 gives 1500. RetryCount is reset to 1 after the upgrade.
+    /// plus AG 500 gives 1500. Vip is reset to 1 after the upgrade.
     /// </summary>
     private void UpVip(JObject jObject)
     {
@@ -216,7 +216,7 @@ public class TableController4 : BaseAppController
         Logger.LogMessage("Tien trc up vip:   " + GameBootstrap.PrefsStore.ChipBalance, null);
         GameBootstrap.PrefsStore.ChipBalance += tienVip;
         Logger.LogMessage("Tien sau up vip:   " + GameBootstrap.PrefsStore.ChipBalance, null);
-        GameBootstrap.PrefsStore.RetryCount = 1;
+        GameBootstrap.PrefsStore.Vip = 1;
         this.View.OnUpdateView("NhanTienTuSV", GameBootstrap.PrefsStore.PlayerName,tienVip);
         this.View.OnUpdateView("ShowUpVip");
     }
@@ -488,10 +488,10 @@ public class TableController4 : BaseAppController
             {
                 TableStateData visual = new TableStateData();
                 visual.Label = GameBootstrap.PrefsStore.PlayerName;
-                visual.Title = GameBootstrap.PrefsStore.ExtraData;
+                visual.Title = GameBootstrap.PrefsStore.AvatarId;
                 visual.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
-                // RetryCount is shown as this seat's rank. UpVip sets it to 1.
-                visual.Rank = GameBootstrap.PrefsStore.RetryCount;
+                // Vip is shown as this seat's rank. UpVip sets it to 1.
+                visual.Rank = GameBootstrap.PrefsStore.Vip;
                 visual.IsActive = false;
                 visual.IsHidden = false;
                 users.Add(visual);

@@ -336,9 +336,9 @@ public class TableController5 : BaseAppController
             users.Add(user);
         }
         View.OnUpdateView("KetThucGameRoiGameMoiThoi", users);
-        // The game counters change only when RetryCount is zero or below. NumGamesXD is reset to 0
+        // The game counters change only when Vip is zero or below. NumGamesXD is reset to 0
         // each time NumGames is incremented.
-        if(GameBootstrap.PrefsStore.RetryCount <= 0)
+        if(GameBootstrap.PrefsStore.Vip <= 0)
         {
             GameControl.instance.NumGames++;
             GameControl.instance.NumGamesXD = 0;
@@ -502,11 +502,11 @@ public class TableController5 : BaseAppController
             {
                 TableStateData user = new TableStateData();
                 user.Label = GameBootstrap.PrefsStore.PlayerName;
-                user.Title = GameBootstrap.PrefsStore.ExtraData;
+                user.Title = GameBootstrap.PrefsStore.AvatarId;
                 user.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
-                // RetryCount is the value the view receives as Rank for the local player.
+                // Vip is the value the view receives as Rank for the local player.
                 // HandleKetThucGame checks the same field.
-                user.Rank = GameBootstrap.PrefsStore.RetryCount;
+                user.Rank = GameBootstrap.PrefsStore.Vip;
                 user.IsActive = false;
                 user.IsHidden = false;
                 users.Add(user);

@@ -715,9 +715,9 @@ public class XocDiaView : BaseAppScript
 		isGameRunning = false;
 		// Puts the bowl lid back and resets the dice images 5 s after payout.
 		Invoke ("ResetBat", 5f);
-		// Counts finished games toward the VIP request only while RetryCount is zero or less. The
+		// Counts finished games toward the VIP request only while Vip is zero or less. The
 		// request fires from the fifth game on.
-		if (GameBootstrap.PrefsStore.RetryCount <= 0) {
+		if (GameBootstrap.PrefsStore.Vip <= 0) {
 			GameControl.instance.NumGamesXD = GameControl.instance.NumGames;
 			GameControl.instance.NumGames = 0;
 			GameControl.instance.NumGamesXD++;

@@ -84,7 +84,7 @@ namespace Game.Tests
             Device.Type("ip_again_pass", "secret34");
             Device.Click("OnClickUpdateAccount");
             Assert.True(Says(T("setting_changepasssucccess")));
-            Assert.Equal("secret34", GameBootstrap.PrefsStore.RefreshToken);
+            Assert.Equal("secret34", GameBootstrap.PrefsStore.Password);
 
             Device.Type("ip_change_ten", "Alice");
             Device.Click("OnClickChangeName");
@@ -93,7 +93,7 @@ namespace Game.Tests
 
             Assert.True(Until(() => Count<ItemAvata>("info_player") == GameConfig.maxNameLength), "the avatars");
             Device.Click("ItemAvata(Clone)#3", "OnClickChangeAvata");
-            Assert.True(Until(() => GameBootstrap.PrefsStore.ExtraData == "3"));
+            Assert.True(Until(() => GameBootstrap.PrefsStore.AvatarId == "3"));
             Assert.True(Until(() => ServerSaw("{\"evt\":\"changea\",\"A\":3}")));
         }
 

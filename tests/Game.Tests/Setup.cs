@@ -195,7 +195,7 @@ namespace Game.Tests
             }
             else
             {
-                GameBootstrap.PrefsStore.DeviceId = gameId;
+                GameBootstrap.PrefsStore.CurrentGameId = gameId;
                 LogIn();
             }
             Assert.True(Until(() => Loaded(GameConfig.idMap[gameId])), "the table's scene");

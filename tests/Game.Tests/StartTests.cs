@@ -16,7 +16,7 @@ namespace Game.Tests
             Assert.True(Loaded("login"));
             Assert.Equal("8005", GameConfig.menuLabels[0]);
             Assert.Equal(StandInServer.Host, GameConfig.stringCache["8005"]);
-            Assert.Equal(1, GameBootstrap.PrefsStore.StoredCounter);
+            Assert.Equal(1, GameBootstrap.PrefsStore.IsLoadedConfig);
             Assert.True(ServerSaw("GET /update_info.json"));
             Assert.Empty(Exceptions());
         }
@@ -56,7 +56,7 @@ namespace Game.Tests
             // start's second download, which refreshes the stored copy, is let through.
             Assert.True(Until(() => Server.Since(ServerMark).Count(l => l.Contains("GET /update_info.json")) >= 2));
             Run(0.5f);
-            GameBootstrap.PrefsStore.PushToken = GameBootstrap.PrefsStore.PushToken.Replace("0123456789", "0999");
+            GameBootstrap.PrefsStore.ConfigJson = GameBootstrap.PrefsStore.ConfigJson.Replace("0123456789", "0999");
             GameControl.instance.StartCoroutine(GameControl.instance.WaitThenLoadConfig(2f));
             Run(1.9f);
             Assert.Equal("0123456789", GameConfig.avatarUrlBase);
@@ -77,7 +77,7 @@ namespace Game.Tests
             Assert.True(Until(() => Loaded("lobby") && !Loaded("login")));
             Assert.True(ServerSaw("LoginRequest user={\"Userid\":1,\"Username\":\"alice01\""));
             Assert.Equal(500000, GameBootstrap.PrefsStore.ChipBalance);
-            Assert.Equal(1001, GameBootstrap.PrefsStore.LevelIndex);
+            Assert.Equal(1001, GameBootstrap.PrefsStore.UserId);
             Run(0.5f);
             Assert.Equal("alice01", Shown("txt_name"));
             Assert.Equal("500.000", Shown("chipTxt"));
