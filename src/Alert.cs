@@ -21,9 +21,9 @@ public class Alert : MonoBehaviour {
 	private string msgNormal=string.Empty;
 
 	public void ShowMessage(string str) {
-		// Empty text, a loaded "login" scene or GameConfig.soundEnabled being false hides the
+		// Empty text, a loaded "login" scene or GameConfig.gameNotification being false hides the
 		// banner instead of showing it.
-		if (string.IsNullOrEmpty (str) || SceneManager.GetSceneByName ("login").isLoaded || ! GameConfig.soundEnabled) {
+		if (string.IsNullOrEmpty (str) || SceneManager.GetSceneByName ("login").isLoaded || ! GameConfig.gameNotification) {
 			this.gameObject.SetActive (false);
 			return;
 		}
@@ -40,7 +40,7 @@ public class Alert : MonoBehaviour {
 	}
 
 	public void showThisPriorityAlert(string str) {
-		if (string.IsNullOrEmpty (str) || SceneManager.GetSceneByName ("login").isLoaded || ! GameConfig.soundEnabled) {
+		if (string.IsNullOrEmpty (str) || SceneManager.GetSceneByName ("login").isLoaded || ! GameConfig.gameNotification) {
 			this.gameObject.SetActive (false);
 			return;
 		}

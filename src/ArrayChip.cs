@@ -95,9 +95,9 @@ public class ArrayChip : MonoBehaviour
             betPanelBar.transform.localPosition = new Vector2(m_initPos.x + 50f, m_initPos.y);
         }
         betPanelBar.transform.SetParent(transform);
-        // Chip count is money / lastSyncTicks / 2, kept between 1 and 5. With 2500 ticks, a bet of
+        // Chip count is money / tableBet / 2, kept between 1 and 5. With 2500 ticks, a bet of
         // 20000 gives 4 chips and 100000 gives 5. All-in adds no chips.
-        long numberOfItems = _money / GameConfig.lastSyncTicks / 2L;
+        long numberOfItems = _money / GameConfig.tableBet / 2L;
         if (isAllIn)
         {
             numberOfItems = 0L;

@@ -275,7 +275,7 @@ public class BetChipInTable : MonoBehaviour
 
     public void UpdateChipDisplay(int value, bool toAnim = true)
     {
-        chipValue = Convert.ToInt32(GameConfig.lastSyncTicks);
+        chipValue = Convert.ToInt32(GameConfig.tableBet);
         StartCoroutine(IHandleSetChipValueToOwner(value, toAnim));
     }
 

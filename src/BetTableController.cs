@@ -45,21 +45,21 @@ public class BetTableController : BaseAppController
     /// </summary>
     private void InitBetLevels()
     {
-        GameConfig.pendingRoomIds.Clear();
-        GameConfig.pendingRoomIds.Add(100L);
-        GameConfig.pendingRoomIds.Add(500L);
-        GameConfig.pendingRoomIds.Add(1000L);
-        GameConfig.pendingRoomIds.Add(5000L);
-        GameConfig.pendingRoomIds.Add(10000L);
-        GameConfig.pendingRoomIds.Add(50000L);
-        GameConfig.pendingRoomIds.Add(100000L);
-        GameConfig.pendingRoomIds.Add(500000L);
-        GameConfig.pendingRoomIds.Add(1000000L);
-        GameConfig.pendingRoomIds.Add(5000000L);
-        GameConfig.pendingRoomIds.Add(10000000L);
-        GameConfig.pendingRoomIds.Add(50000000L);
-        GameConfig.pendingRoomIds.Add(100000000L);
-        GameConfig.pendingRoomIds.Add(500000000L);
+        GameConfig.betLevels.Clear();
+        GameConfig.betLevels.Add(100L);
+        GameConfig.betLevels.Add(500L);
+        GameConfig.betLevels.Add(1000L);
+        GameConfig.betLevels.Add(5000L);
+        GameConfig.betLevels.Add(10000L);
+        GameConfig.betLevels.Add(50000L);
+        GameConfig.betLevels.Add(100000L);
+        GameConfig.betLevels.Add(500000L);
+        GameConfig.betLevels.Add(1000000L);
+        GameConfig.betLevels.Add(5000000L);
+        GameConfig.betLevels.Add(10000000L);
+        GameConfig.betLevels.Add(50000000L);
+        GameConfig.betLevels.Add(100000000L);
+        GameConfig.betLevels.Add(500000000L);
         List<long> list = GetBetLevels();
         View.OnUpdateView("HandleSetMucCuoc", list);
     }
@@ -71,9 +71,9 @@ public class BetTableController : BaseAppController
     {
         long balance = GameBootstrap.PrefsStore.ChipBalance;
         List<long> list = new List<long>();
-        for (int i = 0; i < GameConfig.pendingRoomIds.Count; i++)
+        for (int i = 0; i < GameConfig.betLevels.Count; i++)
         {
-            if (GameConfig.pendingRoomIds[i] >= balance)
+            if (GameConfig.betLevels[i] >= balance)
             {
                 // A balance above every level leaves the list empty. At index 4 or later, the four
                 // levels just below the first one reaching the balance are taken, largest first;
@@ -81,17 +81,17 @@ public class BetTableController : BaseAppController
                 // 1000, 5000.
                 if (i >= 4)
                 {
-                    list.Add(GameConfig.pendingRoomIds[i - 1]);
-                    list.Add(GameConfig.pendingRoomIds[i - 2]);
-                    list.Add(GameConfig.pendingRoomIds[i - 3]);
-                    list.Add(GameConfig.pendingRoomIds[i - 4]);
+                    list.Add(GameConfig.betLevels[i - 1]);
+                    list.Add(GameConfig.betLevels[i - 2]);
+                    list.Add(GameConfig.betLevels[i - 3]);
+                    list.Add(GameConfig.betLevels[i - 4]);
                     break;
                 }
                 // Below index 4 there are not four smaller levels, so the four smallest are sent
                 // in ascending order instead.
                 for (int j = 0; j < 4; j++)
                 {
-                    list.Add(GameConfig.pendingRoomIds[j]);
+                    list.Add(GameConfig.betLevels[j]);
                 }
                 break;
             }
@@ -103,7 +103,7 @@ public class BetTableController : BaseAppController
     private void LeaveTableRequest(params object[] objs)
     {
         LeaveRequestPacket data = new LeaveRequestPacket();
-        data.tableid = GameConfig.eventIndex;
+        data.tableid = GameConfig.tableId;
         GameControl.instance.cubeia.SendPacket(data);
     }
 

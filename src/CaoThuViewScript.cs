@@ -184,7 +184,7 @@ public class CaoThuViewScript : BaseAppScript
     /// </summary>
     IEnumerator LoadRank()
     {
-        string URL = ServerConfig.backupHosts[curIndexTab] + GameBootstrap.PrefsStore.CurrentGameId;
+        string URL = ServerConfig.caoThuRankUrls[curIndexTab] + GameBootstrap.PrefsStore.CurrentGameId;
         WWW request = new WWW(URL);
         yield return request;
         if (!string.IsNullOrEmpty(request.error))
@@ -273,7 +273,7 @@ public class CaoThuViewScript : BaseAppScript
                     if (resultArr[i]["Av"] != null)
                         player.Tier = int.Parse(resultArr[i]["Av"].ToString());
                     else
-                        player.Tier = UnityEngine.Random.Range(1, GameConfig.maxNameLength);
+                        player.Tier = UnityEngine.Random.Range(1, GameConfig.avatarCount);
 
                     if (resultArr[i]["Faid"] != null)
                     {

@@ -214,7 +214,7 @@ public class DoThuViewScript : BaseAppScript
     private IEnumerator InitTheCao()
     {
         yield return new WaitForEndOfFrame();
-        WWW theCao = new WWW(ServerConfig.CdnUrl);
+        WWW theCao = new WWW(ServerConfig.DoThuCardUrl);
         yield return theCao;
         if (!string.IsNullOrEmpty(theCao.error))
         {
@@ -280,7 +280,7 @@ public class DoThuViewScript : BaseAppScript
     private IEnumerator InitVatPham()
     {
         yield return new WaitForEndOfFrame();
-        WWW www = new WWW(ServerConfig.AvatarUrl);
+        WWW www = new WWW(ServerConfig.DoThuItemUrl);
         yield return www;
 
         JArray jarray = JArray.Parse(www.text.Trim());

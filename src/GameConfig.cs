@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Shared process-wide constants and mutable static state; nothing here is saved except UserId.
+/// Shared process-wide constants and mutable static state; nothing here is saved except FacebookAppId.
 /// </summary>
 public class GameConfig
 {
@@ -14,16 +14,16 @@ public class GameConfig
     /// Every assignment saves to preferences, but nothing shown reads it back on startup, so it
     /// starts empty.
     /// </summary>
-    internal static string UserId
+    internal static string FacebookAppId
     {
         get
         {
-            return userId;
+            return facebookAppId;
         }
         set
         {
-            userId = value;
-            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.HotlineKey, userId);
+            facebookAppId = value;
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.HotlineKey, facebookAppId);
             UnityEngine.PlayerPrefs.Save();
         }
     }
@@ -41,7 +41,7 @@ public class GameConfig
     {
         "3 Sảnh", "3 Thùng", "6 Đôi", "Đồng Hoa", "Sảnh Rồng", "Rồng Cuốn"
     };
-    internal static string[] menuLabels;
+    internal static string[] gameIds;
 
     /// <summary>
     /// Placing labels, index-aligned with EmoteNames.effectNames; both arrays have 7 entries and
@@ -54,61 +54,61 @@ public class GameConfig
     };
     internal static UnityEngine.Texture2D[] avatarTextures;
 
-    internal static string pendingSessionKey = string.Empty;
-    internal static string avatarUrlBase = string.Empty;
+    internal static string serverIp = string.Empty;
+    internal static string hotline = string.Empty;
     internal static UnityEngine.Texture2D defaultAvatar;
     internal static string apiSalt = "<API_SALT>";
     internal static string cachedConfig = string.Empty;
     internal static string cachedUrl = string.Empty;
     internal static string lastRegionCache = string.Empty;
-    internal static int retryAttempts = 0;
+    internal static int unreadMailCount = 0;
     internal static int sessionCounter = 0;
-    internal static int loginStep = 0;
+    internal static int typePlayGame = 0;
     internal static System.Collections.Generic.Dictionary<string, string>
-        stringCache = new System.Collections.Generic.Dictionary<string, string>();
+        gameIpMap = new System.Collections.Generic.Dictionary<string, string>();
     internal static System.Collections.Generic.Dictionary<string, bool>
-        flagCache = new System.Collections.Generic.Dictionary<string, bool>();
-    internal static int eventIndex = 0;
-    internal static long lastSyncTicks = 0L;
+        gameTaiXiuMap = new System.Collections.Generic.Dictionary<string, bool>();
+    internal static int tableId = 0;
+    internal static long tableBet = 0L;
     internal static System.Collections.Generic.Dictionary<string, string>
-        localeMap = new System.Collections.Generic.Dictionary<string, string>();
+        gameIconMap = new System.Collections.Generic.Dictionary<string, string>();
     internal static System.Collections.Generic.Dictionary<string, string>
         nameMap = new System.Collections.Generic.Dictionary<string, string>();
     internal static System.Collections.Generic.Dictionary<string, string>
-        idMap = new System.Collections.Generic.Dictionary<string, string>();
+        gameSceneMap = new System.Collections.Generic.Dictionary<string, string>();
     internal static System.Collections.Generic.List<long>
-        pendingRoomIds = new System.Collections.Generic.List<long>();
+        betLevels = new System.Collections.Generic.List<long>();
     internal static bool isLoggedIn = false;
     internal static bool isConnecting = false;
     internal static bool isReconnecting = false;
     internal static bool isPaused = false;
-    internal static bool isMuted = false;
-    internal static bool soundEnabled = true;
+    internal static bool checkMobileNetwork = false;
+    internal static bool gameNotification = true;
     internal static bool isDebug = false;
-    internal static bool showTutorial = true;
+    internal static bool isTaiXiuEnabled = true;
     internal static bool showChat = true;
     internal static bool showEmotes = true;
     internal static bool showAvatars = true;
     internal static bool autoSort = true;
     internal static bool vibrateOn = true;
-    internal static bool showTimer = true;
-    internal static bool allowSpectators = true;
+    internal static bool atmEnabled = true;
+    internal static bool rateEnabled = true;
     internal static System.Collections.Generic.List<string>
-        chatHistory = new System.Collections.Generic.List<string>();
-    internal static int maxNameLength = 36;
+        disabledGameIds = new System.Collections.Generic.List<string>();
+    internal static int avatarCount = 36;
     internal static int maxPlayers = 4;
-    private static string userId = string.Empty;
+    private static string facebookAppId = string.Empty;
     internal static string platformId = "unityv2_android_offical";
     internal static string appKey = "<APP_KEY>";
     internal static string clientGuid = "<CLIENT_GUID>";
     internal static string senderId = "<SENDER_ID>";
     internal static string projectNumber = "<PROJECT_NUMBER>";
-    internal static int buildIndex = 0;
-    internal static string okLabel = "OK";
-    internal static string cancelLabel = "Hủy bỏ";
-    internal static string pendingNotice = string.Empty;
-    internal static string errorMessage = string.Empty;
-    internal static string statusText = string.Empty;
+    internal static int updateMode = 0;
+    internal static string updateOption1 = "OK";
+    internal static string updateOption2 = "Hủy bỏ";
+    internal static string updateMessage = string.Empty;
+    internal static string updateTarget = string.Empty;
+    internal static string facebookPrivateAppId = string.Empty;
 }
 public class AssetFolders
 {
@@ -140,142 +140,142 @@ public class ServerConfig
     internal static string configLinksUrl = "http://config.example/config_links.json";
     internal static string cdnBaseUrl = "http://cdn.example:8081/unity/";
     internal static string avatarBaseUrl = "http://203.0.113.10:6600/avatar/";
-    internal static string clientBaseUrl = "http://203.0.113.20:3000/clientsiam";
+    internal static string trackingUrl = "http://203.0.113.20:3000/clientsiam";
     /// <summary>
     /// Fixed at five slots, and every slot is null until filled.
     /// </summary>
-    internal static string[] serverHosts = new string[5];
-    internal static string[] backupHosts = new string[5];
+    internal static string[] vuaBaiRankUrls = new string[5];
+    internal static string[] caoThuRankUrls = new string[5];
     
-    private static string reportUrl = string.Empty;
+    private static string groupUrl = string.Empty;
 
 
-    private static string paymentUrl = string.Empty;
+    private static string fanpageUrl = string.Empty;
 
 
-    private static string cdnUrl = string.Empty;
+    private static string doThuCardUrl = string.Empty;
 
 
-    private static string avatarUrl = string.Empty;
+    private static string doThuItemUrl = string.Empty;
 
 
-    private static string socketUrl = string.Empty;
+    private static string vuaBaiIntroUrl = string.Empty;
 
 
-    private static string chatUrl = string.Empty;
+    private static string huIntroUrl = string.Empty;
     internal static string configJson;
     internal static string fallbackUrl;
 
 
-    private static string configUrl = string.Empty;
+    private static string registerUrl = string.Empty;
 
 
-    private static string apiUrl = string.Empty;
-    internal static string ConfigUrl
+    private static string updateInfoUrl = string.Empty;
+    internal static string RegisterUrl
     {
         get
         {
-            return configUrl;
+            return registerUrl;
         }
         set
         {
-            configUrl = value;
-            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlDisRegisterKey, configUrl);
+            registerUrl = value;
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlDisRegisterKey, registerUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
-    internal static string ApiUrl
+    internal static string UpdateInfoUrl
     {
         get
         {
-            return apiUrl;
+            return updateInfoUrl;
         }
         set
         {
-            apiUrl = value;
-            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlDisGetUpdateInfoKey, apiUrl);
+            updateInfoUrl = value;
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlDisGetUpdateInfoKey, updateInfoUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
-    internal static string CdnUrl
+    internal static string DoThuCardUrl
     {
         get
         {
-            return cdnUrl;
+            return doThuCardUrl;
         }
         set
         {
-            cdnUrl = value;
-            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlDothu1Key, cdnUrl);
+            doThuCardUrl = value;
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlDothu1Key, doThuCardUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
-    internal static string AvatarUrl
+    internal static string DoThuItemUrl
     {
         get
         {
-            return avatarUrl;
+            return doThuItemUrl;
         }
         set
         {
-            avatarUrl = value;
-            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlDothu2Key, avatarUrl);
+            doThuItemUrl = value;
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlDothu2Key, doThuItemUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
-    internal static string SocketUrl
+    internal static string VuaBaiIntroUrl
     {
         get
         {
-            return socketUrl;
+            return vuaBaiIntroUrl;
         }
         set
         {
-            socketUrl = value;
-            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlGtVuaBaiKey, socketUrl);
+            vuaBaiIntroUrl = value;
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlGtVuaBaiKey, vuaBaiIntroUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
-    internal static string ChatUrl
+    internal static string HuIntroUrl
     {
         get
         {
-            return chatUrl;
+            return huIntroUrl;
         }
         set
         {
-            chatUrl = value;
-            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlGtHuKey, chatUrl);
-            UnityEngine.PlayerPrefs.Save();
-        }
-    }
-
-
-    internal static string ReportUrl
-    {
-        get
-        {
-            return reportUrl;
-        }
-        set
-        {
-            reportUrl = value;
-            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlGroupKey, reportUrl);
+            huIntroUrl = value;
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlGtHuKey, huIntroUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
 
 
-    internal static string PaymentUrl
+    internal static string GroupUrl
     {
         get
         {
-            return paymentUrl;
+            return groupUrl;
         }
         set
         {
-            paymentUrl = value;
-            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlFanpageKey, paymentUrl);
+            groupUrl = value;
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlGroupKey, groupUrl);
+            UnityEngine.PlayerPrefs.Save();
+        }
+    }
+
+
+    internal static string FanpageUrl
+    {
+        get
+        {
+            return fanpageUrl;
+        }
+        set
+        {
+            fanpageUrl = value;
+            UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UrlFanpageKey, fanpageUrl);
             UnityEngine.PlayerPrefs.Save();
         }
     }
@@ -285,14 +285,14 @@ public class ServerConfig
     /// </summary>
     internal static void LoadCachedUrls()
     {
-        ConfigUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlDisRegisterKey);
-        ApiUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlDisGetUpdateInfoKey);
-        CdnUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlDothu1Key);
-        AvatarUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlDothu2Key);
-        SocketUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlGtVuaBaiKey);
-        ChatUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlGtHuKey);
-        ReportUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlGroupKey);
-        PaymentUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlFanpageKey);
+        RegisterUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlDisRegisterKey);
+        UpdateInfoUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlDisGetUpdateInfoKey);
+        DoThuCardUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlDothu1Key);
+        DoThuItemUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlDothu2Key);
+        VuaBaiIntroUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlGtVuaBaiKey);
+        HuIntroUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlGtHuKey);
+        GroupUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlGroupKey);
+        FanpageUrl = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UrlFanpageKey);
     }
 }
 

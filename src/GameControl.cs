@@ -136,12 +136,12 @@ public class GameControl : MonoBehaviour
 
             if (jsonParse["urldt1"] != null)
             {
-                ServerConfig.CdnUrl = jsonParse["urldt1"].ToString();
+                ServerConfig.DoThuCardUrl = jsonParse["urldt1"].ToString();
             }
 
             if (jsonParse["urldt2"] != null)
             {
-                ServerConfig.AvatarUrl = jsonParse["urldt2"].ToString();
+                ServerConfig.DoThuItemUrl = jsonParse["urldt2"].ToString();
             }
 
             ListItemHelpHu.Clear();
@@ -164,23 +164,23 @@ public class GameControl : MonoBehaviour
             }
 
 
-            ServerConfig.serverHosts[0] = jsonParse["url_dungsi_homqua"].ToString();
-            ServerConfig.serverHosts[1] = jsonParse["url_dungsi_tuan"].ToString();
-            ServerConfig.serverHosts[2] = jsonParse["url_dungsi_thang"].ToString();
-            ServerConfig.serverHosts[3] = jsonParse["url_dungsi_giaituan"].ToString();
-            ServerConfig.serverHosts[4] = jsonParse["url_dungsi_giaithang"].ToString();
+            ServerConfig.vuaBaiRankUrls[0] = jsonParse["url_dungsi_homqua"].ToString();
+            ServerConfig.vuaBaiRankUrls[1] = jsonParse["url_dungsi_tuan"].ToString();
+            ServerConfig.vuaBaiRankUrls[2] = jsonParse["url_dungsi_thang"].ToString();
+            ServerConfig.vuaBaiRankUrls[3] = jsonParse["url_dungsi_giaituan"].ToString();
+            ServerConfig.vuaBaiRankUrls[4] = jsonParse["url_dungsi_giaithang"].ToString();
 
-            ServerConfig.backupHosts[0] = jsonParse["url_caothu_homqua"].ToString();
-            ServerConfig.backupHosts[1] = jsonParse["url_caothu_ngay"].ToString();
-            ServerConfig.backupHosts[2] = jsonParse["url_caothu_tuan"].ToString();
-            ServerConfig.backupHosts[3] = jsonParse["url_caothu_thang"].ToString();
-            ServerConfig.backupHosts[4] = jsonParse["url_caothu_giaithuong"].ToString();
+            ServerConfig.caoThuRankUrls[0] = jsonParse["url_caothu_homqua"].ToString();
+            ServerConfig.caoThuRankUrls[1] = jsonParse["url_caothu_ngay"].ToString();
+            ServerConfig.caoThuRankUrls[2] = jsonParse["url_caothu_tuan"].ToString();
+            ServerConfig.caoThuRankUrls[3] = jsonParse["url_caothu_thang"].ToString();
+            ServerConfig.caoThuRankUrls[4] = jsonParse["url_caothu_giaithuong"].ToString();
 
-            ServerConfig.ReportUrl = jsonParse["groupURL"].ToString();
-            ServerConfig.PaymentUrl = jsonParse["fanpageURL"].ToString();
+            ServerConfig.GroupUrl = jsonParse["groupURL"].ToString();
+            ServerConfig.FanpageUrl = jsonParse["fanpageURL"].ToString();
 
-            ServerConfig.SocketUrl = jsonParse["url_dungsi_gioithieu"].ToString();
-            ServerConfig.ChatUrl = jsonParse["urlgthu"].ToString();
+            ServerConfig.VuaBaiIntroUrl = jsonParse["url_dungsi_gioithieu"].ToString();
+            ServerConfig.HuIntroUrl = jsonParse["urlgthu"].ToString();
 
             ServerConfig.configJson = jsonParse["url_payment_config"].ToString();
             ServerConfig.fallbackUrl = jsonParse["url_payment_card"].ToString();
@@ -188,27 +188,27 @@ public class GameControl : MonoBehaviour
             Logger.LogMessage("LinkFixed.URL_POAYMOENOTO_COARODE:  " + ServerConfig.fallbackUrl, null);
             string urlTrackingEvent = jsonParse["urlTrackingEvent"].ToString();
             if (!string.IsNullOrEmpty(urlTrackingEvent))
-                ServerConfig.clientBaseUrl = urlTrackingEvent;
+                ServerConfig.trackingUrl = urlTrackingEvent;
 
             GameConfig.platformId = jsonParse["publisher"].ToString();
 
-            GameConfig.isMuted = bool.Parse(jsonParse["checkMobileNetwork"].ToString());
-            GameConfig.soundEnabled = bool.Parse(jsonParse["gamenotification"].ToString());
+            GameConfig.checkMobileNetwork = bool.Parse(jsonParse["checkMobileNetwork"].ToString());
+            GameConfig.gameNotification = bool.Parse(jsonParse["gamenotification"].ToString());
 
             GameConfig.showAvatars = bool.Parse(jsonParse["iap"].ToString());
             GameConfig.autoSort = bool.Parse(jsonParse["sms"].ToString());
             GameConfig.vibrateOn = bool.Parse(jsonParse["card"].ToString());
-            GameConfig.showTimer = bool.Parse(jsonParse["atm"].ToString());
+            GameConfig.atmEnabled = bool.Parse(jsonParse["atm"].ToString());
 
-            GameConfig.allowSpectators = bool.Parse(jsonParse["rate"].ToString());
-            GameConfig.buildIndex = int.Parse(jsonParse["updatemode"].ToString());
-            GameConfig.okLabel = jsonParse["updateop1"].ToString();
-            GameConfig.cancelLabel = jsonParse["updateop2"].ToString();
-            GameConfig.pendingNotice = jsonParse["updatemsg"].ToString();
-            GameConfig.errorMessage = jsonParse["updatetarget"].ToString();
-            GameConfig.statusText = jsonParse["fbprivateappid"].ToString();
+            GameConfig.rateEnabled = bool.Parse(jsonParse["rate"].ToString());
+            GameConfig.updateMode = int.Parse(jsonParse["updatemode"].ToString());
+            GameConfig.updateOption1 = jsonParse["updateop1"].ToString();
+            GameConfig.updateOption2 = jsonParse["updateop2"].ToString();
+            GameConfig.updateMessage = jsonParse["updatemsg"].ToString();
+            GameConfig.updateTarget = jsonParse["updatetarget"].ToString();
+            GameConfig.facebookPrivateAppId = jsonParse["fbprivateappid"].ToString();
 
-            GameConfig.showTutorial = bool.Parse(jsonParse["isTx"].ToString());
+            GameConfig.isTaiXiuEnabled = bool.Parse(jsonParse["isTx"].ToString());
 
             if (jsonParse["bet_tx"] != null)
             {
@@ -226,16 +226,16 @@ public class GameControl : MonoBehaviour
             GenerateSafeScore(jsonParse["bank"].ToString());
 
             UrlBuilder.avatarBuild = jsonParse["avatar_build"].ToString();
-            GameConfig.maxNameLength = int.Parse(jsonParse["avatar_count"].ToString());
+            GameConfig.avatarCount = int.Parse(jsonParse["avatar_count"].ToString());
             // The texture array is allocated only on the first parse. A later avatar_count does
             // not resize it.
             if (GameConfig.avatarTextures == null)
             {
-                GameConfig.avatarTextures = new Texture2D[GameConfig.maxNameLength];
+                GameConfig.avatarTextures = new Texture2D[GameConfig.avatarCount];
             }
 
             // Entries 1001 and 1112 switch off showChat and showEmotes. Every other entry is
-            // appended to chatHistory, which is not cleared here.
+            // appended to disabledGameIds, which is not cleared here.
             string[] disableGames = jsonParse["disablegames"].ToString().Split(';');
             for (int i = 0; i < disableGames.Length; i++)
             {
@@ -249,26 +249,26 @@ public class GameControl : MonoBehaviour
                 }
                 else
                 {
-                    GameConfig.chatHistory.Add(disableGames[i]);
+                    GameConfig.disabledGameIds.Add(disableGames[i]);
                 }
             }
 
-            GameConfig.pendingSessionKey = jsonParse["defaultip"].ToString();
-            GameConfig.avatarUrlBase = jsonParse["hotline"].ToString();
-            GameConfig.UserId = jsonParse["fbappid"].ToString();
+            GameConfig.serverIp = jsonParse["defaultip"].ToString();
+            GameConfig.hotline = jsonParse["hotline"].ToString();
+            GameConfig.FacebookAppId = jsonParse["fbappid"].ToString();
 
             JArray jsonsListIDGame = JArray.Parse(jsonParse["listGame"].ToString());
-            GameConfig.menuLabels = new string[jsonsListIDGame.Count];
+            GameConfig.gameIds = new string[jsonsListIDGame.Count];
             for (int i = 0; i < jsonsListIDGame.Count; i++)
             {
-                GameConfig.menuLabels[i] = jsonsListIDGame[i].ToString();
+                GameConfig.gameIds[i] = jsonsListIDGame[i].ToString();
             }
 
             // The first listGame entry becomes the default game id only when none is stored. An
             // empty listGame throws here.
             if (string.IsNullOrEmpty(GameBootstrap.PrefsStore.CurrentGameId))
             {
-                GameBootstrap.PrefsStore.CurrentGameId = GameConfig.menuLabels[0];
+                GameBootstrap.PrefsStore.CurrentGameId = GameConfig.gameIds[0];
             }
             // This runs last, so isUpdatedData becomes true only after the whole config above has
             // parsed without an exception.
@@ -286,18 +286,18 @@ public class GameControl : MonoBehaviour
         isUpdatedData = false;
 
         JArray jsonsListIP = JArray.Parse(jsonParse["ip_list"].ToString());
-        GameConfig.stringCache.Clear();
-        GameConfig.flagCache.Clear();
+        GameConfig.gameIpMap.Clear();
+        GameConfig.gameTaiXiuMap.Clear();
         for (int i = 0; i < jsonsListIP.Count; i++)
         {
             JObject objectItem = JObject.Parse(jsonsListIP[i].ToString());
             string gameID = objectItem["id"].ToString();
             // When the same id appears twice, the first entry's ip and tx win.
-            if (!GameConfig.stringCache.ContainsKey(gameID))
-                GameConfig.stringCache.Add(gameID, objectItem["ip"].ToString());
+            if (!GameConfig.gameIpMap.ContainsKey(gameID))
+                GameConfig.gameIpMap.Add(gameID, objectItem["ip"].ToString());
 
-            if (!GameConfig.flagCache.ContainsKey(gameID))
-                GameConfig.flagCache.Add(gameID, bool.Parse(objectItem["tx"].ToString()));
+            if (!GameConfig.gameTaiXiuMap.ContainsKey(gameID))
+                GameConfig.gameTaiXiuMap.Add(gameID, bool.Parse(objectItem["tx"].ToString()));
         }
         isUpdatedData = true;
     }
@@ -356,9 +356,9 @@ public class GameControl : MonoBehaviour
         StartCoroutine(LoadAssetBundle.instance.LoadAssetConfig(ServerConfig.cdnBaseUrl));
 
         string registerUrl = jsonLinks["url_dis_register"].ToString();
-        ServerConfig.ConfigUrl = registerUrl;
+        ServerConfig.RegisterUrl = registerUrl;
         string updateInfoUrl = jsonLinks["url_dis_get_update_info"].ToString();
-        ServerConfig.ApiUrl = updateInfoUrl;
+        ServerConfig.UpdateInfoUrl = updateInfoUrl;
 
         // Registration runs once per install. The returned id is stored in DisId, and later
         // launches skip this request.
@@ -386,10 +386,10 @@ public class GameControl : MonoBehaviour
 
         // The update-info URL carries two placeholders, replaced with the registration id and the
         // device's unique identifier.
-        ServerConfig.ApiUrl = ServerConfig.ApiUrl.Replace("%dis_id%", GameBootstrap.PrefsStore.DisId);
-        ServerConfig.ApiUrl = ServerConfig.ApiUrl.Replace("%dev_id%", SystemInfo.deviceUniqueIdentifier);
+        ServerConfig.UpdateInfoUrl = ServerConfig.UpdateInfoUrl.Replace("%dis_id%", GameBootstrap.PrefsStore.DisId);
+        ServerConfig.UpdateInfoUrl = ServerConfig.UpdateInfoUrl.Replace("%dev_id%", SystemInfo.deviceUniqueIdentifier);
 
-        linkwww = new WWW(ServerConfig.ApiUrl);
+        linkwww = new WWW(ServerConfig.UpdateInfoUrl);
         yield return linkwww;
         if (!string.IsNullOrEmpty(linkwww.error))
         {
@@ -407,30 +407,30 @@ public class GameControl : MonoBehaviour
         PanelMessageSytem messageUpdate = PopupAndLoadingScript.instance.messageUpdate;
         // updatemode selects the prompt. 1 offers to open the update link, 2 opens it and then
         // quits, 3 only shows the message, and 4 quits after OK. Any other value shows nothing.
-        switch (GameConfig.buildIndex)
+        switch (GameConfig.updateMode)
         {
             case 1:
-                messageUpdate.SetButtonText(GameConfig.okLabel, GameConfig.cancelLabel);
-                messageUpdate.ShowMessage(GameConfig.pendingNotice, () =>
+                messageUpdate.SetButtonText(GameConfig.updateOption1, GameConfig.updateOption2);
+                messageUpdate.ShowMessage(GameConfig.updateMessage, () =>
                 {
-                    Application.OpenURL(GameConfig.errorMessage);
+                    Application.OpenURL(GameConfig.updateTarget);
                 });
                 break;
             case 2:
-                messageUpdate.SetButtonText(GameConfig.okLabel, GameConfig.cancelLabel);
-                messageUpdate.ShowMessageOk(GameConfig.pendingNotice, () =>
+                messageUpdate.SetButtonText(GameConfig.updateOption1, GameConfig.updateOption2);
+                messageUpdate.ShowMessageOk(GameConfig.updateMessage, () =>
                 {
-                    Application.OpenURL(GameConfig.errorMessage);
+                    Application.OpenURL(GameConfig.updateTarget);
                     QuitApplication();
                 });
                 break;
             case 3:
-                messageUpdate.SetButtonText(GameConfig.okLabel, GameConfig.cancelLabel);
-                messageUpdate.ShowMessage(GameConfig.pendingNotice);
+                messageUpdate.SetButtonText(GameConfig.updateOption1, GameConfig.updateOption2);
+                messageUpdate.ShowMessage(GameConfig.updateMessage);
                 break;
             case 4:
-                messageUpdate.SetButtonText(GameConfig.okLabel, GameConfig.cancelLabel);
-                messageUpdate.ShowMessageOk(GameConfig.pendingNotice, () =>
+                messageUpdate.SetButtonText(GameConfig.updateOption1, GameConfig.updateOption2);
+                messageUpdate.ShowMessageOk(GameConfig.updateMessage, () =>
                 {
                     QuitApplication();
                 });
@@ -450,7 +450,7 @@ public class GameControl : MonoBehaviour
     {
         // The checkMobileNetwork flag enables this gate. With no SIM ready, or a network name not
         // containing one of the three listed carriers, the same three flags are switched off.
-        if (GameConfig.isMuted)
+        if (GameConfig.checkMobileNetwork)
         {
             int simReady = CarrierHelper.CheckSimReady();
             Logger.LogMessage("Sim ready:  " + simReady, null);
@@ -498,11 +498,11 @@ public class GameControl : MonoBehaviour
             FB.ActivateApp();
         }
 
-        if (!string.IsNullOrEmpty(GameConfig.statusText))
+        if (!string.IsNullOrEmpty(GameConfig.facebookPrivateAppId))
         {
             // When the config provides an app id, the SDK is initialised again with it and the app
             // activation is reported.
-            FB.Init(GameConfig.statusText, null, true, true, true, false, true, null, "en_US", null, null);
+            FB.Init(GameConfig.facebookPrivateAppId, null, true, true, true, false, true, null, "en_US", null, null);
             FB.ActivateApp();
         }
 
@@ -708,11 +708,11 @@ public class GameControl : MonoBehaviour
         }
         // The tai xiu button follows the per-game tx flag from ip_list, and only while isTx is on.
         // A game missing from that table leaves the button's state unchanged.
-        if (GameConfig.showTutorial)
+        if (GameConfig.isTaiXiuEnabled)
         {
-            if (GameConfig.flagCache.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
+            if (GameConfig.gameTaiXiuMap.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
             {
-                var isTaixiu = GameConfig.flagCache[GameBootstrap.PrefsStore.CurrentGameId];
+                var isTaixiu = GameConfig.gameTaiXiuMap[GameBootstrap.PrefsStore.CurrentGameId];
                 PopupAndLoadingScript.instance.objTaiXiu.SetActive(isTaixiu);
             }
         }
@@ -748,7 +748,7 @@ public class GameControl : MonoBehaviour
                 // the counter, so one more failure prompts again.
                 if (countTimeConnect < 6)
                 {
-                    cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+                    cubeia.Connect(GameConfig.serverIp, 4123);
                     countTimeConnect ++;
                     StartCoroutine(ReConnectedCubeia());
                 }
@@ -786,21 +786,21 @@ public class GameControl : MonoBehaviour
 
     void Init()
     {
-        // The same game ids are keys in localeMap, nameMap and idMap. idMap values must equal
+        // The same game ids are keys in gameIconMap, nameMap and gameSceneMap. gameSceneMap values must equal
         // scene names, because packet routing looks scenes up by them.
-        GameConfig.localeMap.Add(8002.ToString(), "icon_bacay");
-        GameConfig.localeMap.Add(8003.ToString(), "icon_xito");
-        GameConfig.localeMap.Add(8004.ToString(), "icon_maubinh");
-        GameConfig.localeMap.Add(8005.ToString(), "icon_tlmn");
-        GameConfig.localeMap.Add(8006.ToString(), "icon_phom");
-        GameConfig.localeMap.Add(8007.ToString(), "icon_chan");
-        GameConfig.localeMap.Add(8008.ToString(), "icon_poker");
-        GameConfig.localeMap.Add(8010.ToString(), "icon_lieng");
-        GameConfig.localeMap.Add(8011.ToString(), "icon_gate");
-        GameConfig.localeMap.Add(8012.ToString(), "icon_sam");
-        GameConfig.localeMap.Add(8013.ToString(), "icon_xocdia");
-        GameConfig.localeMap.Add(8027.ToString(), "icon_minidice");
-        GameConfig.localeMap.Add(8031.ToString(), "icon_chuabiet");
+        GameConfig.gameIconMap.Add(8002.ToString(), "icon_bacay");
+        GameConfig.gameIconMap.Add(8003.ToString(), "icon_xito");
+        GameConfig.gameIconMap.Add(8004.ToString(), "icon_maubinh");
+        GameConfig.gameIconMap.Add(8005.ToString(), "icon_tlmn");
+        GameConfig.gameIconMap.Add(8006.ToString(), "icon_phom");
+        GameConfig.gameIconMap.Add(8007.ToString(), "icon_chan");
+        GameConfig.gameIconMap.Add(8008.ToString(), "icon_poker");
+        GameConfig.gameIconMap.Add(8010.ToString(), "icon_lieng");
+        GameConfig.gameIconMap.Add(8011.ToString(), "icon_gate");
+        GameConfig.gameIconMap.Add(8012.ToString(), "icon_sam");
+        GameConfig.gameIconMap.Add(8013.ToString(), "icon_xocdia");
+        GameConfig.gameIconMap.Add(8027.ToString(), "icon_minidice");
+        GameConfig.gameIconMap.Add(8031.ToString(), "icon_chuabiet");
 
         GameConfig.nameMap.Add(8002.ToString(), "Ba Cây");
         GameConfig.nameMap.Add(8003.ToString(), "Xì Tố");
@@ -816,19 +816,19 @@ public class GameControl : MonoBehaviour
         GameConfig.nameMap.Add(8027.ToString(), "Mini Dice");
         GameConfig.nameMap.Add(8031.ToString(), "Chưa ");
 
-        GameConfig.idMap.Add(8002.ToString(), "bacay");
-        GameConfig.idMap.Add(8003.ToString(), "xito");
-        GameConfig.idMap.Add(8004.ToString(), "maubinh");
-        GameConfig.idMap.Add(8005.ToString(), "tlmn");
-        GameConfig.idMap.Add(8006.ToString(), "tala");
-        GameConfig.idMap.Add(8007.ToString(), "chan");
-        GameConfig.idMap.Add(8008.ToString(), "poker");
-        GameConfig.idMap.Add(8010.ToString(), "lieng");
-        GameConfig.idMap.Add(8011.ToString(), "gate");
-        GameConfig.idMap.Add(8012.ToString(), "sam");
-        GameConfig.idMap.Add(8013.ToString(), "xocdia");
-        GameConfig.idMap.Add(8027.ToString(), "mini_dice");
-        GameConfig.idMap.Add(8031.ToString(), "chua_biet");
+        GameConfig.gameSceneMap.Add(8002.ToString(), "bacay");
+        GameConfig.gameSceneMap.Add(8003.ToString(), "xito");
+        GameConfig.gameSceneMap.Add(8004.ToString(), "maubinh");
+        GameConfig.gameSceneMap.Add(8005.ToString(), "tlmn");
+        GameConfig.gameSceneMap.Add(8006.ToString(), "tala");
+        GameConfig.gameSceneMap.Add(8007.ToString(), "chan");
+        GameConfig.gameSceneMap.Add(8008.ToString(), "poker");
+        GameConfig.gameSceneMap.Add(8010.ToString(), "lieng");
+        GameConfig.gameSceneMap.Add(8011.ToString(), "gate");
+        GameConfig.gameSceneMap.Add(8012.ToString(), "sam");
+        GameConfig.gameSceneMap.Add(8013.ToString(), "xocdia");
+        GameConfig.gameSceneMap.Add(8027.ToString(), "mini_dice");
+        GameConfig.gameSceneMap.Add(8031.ToString(), "chua_biet");
     }
 
     /// <summary>
@@ -919,12 +919,12 @@ public class GameControl : MonoBehaviour
             return;
         }
 
-        // When the game id has no entry in idMap, the scene name stays empty, no scene matches,
+        // When the game id has no entry in gameSceneMap, the scene name stays empty, no scene matches,
         // and the snapshot dispatch is skipped.
         string nameScene = string.Empty;
-        if (GameConfig.idMap.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
+        if (GameConfig.gameSceneMap.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
         {
-            nameScene = GameConfig.idMap[GameBootstrap.PrefsStore.CurrentGameId];
+            nameScene = GameConfig.gameSceneMap[GameBootstrap.PrefsStore.CurrentGameId];
         }
 
         if (SceneManager.GetSceneByName(nameScene).isLoaded && cubeia.SnapshotListener != null)
@@ -995,9 +995,9 @@ public class GameControl : MonoBehaviour
             StartCoroutine(DispatchProtocolToListener(packet, cubeia.ForcedLogoutListener));
         }
 
-        if (GameConfig.idMap.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
+        if (GameConfig.gameSceneMap.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
         {
-            nameScene = GameConfig.idMap[GameBootstrap.PrefsStore.CurrentGameId];
+            nameScene = GameConfig.gameSceneMap[GameBootstrap.PrefsStore.CurrentGameId];
         }
 
         // Game packets are held and retried every 0.05 s until the current game's scene has
@@ -1042,9 +1042,9 @@ public class GameControl : MonoBehaviour
     public void HandleSceneTransport(ProtocolObject packet)
     {
         string nameScene = string.Empty;
-        if (GameConfig.idMap.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
+        if (GameConfig.gameSceneMap.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
         {
-            nameScene = GameConfig.idMap[GameBootstrap.PrefsStore.CurrentGameId];
+            nameScene = GameConfig.gameSceneMap[GameBootstrap.PrefsStore.CurrentGameId];
         }
 
         // The same 0.05 s retry holds scene packets until the current game's scene is loaded.
@@ -1142,8 +1142,8 @@ public class GameControl : MonoBehaviour
             case 8005:
                 ApplyTienLenLayout(players);
                 // Empty-seat markers appear only when this client is the master, sits alone, and
-                // loginStep is 1. Otherwise every marker except seat 0 is hidden.
-                if (GameConfig.loginStep == 1 && isMaster && players.Count == 1)
+                // typePlayGame is 1. Otherwise every marker except seat 0 is hidden.
+                if (GameConfig.typePlayGame == 1 && isMaster && players.Count == 1)
                 {
                     for (int i = 1; i < seats.Length; i++)
                         seats[i].gameObject.SetActive(true);
@@ -1156,7 +1156,7 @@ public class GameControl : MonoBehaviour
                 break;
             case 8012:
                 ApplySamLayout(players);
-                if (GameConfig.loginStep == 1 && isMaster && players.Count == 1)
+                if (GameConfig.typePlayGame == 1 && isMaster && players.Count == 1)
                 {
                     for (int i = 1; i < seats.Length; i++)
                         seats[i].gameObject.SetActive(true);
@@ -1293,7 +1293,7 @@ public class GameControl : MonoBehaviour
         // onComplete has already run at this point, so a callback sees the seat markers and
         // IsTableMaster as they were before this call.
         GameBootstrap.PrefsStore.IsTableMaster = isMaster;
-        // Here the marker rule depends on maxPlayers == 2 rather than on loginStep, unlike the
+        // Here the marker rule depends on maxPlayers == 2 rather than on typePlayGame, unlike the
         // Tien Len and Sam branches.
         if (GameConfig.maxPlayers == 2 && isMaster && players.Count == 1)
         {
@@ -1685,9 +1685,9 @@ public class GameControl : MonoBehaviour
     public void HandleForcedLogout(ProtocolObject packet)
     {
         string nameScene = string.Empty;
-        if (GameConfig.idMap.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
+        if (GameConfig.gameSceneMap.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
         {
-            nameScene = GameConfig.idMap[GameBootstrap.PrefsStore.CurrentGameId];
+            nameScene = GameConfig.gameSceneMap[GameBootstrap.PrefsStore.CurrentGameId];
         }
 
         // The logout prompt is shown only when a lobby, room or game scene is open. On the login

@@ -90,23 +90,23 @@ public class GameLoginController : BaseAppController
                     // ip stays empty when the cache has no entry for CurrentGameId and the "8027"
                     // fallback does not apply. Connect then receives an empty host.
                     string ip = string.Empty;
-                    if (GameConfig.stringCache.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
+                    if (GameConfig.gameIpMap.ContainsKey(GameBootstrap.PrefsStore.CurrentGameId))
                     {
-                        ip = GameConfig.stringCache[GameBootstrap.PrefsStore.CurrentGameId];
+                        ip = GameConfig.gameIpMap[GameBootstrap.PrefsStore.CurrentGameId];
                     }
                     else
                     {
                         if (GameBootstrap.PrefsStore.CurrentGameId.Equals("8027"))
                         {
-                            ip = GameConfig.stringCache[8005.ToString()];
+                            ip = GameConfig.gameIpMap[8005.ToString()];
                         }
                     }
 
-                    // The host is kept in pendingSessionKey, and the login handlers reset it to
+                    // The host is kept in serverIp, and the login handlers reset it to
                     // empty when a login is rejected.
-                    GameConfig.pendingSessionKey = ip;
-                    Logger.LogMessage("ip " + GameConfig.pendingSessionKey, null);
-                    GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+                    GameConfig.serverIp = ip;
+                    Logger.LogMessage("ip " + GameConfig.serverIp, null);
+                    GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
 
                     // Only the connect path starts the wait view. The connected path stops it
                     // after sending.
@@ -142,11 +142,11 @@ public class GameLoginController : BaseAppController
                             GameControl.instance.cubeia.SendPacket(logoutPacket);
                         }
                     }
-                    GameConfig.pendingSessionKey = string.Empty;
+                    GameConfig.serverIp = string.Empty;
                 }
                 else
                 {
-                    GameConfig.pendingSessionKey = string.Empty;
+                    GameConfig.serverIp = string.Empty;
                     View.OnUpdateView("HanelMessageError", loginResponsePacket.message);
                 }
             }
@@ -160,7 +160,7 @@ public class GameLoginController : BaseAppController
                 // parse as an integer, or int.Parse throws here.
                 if (string.IsNullOrEmpty(gameId))
                 {
-                    gameId = GameConfig.menuLabels[0];
+                    gameId = GameConfig.gameIds[0];
                 }
 
                 SocketIOController.instance.timeReceiveLoginSuccess = Time.realtimeSinceStartup;
@@ -185,7 +185,7 @@ public class GameLoginController : BaseAppController
                     PopupAndLoadingScript.instance.HideLoading();
                     string message1 = loginResponsePacket.message;
                     View.OnUpdateView("HanelMessageError", message1);
-                    GameConfig.pendingSessionKey = string.Empty;
+                    GameConfig.serverIp = string.Empty;
                 }
                 else if (loginResponsePacket.code == -12)
                 {
@@ -262,7 +262,7 @@ public class GameLoginController : BaseAppController
                     GameBootstrap.PrefsStore.LevelPercent = int.Parse(jlog["MVip"].ToString());
                     GameBootstrap.PrefsStore.AvatarId = jlog["A"].ToString();
                     // Only the last two digits are kept, e.g. an NM of 205 gives 5.
-                    GameConfig.retryAttempts = int.Parse(jlog["NM"].ToString()) % 100;
+                    GameConfig.unreadMailCount = int.Parse(jlog["NM"].ToString()) % 100;
                     int mailCount = int.Parse(jlog["MT"].ToString());
                     string ava = jlog["Tinyurl"].ToString();
                     // Substring(3) drops the first three characters whatever their position, e.g.
@@ -284,9 +284,9 @@ public class GameLoginController : BaseAppController
                             // table.
                             GameControl.instance.cubeia.SetDisconnectListener(null);
                             GameControl.instance.cubeia.SetConnectionListener(null);
-                            // retryAttempts holds the trimmed NM value, and any value above zero
+                            // unreadMailCount holds the trimmed NM value, and any value above zero
                             // shows the admin-mail notice.
-                            if (GameConfig.retryAttempts > 0)
+                            if (GameConfig.unreadMailCount > 0)
                             {
                                 SoundControl.instance.PlaySound("message", false);
                                 PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_mail_admin"),

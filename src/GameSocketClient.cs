@@ -253,7 +253,7 @@ public class GameSocketClient
 		{
 			GameTransportPacket pk = new GameTransportPacket();
 			pk.pid = GameBootstrap.PrefsStore.UserId;
-			pk.tableid = GameConfig.eventIndex;
+			pk.tableid = GameConfig.tableId;
 			byte[] bytearray = UrlBuilder.ConvertStringToBytes(map.ToString());
 			pk.gamedata = bytearray;
 			SendPacket(pk);

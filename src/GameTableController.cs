@@ -96,7 +96,7 @@ public class GameTableController : BaseAppController {
 		// T is sent as a string here, not as a number.
 		_object ["T"] = "0";
 		// AG carries the last synced tick value.
-		_object ["AG"] = GameConfig.lastSyncTicks;
+		_object ["AG"] = GameConfig.tableBet;
 		GameControl.instance.cubeia.SendServiceTransport (_object);
 	}
 
@@ -106,11 +106,11 @@ public class GameTableController : BaseAppController {
 		// reconnect is started with the stored session key, and the view is told to wait.
 		if (GameControl.instance.cubeia.IsConnected ()) {
 			LeaveRequestPacket _object = new LeaveRequestPacket ();
-			_object.tableid = GameConfig.eventIndex;
+			_object.tableid = GameConfig.tableId;
 			GameControl.instance.cubeia.SendPacket (_object);
 		} else {
 			// 4123 is passed through unchanged alongside the session key.
-			GameControl.instance.cubeia.Connect (GameConfig.pendingSessionKey, 4123);
+			GameControl.instance.cubeia.Connect (GameConfig.serverIp, 4123);
 			View.OnUpdateView ("WaitConnectToLeaveTable");
 		}
 	}

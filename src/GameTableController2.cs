@@ -45,21 +45,21 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
     {
         // The list is shared and kept between tables, so it is filled afresh. The later code relies
         // on these levels staying in ascending order.
-        GameConfig.pendingRoomIds.Clear();
-        GameConfig.pendingRoomIds.Add(100);
-        GameConfig.pendingRoomIds.Add(500);
-        GameConfig.pendingRoomIds.Add(1000);
-        GameConfig.pendingRoomIds.Add(5000);
-        GameConfig.pendingRoomIds.Add(10000);
-        GameConfig.pendingRoomIds.Add(50000);
-        GameConfig.pendingRoomIds.Add(100000);
-        GameConfig.pendingRoomIds.Add(500000);
-        GameConfig.pendingRoomIds.Add(1000000);
-        GameConfig.pendingRoomIds.Add(5000000);
-        GameConfig.pendingRoomIds.Add(10000000);
-        GameConfig.pendingRoomIds.Add(50000000);
-        GameConfig.pendingRoomIds.Add(100000000);
-        GameConfig.pendingRoomIds.Add(500000000);
+        GameConfig.betLevels.Clear();
+        GameConfig.betLevels.Add(100);
+        GameConfig.betLevels.Add(500);
+        GameConfig.betLevels.Add(1000);
+        GameConfig.betLevels.Add(5000);
+        GameConfig.betLevels.Add(10000);
+        GameConfig.betLevels.Add(50000);
+        GameConfig.betLevels.Add(100000);
+        GameConfig.betLevels.Add(500000);
+        GameConfig.betLevels.Add(1000000);
+        GameConfig.betLevels.Add(5000000);
+        GameConfig.betLevels.Add(10000000);
+        GameConfig.betLevels.Add(50000000);
+        GameConfig.betLevels.Add(100000000);
+        GameConfig.betLevels.Add(500000000);
 
         List<long> list = GetListInfoMucCuoc();
         this.View.OnUpdateView("HandleSetMucCuoc", list);
@@ -78,25 +78,25 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
 
         List<long> listX1 = new List<long>();
 
-        for (int i = 0; i < GameConfig.pendingRoomIds.Count; i++)
+        for (int i = 0; i < GameConfig.betLevels.Count; i++)
         {
-            if (GameConfig.pendingRoomIds[i] >= moneyX1)
+            if (GameConfig.betLevels[i] >= moneyX1)
             {
                 if (i >= 4)
                 {
                     // Takes the four levels below the match, not the match itself, so the order is
                     // descending here but ascending in the other branch.
-                    listX1.Add(GameConfig.pendingRoomIds[i - 1]);
-                    listX1.Add(GameConfig.pendingRoomIds[i - 2]);
-                    listX1.Add(GameConfig.pendingRoomIds[i - 3]);
-                    listX1.Add(GameConfig.pendingRoomIds[i - 4]);
+                    listX1.Add(GameConfig.betLevels[i - 1]);
+                    listX1.Add(GameConfig.betLevels[i - 2]);
+                    listX1.Add(GameConfig.betLevels[i - 3]);
+                    listX1.Add(GameConfig.betLevels[i - 4]);
                     break;
                 }
                 else
                 {
                     for (int j = 0; j < 4; j++)
                     {
-                        listX1.Add(GameConfig.pendingRoomIds[j]);
+                        listX1.Add(GameConfig.betLevels[j]);
                     }
                     break;
                 }
@@ -112,9 +112,9 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
     private void LeaveTableRequest(params object[] args)
     {
         LeaveRequestPacket pk = new LeaveRequestPacket();
-        // The table id is taken from GameConfig.eventIndex, so that value must hold the current
+        // The table id is taken from GameConfig.tableId, so that value must hold the current
         // table when leave is requested.
-        pk.tableid = GameConfig.eventIndex;
+        pk.tableid = GameConfig.tableId;
         GameControl.instance.cubeia.SendPacket(pk);
     }
 

@@ -60,7 +60,7 @@ public class GameTableController3 : BaseAppController
 		jo["evt"] = "ivp";
 		jo["T"] = "0";
 		// Sends the last synced ticks along with the invite request.
-		jo["AG"] = GameConfig.lastSyncTicks;
+		jo["AG"] = GameConfig.tableBet;
 		GameControl.instance.cubeia.SendServiceTransport(jo);
 	}
 
@@ -166,10 +166,10 @@ public class GameTableController3 : BaseAppController
 		// connecting.
 		if (GameControl.instance.cubeia.IsConnected()) {
 			LeaveRequestPacket packet = new LeaveRequestPacket();
-			packet.tableid = GameConfig.eventIndex;
+			packet.tableid = GameConfig.tableId;
 			GameControl.instance.cubeia.SendPacket(packet); 
 		} else {
-			GameControl.instance.cubeia.Connect (GameConfig.pendingSessionKey, 4123);
+			GameControl.instance.cubeia.Connect (GameConfig.serverIp, 4123);
 			this.View.OnUpdateView("WaitConnectToLeaveTable", new object[]{});
 		}
 	}

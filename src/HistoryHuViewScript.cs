@@ -53,7 +53,7 @@ public class HistoryHuViewScript : BaseAppScript
         // off-screen.
         if (uniWebView != null)
         {
-            uniWebView.url = ServerConfig.ChatUrl;
+            uniWebView.url = ServerConfig.HuIntroUrl;
             uniWebView.Load();
             uniWebView.transform.localScale = Vector3.one;
         }

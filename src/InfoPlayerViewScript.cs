@@ -138,9 +138,9 @@ public class InfoPlayerViewScript : Us.Mobile.CoreBase.BaseAppScript
     }
     IEnumerator Cor_SetAvata(GameObject go)
     {
-        // Avatars are numbered from 1 up to GameConfig.maxNameLength inclusive, so a limit of 0
+        // Avatars are numbered from 1 up to GameConfig.avatarCount inclusive, so a limit of 0
         // adds no items.
-        for (int i = 1; i <= GameConfig.maxNameLength; i++)
+        for (int i = 1; i <= GameConfig.avatarCount; i++)
         {
             GameObject itemAvata = Instantiate(go);
             itemAvata.transform.SetParent(tf_parent_avta);

@@ -12,10 +12,10 @@ public class ItemGame : MonoBehaviour
     {
         this.typeGame = typeGame;
         this.nameGame = nameGame;
-        // Game types with no localeMap entry keep whatever image the prefab already has.
-        if (GameConfig.localeMap.ContainsKey(typeGame))
+        // Game types with no gameIconMap entry keep whatever image the prefab already has.
+        if (GameConfig.gameIconMap.ContainsKey(typeGame))
         {
-            LoadAssetBundle.LoadSpriteToImage(img_game, "ui", GameConfig.localeMap[typeGame]);
+            LoadAssetBundle.LoadSpriteToImage(img_game, "ui", GameConfig.gameIconMap[typeGame]);
         }
     }
 

@@ -35,7 +35,7 @@ public class ItemHistoryJackpotUI : MonoBehaviour
         // keeping the same face if the row is shown again.
         if (id == 0)
         {
-            id = UnityEngine.Random.Range(1, GameConfig.maxNameLength);
+            id = UnityEngine.Random.Range(1, GameConfig.avatarCount);
             JackpotData.Rank = id;
         }
         if (GameConfig.avatarTextures[id - 1] != null)

@@ -32,7 +32,7 @@ public class ItemInviteUI : MonoBehaviour
         jobject["evt"] = "ivp";
         jobject["T"] = "1";
         jobject["OID"] = InviteData.Id;
-        jobject["AG"] = GameConfig.lastSyncTicks;
+        jobject["AG"] = GameConfig.tableBet;
         GameControl.instance.cubeia.SendServiceTransport(jobject);
         // The invite goes out at once; the row is removed from the shared list only after the 0.2
         // s shrink finishes, so the count can lag until then.

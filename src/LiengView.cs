@@ -109,10 +109,10 @@ public class LiengView : BaseAppScript
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
     void HandleUpdateIDtable(params object[] args)
     {
-        GameConfig.eventIndex = (int)args[0];
-        GameConfig.lastSyncTicks = (long)args[1];
-        idTableTxt.text = "ID " + GameConfig.eventIndex;
-        muccuocTxt.text = "Mức cược " + GameConfig.lastSyncTicks;
+        GameConfig.tableId = (int)args[0];
+        GameConfig.tableBet = (long)args[1];
+        idTableTxt.text = "ID " + GameConfig.tableId;
+        muccuocTxt.text = "Mức cược " + GameConfig.tableBet;
     }
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
     void HandleInvite(params object[] args)
@@ -540,7 +540,7 @@ public class LiengView : BaseAppScript
         yield return new WaitUntil(() => isSeatsArranged == true);
         // Each player's bet for the round starts at the table stake, which every seat pays as an
         // ante below.
-        moneyAGB = System.Convert.ToInt32(GameConfig.lastSyncTicks);
+        moneyAGB = System.Convert.ToInt32(GameConfig.tableBet);
         messagePanel.SetActive(false);
         SetActionButtons(false, false, false);
         int[] cardPositions = DeckPlayRules.SortByRank((int[])args[0]);
@@ -575,8 +575,8 @@ public class LiengView : BaseAppScript
                 matlatitien = i;
             }
 
-            BetController(listPlayersView[i], System.Convert.ToInt32(GameConfig.lastSyncTicks));
-            ((Component)listPlayersView[i]).GetComponentInChildren<ArrayChip>().AddBetChips(GameConfig.lastSyncTicks, false);
+            BetController(listPlayersView[i], System.Convert.ToInt32(GameConfig.tableBet));
+            ((Component)listPlayersView[i]).GetComponentInChildren<ArrayChip>().AddBetChips(GameConfig.tableBet, false);
 
         }
         if (matlatitien != -1)
@@ -931,7 +931,7 @@ public class LiengView : BaseAppScript
         string name = (string)args[0];
         // Either the local player's name or the table ID means this client is leaving, which tears
         // down the connection callbacks and stops the controller before loading the room.
-        if (name.Equals(GameBootstrap.PrefsStore.PlayerName) || name.Equals(GameConfig.eventIndex.ToString()))
+        if (name.Equals(GameBootstrap.PrefsStore.PlayerName) || name.Equals(GameConfig.tableId.ToString()))
         {
             Logger.LogMessage("nhan lenh thoat" + name, null);
             Logger.LogMessage("bat dau ngat ket noi", null);
@@ -1105,7 +1105,7 @@ public class LiengView : BaseAppScript
     {
         // The plus and minus buttons move the slider by one table stake, clamped between 0 and the
         // balance.
-        int currentValue = Mathf.RoundToInt(betSlider.value) + System.Convert.ToInt32(GameConfig.lastSyncTicks);
+        int currentValue = Mathf.RoundToInt(betSlider.value) + System.Convert.ToInt32(GameConfig.tableBet);
         if (currentValue > Mathf.RoundToInt(betSlider.maxValue))
         {
             currentValue = Mathf.RoundToInt(betSlider.maxValue);
@@ -1114,7 +1114,7 @@ public class LiengView : BaseAppScript
     }
     public void ClickSubBetBtn()
     {
-        int currentValue = Mathf.RoundToInt(betSlider.value) - System.Convert.ToInt32(GameConfig.lastSyncTicks);
+        int currentValue = Mathf.RoundToInt(betSlider.value) - System.Convert.ToInt32(GameConfig.tableBet);
         if (currentValue < 0)
         {
             currentValue = 0;
@@ -1186,7 +1186,7 @@ public class LiengView : BaseAppScript
         }
         else if (retryPhomCycle < 4)
         {
-            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
             retryPhomCycle++;
             StartCoroutine(WaitConnect());
         }
@@ -1244,7 +1244,7 @@ public class LiengView : BaseAppScript
     void ChangeBetTable(params object[] args)
     {
         long gameBetNum = (long)args[0];
-        HandleUpdateIDtable(GameConfig.eventIndex, gameBetNum);
+        HandleUpdateIDtable(GameConfig.tableId, gameBetNum);
         for (int i = 0; i < listPlayersView.Count; i++)
         {
             // A change of stake clears readiness. Only the table master stays marked as passed.

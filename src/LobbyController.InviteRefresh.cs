@@ -16,7 +16,7 @@ public partial class LobbyController : BaseAppController
         JObject jobject = new JObject();
         jobject["evt"] = "ivp";
         jobject["T"] = "0";
-        jobject["AG"] = GameConfig.lastSyncTicks;
+        jobject["AG"] = GameConfig.tableBet;
         GameControl.instance.cubeia.SendServiceTransport(jobject);
     }
 }

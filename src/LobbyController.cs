@@ -50,13 +50,13 @@ public partial class LobbyController : BaseAppController {
 		// one.
 		GameBootstrap.PrefsStore.CurrentGameId = gameId;
 		if(!String.IsNullOrEmpty(gameId) && !String.IsNullOrEmpty(host)) {
-			if(!host.Equals(GameConfig.pendingSessionKey)) {
-				GameConfig.pendingSessionKey = host;
+			if(!host.Equals(GameConfig.serverIp)) {
+				GameConfig.serverIp = host;
 				Logger.LogMessage("Id "+ gameId + " Ip " + host + " OPERATOR_ID " + operatorId);
 				// A different host means the current session is dropped and a logout is sent.
 				// SendLogout then queues a fresh login, so the select happens after the new login
 				// succeeds.
-				GameControl.instance.cubeia.Connect (GameConfig.pendingSessionKey, 4123);
+				GameControl.instance.cubeia.Connect (GameConfig.serverIp, 4123);
 				View.OnUpdateView("SendLogout");
 			}
 			else {
@@ -129,7 +129,7 @@ public partial class LobbyController : BaseAppController {
 			SendSelectGame (int.Parse (GameBootstrap.PrefsStore.CurrentGameId));
 		} else {
 			// Code -1 logs out of any live connection and queues a login with argument 2. Every
-			// failure clears pendingSessionKey, so the next SendGameIdRequest treats the host as
+			// failure clears serverIp, so the next SendGameIdRequest treats the host as
 			// new and reconnects.
 			if (response.code == -1) {
 				if(GameControl.instance.cubeia!=null && GameControl.instance.cubeia.IsConnected()) {
@@ -137,12 +137,12 @@ public partial class LobbyController : BaseAppController {
 					GameControl.instance.cubeia.SendPacket (request);
 				}
 				View.OnUpdateView("SendLoginRequest",2);
-				GameConfig.pendingSessionKey = string.Empty;
+				GameConfig.serverIp = string.Empty;
 			} else if (response.code == -1000) {
-				GameConfig.pendingSessionKey = string.Empty;
+				GameConfig.serverIp = string.Empty;
 			} else {
 				string message = response.message;
-				GameConfig.pendingSessionKey = string.Empty;
+				GameConfig.serverIp = string.Empty;
 				PopupAndLoadingScript.instance.messageSytem.ShowMessage (message);
 			}	
 		}
@@ -198,7 +198,7 @@ public partial class LobbyController : BaseAppController {
 				GameBootstrap.PrefsStore.AvatarId = data0 ["A"].ToString ();
 				// Only the last two digits of NM are kept. For example, 1203 gives 3. A value
 				// above 0 triggers the admin-mail popup after the room loads.
-				GameConfig.retryAttempts = int.Parse (data0 ["NM"].ToString ()) % 100;
+				GameConfig.unreadMailCount = int.Parse (data0 ["NM"].ToString ()) % 100;
 				int mailInBanh = int.Parse (data0 ["MT"].ToString ());
 				GameControl.instance.numberMailInBanh = mailInBanh;
                 string url = data0["Tinyurl"].ToString();
@@ -224,7 +224,7 @@ public partial class LobbyController : BaseAppController {
                         // point this controller no longer handles login or service packets.
                         GameControl.instance.cubeia.SetJoinListener(null);
                         GameControl.instance.cubeia.SetLogoutListener(null);
-                        if (GameConfig.retryAttempts > 0)
+                        if (GameConfig.unreadMailCount > 0)
                         {
                             SoundControl.instance.PlaySound("message", false);
                             PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_mail_admin"), delegate
@@ -455,7 +455,7 @@ public partial class LobbyController : BaseAppController {
 			{
 				GameControl.instance.cubeia.SetJoinListener(null);
 				GameControl.instance.cubeia.SetLogoutListener(null);
-				if (GameConfig.retryAttempts > 0)
+				if (GameConfig.unreadMailCount > 0)
 				{
 					SoundControl.instance.PlaySound("message", false);
 					PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_mail_admin"), delegate

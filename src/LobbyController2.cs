@@ -65,7 +65,7 @@ public class LobbyController2 : BaseAppController
         data["evt"] = "playnow";
         data["D"] = GameConfig.sessionCounter;
         data["M"] = tbet.StartGold;
-        data["S"] = GameConfig.loginStep;
+        data["S"] = GameConfig.typePlayGame;
 
         GameControl.instance.cubeia.SendServiceTransport(data);
         

@@ -53,7 +53,7 @@ public class LobbyViewScript : BaseAppScript
         StartCoroutine(DelayDoChuyen());
         txt_info_ver.text = string.Format("Ver: {0}  Ref:  {1}\nDis_Id: {2}  Package: {3}",Application.version, GameConfig.platformId, GameBootstrap.PrefsStore.DisId, Application.identifier);
         SocketIOController.instance.SendRegisterInfo();
-        PopupAndLoadingScript.instance.objTaiXiu.SetActive(GameConfig.showTutorial);
+        PopupAndLoadingScript.instance.objTaiXiu.SetActive(GameConfig.isTaiXiuEnabled);
     }
 
     IEnumerator CheckConnect()
@@ -136,10 +136,10 @@ public class LobbyViewScript : BaseAppScript
 
         // The badge's parent object is toggled, so the whole badge hides when the count is zero or
         // below.
-        if (GameConfig.retryAttempts > 0)
+        if (GameConfig.unreadMailCount > 0)
         {
             txt_num_mail.transform.parent.gameObject.SetActive(true);
-            txt_num_mail.text = GameConfig.retryAttempts + "";
+            txt_num_mail.text = GameConfig.unreadMailCount + "";
 
         }
         else
@@ -285,13 +285,13 @@ public class LobbyViewScript : BaseAppScript
                         LoadAssetBundle.LoadScene("login", "login",null,0.01f);
                     });
                 }
-				Logger.LogMessage("IP:   " + serverIp + "\n Current IP:   "+ GameConfig.pendingSessionKey);
+				Logger.LogMessage("IP:   " + serverIp + "\n Current IP:   "+ GameConfig.serverIp);
 				if (TaiXiuViewScript.instance != null) {
 					// While the player has a stake on either side here, switching to a server
-					// other than pendingSessionKey is refused. The return keeps conectionMMO set,
+					// other than serverIp is refused. The return keeps conectionMMO set,
 					// so later connect attempts are ignored until a login response resets it.
 					if (TaiXiuViewScript.instance.money_me_xiu > 0 || TaiXiuViewScript.instance.money_me_tai > 0) {
-						if(serverIp.Equals(GameConfig.pendingSessionKey)==false)
+						if(serverIp.Equals(GameConfig.serverIp)==false)
 						{
                             PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_msg_chuyen_game_tx"));
 							return;
@@ -326,7 +326,7 @@ public class LobbyViewScript : BaseAppScript
             // retry by hand.
             if (LogoutReconnectCount < 4)
             {
-                GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+                GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
                 StartCoroutine(RetryLogout());
                 LogoutReconnectCount++;
             }
@@ -378,7 +378,7 @@ public class LobbyViewScript : BaseAppScript
             // each get their own four attempts.
             if (ReconnectCount < 4)
             {
-                GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+                GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
                 StartCoroutine(RetryLogout());
                 ReconnectCount++;
             }
@@ -559,12 +559,12 @@ public class LobbyViewScript : BaseAppScript
 
         // The keys are copied into a list so they can be indexed. The index i also becomes each
         // item's object name.
-        List<string> list = new List<string>(GameConfig.stringCache.Keys);
+        List<string> list = new List<string>(GameConfig.gameIpMap.Keys);
         for (int i = 0; i < list.Count; i++)
         {
-            // A game is listed only if it is not in chatHistory and its id is one of the six ids
+            // A game is listed only if it is not in disabledGameIds and its id is one of the six ids
             // here.
-            if (!GameConfig.chatHistory.Contains(list[i]))
+            if (!GameConfig.disabledGameIds.Contains(list[i]))
             {
                 if (list[i].Equals(8006.ToString()) || list[i].Equals(8005.ToString())
                  || list[i].Equals(8012.ToString()) || list[i].Equals(8013.ToString()) 
@@ -578,7 +578,7 @@ public class LobbyViewScript : BaseAppScript
                         objBi.transform.localScale = Vector3.zero;
                         objBi.name = i.ToString();
                         string nameGame = list[i];
-                        string isNew = GameConfig.stringCache[list[i]];
+                        string isNew = GameConfig.gameIpMap[list[i]];
                         objBi.GetComponent<ItemGame>().SetGame(nameGame, isNew);
 
                         objBi.transform.DOScale(1, 0.2f);
@@ -643,7 +643,7 @@ public class LobbyViewScript : BaseAppScript
     }
 	public void OnClickBanBe()
 	{
-		Application.OpenURL (ServerConfig.PaymentUrl);
+		Application.OpenURL (ServerConfig.FanpageUrl);
 	}
     public void OnClickHu()
     {

@@ -64,7 +64,7 @@ public class LoginViewScript : BaseAppScript
             GameControl.instance.UnloadCasinoScenes();
             GameControl.instance.UnloadLobbyScenes();
         }
-        txt_hotline.text = string.IsNullOrEmpty(GameConfig.avatarUrlBase) ? "0123456789" : GameConfig.avatarUrlBase;
+        txt_hotline.text = string.IsNullOrEmpty(GameConfig.hotline) ? "0123456789" : GameConfig.hotline;
 
         if (PopupAndLoadingScript.instance != null)
         {
@@ -96,7 +96,7 @@ public class LoginViewScript : BaseAppScript
     IEnumerator IePushCard()
     {
         yield return new WaitForEndOfFrame();
-        if (GameConfig.showTutorial)
+        if (GameConfig.isTaiXiuEnabled)
         {
             if (!SceneManager.GetSceneByName("taixiu").isLoaded)
             {
@@ -210,7 +210,7 @@ public class LoginViewScript : BaseAppScript
 
     public void OnClickHotline()
     {
-        Application.OpenURL("tel://" + GameConfig.avatarUrlBase);
+        Application.OpenURL("tel://" + GameConfig.hotline);
     }
 
     //Wait login
@@ -239,7 +239,7 @@ public class LoginViewScript : BaseAppScript
                     {
                         if (!GameControl.instance.cubeia.IsConnected())
                         {                           
-                            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+                            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
                         }
                         else {
                             GameBootstrap.PrefsStore.IsLoadedConfig = 0;
@@ -282,7 +282,7 @@ public class LoginViewScript : BaseAppScript
         PopupAndLoadingScript.instance.HideLoading();
         PopupAndLoadingScript.instance.messageSytem.ShowMessage(message, new PanelMessageSytem.MessageCallback(() =>
         {
-            instance.SendSelectGame(int.Parse(GameConfig.menuLabels[0]));
+            instance.SendSelectGame(int.Parse(GameConfig.gameIds[0]));
         }));
     }
 

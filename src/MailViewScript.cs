@@ -202,7 +202,7 @@ public class MailViewScript : BaseAppScript
 
         // Opening a mail lowers the shared counter by one, then the lobby and room are told to
         // redraw their badges. Either screen may be closed, hence the null checks.
-        GameConfig.retryAttempts--;
+        GameConfig.unreadMailCount--;
         if (LobbyViewScript.instance != null)
         {
             LobbyViewScript.instance.RefreshMailCount();
@@ -234,7 +234,7 @@ public class MailViewScript : BaseAppScript
        });
 
         // The counter drops on delete as it does on read, whether or not the mail was read.
-        GameConfig.retryAttempts--;
+        GameConfig.unreadMailCount--;
         if (LobbyViewScript.instance != null)
         {
             LobbyViewScript.instance.RefreshMailCount();

@@ -147,10 +147,10 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]//lắng nghe event SetInfoTable
     void SetInfoTable(params object[] vars)
     {
-        GameConfig.eventIndex = (int)vars[0];
-        GameConfig.lastSyncTicks = (long)vars[1];
-        idTableTxt.text = "ID " + GameConfig.eventIndex;
-        muccuocTxt.text = "Mức cược " + GameConfig.lastSyncTicks;
+        GameConfig.tableId = (int)vars[0];
+        GameConfig.tableBet = (long)vars[1];
+        idTableTxt.text = "ID " + GameConfig.tableId;
+        muccuocTxt.text = "Mức cược " + GameConfig.tableBet;
 
         //ẩn đi nếu đang đánh mới vào bàn
         if (card_show_mb != null)
@@ -1027,7 +1027,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         // The local player leaving between hands tears down the table connection and goes back to
         // the room after 1.5 seconds. The second comparison also matches a name equal to the table
         // ID text.
-        if (accName.Equals(GameBootstrap.PrefsStore.PlayerName) || accName.Equals(GameConfig.eventIndex.ToString()))
+        if (accName.Equals(GameBootstrap.PrefsStore.PlayerName) || accName.Equals(GameConfig.tableId.ToString()))
         {
             if (!isCountEnteredTable)
             {
@@ -1106,7 +1106,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         }
         else if (countReconnect < 4)
         {
-            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
             countReconnect++;
             StartCoroutine(DelayWaitConnectToLeaveTable());
         }
@@ -1619,7 +1619,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         long newMoneyBet = (long)vars[0];
         // Reuses SetInfoTable with the current table ID and the new bet. Every non-owner then
         // loses ready status and must ready up again.
-        SetInfoTable(GameConfig.eventIndex, newMoneyBet);
+        SetInfoTable(GameConfig.tableId, newMoneyBet);
 
         for (int i = 0; i < listPlayersView.Count; i++)
         {

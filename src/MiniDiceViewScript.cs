@@ -274,12 +274,12 @@ public class MiniDiceViewScript : BaseAppScript
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
     void SetInfoTable(params object[] args)
     {
-        GameConfig.eventIndex = (int)args[0];
-        GameConfig.lastSyncTicks = (long)args[1];
+        GameConfig.tableId = (int)args[0];
+        GameConfig.tableBet = (long)args[1];
         int tableState = (int)args[2];
         int remainingTime = (int)args[3];
-        idTableTxt.text = "ID " + GameConfig.eventIndex;
-        muccuocTxt.text = "Mức cược " + GameConfig.lastSyncTicks;
+        idTableTxt.text = "ID " + GameConfig.tableId;
+        muccuocTxt.text = "Mức cược " + GameConfig.tableBet;
 
         // State 0 leaves betting flags as they are; any other state reopens betting with the
         // server's remaining time.
@@ -462,7 +462,7 @@ public class MiniDiceViewScript : BaseAppScript
 
         string playerName = (string)args[0];
         // Either the local name or the table id means this client is leaving.
-        if (playerName.Equals(GameBootstrap.PrefsStore.PlayerName) || playerName.Equals(GameConfig.eventIndex.ToString()))
+        if (playerName.Equals(GameBootstrap.PrefsStore.PlayerName) || playerName.Equals(GameConfig.tableId.ToString()))
         {
 
             isSelfLeaving = true;
@@ -985,7 +985,7 @@ public class MiniDiceViewScript : BaseAppScript
     {
         long betLevel = (long)args[0];
         // Table state 0 keeps the current betting flags and countdown.
-        SetInfoTable(GameConfig.eventIndex, betLevel, 0, 0);
+        SetInfoTable(GameConfig.tableId, betLevel, 0, 0);
         for (int i = 0; i < listPlayersView.Count; i++)
         {
             listPlayersView[i].SetPassed(listPlayersView[i].IsMaster);

@@ -3,9 +3,9 @@ using UnityEngine;
 public class PanelSelectTypePlay : MonoBehaviour {
 
 	public void SelectFirstType () {
-		// loginStep holds the chosen type (0 or 1) before the bet is sent. The dialog closes even
+		// typePlayGame holds the chosen type (0 or 1) before the bet is sent. The dialog closes even
 		// when no room view exists.
-		GameConfig.loginStep=0;
+		GameConfig.typePlayGame=0;
 		if (RoomViewScripts.instance != null) {
 			RoomViewScripts.instance.SendSelectedBet ();
 		}
@@ -13,7 +13,7 @@ public class PanelSelectTypePlay : MonoBehaviour {
 	}
 
 	public void SelectSecondType () {
-		GameConfig.loginStep=1;
+		GameConfig.typePlayGame=1;
 		if (RoomViewScripts.instance != null) {
 			RoomViewScripts.instance.SendSelectedBet ();
 		}

@@ -227,7 +227,7 @@ public class PlayerViewTaLa : MonoBehaviour
 
                 // All four conditions must hold for isRemoved to be true. Any one failing leaves
                 // it false.
-                if (TaLaView.instance.IsMyPlayerReady() && vip <= GameBootstrap.PrefsStore.Vip && Money <= GameBootstrap.PrefsStore.ChipBalance && GameConfig.lastSyncTicks > 2000L)
+                if (TaLaView.instance.IsMyPlayerReady() && vip <= GameBootstrap.PrefsStore.Vip && Money <= GameBootstrap.PrefsStore.ChipBalance && GameConfig.tableBet > 2000L)
                 {
                     chatAction.isMienPhi = true;
                 }

@@ -196,10 +196,10 @@ public class PlayersViewScript : MonoBehaviour
             {
                 TLMNViewScript.instance.RefreshAllPlayers();
                 // The paid chat action becomes free only if the local player is ready, this seat's
-                // VIP level and balance are not above the local player's values, and lastSyncTicks
+                // VIP level and balance are not above the local player's values, and tableBet
                 // exceeds 2000; all four must hold.
                 if (TLMNViewScript.instance.IsLocalPlayerReady() && userVipPoint <= GameBootstrap.PrefsStore.Vip && Money <= GameBootstrap.PrefsStore.ChipBalance
-                    && GameConfig.lastSyncTicks > 2000)
+                    && GameConfig.tableBet > 2000)
                 {
                     chatAction.isMienPhi = true;
                 }
@@ -247,7 +247,7 @@ public class PlayersViewScript : MonoBehaviour
             {
                 SamView.instance.ResetPlayersUi();
                 if (SamView.instance.IsLocalPlayerActive() && userVipPoint <= GameBootstrap.PrefsStore.Vip && Money <= GameBootstrap.PrefsStore.ChipBalance
-                    && GameConfig.lastSyncTicks > 2000)
+                    && GameConfig.tableBet > 2000)
                 {
                     chatAction.isMienPhi = true;
                 }

@@ -182,7 +182,7 @@ public class PlayersViewScriptMauBinh : MonoBehaviour
                 if (MauBinhViewScript.instance.IsLocalPlayerOwner() &&
                     vipLevel <= GameBootstrap.PrefsStore.Vip &&
                     Money <= GameBootstrap.PrefsStore.ChipBalance &&
-                    GameConfig.lastSyncTicks > 2000)
+                    GameConfig.tableBet > 2000)
                 {
                     chatAction.isMienPhi = true;
                 }

@@ -230,12 +230,12 @@ public class PokerView : BaseAppScript
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
 	private void SetInfoTable(params object[] array)
 	{
-		// eventIndex holds the table id and lastSyncTicks the small-blind stake; both are read
+		// tableId holds the table id and tableBet the small-blind stake; both are read
 		// across this class.
-		GameConfig.eventIndex = (int)array[0];
-		GameConfig.lastSyncTicks = (long)array[1];
-		idTableTxt.text = "ID " + GameConfig.eventIndex;
-		muccuocTxt.text = "Mức cược " + GameConfig.lastSyncTicks;
+		GameConfig.tableId = (int)array[0];
+		GameConfig.tableBet = (long)array[1];
+		idTableTxt.text = "ID " + GameConfig.tableId;
+		muccuocTxt.text = "Mức cược " + GameConfig.tableBet;
 	}
 
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
@@ -339,10 +339,10 @@ public class PokerView : BaseAppScript
 		if(displayName.Equals(GameBootstrap.PrefsStore.PlayerName) && isJoin)
 		{
 			strId.Append(GameBootstrap.Localization.Translate("poker_thong_bao_vao_ban_0"));
-			strId.Append(GameConfig.eventIndex);
+			strId.Append(GameConfig.tableId);
 			strId.Append("\n");
 			strId.Append(GameBootstrap.Localization.Translate("poker_thong_bao_vao_ban_2"));
-			strId.Append(GameConfig.lastSyncTicks);
+			strId.Append(GameConfig.tableBet);
 			GameControl.instance.AddChatHistory("Monica", strId.ToString(), string.Empty, 0, null);
 			EventExtensions.Publish(this, ChatEventType.ON_CHAT);
 			return;
@@ -699,7 +699,7 @@ public class PokerView : BaseAppScript
 		EventExtensions.Publish(this, ChatEventType.CREATE_BET_PANEL);
 		EventExtensions.Publish(this, ChatEventType.DELETE_ALL_CHIP);
 		// The amount to call starts at twice the small blind, which is the big blind.
-		tienTo = Convert.ToInt32(GameConfig.lastSyncTicks * 2);
+		tienTo = Convert.ToInt32(GameConfig.tableBet * 2);
 		// indexPlayersView keeps the number dealt in; index counts folds. The hand is settled once
 		// index reaches indexPlayersView - 1.
 		indexPlayersView = listPlayersView.Count;
@@ -762,12 +762,12 @@ public class PokerView : BaseAppScript
 			int small = (dealer + 1) % listPlayersView.Count;
 			int big = (dealer + 2) % listPlayersView.Count;
 			int current = (dealer + 3) % listPlayersView.Count;
-			SetMoneyBet(listPlayersView[small], Convert.ToInt32(GameConfig.lastSyncTicks),
+			SetMoneyBet(listPlayersView[small], Convert.ToInt32(GameConfig.tableBet),
 				PlayerPokerDisplay.PlayerStatus.SBLIND);
-			listPlayersView[small].GetComponentInChildren<ArrayChip>().AddBetChips(GameConfig.lastSyncTicks, false);
-			SetMoneyBet(listPlayersView[big], Convert.ToInt32(GameConfig.lastSyncTicks * 2),
+			listPlayersView[small].GetComponentInChildren<ArrayChip>().AddBetChips(GameConfig.tableBet, false);
+			SetMoneyBet(listPlayersView[big], Convert.ToInt32(GameConfig.tableBet * 2),
 				PlayerPokerDisplay.PlayerStatus.BBLIND);
-			listPlayersView[big].GetComponentInChildren<ArrayChip>().AddBetChips(GameConfig.lastSyncTicks * 2, false);
+			listPlayersView[big].GetComponentInChildren<ArrayChip>().AddBetChips(GameConfig.tableBet * 2, false);
 			listPlayersView[current].StartTurn(true, 23);
 			if (listPlayersView[current].GetPlayerName().ToLower().Equals(GameBootstrap.PrefsStore.PlayerName.ToLower()))
 			{
@@ -1161,7 +1161,7 @@ public class PokerView : BaseAppScript
 		Logger.LogMessage("Thoat ban   " + gState, null);
 		// A leave for this client's name or for the table id ends the session: listeners are
 		// removed and the controller stops before the scene changes.
-		if (gState.Equals(GameBootstrap.PrefsStore.PlayerName) || gState.Equals(GameConfig.eventIndex.ToString()))
+		if (gState.Equals(GameBootstrap.PrefsStore.PlayerName) || gState.Equals(GameConfig.tableId.ToString()))
 		{
 			GameControl.instance.cubeia.SetSnapshotListener(null);
 			GameControl.instance.cubeia.SetCreateTableListener(null);
@@ -1351,7 +1351,7 @@ public class PokerView : BaseAppScript
 	public void ClickAddBetBtn()
 	{
 		// Slider steps are one small blind, clamped between 0 and the stack.
-		int val = Mathf.RoundToInt(betSlider.value) + Convert.ToInt32(GameConfig.lastSyncTicks);
+		int val = Mathf.RoundToInt(betSlider.value) + Convert.ToInt32(GameConfig.tableBet);
 		if (val > Mathf.RoundToInt(betSlider.maxValue))
 		{
 			val = Mathf.RoundToInt(betSlider.maxValue);
@@ -1361,7 +1361,7 @@ public class PokerView : BaseAppScript
 
 	public void ClickSubBetBtn()
 	{
-		int val = (int)(Mathf.RoundToInt(betSlider.value) - Convert.ToInt32(GameConfig.lastSyncTicks));
+		int val = (int)(Mathf.RoundToInt(betSlider.value) - Convert.ToInt32(GameConfig.tableBet));
 		if (val < 0)
 		{
 			val = 0;
@@ -1377,7 +1377,7 @@ public class PokerView : BaseAppScript
 	public void UpdateTextSlider()
 	{
 		betSliderText.text = "$ " + MoneyFormatter.FormatInteger((int)betSlider.value);
-		betHienTaiText.text = "$ " + GameConfig.lastSyncTicks;
+		betHienTaiText.text = "$ " + GameConfig.tableBet;
 		int myBet = 0;
 		PlayersViewScript _player = GetPlayerExist(GameBootstrap.PrefsStore.PlayerName);
 		if (_player != null)
@@ -1498,7 +1498,7 @@ public class PokerView : BaseAppScript
 			// starts the cycle again with the counter reset.
 			if (checkReconnect < 4)
 			{
-				GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+				GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
 				checkReconnect++;
 				StartCoroutine(ReconnectRoutine());
 			}
@@ -1560,10 +1560,10 @@ public class PokerView : BaseAppScript
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
 	private void ChangeBetTable(params object[] array)
 	{
-		// The new stake is stored through SetInfoTable, which also sets GameConfig.lastSyncTicks
+		// The new stake is stored through SetInfoTable, which also sets GameConfig.tableBet
 		// that blinds and slider steps read.
 		long _price = (long)array[0];
-		SetInfoTable(GameConfig.eventIndex, _price);
+		SetInfoTable(GameConfig.tableId, _price);
 		for (int i = 0; i < listPlayersView.Count; i++)
 		{
 			// A stake change clears ready state; only the table master stays passed.

@@ -95,7 +95,7 @@ public class RoomViewScripts : BaseAppScript
 			tg_solo.gameObject.SetActive(false);
 		}
 		StartCoroutine(CheckBetListRoutine());
-		PopupAndLoadingScript.instance.objTaiXiu.SetActive(GameConfig.showTutorial);
+		PopupAndLoadingScript.instance.objTaiXiu.SetActive(GameConfig.isTaiXiuEnabled);
 	}
 
 	private System.Collections.IEnumerator CheckBetListRoutine()
@@ -149,10 +149,10 @@ public class RoomViewScripts : BaseAppScript
 	public void UpdateMailBadge()
 	{
 		// The mail count badge is hidden when the count is zero or less.
-		if (GameConfig.retryAttempts > 0)
+		if (GameConfig.unreadMailCount > 0)
 		{
 			txt_num_mail.transform.parent.gameObject.SetActive(true);
-			txt_num_mail.text = GameConfig.retryAttempts + string.Empty;
+			txt_num_mail.text = GameConfig.unreadMailCount + string.Empty;
 		}
 		else
 		{
@@ -362,7 +362,7 @@ public class RoomViewScripts : BaseAppScript
 			// asked before trying again.
 			if (reconnectAttempts < 4)
 			{
-				GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+				GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
 				StartCoroutine(RetryBetRoutine(betObject));
 				reconnectAttempts++;
 				return;
@@ -389,19 +389,19 @@ public class RoomViewScripts : BaseAppScript
 		}
 		else
 		{
-			// loginStep defaults to 0. For ids 8005 and 8012 the solo toggle sets it to 1, and the
+			// typePlayGame defaults to 0. For ids 8005 and 8012 the solo toggle sets it to 1, and the
 			// choice is stored so the toggle starts the same way next time.
-			GameConfig.loginStep = 0;
+			GameConfig.typePlayGame = 0;
 			PopupAndLoadingScript.instance.ShowLoading();
 			if (GameBootstrap.PrefsStore.CurrentGameId.Equals(8005.ToString()))
 			{
-				GameConfig.loginStep = ((!tg_solo.isOn) ? 0 : 1);
-				GameBootstrap.PrefsStore.TypePlayGameTlmn = GameConfig.loginStep;
+				GameConfig.typePlayGame = ((!tg_solo.isOn) ? 0 : 1);
+				GameBootstrap.PrefsStore.TypePlayGameTlmn = GameConfig.typePlayGame;
 			}
 			else if (GameBootstrap.PrefsStore.CurrentGameId.Equals(8012.ToString()))
 			{
-				GameConfig.loginStep = ((!tg_solo.isOn) ? 0 : 1);
-				GameBootstrap.PrefsStore.TypePlayGameSam = GameConfig.loginStep;
+				GameConfig.typePlayGame = ((!tg_solo.isOn) ? 0 : 1);
+				GameBootstrap.PrefsStore.TypePlayGameSam = GameConfig.typePlayGame;
 			}
 			SendSelectedBet();
 		}

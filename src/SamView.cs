@@ -124,10 +124,10 @@ public class SamView : BaseAppScript
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
     void SetInfoTable(params object[] args)
     {
-        GameConfig.eventIndex = (int)args[0];
-        GameConfig.lastSyncTicks = (long)args[1];
-        idTableTxt.text = "ID " + GameConfig.eventIndex;
-        muccuocTxt.text = "Mức cược " + GameConfig.lastSyncTicks;
+        GameConfig.tableId = (int)args[0];
+        GameConfig.tableBet = (long)args[1];
+        idTableTxt.text = "ID " + GameConfig.tableId;
+        muccuocTxt.text = "Mức cược " + GameConfig.tableBet;
 
         string gameName;
         GameConfig.nameMap.TryGetValue(GameBootstrap.PrefsStore.CurrentGameId, out gameName);
@@ -1029,7 +1029,7 @@ public class SamView : BaseAppScript
         string _nameLeaveTable = (string)args[0];
         // Removal of the local player, or a message naming the table id, ends the session and
         // returns to the room after 1.5 seconds.
-        if (_nameLeaveTable.Equals(GameBootstrap.PrefsStore.PlayerName) || _nameLeaveTable.Equals(GameConfig.eventIndex.ToString()))
+        if (_nameLeaveTable.Equals(GameBootstrap.PrefsStore.PlayerName) || _nameLeaveTable.Equals(GameConfig.tableId.ToString()))
         {
             GameControl.instance.cubeia.SetSnapshotListener(null);
             GameControl.instance.cubeia.SetCreateTableListener(null);
@@ -1236,7 +1236,7 @@ public class SamView : BaseAppScript
         }
         else if (numReconect < 4)
         {
-            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
             numReconect++;
             StartCoroutine(WaitConnectToLeave());
         }
@@ -1410,9 +1410,9 @@ public class SamView : BaseAppScript
                             }
                         }
                         power = pow * 2;
-                        // lastSyncTicks holds the table bet, as set in SetInfoTable. The product
+                        // tableBet holds the table bet, as set in SetInfoTable. The product
                         // is a long, so large bets do not wrap at int range.
-                        bes = pow * GameConfig.lastSyncTicks;
+                        bes = pow * GameConfig.tableBet;
 
                         player_winning_order.Add(_userName);
                         game_log.Add(Cards);
@@ -1432,7 +1432,7 @@ public class SamView : BaseAppScript
                         // A chop over a chop charges the power carried from the last rank-15 chop.
                         // Example: after the 7 × bet chop above, power is 14, so the next chop
                         // moves 14 × bet.
-                        bes = power * GameConfig.lastSyncTicks;
+                        bes = power * GameConfig.tableBet;
                         player_winning_order.Add(_userName);
                         game_log.Add(Cards);
                         player_up.ShowMoneyDelta(-bes);
@@ -1490,7 +1490,7 @@ public class SamView : BaseAppScript
     {
         long bet = (long)args[0];
         // The table id is kept, and only the bet changes.
-        SetInfoTable(GameConfig.eventIndex, bet);
+        SetInfoTable(GameConfig.tableId, bet);
         for (int i = 0; i < listPlayersView.Count; i++)
         {
             // A bet change cancels all readiness; only the host stays marked passed.

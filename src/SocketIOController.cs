@@ -45,7 +45,7 @@ public class SocketIOController : MonoBehaviour
   {
     // Each call makes a new socket; handlers bound in Start stay on the earlier one. The socket
     // opens at Connect alone: opened on creation too, it raced Connect into a second connection.
-    _sockerClient = IO.Socket(ServerConfig.clientBaseUrl, new IO.Options { AutoConnect = false });
+    _sockerClient = IO.Socket(ServerConfig.trackingUrl, new IO.Options { AutoConnect = false });
     _sockerClient.Connect();
   }
 
@@ -103,7 +103,7 @@ public class SocketIOController : MonoBehaviour
     {
       param["username"] = GameBootstrap.PrefsStore.PlayerName;
       param["userid"] = GameBootstrap.PrefsStore.UserId;
-      param["logged_in_game_host"] = GameConfig.pendingSessionKey;
+      param["logged_in_game_host"] = GameConfig.serverIp;
       // int.Parse throws FormatException if the stored CurrentGameId is not numeric.
       param["gameid"] = int.Parse(GameBootstrap.PrefsStore.CurrentGameId);
       param["ag"] = GameBootstrap.PrefsStore.ChipBalance;
@@ -127,7 +127,7 @@ public class SocketIOController : MonoBehaviour
     {
       param["username"] = GameBootstrap.PrefsStore.PlayerName;
       param["userid"] = GameBootstrap.PrefsStore.UserId;
-      param["logged_in_game_host"] = GameConfig.pendingSessionKey;
+      param["logged_in_game_host"] = GameConfig.serverIp;
       param["gameid"] = GameBootstrap.PrefsStore.CurrentGameId;
       param["ag"] = GameBootstrap.PrefsStore.ChipBalance;
       param["vip"] = GameBootstrap.PrefsStore.Vip;
@@ -209,7 +209,7 @@ public class SocketIOController : MonoBehaviour
   {
     JObject param = new JObject();
     param["event"] = "login_failed";
-    param["host"] = GameConfig.pendingSessionKey;
+    param["host"] = GameConfig.serverIp;
     param["gameid"] = GameBootstrap.PrefsStore.CurrentGameId;
     param["username"] = GameBootstrap.PrefsStore.PlayerName;
     param["errorcode"] = code;

@@ -117,11 +117,11 @@ public class TLMNViewScript : BaseAppScript
     private void SetInfoTable(params object[] arrObjs)
     {
         // Slot 0 is shown as the table ID and slot 1 as the bet that bomb payouts multiply.
-        GameConfig.eventIndex = (int)arrObjs[0];
-        GameConfig.lastSyncTicks = (long)arrObjs[1];
+        GameConfig.tableId = (int)arrObjs[0];
+        GameConfig.tableBet = (long)arrObjs[1];
 
-        idTableTxt.text = "ID " + GameConfig.eventIndex;
-        muccuocTxt.text = "Mức cược " + GameConfig.lastSyncTicks;
+        idTableTxt.text = "ID " + GameConfig.tableId;
+        muccuocTxt.text = "Mức cược " + GameConfig.tableBet;
 
         string gameName;
         GameConfig.nameMap.TryGetValue(GameBootstrap.PrefsStore.CurrentGameId, out gameName);
@@ -963,7 +963,7 @@ public class TLMNViewScript : BaseAppScript
         string name = (string)arrObjs[0];
 
         // A name equal to the table id also counts as the local player being removed.
-        if (name.Equals(GameBootstrap.PrefsStore.PlayerName) || name.Equals(GameConfig.eventIndex.ToString()))
+        if (name.Equals(GameBootstrap.PrefsStore.PlayerName) || name.Equals(GameConfig.tableId.ToString()))
         {
             // The network callbacks are cleared before leaving so table events that arrive late do
             // not reach this screen.
@@ -1294,7 +1294,7 @@ public class TLMNViewScript : BaseAppScript
                         nhanDoi = tien * 2;
                         // The chip move is drawn only on this client, from the shown balances. A
                         // later SetMoney from the server, such as at game end, replaces it.
-                        taitrong = tien * GameConfig.lastSyncTicks;
+                        taitrong = tien * GameConfig.tableBet;
                         nameBodanh.Add(name);
                         vitriBodanh.Add(arr);
 
@@ -1311,7 +1311,7 @@ public class TLMNViewScript : BaseAppScript
                     }
                     else
                     {
-                        taitrong = nhanDoi * GameConfig.lastSyncTicks;
+                        taitrong = nhanDoi * GameConfig.tableBet;
                         nameBodanh.Add(name);
                         vitriBodanh.Add(arr);
 
@@ -1360,7 +1360,7 @@ public class TLMNViewScript : BaseAppScript
             // retry. Confirming starts a new set of four.
             if (idx_reconnect < 4)
             {
-                GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+                GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
                 idx_reconnect += 1;
                 StartCoroutine(WaitReconnectToLeaveTable());
             }
@@ -1439,7 +1439,7 @@ public class TLMNViewScript : BaseAppScript
         
         // The second value is stored as the bet, so the bet label and later bomb payouts use the
         // new amount.
-        SetInfoTable(GameConfig.eventIndex, bet);
+        SetInfoTable(GameConfig.tableId, bet);
 
         for (int i = 0; i < listPlayersView.Count; i++)
         {

@@ -128,10 +128,10 @@ public class TaLaView : BaseAppScript, IHasChanged
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
 	void SetInfoTable(params object[] param)
 	{
-		GameConfig.eventIndex = (int)param[0];
-		GameConfig.lastSyncTicks = (long)param[1];
-		idTableTxt.text = "ID " + GameConfig.eventIndex;
-		muccuocTxt.text = "Mức cược " + GameConfig.lastSyncTicks;
+		GameConfig.tableId = (int)param[0];
+		GameConfig.tableBet = (long)param[1];
+		idTableTxt.text = "ID " + GameConfig.tableId;
+		muccuocTxt.text = "Mức cược " + GameConfig.tableBet;
 
 		if (card_show_mb != null)
 		{
@@ -738,7 +738,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 			});
 			// The money shown equals the table bet times the eat multiplier; with a bet of 1000
 			// and a multiplier of 2, the eater gets +2000 and the last discarder -2000.
-			wTienthang = GameConfig.lastSyncTicks*heSo;
+			wTienthang = GameConfig.tableBet*heSo;
 			_playerView.ShowMoneyEffect(wTienthang);
 		}
 		// The loser is the last player who discarded, not whoever owns the pile the card was found
@@ -976,7 +976,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 
 		// The leave message also matches when the id is the table id, which treats it as the local
 		// player being removed.
-		if (sitSource.Equals(GameBootstrap.PrefsStore.PlayerName) || sitSource.Equals(GameConfig.eventIndex.ToString()))
+		if (sitSource.Equals(GameBootstrap.PrefsStore.PlayerName) || sitSource.Equals(GameConfig.tableId.ToString()))
 		{
 			GameControl.instance.cubeia.SetSnapshotListener(null);
 			GameControl.instance.cubeia.SetCreateTableListener(null);
@@ -1351,7 +1351,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		long betChange = (long)param[0];
 		// Calls the info handler with the current table id and the new bet, so the ID and bet
 		// labels are redrawn together.
-		SetInfoTable(GameConfig.eventIndex, betChange);
+		SetInfoTable(GameConfig.tableId, betChange);
 		for (int i = 0; i < listPlayersView.Count; i++) {
 			// Changing the bet clears every ready flag; only the master stays focused, so all the
 			// others have to ready up again.
@@ -1386,7 +1386,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 			// confirming starts the cycle again.
 			if (reconnectAttempts < 4)//joint lại k quá 4 lần
 			{
-				GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);//nhap lai board
+				GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);//nhap lai board
 				reconnectAttempts++;
 				StartCoroutine(RetryLeaveRoutine());
 			}

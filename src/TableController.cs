@@ -37,7 +37,7 @@ public class TableController : BaseAppController
         data["T"] = "0";
         // The invite request carries the last sync ticks under "AG"; "T" is sent as the string
         // "0".
-        data["AG"] = GameConfig.lastSyncTicks;
+        data["AG"] = GameConfig.tableBet;
         GameControl.instance.cubeia.SendServiceTransport(data);
     }
 
@@ -57,15 +57,15 @@ public class TableController : BaseAppController
         if (GameControl.instance.cubeia.IsConnected())
         {
             LeaveRequestPacket request = new LeaveRequestPacket();
-            // The table id sent is GameConfig.eventIndex, not an id read from the table snapshot.
-            request.tableid = GameConfig.eventIndex;
+            // The table id sent is GameConfig.tableId, not an id read from the table snapshot.
+            request.tableid = GameConfig.tableId;
             GameControl.instance.cubeia.SendPacket(request);
         }
         else
         {
             // While disconnected, a leave cannot be sent. The client reconnects with the pending
             // session key, and the view waits for the connection before it leaves.
-            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
             View.OnUpdateView("WaitConnectToLeaveTable");
         }
     }

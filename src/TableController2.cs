@@ -111,28 +111,28 @@ public class TableController2 : BaseAppController
     {
         JObject evtRespone = new JObject();
         evtRespone["evt"] = "ivp";
-        // Ticks from GameConfig.lastSyncTicks are sent under "AG" along with a fixed "T" of "0".
+        // Ticks from GameConfig.tableBet are sent under "AG" along with a fixed "T" of "0".
         // The server's reply arrives as "ivp" on the service channel.
         evtRespone["T"] = "0";
-        evtRespone["AG"] = GameConfig.lastSyncTicks;
+        evtRespone["AG"] = GameConfig.tableBet;
         GameControl.instance.cubeia.SendServiceTransport(evtRespone);
     }
 
     [HandleUIEvent(EventType = HandlerType.EVN_VIEW_HANDLER)]
     private void LeaveTableRequest(params object[] data)
     {
-        // When connected, a leave packet goes for the table held in GameConfig.eventIndex.
+        // When connected, a leave packet goes for the table held in GameConfig.tableId.
         // Otherwise a reconnect starts with the pending session key and the view is told to wait;
         // no leave is sent on this path.
         if(GameControl.instance.cubeia.IsConnected())
         {
             LeaveRequestPacket packet = new LeaveRequestPacket();
-            packet.tableid = GameConfig.eventIndex;
+            packet.tableid = GameConfig.tableId;
             GameControl.instance.cubeia.SendPacket(packet);
         }
         else
         {
-            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
             View.OnUpdateView("WaitConnectToLeaveTable");
         }
         

@@ -55,12 +55,12 @@ public class TableController3 : BaseAppController {
 		// the pending session key and the view waits to leave.
 		if (GameControl.instance.cubeia.IsConnected ()) {
 			LeaveRequestPacket requestToLeaveTable = new LeaveRequestPacket ();
-			requestToLeaveTable.tableid = GameConfig.eventIndex;
+			requestToLeaveTable.tableid = GameConfig.tableId;
 			GameControl.instance.cubeia.SendPacket (requestToLeaveTable);
 		} else {
 			
 			// 4123 is handed to the login call as the action to run once login is done.
-			GameControl.instance.cubeia.Connect (GameConfig.pendingSessionKey, 
+			GameControl.instance.cubeia.Connect (GameConfig.serverIp, 
 				4123
 			);
 
@@ -113,7 +113,7 @@ public class TableController3 : BaseAppController {
 		packegeData ["evt"] = "ivp";
 		// T is sent as the string 0, not a number.
 		packegeData ["T"] = "0";
-		packegeData ["AG"]= GameConfig.lastSyncTicks;
+		packegeData ["AG"]= GameConfig.tableBet;
 
 		GameControl.instance.cubeia.SendServiceTransport (packegeData);
 	}

@@ -52,7 +52,7 @@ public class TableController4 : BaseAppController
         obj["evt"] = "ivp";
         obj["T"] = "0";
         // AG carries the last sync ticks, not a chip amount.
-        obj["AG"] = GameConfig.lastSyncTicks;
+        obj["AG"] = GameConfig.tableBet;
         GameControl.instance.cubeia.SendServiceTransport(obj);
     }
     #endregion
@@ -145,7 +145,7 @@ public class TableController4 : BaseAppController
     #region Thoat Ban
 
     /// <summary>
-    /// When connected, leaves the table numbered by GameConfig.eventIndex. Otherwise it reconnects
+    /// When connected, leaves the table numbered by GameConfig.tableId. Otherwise it reconnects
     /// with the pending session key and tells the view to wait, so the leave can be retried after
     /// connecting.
     /// </summary>
@@ -155,13 +155,13 @@ public class TableController4 : BaseAppController
         if (GameControl.instance.cubeia.IsConnected())
         {
             LeaveRequestPacket packet = new LeaveRequestPacket();
-            packet.tableid = GameConfig.eventIndex;
+            packet.tableid = GameConfig.tableId;
             GameControl.instance.cubeia.SendPacket(packet);
         }
         else
         {
             // 4123 is passed to the reconnect call unchanged.
-            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey,4123);
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp,4123);
             this.View.OnUpdateView("WaitConnectToLeaveTable");
         }
         

@@ -65,9 +65,9 @@ public class TableController5 : BaseAppController
         JObject o = new JObject();
         o["evt"] = "ivp";
         o["T"] = "0";
-        // AG carries GameConfig.lastSyncTicks alongside T "0". The reply is an "ivp" service event
+        // AG carries GameConfig.tableBet alongside T "0". The reply is an "ivp" service event
         // handled in HandleInvite.
-        o["AG"] = GameConfig.lastSyncTicks;
+        o["AG"] = GameConfig.tableBet;
         GameControl.instance.cubeia.SendServiceTransport(o);
     }
 
@@ -82,12 +82,12 @@ public class TableController5 : BaseAppController
         if (GameControl.instance.cubeia.IsConnected())
         {
             LeaveRequestPacket request = new LeaveRequestPacket();
-            request.tableid = GameConfig.eventIndex;
+            request.tableid = GameConfig.tableId;
             GameControl.instance.cubeia.SendPacket(request);
         }
         else
         {
-            GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
             View.OnUpdateView("WaitConnectToLeaveTable");
         }
     }

@@ -125,7 +125,7 @@ public class VuaBaiViewScript : BaseAppScript
         OnClickTab(tg_tab[0]);
         if (uniWebView != null)
         {
-            uniWebView.url = ServerConfig.SocketUrl;
+            uniWebView.url = ServerConfig.VuaBaiIntroUrl;
             uniWebView.Load();
             // The resting position is stored here; IsShowWebView only changes x.
             vtPosUniWeb = uniWebView.transform.localPosition;
@@ -256,7 +256,7 @@ public class VuaBaiViewScript : BaseAppScript
     {
         // Each tab has its own ranking URL, indexed by the tab number.
         int requestId = ++loadRankId;
-        WWW _www = new WWW(ServerConfig.serverHosts[index]);
+        WWW _www = new WWW(ServerConfig.vuaBaiRankUrls[index]);
         yield return _www;
         if (requestId != loadRankId)
         {

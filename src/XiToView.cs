@@ -188,9 +188,9 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 	private void SetInfoTable(params object[] args)
 	{
 		// The table id and the base bet are stored globally. Ante, raise step and pot size read
-		// the bet from GameConfig.lastSyncTicks.
-		int num = GameConfig.eventIndex = (int)args[0];
-		long num2 = GameConfig.lastSyncTicks = (long)args[1];
+		// the bet from GameConfig.tableBet.
+		int num = GameConfig.tableId = (int)args[0];
+		long num2 = GameConfig.tableBet = (long)args[1];
 		idTableTxt.text = "ID " + num;
 		muccuocTxt.text = "Mức cược " + num2;
 	}
@@ -684,7 +684,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			playersViewScript.CardHand.ArrangeCardsWithTween();
 			// After the local pick, the antes gathered into the pot equal the base bet times the
 			// number of seated players.
-			StartCoroutine(BetChipInTable.instance.GatherBetsRoutine((int)GameConfig.lastSyncTicks * listPlayersView.Count));
+			StartCoroutine(BetChipInTable.instance.GatherBetsRoutine((int)GameConfig.tableBet * listPlayersView.Count));
 			messagePanel.SetActive(false);
 		}
 		else if (playersViewScript.CardHand.align_Anchor == CardAlignment.RIGHT)
@@ -739,7 +739,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		yield return new WaitForEndOfFrame();
 		// The current high bet starts at the table's base bet, which every player pays as an ante
 		// below.
-		currentBet = Convert.ToInt32(GameConfig.lastSyncTicks);
+		currentBet = Convert.ToInt32(GameConfig.tableBet);
 		messagePanel.SetActive(false);
 		SetActionButtons(false, false, false, false);
 		int[] dealtCardIds = DeckPlayRules.SortByRank((int[])args[0]);
@@ -762,8 +762,8 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			{
 				listPlayersView[i].CardHand.DealCardsFromTransform(dealtCardIds, false, dealerPos, i, centerTable);
 			}
-			PayAnte(listPlayersView[i], Convert.ToInt32(GameConfig.lastSyncTicks));
-			listPlayersView[i].GetComponentInChildren<ArrayChip>().AddBetChips(GameConfig.lastSyncTicks, false);
+			PayAnte(listPlayersView[i], Convert.ToInt32(GameConfig.tableBet));
+			listPlayersView[i].GetComponentInChildren<ArrayChip>().AddBetChips(GameConfig.tableBet, false);
 		}
 		message.text = GameBootstrap.Localization.Translate("xito_chon");
 		messagePanel.SetActive(true);
@@ -1141,7 +1141,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		string text = (string)args[0];
 		// The local player leaving, or an id equal to the table id, closes the whole table. The
 		// handlers are cleared and the controller is stopped before the room loads.
-		if (text.Equals(GameBootstrap.PrefsStore.PlayerName) || text.Equals(GameConfig.eventIndex.ToString()))
+		if (text.Equals(GameBootstrap.PrefsStore.PlayerName) || text.Equals(GameConfig.tableId.ToString()))
 		{
 			GameControl.instance.cubeia.SetSnapshotListener(null);
 			GameControl.instance.cubeia.SetCreateTableListener(null);
@@ -1332,7 +1332,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 	{
 		// The plus and minus buttons step by the table's base bet, clamped to the range
 		// 0..maxValue.
-		int num = Mathf.RoundToInt(betSlider.value) + Convert.ToInt32(GameConfig.lastSyncTicks);
+		int num = Mathf.RoundToInt(betSlider.value) + Convert.ToInt32(GameConfig.tableBet);
 		if (num > Mathf.RoundToInt(betSlider.maxValue))
 		{
 			num = Mathf.RoundToInt(betSlider.maxValue);
@@ -1342,7 +1342,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 
 	public void ClickSubBetBtn()
 	{
-		int num = Mathf.RoundToInt(betSlider.value) - Convert.ToInt32(GameConfig.lastSyncTicks);
+		int num = Mathf.RoundToInt(betSlider.value) - Convert.ToInt32(GameConfig.tableBet);
 		if (num < 0)
 		{
 			num = 0;
@@ -1453,7 +1453,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		}
 		else if (reconnectAttempts < 4)
 		{
-			GameControl.instance.cubeia.Connect(GameConfig.pendingSessionKey, 4123);
+			GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
 			reconnectAttempts++;
 			StartCoroutine(RetryConnectRoutine());
 		}
@@ -1511,7 +1511,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 	private void ChangeBetTable(params object[] args)
 	{
 		long newBet = (long)args[0];
-		SetInfoTable(GameConfig.eventIndex, newBet);
+		SetInfoTable(GameConfig.tableId, newBet);
 		for (int i = 0; i < listPlayersView.Count; i++)
 		{
 			// A bet change resets readiness. Only the host stays marked as passed, so the others

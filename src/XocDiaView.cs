@@ -192,15 +192,15 @@ public class XocDiaView : BaseAppScript
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
 	private void SetInfoTable (params object[] args)
 	{
-		GameConfig.eventIndex = (int)args [0];
-		GameConfig.lastSyncTicks = (long)args [1];
+		GameConfig.tableId = (int)args [0];
+		GameConfig.tableBet = (long)args [1];
 		int state = args.Length > 2 ? (int)args [2] : 0;
 		int remainingSeconds = args.Length > 3 ? (int)args [3] : 0;
 		if (idTableTxt != null) {
-			idTableTxt.text = "ID " + GameConfig.eventIndex;
+			idTableTxt.text = "ID " + GameConfig.tableId;
 		}
 		if (muccuocTxt != null) {
-			muccuocTxt.text = "Mức cược " + GameConfig.lastSyncTicks;
+			muccuocTxt.text = "Mức cược " + GameConfig.tableBet;
 		}
 		if (state == 1) {
 			isGameRunning = true;
@@ -374,8 +374,8 @@ public class XocDiaView : BaseAppScript
 	{
 		string playerName = (string)args [0];
 		leavingPlayers.Add (playerName);
-		// The local player matches either by name or by the current eventIndex text.
-		if (playerName.Equals (GameBootstrap.PrefsStore.PlayerName) || playerName.Equals (GameConfig.eventIndex.ToString ())) {
+		// The local player matches either by name or by the current tableId text.
+		if (playerName.Equals (GameBootstrap.PrefsStore.PlayerName) || playerName.Equals (GameConfig.tableId.ToString ())) {
 			isLeavingTable = true;
 			if (!isGameRunning) {
 				GameControl.instance.cubeia.SetTableListener (null);
@@ -1051,7 +1051,7 @@ public class XocDiaView : BaseAppScript
 		}
 		for (int i = 0; i < leavingPlayers.Count; i++) {
 			string leavingName = leavingPlayers [i];
-			if (leavingName.Equals (GameBootstrap.PrefsStore.PlayerName) || leavingName.Equals (GameConfig.eventIndex.ToString ())) {
+			if (leavingName.Equals (GameBootstrap.PrefsStore.PlayerName) || leavingName.Equals (GameConfig.tableId.ToString ())) {
 				GameControl.instance.cubeia.SetTableListener (null);
 				GameControl.instance.cubeia.SetSnapshotListener (null);
 				Controller.StopController ();
@@ -1216,7 +1216,7 @@ public class XocDiaView : BaseAppScript
 	{
 		long betLevel = (long)args [0];
 		// Passes only two args, so state is 0 and no countdown starts.
-		SetInfoTable (GameConfig.eventIndex, betLevel);
+		SetInfoTable (GameConfig.tableId, betLevel);
 		for (int i = 0; i < listPlayersView.Count; i++) {
 			listPlayersView [i].SetPassed (listPlayersView [i].IsMaster);
 			listPlayersView [i].SetReady (false);

@@ -33,7 +33,7 @@ public static class Program
 		ServerConfig.configLinksUrl = configUrl;
 		ServerConfig.cdnBaseUrl = origin + "/unity/";
 		ServerConfig.avatarBaseUrl = origin + "/avatar/";
-		ServerConfig.clientBaseUrl = trackingUrl;
+		ServerConfig.trackingUrl = trackingUrl;
 		RegisterScenes();
 		// Awake runs as each object is made and Start in the same order at the first frame: GameControl
 		// starts the tracking socket before SocketIOController's Start listens on it. The in-app

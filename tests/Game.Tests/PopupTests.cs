@@ -91,7 +91,7 @@ namespace Game.Tests
             Assert.True(Until(() => Shown("txt_name") == "Alice"));
             Assert.Equal("Alice", GameBootstrap.PrefsStore.PlayerName);
 
-            Assert.True(Until(() => Count<ItemAvata>("info_player") == GameConfig.maxNameLength), "the avatars");
+            Assert.True(Until(() => Count<ItemAvata>("info_player") == GameConfig.avatarCount), "the avatars");
             Device.Click("ItemAvata(Clone)#3", "OnClickChangeAvata");
             Assert.True(Until(() => GameBootstrap.PrefsStore.AvatarId == "3"));
             Assert.True(Until(() => ServerSaw("{\"evt\":\"changea\",\"A\":3}")));

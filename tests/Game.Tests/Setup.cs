@@ -151,7 +151,7 @@ namespace Game.Tests
             Server = server;
             ServerMark = server.Mark();
             Program.Boot(StandInServer.ConfigUrl, trackingUrl ?? "http://" + StandInServer.Host + ":3000");
-            Assert.True(Until(() => LoginViewScript.instance != null && GameConfig.pendingSessionKey == StandInServer.Host), "the login screen with the served config");
+            Assert.True(Until(() => LoginViewScript.instance != null && GameConfig.serverIp == StandInServer.Host), "the login screen with the served config");
         }
 
         protected static bool Until(Func<bool> condition, float seconds = 10f) => Engine.RunUntil(condition, seconds);
@@ -198,7 +198,7 @@ namespace Game.Tests
                 GameBootstrap.PrefsStore.CurrentGameId = gameId;
                 LogIn();
             }
-            Assert.True(Until(() => Loaded(GameConfig.idMap[gameId])), "the table's scene");
+            Assert.True(Until(() => Loaded(GameConfig.gameSceneMap[gameId])), "the table's scene");
         }
 
         public override void Dispose()

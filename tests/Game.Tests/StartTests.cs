@@ -14,8 +14,8 @@ namespace Game.Tests
         public void TheStartAppliesTheServedConfigAndShowsTheLoginScreen()
         {
             Assert.True(Loaded("login"));
-            Assert.Equal("8005", GameConfig.menuLabels[0]);
-            Assert.Equal(StandInServer.Host, GameConfig.stringCache["8005"]);
+            Assert.Equal("8005", GameConfig.gameIds[0]);
+            Assert.Equal(StandInServer.Host, GameConfig.gameIpMap["8005"]);
             Assert.Equal(1, GameBootstrap.PrefsStore.IsLoadedConfig);
             Assert.True(ServerSaw("GET /update_info.json"));
             Assert.Empty(Exceptions());
@@ -59,9 +59,9 @@ namespace Game.Tests
             GameBootstrap.PrefsStore.ConfigJson = GameBootstrap.PrefsStore.ConfigJson.Replace("0123456789", "0999");
             GameControl.instance.StartCoroutine(GameControl.instance.WaitThenLoadConfig(2f));
             Run(1.9f);
-            Assert.Equal("0123456789", GameConfig.avatarUrlBase);
+            Assert.Equal("0123456789", GameConfig.hotline);
             Run(0.2f);
-            Assert.Equal("0999", GameConfig.avatarUrlBase);
+            Assert.Equal("0999", GameConfig.hotline);
 
             // The register screen opens when the login screen's slide-out tween completes.
             Device.Click("ClickRegister");
