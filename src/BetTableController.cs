@@ -258,12 +258,12 @@ public class BetTableController : BaseAppController
             for (int i = 0; i < jArray.Count; i++)
             {
                 TableStateData playerData = new TableStateData();
-                playerData.Label = jArray[i]["N"].ToString();
-                playerData.Title = jArray[i]["Av"].ToString();
-                playerData.Subtitle = jArray[i]["FId"].ToString();
-                playerData.EndTicks = long.Parse(jArray[i]["AG"].ToString());
-                playerData.Rank = int.Parse(jArray[i]["VIP"].ToString());
-                playerData.IsActive = bool.Parse(jArray[i]["isStart"].ToString());
+                playerData.Name = jArray[i]["N"].ToString();
+                playerData.Avatar = jArray[i]["Av"].ToString();
+                playerData.FacebookId = jArray[i]["FId"].ToString();
+                playerData.Money = long.Parse(jArray[i]["AG"].ToString());
+                playerData.Vip = int.Parse(jArray[i]["VIP"].ToString());
+                playerData.IsReady = bool.Parse(jArray[i]["isStart"].ToString());
                 list.Add(playerData);
             }
 
@@ -286,7 +286,7 @@ public class BetTableController : BaseAppController
 
     private void HandleViewTable(JObject message)
     {
-        // The view-table path sends state 0 with no timer and leaves each player's Subtitle unset,
+        // The view-table path sends state 0 with no timer and leaves each player's FacebookId unset,
         // unlike the create path.
         JObject jObject = JObject.Parse(message["data"].ToString());
 
@@ -299,11 +299,11 @@ public class BetTableController : BaseAppController
             for (int i = 0; i < jArray.Count; i++)
             {
                 TableStateData playerData = new TableStateData();
-                playerData.Label = jArray[i]["N"].ToString();
-                playerData.Title = jArray[i]["Av"].ToString();
-                playerData.EndTicks = long.Parse(jArray[i]["AG"].ToString());
-                playerData.Rank = int.Parse(jArray[i]["VIP"].ToString());
-                playerData.IsActive = bool.Parse(jArray[i]["isStart"].ToString());
+                playerData.Name = jArray[i]["N"].ToString();
+                playerData.Avatar = jArray[i]["Av"].ToString();
+                playerData.Money = long.Parse(jArray[i]["AG"].ToString());
+                playerData.Vip = int.Parse(jArray[i]["VIP"].ToString());
+                playerData.IsReady = bool.Parse(jArray[i]["isStart"].ToString());
                 list.Add(playerData);
             }
             View.OnUpdateView("SetInfoTable", tableId, betAmount, 0, 0);
@@ -321,13 +321,13 @@ public class BetTableController : BaseAppController
         // dispatch.
         JObject jObject = JObject.Parse(message["data"].ToString());
         TableStateData playerData = new TableStateData();
-        playerData.Label = jObject["N"].ToString();
-        playerData.Title = jObject["Av"].ToString();
-        playerData.Subtitle = jObject["FId"].ToString();
-        playerData.EndTicks = long.Parse(jObject["AG"].ToString());
-        playerData.Rank = int.Parse(jObject["VIP"].ToString());
-        playerData.IsActive = bool.Parse(jObject["isStart"].ToString());
-        playerData.IsHidden = false;
+        playerData.Name = jObject["N"].ToString();
+        playerData.Avatar = jObject["Av"].ToString();
+        playerData.FacebookId = jObject["FId"].ToString();
+        playerData.Money = long.Parse(jObject["AG"].ToString());
+        playerData.Vip = int.Parse(jObject["VIP"].ToString());
+        playerData.IsReady = bool.Parse(jObject["isStart"].ToString());
+        playerData.IsMaster = false;
         View.OnUpdateView("HandleNguoiChoiKhacVaoBan", playerData);
     }
     private void HandleGameplayEvent(JObject message)
@@ -411,9 +411,9 @@ public class BetTableController : BaseAppController
         for (int i = 0; i < jArray.Count; i++)
         {
             TableStateData playerData = new TableStateData();
-            playerData.Label = jArray[i]["N"].ToString();
-            playerData.EndTicks = long.Parse(jArray[i]["AG"].ToString());
-            playerData.Timeout = long.Parse(jArray[i]["M"].ToString());
+            playerData.Name = jArray[i]["N"].ToString();
+            playerData.Money = long.Parse(jArray[i]["AG"].ToString());
+            playerData.MoneyChange = long.Parse(jArray[i]["M"].ToString());
             list.Add(playerData);
         }
         string[] dice = message["result"].ToString().Split(';');

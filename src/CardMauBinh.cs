@@ -212,8 +212,8 @@ public class CardMauBinh : MonoBehaviour
     {
         // A result is treated as this client's own hand when its label equals the stored player
         // name. That choice decides layout, sounds and the per-row score panel.
-        bool isMyCard = resultLog.Label.Equals(GameBootstrap.PrefsStore.PlayerName);
-        int[] _cards = resultLog.Scores;
+        bool isMyCard = resultLog.Name.Equals(GameBootstrap.PrefsStore.PlayerName);
+        int[] _cards = resultLog.Cards;
         int[] cardIndexs = new int[3], cardIndexs2 = new int[5], cardIndexs3 = new int[5];
         for (int i = 0; i < _cards.Length; i++)
         {
@@ -245,12 +245,12 @@ public class CardMauBinh : MonoBehaviour
         bool isMyCard, bool skipScoring, bool skipPlayback)
     {
         int specialScore = 0;
-        // Covers special hands (non-zero Version) and the IsEnabled case, which is shown with the
+        // Covers special hands (non-zero SpecialHandType) and the IsBinhLung case, which is shown with the
         // "Binh Lủng" label.
-        if (resultLog.Version != 0 || resultLog.IsEnabled)
+        if (resultLog.SpecialHandType != 0 || resultLog.IsBinhLung)
         {
-            // Version values outside 10-15 leave the total at 0.
-            switch (resultLog.Version)
+            // SpecialHandType values outside 10-15 leave the total at 0.
+            switch (resultLog.SpecialHandType)
             {
                 case 10:
                     specialScore = 16;
@@ -278,14 +278,14 @@ public class CardMauBinh : MonoBehaviour
             }
 
             txt_sum_score.text = "Tổng: <color=orange>+" + specialScore + "</color>";
-            // The name table is indexed at Version - 10, so a non-IsEnabled result needs Version
+            // The name table is indexed at SpecialHandType - 10, so a non-IsBinhLung result needs SpecialHandType
             // of 10 or more to index it.
-            player.ShowCardType(resultLog.IsEnabled ? "Binh Lủng" : GameConfig.SpecialHandNames[resultLog.Version - 10],
+            player.ShowCardType(resultLog.IsBinhLung ? "Binh Lủng" : GameConfig.SpecialHandNames[resultLog.SpecialHandType - 10],
                 arrayCard[0].transform.localPosition + new Vector3(0, 60, 0), isMyCard);
 
             if (isMyCard)
             {
-                if (resultLog.IsEnabled)
+                if (resultLog.IsBinhLung)
                 {
                     SoundControl.instance.PlaySound("binhlung");
                 }
@@ -385,7 +385,7 @@ public class CardMauBinh : MonoBehaviour
         // show loại chi và check xem có phải là binh lủng ko
         try
         {
-            if (resultLog.IsEnabled || resultLog.Version > 0)
+            if (resultLog.IsBinhLung || resultLog.SpecialHandType > 0)
             {
                 ShowAllHands(cardIndexs, cardIndexs2, cardIndexs3, isMyCard, null);
             }
@@ -400,12 +400,12 @@ public class CardMauBinh : MonoBehaviour
         try
         {
             // xét 3 chi xem thằng chiến thắng
-            if (resultLog.Version == 0 && !resultLog.IsEnabled)
+            if (resultLog.SpecialHandType == 0 && !resultLog.IsBinhLung)
             {
-                // The running total grows by each row's Slots plus Indices value before it is
+                // The running total grows by each row's ChiFactors plus ChiBonuses value before it is
                 // shown. For example, 2+0, then -1+1, then 3+0 gives totals 2, 2, then 5.
-                sum += resultLog.Slots[0] + resultLog.Indices[0];
-                openCardCraftsmanship(cardIndexs, 0, isMyCard, resultLog.Slots[0], sum, resultLog.Indices[0]);
+                sum += resultLog.ChiFactors[0] + resultLog.ChiBonuses[0];
+                openCardCraftsmanship(cardIndexs, 0, isMyCard, resultLog.ChiFactors[0], sum, resultLog.ChiBonuses[0]);
             }
         }
         catch (Exception e)
@@ -417,10 +417,10 @@ public class CardMauBinh : MonoBehaviour
 
         try
         {
-            if (resultLog.Version == 0 && !resultLog.IsEnabled)
+            if (resultLog.SpecialHandType == 0 && !resultLog.IsBinhLung)
             {
-                sum += resultLog.Slots[1] + resultLog.Indices[1];
-                openCardCraftsmanship(cardIndexs2, 1, isMyCard, resultLog.Slots[1], sum, resultLog.Indices[1]);
+                sum += resultLog.ChiFactors[1] + resultLog.ChiBonuses[1];
+                openCardCraftsmanship(cardIndexs2, 1, isMyCard, resultLog.ChiFactors[1], sum, resultLog.ChiBonuses[1]);
             }
         }
         catch (Exception e)
@@ -432,10 +432,10 @@ public class CardMauBinh : MonoBehaviour
         try
         {
             Logger.LogMessage("So chi 3", null);
-            if (resultLog.Version == 0 && !resultLog.IsEnabled)
+            if (resultLog.SpecialHandType == 0 && !resultLog.IsBinhLung)
             {
-                sum += resultLog.Slots[2] + resultLog.Indices[2];
-                openCardCraftsmanship(cardIndexs3, 2, isMyCard, resultLog.Slots[2], sum, resultLog.Indices[2]);
+                sum += resultLog.ChiFactors[2] + resultLog.ChiBonuses[2];
+                openCardCraftsmanship(cardIndexs3, 2, isMyCard, resultLog.ChiFactors[2], sum, resultLog.ChiBonuses[2]);
             }
         }
         catch (Exception e)
@@ -445,9 +445,9 @@ public class CardMauBinh : MonoBehaviour
 
         // xử lý ăn trắng
 
-        if (resultLog.IsFinished)
+        if (resultLog.IsSapLang)
         {
-            Logger.LogMessage(resultLog.Label + "  Danh Sap Ca Lang " + resultLog.SpecialHands.Count, null);
+            Logger.LogMessage(resultLog.Name + "  Danh Sap Ca Lang " + resultLog.SpecialHands.Count, null);
             MauBinhViewScript.instance.PlaySapLangEffect(player, () =>
             {
                 for (int i = 0; i < resultLog.SpecialHands.Count; i++)
@@ -462,7 +462,7 @@ public class CardMauBinh : MonoBehaviour
         else if (resultLog.SpecialHands.Count > 0)
         {
 
-            Logger.LogMessage(resultLog.Label + "  Thang trang " + resultLog.SpecialHands.Count, null);
+            Logger.LogMessage(resultLog.Name + "  Thang trang " + resultLog.SpecialHands.Count, null);
             for (int i = 0; i < resultLog.SpecialHands.Count; i++)
             {
                 SpecialHandEntry _endGameResult = resultLog.SpecialHands[i];
@@ -572,20 +572,20 @@ public class CardMauBinh : MonoBehaviour
         yield return new WaitForSeconds(waittime);
 
 
-        // Normal hands are redrawn here. Special and IsEnabled results were already drawn in
+        // Normal hands are redrawn here. Special and IsBinhLung results were already drawn in
         // showSpecialResult.
-        if (!resultLog.IsEnabled && resultLog.Version == 0)
+        if (!resultLog.IsBinhLung && resultLog.SpecialHandType == 0)
         {
             ShowAllHands(cardIndexs, cardIndexs2, cardIndexs3, isMyCard, null);
         }
 
-        player.ShowWinAmount(resultLog.Timeout);
-        player.SetMoney(resultLog.EndTicks);
-        if (resultLog.Label.Equals(GameBootstrap.PrefsStore.PlayerName))
+        player.ShowWinAmount(resultLog.MoneyChange);
+        player.SetMoney(resultLog.Money);
+        if (resultLog.Name.Equals(GameBootstrap.PrefsStore.PlayerName))
         {
-            // A positive Timeout value plays the win sound; zero or negative plays the other
+            // A positive MoneyChange value plays the win sound; zero or negative plays the other
             // sound.
-            if (resultLog.Timeout > 0)
+            if (resultLog.MoneyChange > 0)
             {
                 SoundControl.instance.PlaySound("nhat");
             }

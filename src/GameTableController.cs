@@ -243,28 +243,28 @@ public class GameTableController : BaseAppController {
 			{
 				TableStateData user = new TableStateData ();
 
-				user.Label = players [j] ["N"].ToString ();
-				user.Title = players [j] ["Av"].ToString ();
+				user.Name = players [j] ["N"].ToString ();
+				user.Avatar = players [j] ["Av"].ToString ();
 
-				user.EndTicks = long.Parse (players [j] ["AG"].ToString ());
-				user.Rank = int.Parse (players [j] ["VIP"].ToString ());
-				user.IsActive = bool.Parse (players [j] ["isStart"].ToString ());
+				user.Money = long.Parse (players [j] ["AG"].ToString ());
+				user.Vip = int.Parse (players [j] ["VIP"].ToString ());
+				user.IsReady = bool.Parse (players [j] ["isStart"].ToString ());
 				// The server flag A is inverted, so IsSynced is true when A is false.
 				user.IsSynced = !bool.Parse (players[j]["A"].ToString());
 
 				JArray x = JArray.Parse (players [j] ["Arr"].ToString ());
 
-				user.Scores = new int[x.Count];
+				user.Cards = new int[x.Count];
 
 				for (int i = 0; i < x.Count; i++) {
-					user.Scores [i] = int.Parse (x [i].ToString ());
+					user.Cards [i] = int.Parse (x [i].ToString ());
 				}
 
-				user.IsHidden = false;
+				user.IsMaster = false;
 				// The first entry of ArrP is marked hidden. Every table-entry handler applies the
 				// same rule to index 0.
 				if (j == 0) {
-					user.IsHidden = true;
+					user.IsMaster = true;
 				}
 				users.Add (user);
 			}
@@ -306,17 +306,17 @@ public class GameTableController : BaseAppController {
 			{
 				TableStateData user = new TableStateData ();
 
-				user.Label = players [j] ["N"].ToString ();
-				user.Title = players [j] ["Av"].ToString ();
-				user.Subtitle = players [j] ["FId"].ToString ();
+				user.Name = players [j] ["N"].ToString ();
+				user.Avatar = players [j] ["Av"].ToString ();
+				user.FacebookId = players [j] ["FId"].ToString ();
 
-				user.EndTicks = long.Parse (players [j] ["AG"].ToString ());
-				user.Rank = int.Parse (players [j] ["VIP"].ToString ());
-				user.IsActive = bool.Parse (players [j] ["isStart"].ToString ());
+				user.Money = long.Parse (players [j] ["AG"].ToString ());
+				user.Vip = int.Parse (players [j] ["VIP"].ToString ());
+				user.IsReady = bool.Parse (players [j] ["isStart"].ToString ());
 
-				user.IsHidden = false;
+				user.IsMaster = false;
 				if (j == 0) {
-					user.IsHidden = true;
+					user.IsMaster = true;
 				}
 				users.Add (user);
 			}
@@ -329,7 +329,7 @@ public class GameTableController : BaseAppController {
 						// removal, so two adjacent names that both left would leave one behind.
 						// Matching is by display name, and names are compared exactly.
 						TableStateData data = users [j];
-						if (data.Label.Equals (leaveTableList [i])) {
+						if (data.Name.Equals (leaveTableList [i])) {
 							users.Remove (data);
 						}
 					}
@@ -357,17 +357,17 @@ public class GameTableController : BaseAppController {
 			{
 				TableStateData user = new TableStateData ();
 
-				user.Label = players [j] ["N"].ToString ();
-				user.Title = players [j] ["Av"].ToString ();
+				user.Name = players [j] ["N"].ToString ();
+				user.Avatar = players [j] ["Av"].ToString ();
 
-				user.EndTicks = long.Parse (players [j] ["AG"].ToString ());
-				user.Rank = int.Parse (players [j] ["VIP"].ToString ());
-				user.IsActive = bool.Parse (players [j] ["isStart"].ToString ());
-				user.Subtitle = players [j] ["FId"].ToString ();
+				user.Money = long.Parse (players [j] ["AG"].ToString ());
+				user.Vip = int.Parse (players [j] ["VIP"].ToString ());
+				user.IsReady = bool.Parse (players [j] ["isStart"].ToString ());
+				user.FacebookId = players [j] ["FId"].ToString ();
 
-				user.IsHidden = false;
+				user.IsMaster = false;
 				if (j == 0) {
-					user.IsHidden = true;
+					user.IsMaster = true;
 				}
 				users.Add (user);
 			}
@@ -376,19 +376,19 @@ public class GameTableController : BaseAppController {
 			// player is not added.
 			if (users.Count < 4) {
 				TableStateData user = new TableStateData ();
-				user.Label = GameBootstrap.PrefsStore.PlayerName;
-				user.Title = GameBootstrap.PrefsStore.AvatarId;
-				user.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
-				user.Rank = GameBootstrap.PrefsStore.Vip;
-				user.IsActive = false;
-				user.IsHidden = false;
+				user.Name = GameBootstrap.PrefsStore.PlayerName;
+				user.Avatar = GameBootstrap.PrefsStore.AvatarId;
+				user.Money = GameBootstrap.PrefsStore.ChipBalance;
+				user.Vip = GameBootstrap.PrefsStore.Vip;
+				user.IsReady = false;
+				user.IsMaster = false;
 				users.Add (user);
 			}
 			if (leaveTableList.Count > 0) {
 				for (int i = 0; i < leaveTableList.Count; i++) {
 					for (int j = 0; j < users.Count; j++) {
 						TableStateData data = users [j];
-						if (data.Label.Equals (leaveTableList [i])) {
+						if (data.Name.Equals (leaveTableList [i])) {
 							users.Remove (data);
 						}
 					}
@@ -407,15 +407,15 @@ public class GameTableController : BaseAppController {
 
 		TableStateData user = new TableStateData ();
 
-		user.Label = tableData ["N"].ToString ();
-		user.Title = tableData ["Av"].ToString ();
-		user.Subtitle = tableData ["FId"].ToString ();
+		user.Name = tableData ["N"].ToString ();
+		user.Avatar = tableData ["Av"].ToString ();
+		user.FacebookId = tableData ["FId"].ToString ();
 
-		user.EndTicks = long.Parse (tableData ["AG"].ToString ());
-		user.Rank = int.Parse (tableData ["VIP"].ToString ());
-		user.IsActive = bool.Parse (tableData ["isStart"].ToString ());
+		user.Money = long.Parse (tableData ["AG"].ToString ());
+		user.Vip = int.Parse (tableData ["VIP"].ToString ());
+		user.IsReady = bool.Parse (tableData ["isStart"].ToString ());
 
-		user.IsHidden = false;
+		user.IsMaster = false;
 
 		View.OnUpdateView ("HandleNguoiChoiKhacVaoBan", user);
 	}
@@ -547,33 +547,33 @@ public class GameTableController : BaseAppController {
 			}
 
 			TableStateData user = new TableStateData ();
-			user.Label = objArr [i] ["N"].ToString ();
-			user.Timeout = long.Parse (objArr [i] ["M"].ToString ());
-			user.EndTicks = long.Parse (objArr [i] ["AG"].ToString ());
-			user.Scores = cards;
-			user.IsEnabled = bool.Parse (objArr [i] ["BL"].ToString ());
-			user.Version = int.Parse (objArr [i] ["MB"].ToString ());
-			if (user.IsEnabled) {
+			user.Name = objArr [i] ["N"].ToString ();
+			user.MoneyChange = long.Parse (objArr [i] ["M"].ToString ());
+			user.Money = long.Parse (objArr [i] ["AG"].ToString ());
+			user.Cards = cards;
+			user.IsBinhLung = bool.Parse (objArr [i] ["BL"].ToString ());
+			user.SpecialHandType = int.Parse (objArr [i] ["MB"].ToString ());
+			if (user.IsBinhLung) {
 				congCountFinish += 1;
 			}
-			if (user.Version != 0) {
+			if (user.SpecialHandType != 0) {
 				bomCount += 1;
 			}
 				
 			int so1 = int.Parse(objArr [i] ["hesochi1"].ToString());
 			int so2 = int.Parse(objArr [i] ["hesochi2"].ToString());
 			int so3 = int.Parse(objArr [i] ["hesochi3"].ToString());
-			user.Slots = new int[3]{so1, so2, so3};
+			user.ChiFactors = new int[3]{so1, so2, so3};
 			int bo1 = int.Parse(objArr [i] ["bonuschi1"].ToString());
 			int bo2 = int.Parse(objArr [i] ["bonuschi2"].ToString());
 			int bo3 = int.Parse(objArr [i] ["bonuschi3"].ToString());
-			user.Indices = new int[3]{ bo1, bo2, bo3 };
+			user.ChiBonuses = new int[3]{ bo1, bo2, bo3 };
 				
 			var arrWin = JArray.Parse (objArr [i] ["ArrWin"].ToString ());
 			// A player counts as finished only at a full table of at least 4 results and with at
 			// least 3 entries in ArrWin.
 			if (length >= 4 && arrWin.Count >= 3) {
-				user.IsFinished = true;
+				user.IsSapLang = true;
 			}
 			for (int j = 0; j < arrWin.Count; ++j) {
 				SpecialHandEntry pack;

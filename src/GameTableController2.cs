@@ -324,14 +324,14 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
             for (int i = 0; i < ArP.Count; i++)
             {
                 TableStateData playerDataMode = new TableStateData();
-                playerDataMode.Label = ArP[i]["N"].ToString();
-                playerDataMode.Title = ArP[i]["Av"].ToString();
-                playerDataMode.Subtitle = ArP[i]["FId"].ToString();
-                playerDataMode.EndTicks = long.Parse(ArP[i]["AG"].ToString());
-                playerDataMode.Rank = int.Parse(ArP[i]["VIP"].ToString());
+                playerDataMode.Name = ArP[i]["N"].ToString();
+                playerDataMode.Avatar = ArP[i]["Av"].ToString();
+                playerDataMode.FacebookId = ArP[i]["FId"].ToString();
+                playerDataMode.Money = long.Parse(ArP[i]["AG"].ToString());
+                playerDataMode.Vip = int.Parse(ArP[i]["VIP"].ToString());
                 // bool.Parse accepts only "True" or "False" in any case, which matches how
                 // Json.NET renders a boolean token.
-                playerDataMode.IsActive = bool.Parse(ArP[i]["isStart"].ToString());
+                playerDataMode.IsReady = bool.Parse(ArP[i]["isStart"].ToString());
                 listPlayer.Add(playerDataMode);
             }
 
@@ -367,13 +367,13 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
 
 
         TableStateData playermodel = new TableStateData();
-        playermodel.Label = jodata["N"].ToString();
-        playermodel.Title = jodata["Av"].ToString();
-        playermodel.Subtitle = jodata["FId"].ToString();
-        playermodel.EndTicks = long.Parse(jodata["AG"].ToString());
-        playermodel.Rank = int.Parse(jodata["VIP"].ToString());
-        playermodel.IsActive = bool.Parse(jodata["isStart"].ToString());
-        playermodel.IsHidden = false;
+        playermodel.Name = jodata["N"].ToString();
+        playermodel.Avatar = jodata["Av"].ToString();
+        playermodel.FacebookId = jodata["FId"].ToString();
+        playermodel.Money = long.Parse(jodata["AG"].ToString());
+        playermodel.Vip = int.Parse(jodata["VIP"].ToString());
+        playermodel.IsReady = bool.Parse(jodata["isStart"].ToString());
+        playermodel.IsMaster = false;
         this.View.OnUpdateView("HandleNguoiChoiKhacVaoBan", playermodel);
     }
 
@@ -504,9 +504,9 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
         for (int i = 0; i < dataInfo.Count; i++)
         {
             TableStateData playerDataMode = new TableStateData();
-            playerDataMode.Label = dataInfo[i]["N"].ToString();
-            playerDataMode.EndTicks = long.Parse(dataInfo[i]["AG"].ToString());
-            playerDataMode.Timeout = long.Parse(dataInfo[i]["M"].ToString());
+            playerDataMode.Name = dataInfo[i]["N"].ToString();
+            playerDataMode.Money = long.Parse(dataInfo[i]["AG"].ToString());
+            playerDataMode.MoneyChange = long.Parse(dataInfo[i]["M"].ToString());
 
             // Split keeps empty entries, so an empty NW or MW gives a single empty string, not an
             // empty array.

@@ -311,38 +311,38 @@ public class GameTableController3 : BaseAppController
 
 				TableStateData player = new TableStateData ();
 
-				player.Label = arrP[i]["N"].ToString();
-				player.Title = arrP[i]["Av"].ToString();
-				player.EndTicks = long.Parse (arrP[i]["AG"].ToString ());
-				player.Rank = int.Parse (arrP[i]["VIP"].ToString ());
-				player.IsActive = bool.Parse (arrP[i]["isStart"].ToString ());
-				// "Arr" holds hand cards and goes into Scores, "ArrD" holds discards and goes into
-				// Levels, and "ArrH" holds one array per laid-down meld and goes into Grid.
+				player.Name = arrP[i]["N"].ToString();
+				player.Avatar = arrP[i]["Av"].ToString();
+				player.Money = long.Parse (arrP[i]["AG"].ToString ());
+				player.Vip = int.Parse (arrP[i]["VIP"].ToString ());
+				player.IsReady = bool.Parse (arrP[i]["isStart"].ToString ());
+				// "Arr" holds hand cards and goes into Cards, "ArrD" holds discards and goes into
+				// DiscardedCards, and "ArrH" holds one array per laid-down meld and goes into Melds.
 				JArray CardOnHand = JArray.Parse (arrP [i] ["Arr"].ToString ());
-				player.Scores = new int[CardOnHand.Count];
+				player.Cards = new int[CardOnHand.Count];
 				for (int j = 0; j < CardOnHand.Count; j++) {
-					player.Scores [j] = int.Parse (CardOnHand [j].ToString ());
+					player.Cards [j] = int.Parse (CardOnHand [j].ToString ());
 				}
-				player.IsHidden = false;
+				player.IsMaster = false;
 				JArray CardDanh = JArray.Parse (arrP [i] ["ArrD"].ToString ());
-				player.Levels = new int[CardDanh.Count];
+				player.DiscardedCards = new int[CardDanh.Count];
 				for (int j = 0; j < CardDanh.Count; j++) {
-					player.Levels [j] = int.Parse (CardDanh [j].ToString ());
+					player.DiscardedCards [j] = int.Parse (CardDanh [j].ToString ());
 				}
 				JArray CardHa = JArray.Parse (arrP [i] ["ArrH"].ToString ());
-				player.Grid = new int[CardHa.Count][];
+				player.Melds = new int[CardHa.Count][];
 				for (int j = 0; j < CardHa.Count; j++) {
 					JArray ZZ = JArray.Parse (CardHa [j].ToString ());
-					player.Grid [j] = new int[ZZ.Count];
+					player.Melds [j] = new int[ZZ.Count];
 					for (int k = 0; k < ZZ.Count; k++) {
-						player.Grid [j] [k] = int.Parse (ZZ [k].ToString ());
+						player.Melds [j] [k] = int.Parse (ZZ [k].ToString ());
 					}
 				}
 
 				// The first entry of ArrP is marked hidden. The same rule is applied in
 				// HandleVaoBan and HandleVaoBanDangDanh.
 				if (i == 0) {
-					player.IsHidden = true;
+					player.IsMaster = true;
 				}
 				Players.Add (player);
 			}
@@ -383,16 +383,16 @@ public class GameTableController3 : BaseAppController
             for (int i = 0; i < arrP.Count; i++)
             {
                 TableStateData player = new TableStateData();
-                player.Label = arrP[i]["N"].ToString();
-                player.Title = arrP[i]["Av"].ToString();
-                player.Subtitle = arrP[i]["FId"].ToString();
-                player.EndTicks = long.Parse(arrP[i]["AG"].ToString());
-                player.Rank = int.Parse(arrP[i]["VIP"].ToString());
-                player.IsActive = bool.Parse(arrP[i]["isStart"].ToString());
-                player.IsHidden = false;
+                player.Name = arrP[i]["N"].ToString();
+                player.Avatar = arrP[i]["Av"].ToString();
+                player.FacebookId = arrP[i]["FId"].ToString();
+                player.Money = long.Parse(arrP[i]["AG"].ToString());
+                player.Vip = int.Parse(arrP[i]["VIP"].ToString());
+                player.IsReady = bool.Parse(arrP[i]["isStart"].ToString());
+                player.IsMaster = false;
                 if (i == 0)
                 {
-                    player.IsHidden = true;
+                    player.IsMaster = true;
                 }
 
                 Players.Add(player);
@@ -407,7 +407,7 @@ public class GameTableController3 : BaseAppController
                     for (int k = 0; k < Players.Count; k++)
                     {
                         TableStateData leftPlayer = Players[k];
-                        if (leftPlayer.Label.Equals(playerLeaveTable[j]))
+                        if (leftPlayer.Name.Equals(playerLeaveTable[j]))
                         {
                             Players.Remove(leftPlayer);
                         }
@@ -443,47 +443,47 @@ public class GameTableController3 : BaseAppController
 			for (int i = 0; i < arrP.Count; i++)
 			{
 				TableStateData player = new TableStateData();
-				player.Label = arrP[i]["N"].ToString();
-				player.Title = arrP[i]["Av"].ToString();
-				player.EndTicks = long.Parse(arrP[i]["AG"].ToString());
-				player.Rank = int.Parse(arrP[i]["VIP"].ToString());
-				player.IsActive = bool.Parse(arrP[i]["isStart"].ToString());
-				player.Subtitle = arrP[i]["FId"].ToString();
-				player.IsHidden = false;
+				player.Name = arrP[i]["N"].ToString();
+				player.Avatar = arrP[i]["Av"].ToString();
+				player.Money = long.Parse(arrP[i]["AG"].ToString());
+				player.Vip = int.Parse(arrP[i]["VIP"].ToString());
+				player.IsReady = bool.Parse(arrP[i]["isStart"].ToString());
+				player.FacebookId = arrP[i]["FId"].ToString();
+				player.IsMaster = false;
 				JArray CardDanh = JArray.Parse (arrP [i] ["ArrD"].ToString ());
-				player.Levels = new int[CardDanh.Count];
+				player.DiscardedCards = new int[CardDanh.Count];
 				for (int j = 0; j < CardDanh.Count; j++) {
-					player.Levels [j] = int.Parse (CardDanh [j].ToString ());
+					player.DiscardedCards [j] = int.Parse (CardDanh [j].ToString ());
 				}
 				JArray CardHa = JArray.Parse (arrP [i] ["ArrH"].ToString ());
-				player.Grid = new int[CardHa.Count][];
+				player.Melds = new int[CardHa.Count][];
 				for (int j = 0; j < CardHa.Count; j++) {
 					JArray ZZ = JArray.Parse (CardHa [j].ToString ());
-					player.Grid [j] = new int[ZZ.Count];
+					player.Melds [j] = new int[ZZ.Count];
 					for (int k = 0; k < ZZ.Count; k++) {
-						player.Grid [j] [k] = int.Parse (ZZ [k].ToString ());
+						player.Melds [j] [k] = int.Parse (ZZ [k].ToString ());
 					}
 				}
 				if (i == 0)
 				{
-					player.IsHidden = true;
+					player.IsMaster = true;
 				}
 
 				Players.Add(player);
 			}
 
 			// With fewer than 4 entries, the local player is appended from stored prefs as a
-			// waiting player. The Vip value becomes Rank, the same field OnUpVip sets to 1.
+			// waiting player. PrefsStore.Vip becomes its Vip, the same field OnUpVip sets to 1.
 			// This runs before the leave filter, so a stale leave using the local name would
 			// remove it too.
 			if (Players.Count < 4) {
 				TableStateData player = new TableStateData();
-				player.Label = GameBootstrap.PrefsStore.PlayerName;
-				player.Title = GameBootstrap.PrefsStore.AvatarId;
-				player.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
-				player.Rank = GameBootstrap.PrefsStore.Vip;
-				player.IsActive = false;
-				player.IsHidden = false;
+				player.Name = GameBootstrap.PrefsStore.PlayerName;
+				player.Avatar = GameBootstrap.PrefsStore.AvatarId;
+				player.Money = GameBootstrap.PrefsStore.ChipBalance;
+				player.Vip = GameBootstrap.PrefsStore.Vip;
+				player.IsReady = false;
+				player.IsMaster = false;
 				Players.Add (player);
 			}
 
@@ -491,7 +491,7 @@ public class GameTableController3 : BaseAppController
 				for (int j = 0; j < playerLeaveTable.Count; j++) {
 					for (int k = 0; k < Players.Count; k++) {
 						TableStateData leftPlayer = Players [k];
-						if (leftPlayer.Label.Equals (playerLeaveTable [j])) {
+						if (leftPlayer.Name.Equals (playerLeaveTable [j])) {
 							Players.Remove (leftPlayer);
 						}
 					}
@@ -510,13 +510,13 @@ public class GameTableController3 : BaseAppController
 	{
 		JObject data = JObject.Parse(jo["data"].ToString());
 		TableStateData player = new TableStateData ();
-		player.Label = data["N"].ToString();
-		player.Title = data["Av"].ToString();
-		player.Subtitle = data["FId"].ToString();
-		player.EndTicks = long.Parse(data["AG"].ToString());
-		player.Rank = int.Parse(data["VIP"].ToString());
-		player.IsActive = bool.Parse(data["isStart"].ToString());
-		player.IsHidden = false;
+		player.Name = data["N"].ToString();
+		player.Avatar = data["Av"].ToString();
+		player.FacebookId = data["FId"].ToString();
+		player.Money = long.Parse(data["AG"].ToString());
+		player.Vip = int.Parse(data["VIP"].ToString());
+		player.IsReady = bool.Parse(data["isStart"].ToString());
+		player.IsMaster = false;
 		this.View.OnUpdateView("HandleNguoiChoiKhacVaoBan" , player);
 	}
 
@@ -673,8 +673,8 @@ public class GameTableController3 : BaseAppController
 	}
 
 	/// <summary>
-	/// Each entry of "data" becomes one result row: M goes into Timeout, AG into EndTicks, the
-	/// remaining cards into Scores and V into Priority.
+	/// Each entry of "data" becomes one result row: M goes into MoneyChange, AG into Money, the
+	/// remaining cards into Cards and V into Priority.
 	/// </summary>
 	void HandleFinishGameRound(JObject jo)
 	{
@@ -697,10 +697,10 @@ public class GameTableController3 : BaseAppController
 				arrC [j] = int.Parse (cardOnhand [j].ToString ());
 			}
 			TableStateData info = new TableStateData ();
-			info.Label = Name;
-			info.Timeout = long.Parse (GoldValue);
-			info.EndTicks = long.Parse (GoldA);
-			info.Scores = arrC;
+			info.Name = Name;
+			info.MoneyChange = long.Parse (GoldValue);
+			info.Money = long.Parse (GoldA);
+			info.Cards = arrC;
 			info.Priority = value;
 
 			arrPlayer.Add (info);

@@ -147,7 +147,7 @@ public class LiengView : BaseAppScript
         for (int i = 0; i < pendingPlayer.Count; i++)
         {
             
-            PlayersViewScript newPlayerView = GetPlayerViewByName(pendingPlayer[i].Label);
+            PlayersViewScript newPlayerView = GetPlayerViewByName(pendingPlayer[i].Name);
 
             // Players already seated are kept, so this event only adds missing ones.
             if (newPlayerView != null) continue; //Nếu player đã có trên bàn thì ko add nữa
@@ -166,13 +166,13 @@ public class LiengView : BaseAppScript
             pokerDisplay.SetMoneyPanel(false);
             if (newPlayerView != null)
             {
-                newPlayerView.SetPlayerInfo(pendingPlayer[i].Label, pendingPlayer[i].EndTicks.ToString(), pendingPlayer[i].Rank, pendingPlayer[i].Title, pendingPlayer[i].Subtitle);
-                newPlayerView.SetMaster(pendingPlayer[i].IsHidden);
+                newPlayerView.SetPlayerInfo(pendingPlayer[i].Name, pendingPlayer[i].Money.ToString(), pendingPlayer[i].Vip, pendingPlayer[i].Avatar, pendingPlayer[i].FacebookId);
+                newPlayerView.SetMaster(pendingPlayer[i].IsMaster);
                 newPlayerView.CardHand.CreateHandHidden();
                 newPlayerView.CardHand.SetStatus(false);
                 ((Component)newPlayerView).gameObject.SetActive(false);
-                newPlayerView.SetPassed(pendingPlayer[i].IsActive);
-                if (!pendingPlayer[i].IsHidden) { newPlayerView.SetReady(pendingPlayer[i].IsActive); }
+                newPlayerView.SetPassed(pendingPlayer[i].IsReady);
+                if (!pendingPlayer[i].IsMaster) { newPlayerView.SetReady(pendingPlayer[i].IsReady); }
                 if (newPlayerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
                     newPlayerView.CardHand.SetStatus(true);
@@ -233,24 +233,24 @@ public class LiengView : BaseAppScript
             if (newPlayerView != null)
             {
                 pokerDisplay.Reset();
-                newPlayerView.SetPlayerInfo(pendingPlayer[i].Label, pendingPlayer[i].EndTicks.ToString(), pendingPlayer[i].Rank,
-                    pendingPlayer[i].Title, pendingPlayer[i].Subtitle);
-                if (pendingPlayer[i].Stage > 0)
+                newPlayerView.SetPlayerInfo(pendingPlayer[i].Name, pendingPlayer[i].Money.ToString(), pendingPlayer[i].Vip,
+                    pendingPlayer[i].Avatar, pendingPlayer[i].FacebookId);
+                if (pendingPlayer[i].BetAmount > 0)
                 {
-                    pokerDisplay.AddBet(pendingPlayer[i].Stage, pendingPlayer[i].Stage);
+                    pokerDisplay.AddBet(pendingPlayer[i].BetAmount, pendingPlayer[i].BetAmount);
                     pokerDisplay.SetStatus(PlayerPokerDisplay.PlayerStatus.THEO);
-                    // An EndTicks of zero with a bet placed means the player has no chips left, so
+                    // A Money of zero with a bet placed means the player has no chips left, so
                     // they are shown as all-in.
-                    if (pendingPlayer[i].EndTicks == 0)
+                    if (pendingPlayer[i].Money == 0)
                     {
                         pokerDisplay.SetStatus(PlayerPokerDisplay.PlayerStatus.CUOC_ALL);
                     }
-                    if (!pendingPlayer[i].IsVisible)
+                    if (!pendingPlayer[i].IsActive)
                     {
                         pokerDisplay.SetStatus(PlayerPokerDisplay.PlayerStatus.UP_BAI);
                     }
                 }
-                newPlayerView.SetMaster(pendingPlayer[i].IsHidden);
+                newPlayerView.SetMaster(pendingPlayer[i].IsMaster);
                 if (newPlayerView.IsMaster)
                 {
                     newPlayerView.SetPassed(true);
@@ -325,8 +325,8 @@ public class LiengView : BaseAppScript
                 PlayersViewScript newPlayerView = obj.GetComponent<PlayersViewScript>();
                 if (newPlayerView != null)
                 {
-                    newPlayerView.SetPlayerInfo(pendingPlayer[i].Label, pendingPlayer[i].EndTicks.ToString(), pendingPlayer[i].Rank, pendingPlayer[i].Title, pendingPlayer[i].Subtitle);
-                    newPlayerView.SetMaster(pendingPlayer[i].IsHidden);
+                    newPlayerView.SetPlayerInfo(pendingPlayer[i].Name, pendingPlayer[i].Money.ToString(), pendingPlayer[i].Vip, pendingPlayer[i].Avatar, pendingPlayer[i].FacebookId);
+                    newPlayerView.SetMaster(pendingPlayer[i].IsMaster);
                     if (newPlayerView.IsMaster)
                     {
                         newPlayerView.SetPassed(true);
@@ -355,12 +355,12 @@ public class LiengView : BaseAppScript
         {
             for (int i = 0; i < pendingPlayer.Count; i++)
             {
-                PlayersViewScript PlayerView = GetPlayerViewByName(pendingPlayer[i].Label);
+                PlayersViewScript PlayerView = GetPlayerViewByName(pendingPlayer[i].Name);
                 if (PlayerView != null)
                 {
-                    PlayerView.SetPlayerInfo(pendingPlayer[i].Label, pendingPlayer[i].EndTicks.ToString(), pendingPlayer[i].Rank,
-                        pendingPlayer[i].Title, pendingPlayer[i].Subtitle);
-                    PlayerView.SetMaster(pendingPlayer[i].IsHidden);
+                    PlayerView.SetPlayerInfo(pendingPlayer[i].Name, pendingPlayer[i].Money.ToString(), pendingPlayer[i].Vip,
+                        pendingPlayer[i].Avatar, pendingPlayer[i].FacebookId);
+                    PlayerView.SetMaster(pendingPlayer[i].IsMaster);
                     if (PlayerView.IsMaster)
                     {
                         PlayerView.SetPassed(true);
@@ -374,18 +374,18 @@ public class LiengView : BaseAppScript
         // in the same order as the seated views and holds at least as many entries.
         for (int i = 0; i < listPlayersView.Count; i++)
         {
-            if (pendingPlayer[i].Label.Equals(GameBootstrap.PrefsStore.PlayerName))
+            if (pendingPlayer[i].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
             {
                 listPlayersView[i].CardHand.SetCardsInteractable(true, false);
-                listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(pendingPlayer[i].Scores), true);
+                listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(pendingPlayer[i].Cards), true);
                 listPlayersView[i].CardHand.SetStatus(true);
                 giabaimoi.Clear();
-                giabaimoi.AddRange(pendingPlayer[i].Scores);
+                giabaimoi.AddRange(pendingPlayer[i].Cards);
             }
             else
             {
                 listPlayersView[i].CardHand.MaxWidth = 390;
-                listPlayersView[i].CardHand.ApplyCardIds(pendingPlayer[i].Scores,  false);
+                listPlayersView[i].CardHand.ApplyCardIds(pendingPlayer[i].Cards,  false);
             }
         }
 
@@ -444,16 +444,16 @@ public class LiengView : BaseAppScript
         PlayersViewScript playerView = obj.GetComponent<PlayersViewScript>();
         if (playerView != null)
         {
-            playerView.SetPlayerInfo(player.Label, player.EndTicks.ToString(), player.Rank,
-                player.Title, player.Subtitle);
-            playerView.SetMaster(player.IsHidden);
+            playerView.SetPlayerInfo(player.Name, player.Money.ToString(), player.Vip,
+                player.Avatar, player.FacebookId);
+            playerView.SetMaster(player.IsMaster);
             playerView.CardHand.CreateHandHidden();
             playerView.CardHand.SetStatus(false);
             playerView.CardHand.MaxWidth = 390;
             ((Component)playerView).gameObject.SetActive(false);
             // A name already seated, or a table already at soChoNgoiToiDa seats, means the new
             // view is destroyed and not added.
-            if (GetPlayerViewByName(player.Label) == null && listPlayersView.Count < soChoNgoiToiDa)
+            if (GetPlayerViewByName(player.Name) == null && listPlayersView.Count < soChoNgoiToiDa)
             {
                 listPlayersView.Add(playerView);
             }
@@ -791,14 +791,14 @@ public class LiengView : BaseAppScript
     {
         // Chips are pulled to the centre first, so the payout below starts from the gathered pot.
         yield return BetChipInTable.instance.GatherBetsRoutine(tongDatCuaVongNay);
-        // The round counts as a draw only if every listed player still seated has a Timeout of
+        // The round counts as a draw only if every listed player still seated has a MoneyChange of
         // zero. In that case every such seat gets a share of the pot.
         bool allRoughboat = true;
         List<Transform> HanoiPos = new List<Transform>();
         for (int i = 0; i < pendingPlayer.Count; i++)
         {
-            PlayersViewScript nguoichoi = GetPlayerViewByName(pendingPlayer[i].Label);
-            if (nguoichoi != null && pendingPlayer[i].Timeout != 0)
+            PlayersViewScript nguoichoi = GetPlayerViewByName(pendingPlayer[i].Name);
+            if (nguoichoi != null && pendingPlayer[i].MoneyChange != 0)
             {
                 allRoughboat = false;
                 break;
@@ -807,14 +807,14 @@ public class LiengView : BaseAppScript
 
         for (int i = 0; i < pendingPlayer.Count; i++)
         {
-            PlayersViewScript PlayerView = GetPlayerViewByName(pendingPlayer[i].Label);
+            PlayersViewScript PlayerView = GetPlayerViewByName(pendingPlayer[i].Name);
             if (PlayerView != null)
             {
-                PlayerView.SetMoney(pendingPlayer[i].EndTicks);
-                string message = TypeCardLieng.EvaluateHand(pendingPlayer[i].Scores);
-                // A positive Timeout marks a winner, whose seat receives pot chips in
+                PlayerView.SetMoney(pendingPlayer[i].Money);
+                string message = TypeCardLieng.EvaluateHand(pendingPlayer[i].Cards);
+                // A positive MoneyChange marks a winner, whose seat receives pot chips in
                 // DistributeChips.
-                if (pendingPlayer[i].Timeout > 0)
+                if (pendingPlayer[i].MoneyChange > 0)
                 {
                     HanoiPos.Add(((Component)PlayerView).gameObject.transform);
                 }
@@ -830,7 +830,7 @@ public class LiengView : BaseAppScript
                 if (PlayerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
                     string point = message;
-                    GameBootstrap.PrefsStore.ChipBalance = pendingPlayer[i].EndTicks;
+                    GameBootstrap.PrefsStore.ChipBalance = pendingPlayer[i].Money;
                     if (!point.Equals(string.Empty))
                     {
                         messagePanel.SetActive(true);
@@ -845,7 +845,7 @@ public class LiengView : BaseAppScript
                 {
                     if (((Component)PlayerView).GetComponent<PlayerPokerDisplay>().MyStatus != PlayerPokerDisplay.PlayerStatus.UP_BAI)
                     {
-                        PlayerView.CardHand.RevealCardsTweened(pendingPlayer[i].Scores, 0.1f);
+                        PlayerView.CardHand.RevealCardsTweened(pendingPlayer[i].Cards, 0.1f);
                     }
                     else
                     {
@@ -862,10 +862,10 @@ public class LiengView : BaseAppScript
         yield return new WaitForSeconds(BetChipInTable.instance.totalWaitTime);
         for (int i = 0; i < pendingPlayer.Count; i++)
         {
-            PlayersViewScript player = GetPlayerViewByName(pendingPlayer[i].Label);
+            PlayersViewScript player = GetPlayerViewByName(pendingPlayer[i].Name);
             if (player == null) continue;
-            player.ShowWinEffect(pendingPlayer[i].Timeout);
-            StartCoroutine(SetTienSmooth(player, (int)pendingPlayer[i].EndTicks));
+            player.ShowWinEffect(pendingPlayer[i].MoneyChange);
+            StartCoroutine(SetTienSmooth(player, (int)pendingPlayer[i].Money));
         }
 
         yield return new WaitForSeconds(0.5f);

@@ -184,7 +184,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         //khoi tao tat ca cac object vao store
         for (int i = 0; i < users.Count; i++)
         {
-            PlayersViewScriptMauBinh tmpView = GetPlayersViewScript(users[i].Label);
+            PlayersViewScriptMauBinh tmpView = GetPlayersViewScript(users[i].Name);
 
             if (tmpView == null)//neu khong ton tai thi tao moi
             {
@@ -196,16 +196,16 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 tmpObj.transform.localScale = Vector3.zero;
                 listDestroys.Add(tmpObj);
                 tmpView = tmpObj.GetComponent<PlayersViewScriptMauBinh>();
-                tmpView.InitPlayer(users[i].Label, users[i].EndTicks.ToString(), users[i].Rank, users[i].Title, users[i].Subtitle);
-                tmpView.SetMaster(users[i].IsHidden);
-                if (users[i].IsHidden)
+                tmpView.InitPlayer(users[i].Name, users[i].Money.ToString(), users[i].Vip, users[i].Avatar, users[i].FacebookId);
+                tmpView.SetMaster(users[i].IsMaster);
+                if (users[i].IsMaster)
                 {
                     tmpView.SetActiveTurn(true);
                 }
                 else
                 {
-                    tmpView.SetReady(users[i].IsActive);
-                    tmpView.SetActiveTurn(users[i].IsActive);
+                    tmpView.SetReady(users[i].IsReady);
+                    tmpView.SetActiveTurn(users[i].IsReady);
                 }
                 tmpView.cardMauBinh.InitializeHands();
                 tmpView.cardMauBinh.ResetHandLayout(false);
@@ -256,17 +256,17 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
             }
             else
             {
-                tmpView.InitPlayer(users[i].Label, users[i].EndTicks.ToString(), users[i].Rank, users[i].Title, users[i].Subtitle);
+                tmpView.InitPlayer(users[i].Name, users[i].Money.ToString(), users[i].Vip, users[i].Avatar, users[i].FacebookId);
                 //update trang thái sẵn sáng
-                tmpView.SetMaster(users[i].IsHidden);
-                if (users[i].IsHidden)
+                tmpView.SetMaster(users[i].IsMaster);
+                if (users[i].IsMaster)
                 {
                     tmpView.SetActiveTurn(true);
                 }
                 else
                 {
-                    tmpView.SetReady(users[i].IsActive);
-                    tmpView.SetActiveTurn(users[i].IsActive);
+                    tmpView.SetReady(users[i].IsReady);
+                    tmpView.SetActiveTurn(users[i].IsReady);
                 }
 
                 if (tmpView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
@@ -327,8 +327,8 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
             PlayersViewScriptMauBinh tscr = tmpObj.GetComponent<PlayersViewScriptMauBinh>();
             if (tscr != null)
             {
-                tscr.InitPlayer(users[i].Label, users[i].EndTicks.ToString(), users[i].Rank, users[i].Title, users[i].Subtitle);
-                tscr.SetMaster(users[i].IsHidden);
+                tscr.InitPlayer(users[i].Name, users[i].Money.ToString(), users[i].Vip, users[i].Avatar, users[i].FacebookId);
+                tscr.SetMaster(users[i].IsMaster);
                 if (tscr.IsMaster)
                 {
                     tscr.SetActiveTurn(true);
@@ -386,13 +386,13 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                 PlayersViewScriptMauBinh tscr = tmpObj.GetComponent<PlayersViewScriptMauBinh>();
                 if (tscr != null)
                 {
-                    tscr.InitPlayer(users[i].Label, users[i].EndTicks.ToString(), users[i].Rank, users[i].Title, users[i].Subtitle);
-                    tscr.SetMaster(users[i].IsHidden);
+                    tscr.InitPlayer(users[i].Name, users[i].Money.ToString(), users[i].Vip, users[i].Avatar, users[i].FacebookId);
+                    tscr.SetMaster(users[i].IsMaster);
                     if (tscr.IsMaster)
                     {
                         tscr.SetActiveTurn(true);
                     }
-                    tscr.SetActiveTurn(users[i].IsActive);
+                    tscr.SetActiveTurn(users[i].IsReady);
                     tscr.cardMauBinh.InitializeHands();
                     tmpObj.SetActive(false);
                     if (tscr.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
@@ -429,11 +429,11 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         {
             for (int i = 0; i < users.Count; i++)
             {
-                PlayersViewScriptMauBinh tmpView = GetPlayersViewScript(users[i].Label);
+                PlayersViewScriptMauBinh tmpView = GetPlayersViewScript(users[i].Name);
                 if (tmpView != null)
                 {
-                    tmpView.InitPlayer(users[i].Label, users[i].EndTicks.ToString(), users[i].Rank, users[i].Title, users[i].Subtitle);
-                    tmpView.SetMaster(users[i].IsHidden);
+                    tmpView.InitPlayer(users[i].Name, users[i].Money.ToString(), users[i].Vip, users[i].Avatar, users[i].FacebookId);
+                    tmpView.SetMaster(users[i].IsMaster);
                     if (tmpView.IsMaster)
                     {
                         tmpView.SetActiveTurn(true);
@@ -448,23 +448,23 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
 
         for (int i = 0; i < users.Count; i++)
         {
-            PlayersViewScriptMauBinh tscrtemp = GetPlayersViewScript(users[i].Label);
+            PlayersViewScriptMauBinh tscrtemp = GetPlayersViewScript(users[i].Name);
             if (tscrtemp != null)
             {
                 // The flag is copied into a local so the DealCards callback uses this
                 // user's value.
                 bool isSynced = users[i].IsSynced;
-                if (users[i].Label.Equals(GameBootstrap.PrefsStore.PlayerName))
+                if (users[i].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
-                    tscrtemp.cardMauBinh.DealCards(users[i].Scores, true, () =>
+                    tscrtemp.cardMauBinh.DealCards(users[i].Cards, true, () =>
                   {
                       SetActionButtons(false, false, true, true, false, true);
                   });
-                    ShowCardTypes(users[i].Scores);
+                    ShowCardTypes(users[i].Cards);
                 }
                 else
                 {
-                    tscrtemp.cardMauBinh.DealCards(users[i].Scores, false, () =>
+                    tscrtemp.cardMauBinh.DealCards(users[i].Cards, false, () =>
                     {
                         if (isSynced)
                         {
@@ -500,8 +500,8 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         PlayersViewScriptMauBinh tmpView = tmpObj.GetComponent<PlayersViewScriptMauBinh>();
         if (tmpView != null)
         {
-            tmpView.InitPlayer(users.Label, users.EndTicks.ToString(), users.Rank, users.Title, users.Subtitle);
-            tmpView.SetMaster(users.IsHidden);
+            tmpView.InitPlayer(users.Name, users.Money.ToString(), users.Vip, users.Avatar, users.FacebookId);
+            tmpView.SetMaster(users.IsMaster);
             tmpView.cardMauBinh.InitializeHands();
             tmpView.cardMauBinh.SetHandsActive(false);
             tmpView.gameObject.SetActive(false);
@@ -797,14 +797,14 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         bool checkToTrang = (bool)vars[2];
         for (int i = 0; i < listEndGame.Count; i++)
         {
-            PlayersViewScriptMauBinh tmpView = GetPlayersViewScript(listEndGame[i].Label);
+            PlayersViewScriptMauBinh tmpView = GetPlayersViewScript(listEndGame[i].Name);
             if (tmpView != null)
             {
                 if (tmpView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
                     // The local end-of-hand balance from the server becomes the stored chip
                     // balance.
-                    GameBootstrap.PrefsStore.ChipBalance = listEndGame[i].EndTicks;
+                    GameBootstrap.PrefsStore.ChipBalance = listEndGame[i].Money;
                     SetActionButtons(false, false, false, false, false, false);
                     tmpView.cardMauBinh.ShowResult(listEndGame[i], check4v4, checkToTrang);
                     tmpView.cardMauBinh.SetHandsActive(false);

@@ -432,7 +432,7 @@ public class MiniDiceViewScript : BaseAppScript
 
         for (int i = 0; i < players.Count; i++)
         {
-            PlayersViewScript player = FindPlayer(players[i].Label);
+            PlayersViewScript player = FindPlayer(players[i].Name);
             if (player != null)
             {
                 continue;
@@ -444,8 +444,8 @@ public class MiniDiceViewScript : BaseAppScript
             playerObject.transform.localScale = Vector3.zero;
             newPlayerObjects.Add(playerObject);
             player = playerObject.GetComponent<PlayersViewScript>();
-            player.SetPlayerInfo(players[i].Label, players[i].EndTicks.ToString(), players[i].Rank, players[i].Title, players[i].Subtitle);
-            player.SetPassed(players[i].IsActive);
+            player.SetPlayerInfo(players[i].Name, players[i].Money.ToString(), players[i].Vip, players[i].Avatar, players[i].FacebookId);
+            player.SetPassed(players[i].IsReady);
             listPlayersView.Add(player);
         }
 
@@ -519,8 +519,8 @@ public class MiniDiceViewScript : BaseAppScript
         newPlayerObject.transform.localPosition = Vector3.zero;
         newPlayerObject.transform.localScale = Vector3.zero;
         PlayersViewScript newPlayer = newPlayerObject.GetComponent<PlayersViewScript>();
-        newPlayer.SetPlayerInfo(playerData.Label, playerData.EndTicks.ToString(), playerData.Rank, playerData.Title, playerData.Subtitle);
-        newPlayer.SetMaster(playerData.IsHidden);
+        newPlayer.SetPlayerInfo(playerData.Name, playerData.Money.ToString(), playerData.Vip, playerData.Avatar, playerData.FacebookId);
+        newPlayer.SetMaster(playerData.IsMaster);
         listPlayersView.Add(newPlayer);
 
         GameControl.instance.ArrangePlayersSeats(listPlayersView, tf_pos_player, false, () =>
@@ -875,22 +875,22 @@ public class MiniDiceViewScript : BaseAppScript
         for (int i = 0; i < results.Count; i++)
         {
             TableStateData result = results[i];
-            // Timeout holds the round's money change, used only for the floating delta; EndTicks
+            // MoneyChange holds the round's money change, used only for the floating delta; Money
             // is the final balance set as-is.
-            long moneyChange = result.Timeout;
-            PlayersViewScript player = FindPlayer(result.Label);
+            long moneyChange = result.MoneyChange;
+            PlayersViewScript player = FindPlayer(result.Name);
             if (player != null)
             {
                 player.Bet = 0;
-                player.Money = result.EndTicks;
+                player.Money = result.Money;
                 player.ShowMoneyDelta(moneyChange);
-                player.SetMoney(result.EndTicks);
+                player.SetMoney(result.Money);
                 player.listChip.Clear();
             }
 
-            if (result.Label.Equals(GameBootstrap.PrefsStore.PlayerName))
+            if (result.Name.Equals(GameBootstrap.PrefsStore.PlayerName))
             {
-                GameBootstrap.PrefsStore.ChipBalance = result.EndTicks;
+                GameBootstrap.PrefsStore.ChipBalance = result.Money;
             }
         }
 

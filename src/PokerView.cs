@@ -275,7 +275,7 @@ public class PokerView : BaseAppScript
 		for (int i = 0; i < uList.Count; i++)
 		{
 			// Players already seated are skipped, so a repeated message does not duplicate seats.
-			PlayersViewScript _player = GetPlayerExist(uList[i].Label);
+			PlayersViewScript _player = GetPlayerExist(uList[i].Name);
 			if (_player != null) continue;
 			var go = Instantiate(PopupAndLoadingScript.instance.objPlayerPoker);
 			go.transform.SetParent(objPanelPlayers.transform);
@@ -289,15 +289,15 @@ public class PokerView : BaseAppScript
 			player_View_Script.SetMoneyPanel(false);
 			if (_player != null)
 			{
-				_player.SetPlayerInfo(uList[i].Label, uList[i].EndTicks.ToString(), uList[i].Rank, uList[i].Title, uList[i].Subtitle);
-				_player.SetMaster(uList[i].IsHidden);
+				_player.SetPlayerInfo(uList[i].Name, uList[i].Money.ToString(), uList[i].Vip, uList[i].Avatar, uList[i].FacebookId);
+				_player.SetMaster(uList[i].IsMaster);
 				_player.CardHand.CreateHandHidden();
 				_player.CardHand.SetStatus(false);
 				_player.gameObject.SetActive(false);
-				_player.SetPassed(uList[i].IsActive);
-				if (!uList[i].IsHidden)
+				_player.SetPassed(uList[i].IsReady);
+				if (!uList[i].IsMaster)
 				{
-					_player.SetReady(uList[i].IsActive);
+					_player.SetReady(uList[i].IsReady);
 				}
 				if (_player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
 				{
@@ -323,7 +323,7 @@ public class PokerView : BaseAppScript
 		}
 		// Reorders the seat list to match the server's order, dropping views the server no longer
 		// lists, so seat positions follow server order.
-		List<PlayersViewScript> ls = uList.Select(data => listPlayersView.FirstOrDefault(view => view.GetPlayerName() == data.Label)).Where(view => view != null).ToList();
+		List<PlayersViewScript> ls = uList.Select(data => listPlayersView.FirstOrDefault(view => view.GetPlayerName() == data.Name)).Where(view => view != null).ToList();
 			
 		listPlayersView = ls;
 		GameControl.instance.ArrangePlayersSeats(listPlayersView, tf_pos_player, false, () =>
@@ -396,18 +396,18 @@ public class PokerView : BaseAppScript
 			if (playerViewScript != null)
 			{
 				player_View_Script.Reset();
-				playerViewScript.SetPlayerInfo(_listPlayer[i].Label, _listPlayer[i].EndTicks.ToString(), _listPlayer[i].Rank, _listPlayer[i].Title, _listPlayer[i].Subtitle);
-				// Stage holds the amount already bet this hand; EndTicks 0 marks all-in and
-				// IsVisible false marks a fold.
-				if (_listPlayer[i].Stage > 0)
+				playerViewScript.SetPlayerInfo(_listPlayer[i].Name, _listPlayer[i].Money.ToString(), _listPlayer[i].Vip, _listPlayer[i].Avatar, _listPlayer[i].FacebookId);
+				// BetAmount holds the amount already bet this hand; Money 0 marks all-in and
+				// IsActive false marks a fold.
+				if (_listPlayer[i].BetAmount > 0)
 				{
-					player_View_Script.AddBet(_listPlayer[i].Stage, _listPlayer[i].Stage);
+					player_View_Script.AddBet(_listPlayer[i].BetAmount, _listPlayer[i].BetAmount);
 					player_View_Script.SetStatus(PlayerPokerDisplay.PlayerStatus.THEO);
-					if (_listPlayer[i].EndTicks == 0)
+					if (_listPlayer[i].Money == 0)
 					{
 						player_View_Script.SetStatus(PlayerPokerDisplay.PlayerStatus.CUOC_ALL);
 					}
-					if (!_listPlayer[i].IsVisible)
+					if (!_listPlayer[i].IsActive)
 					{
 						player_View_Script.SetStatus(PlayerPokerDisplay.PlayerStatus.UP_BAI);
 						// Folds seen while joining are counted so the showdown fold checks stay
@@ -415,7 +415,7 @@ public class PokerView : BaseAppScript
 						index++;
 					}
 				}
-				playerViewScript.SetMaster(_listPlayer[i].IsHidden);
+				playerViewScript.SetMaster(_listPlayer[i].IsMaster);
 				if (playerViewScript.IsMaster)
 				{
 					playerViewScript.SetPassed(true);
@@ -488,8 +488,8 @@ public class PokerView : BaseAppScript
 				PlayersViewScript _player = go.GetComponent<PlayersViewScript>();
 				if (_player != null)
 				{
-					_player.SetPlayerInfo(_listPlayer[i].Label, _listPlayer[i].EndTicks.ToString(), _listPlayer[i].Rank, _listPlayer[i].Title, _listPlayer[i].Subtitle);
-					_player.SetMaster(_listPlayer[i].IsHidden);
+					_player.SetPlayerInfo(_listPlayer[i].Name, _listPlayer[i].Money.ToString(), _listPlayer[i].Vip, _listPlayer[i].Avatar, _listPlayer[i].FacebookId);
+					_player.SetMaster(_listPlayer[i].IsMaster);
 					if (_player.IsMaster)
 					{
 						_player.SetPassed(true);
@@ -516,11 +516,11 @@ public class PokerView : BaseAppScript
 		{
 			for (int i = 0; i < _listPlayer.Count; i++)
 			{
-				PlayersViewScript _player = GetPlayerExist(_listPlayer[i].Label);
+				PlayersViewScript _player = GetPlayerExist(_listPlayer[i].Name);
 				if (_player != null)
 				{
-					_player.SetPlayerInfo(_listPlayer[i].Label, _listPlayer[i].EndTicks.ToString(), _listPlayer[i].Rank, _listPlayer[i].Title, _listPlayer[i].Subtitle);
-					_player.SetMaster(_listPlayer[i].IsHidden);
+					_player.SetPlayerInfo(_listPlayer[i].Name, _listPlayer[i].Money.ToString(), _listPlayer[i].Vip, _listPlayer[i].Avatar, _listPlayer[i].FacebookId);
+					_player.SetMaster(_listPlayer[i].IsMaster);
 					if (_player.IsMaster)
 					{
 						_player.SetPassed(true);
@@ -533,20 +533,20 @@ public class PokerView : BaseAppScript
 		// order and the server list must be at least as long.
 		for (int i = 0; i < listPlayersView.Count; i++)
 		{
-			if (_listPlayer[i].Label.Equals(GameBootstrap.PrefsStore.PlayerName))
+			if (_listPlayer[i].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
 			{
 				listPlayersView[i].CardHand.SetCardsInteractable(true, false);
 				// Only this client's hole cards are converted to display indexes; other seats take
-				// the raw Scores.
-				listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(_listPlayer[i].Scores), true);
+				// the raw Cards.
+				listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(_listPlayer[i].Cards), true);
 				listPlayersView[i].CardHand.SetStatus(true);
 				cardFinish.Clear();
-				cardFinish.AddRange(_listPlayer[i].Scores);
+				cardFinish.AddRange(_listPlayer[i].Cards);
 			}
 			else
 			{
 				listPlayersView[i].CardHand.MaxWidth = 390;
-				listPlayersView[i].CardHand.ApplyCardIds(_listPlayer[i].Scores, false);
+				listPlayersView[i].CardHand.ApplyCardIds(_listPlayer[i].Cards, false);
 			}
 		}
 		PlayersViewScript player = GetPlayerExist(currDealPlayer);
@@ -602,13 +602,13 @@ public class PokerView : BaseAppScript
 		PlayersViewScript _player = go.GetComponent<PlayersViewScript>();
 		if (_player != null)
 		{
-			_player.SetPlayerInfo(gState.Label, gState.EndTicks.ToString(), gState.Rank, gState.Title, gState.Subtitle);
-			_player.SetMaster(gState.IsHidden);
+			_player.SetPlayerInfo(gState.Name, gState.Money.ToString(), gState.Vip, gState.Avatar, gState.FacebookId);
+			_player.SetMaster(gState.IsMaster);
 			_player.CardHand.CreateHandHidden();
 			_player.CardHand.SetStatus(false);
 			_player.CardHand.MaxWidth = 390;
 			_player.gameObject.SetActive(false);
-			if (GetPlayerExist(gState.Label) == null && listPlayersView.Count < maxPlayer)
+			if (GetPlayerExist(gState.Name) == null && listPlayersView.Count < maxPlayer)
 			{
 				listPlayersView.Add(_player);
 			}
@@ -622,7 +622,7 @@ public class PokerView : BaseAppScript
 			StartCoroutine(GameControl.instance.PlayerHighlightCoroutine(go));
 		});
 		SoundControl.instance.PlaySound("knock", false);
-		OnSetIdMeWatchingGame(gState.Label, true);
+		OnSetIdMeWatchingGame(gState.Name, true);
 	}
 
 	private IEnumerator WaitAndAddPlayerRoutine(TableStateData gState)
@@ -998,14 +998,14 @@ public class PokerView : BaseAppScript
 		yield return BetChipInTable.instance.GatherBetsRoutine(tienCuoc);
 		List<Transform> lstParent = new List<Transform>();
 		var isWin = true;
-		// isWin stays true only when every listed seated player has Timeout 0; in that case every
+		// isWin stays true only when every listed seated player has MoneyChange 0; in that case every
 		// such seat is shown and gets chips.
 		for (int i = 0; i < _listPlayer.Count; i++)
 		{
-			PlayersViewScript _player = GetPlayerExist(_listPlayer[i].Label);
+			PlayersViewScript _player = GetPlayerExist(_listPlayer[i].Name);
 			if (_player != null)
 			{
-				if (_listPlayer[i].Timeout != 0)
+				if (_listPlayer[i].MoneyChange != 0)
 				{
 					isWin = false;
 					break;
@@ -1016,21 +1016,21 @@ public class PokerView : BaseAppScript
 
 		for (int i = 0; i < _listPlayer.Count; i++)
 		{
-			PlayersViewScript _player = GetPlayerExist(_listPlayer[i].Label);
+			PlayersViewScript _player = GetPlayerExist(_listPlayer[i].Name);
 
 			if (_player != null)
 			{
 				int indexOfWinCards = _listPlayer[i].Priority;
 				if (isWin)
 				{
-					// With no positive Timeout anywhere, -1 is passed to ShowAction in place of
+					// With no positive MoneyChange anywhere, -1 is passed to ShowAction in place of
 					// the player's Priority.
 					indexOfWinCards = (-1);
 					lstParent.Add(_player.gameObject.transform);
 				}
 				var result = _player.GetComponent<PlayerPokerDisplay>().ShowAction(indexOfWinCards);
 				_player.StartTurn(false, 20);
-				if (_listPlayer[i].Timeout > 0)
+				if (_listPlayer[i].MoneyChange > 0)
 				{
 					var playerName = _player.GetPlayerName();
 					int cardPower = _player.GetComponent<PlayerPokerDisplay>().GetHandRankLevel();
@@ -1047,10 +1047,10 @@ public class PokerView : BaseAppScript
 					{
 						for (int j = 0; j < 5; j++)
 						{
-							listIndexCardWinner[j] = _listPlayer[i].Codes[j];
+							listIndexCardWinner[j] = _listPlayer[i].WinCards[j];
 						}
 					}
-					GameControl.instance.AddChatHistory(playerName, result, string.Empty, (int)_listPlayer[i].Timeout, listIndexCardWinner);
+					GameControl.instance.AddChatHistory(playerName, result, string.Empty, (int)_listPlayer[i].MoneyChange, listIndexCardWinner);
 					EventExtensions.Publish(this, ChatEventType.ON_CHAT);
 				}
 
@@ -1059,10 +1059,10 @@ public class PokerView : BaseAppScript
 					string textResult = _player.GetComponent<PlayerPokerDisplay>().ShowAction(indexOfWinCards);
 					if (indexPlayersView - 1 <= index)
 					{
-						textResult = (_listPlayer[i].Timeout > 0) ? GameBootstrap.Localization.Translate("lieng_win") : GameBootstrap.Localization.Translate("lieng_lose");
+						textResult = (_listPlayer[i].MoneyChange > 0) ? GameBootstrap.Localization.Translate("lieng_win") : GameBootstrap.Localization.Translate("lieng_lose");
 						_player.GetComponent<PlayerPokerDisplay>().ShowAction(textResult);
 					}
-					GameBootstrap.PrefsStore.ChipBalance = _listPlayer[i].EndTicks;
+					GameBootstrap.PrefsStore.ChipBalance = _listPlayer[i].Money;
 					if (textResult != string.Empty)
 					{
 						messagePanel.SetActive(true);
@@ -1075,11 +1075,11 @@ public class PokerView : BaseAppScript
 				}
                 else if (_player.GetComponent<PlayerPokerDisplay>().MyStatus != default(PlayerPokerDisplay.PlayerStatus) && index < indexPlayersView - 1)
                 {
-                    _player.CardHand.RevealCardsTweened(_listPlayer[i].Scores, 0.1f);
+                    _player.CardHand.RevealCardsTweened(_listPlayer[i].Cards, 0.1f);
                 }
             }
 		}
-		// listIndexCardWinner keeps the five Codes of the last winner read, or stays all zero when
+		// listIndexCardWinner keeps the five WinCards of the last winner read, or stays all zero when
 		// every win was by fold.
 		EventExtensions.Publish(this, ChatEventType.DISPLAY_BORDER_CARD, (object)listIndexCardWinner);
 		if (lstParent.Count > 0)
@@ -1093,10 +1093,10 @@ public class PokerView : BaseAppScript
 		yield return new WaitForSeconds(BetChipInTable.instance.totalWaitTime);
 		for (int i = 0; i < _listPlayer.Count; i++)
 		{
-			PlayersViewScript _player = GetPlayerExist(_listPlayer[i].Label);
+			PlayersViewScript _player = GetPlayerExist(_listPlayer[i].Name);
 			if (_player == null) continue;
-			_player.ShowWinEffect(_listPlayer[i].Timeout);
-			StartCoroutine(AnimateChipCountRoutine(_player, (int)_listPlayer[i].EndTicks));
+			_player.ShowWinEffect(_listPlayer[i].MoneyChange);
+			StartCoroutine(AnimateChipCountRoutine(_player, (int)_listPlayer[i].Money));
 		}
 		yield return new WaitForSeconds(0.5f);
 		// Clearing isInTable releases every WaitUntil that waits for the hand to end: queued

@@ -154,7 +154,7 @@ public class SamView : BaseAppScript
         List<TableStateData> pListPlayer = (List<TableStateData>)args[0];
         for (int i = 0; i < pListPlayer.Count; i++)
         {
-            PlayersViewScript _player = GetPlayerView(pListPlayer[i].Label);
+            PlayersViewScript _player = GetPlayerView(pListPlayer[i].Name);
             if (_player == null)
             {
                 //create player controll
@@ -164,24 +164,24 @@ public class SamView : BaseAppScript
                 player.transform.localScale = Vector3.zero;
                 objPlayers.Add(player);
                 _player = player.GetComponent<PlayersViewScript>();
-                _player.SetPlayerInfo(pListPlayer[i].Label, pListPlayer[i].EndTicks.ToString(), pListPlayer[i].Rank, pListPlayer[i].Title, pListPlayer[i].Subtitle);
-                _player.SetMaster(pListPlayer[i].IsHidden);
+                _player.SetPlayerInfo(pListPlayer[i].Name, pListPlayer[i].Money.ToString(), pListPlayer[i].Vip, pListPlayer[i].Avatar, pListPlayer[i].FacebookId);
+                _player.SetMaster(pListPlayer[i].IsMaster);
                 // Every seat starts with a hidden 10-card placeholder hand, which only the local
                 // player can touch.
                 _player.CardHand.CardCount = 10;
                 _player.CardHand.CreateHandHidden();
                 _player.CardHand.SetStatus(false);
                 _player.gameObject.SetActive(false);
-                // IsHidden is passed to SetMaster, so it marks the table host. The host is always
+                // IsMaster is passed to SetMaster, so it marks the table host. The host is always
                 // shown as ready-passed, because only non-hosts toggle readiness.
-                if (pListPlayer[i].IsHidden)
+                if (pListPlayer[i].IsMaster)
                 {
                     _player.SetPassed(true);
                 }
                 else
                 {
-                    _player.SetReady(pListPlayer[i].IsActive);
-                    _player.SetPassed(pListPlayer[i].IsActive);
+                    _player.SetReady(pListPlayer[i].IsReady);
+                    _player.SetPassed(pListPlayer[i].IsReady);
                 }
                 if (_player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
@@ -220,16 +220,16 @@ public class SamView : BaseAppScript
             }
             else
             {
-                _player.SetPlayerInfo(pListPlayer[i].Label, pListPlayer[i].EndTicks.ToString(), pListPlayer[i].Rank, pListPlayer[i].Title, pListPlayer[i].Subtitle);
-                _player.SetMaster(pListPlayer[i].IsHidden);
-                if (pListPlayer[i].IsHidden)
+                _player.SetPlayerInfo(pListPlayer[i].Name, pListPlayer[i].Money.ToString(), pListPlayer[i].Vip, pListPlayer[i].Avatar, pListPlayer[i].FacebookId);
+                _player.SetMaster(pListPlayer[i].IsMaster);
+                if (pListPlayer[i].IsMaster)
                 {
                     _player.SetPassed(true);
                 }
                 else
                 {
-                    _player.SetReady(pListPlayer[i].IsActive);
-                    _player.SetPassed(pListPlayer[i].IsActive);
+                    _player.SetReady(pListPlayer[i].IsReady);
+                    _player.SetPassed(pListPlayer[i].IsReady);
                 }
                 if (_player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
@@ -289,9 +289,9 @@ public class SamView : BaseAppScript
             PlayersViewScript _player = player.GetComponent<PlayersViewScript>();
             if (_player != null)
             {
-                _player.SetPlayerInfo(pListPlayer[i].Label, pListPlayer[i].EndTicks.ToString(), pListPlayer[i].Rank, pListPlayer[i].Title, pListPlayer[i].Subtitle);
+                _player.SetPlayerInfo(pListPlayer[i].Name, pListPlayer[i].Money.ToString(), pListPlayer[i].Vip, pListPlayer[i].Avatar, pListPlayer[i].FacebookId);
                 _player.gameObject.SetActive(false);
-                _player.SetMaster(pListPlayer[i].IsHidden);
+                _player.SetMaster(pListPlayer[i].IsMaster);
                 if (_player.IsMaster)
                 {
                     _player.SetPassed(true);
@@ -344,8 +344,8 @@ public class SamView : BaseAppScript
                 PlayersViewScript _player = player.GetComponent<PlayersViewScript>();
                 if (_player != null)
                 {
-                    _player.SetPlayerInfo(players[i].Label, players[i].EndTicks.ToString(), players[i].Rank, players[i].Title, players[i].Subtitle);
-                    _player.SetMaster(players[i].IsHidden);
+                    _player.SetPlayerInfo(players[i].Name, players[i].Money.ToString(), players[i].Vip, players[i].Avatar, players[i].FacebookId);
+                    _player.SetMaster(players[i].IsMaster);
                     if (_player.IsMaster)
                     {
                         _player.SetPassed(true);
@@ -374,11 +374,11 @@ public class SamView : BaseAppScript
         {
             for (int i = 0; i < players.Count; i++)
             {
-                PlayersViewScript _player = GetPlayerView(players[i].Label);
+                PlayersViewScript _player = GetPlayerView(players[i].Name);
                 if (_player != null)
                 {
-                    _player.SetPlayerInfo(players[i].Label, players[i].EndTicks.ToString(), players[i].Rank, players[i].Title, players[i].Subtitle);
-                    _player.SetMaster(players[i].IsHidden);
+                    _player.SetPlayerInfo(players[i].Name, players[i].Money.ToString(), players[i].Vip, players[i].Avatar, players[i].FacebookId);
+                    _player.SetMaster(players[i].IsMaster);
                     if (_player.IsMaster)
                     {
                         _player.SetPassed(true);
@@ -391,24 +391,24 @@ public class SamView : BaseAppScript
         // the same order and that players has at least as many entries.
         for (int i = 0; i < listPlayersView.Count; i++)
         {
-            if (players[i].Label.Equals(GameBootstrap.PrefsStore.PlayerName))
+            if (players[i].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
             {
                 listPlayersView[i].CardHand.SetCardsInteractable(true, false);
-                // For the reconnect path, Scores carries each player's card ids, so their length
+                // For the reconnect path, Cards carries each player's card ids, so their length
                 // is the cards left.
-                listPlayersView[i].CardHand.ApplyCardIds(CardHintEngine.SortByRank(players[i].Scores), true);
+                listPlayersView[i].CardHand.ApplyCardIds(CardHintEngine.SortByRank(players[i].Cards), true);
                 listPlayersView[i].CardHand.SetStatus(true);
                 cardHands.Clear();
-                cardHands.AddRange(players[i].Scores);
-                GameBootstrap.PrefsStore.IsTableMaster = players[i].IsHidden;
+                cardHands.AddRange(players[i].Cards);
+                GameBootstrap.PrefsStore.IsTableMaster = players[i].IsMaster;
             }
             else
             {
                 listPlayersView[i].CardHand.SetStatus(false);
                 listPlayersView[i].CardHand.MaxWidth = 300;
-                listPlayersView[i].CardHand.ApplyCardIds(players[i].Scores, false);
+                listPlayersView[i].CardHand.ApplyCardIds(players[i].Cards, false);
             }
-            listPlayersView[i].CardCount = players[i].Scores.Length;
+            listPlayersView[i].CardCount = players[i].Cards.Length;
         }
 
         PlayersViewScript player_next = GetPlayerView(nameCurentUser);
@@ -458,8 +458,8 @@ public class SamView : BaseAppScript
         PlayersViewScript _player = player.GetComponent<PlayersViewScript>();
         if (_player != null)
         {
-            _player.SetPlayerInfo(playerInfo.Label, playerInfo.EndTicks.ToString(), playerInfo.Rank, playerInfo.Title, playerInfo.Subtitle);
-            _player.SetMaster(playerInfo.IsHidden);
+            _player.SetPlayerInfo(playerInfo.Name, playerInfo.Money.ToString(), playerInfo.Vip, playerInfo.Avatar, playerInfo.FacebookId);
+            _player.SetMaster(playerInfo.IsMaster);
             _player.CardHand.CardCount = 10;
             _player.CardHand.CreateHandHidden();
             _player.CardHand.SetStatus(false);
@@ -881,28 +881,28 @@ public class SamView : BaseAppScript
         List<TableStateData> allPlayers = (List<TableStateData>)args[0];
         for (int i = 0; i < allPlayers.Count; i++)
         {
-            PlayersViewScript _player = GetPlayerView(allPlayers[i].Label);
+            PlayersViewScript _player = GetPlayerView(allPlayers[i].Name);
             if (_player != null)
             {
-                _player.ShowWinEffect(allPlayers[i].Timeout);
-                _player.SetMoney(allPlayers[i].EndTicks);
+                _player.ShowWinEffect(allPlayers[i].MoneyChange);
+                _player.SetMoney(allPlayers[i].Money);
                 
                 _player.StartTurn(false, 20f);
                 _player.HideActionSam();
                 _player.CardCount = 0;
                 if (_player.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
-                    GameBootstrap.PrefsStore.ChipBalance = allPlayers[i].EndTicks;
+                    GameBootstrap.PrefsStore.ChipBalance = allPlayers[i].Money;
                     _player.CardHand.SetStatus(false);
                     _player.CardHand.SetCardsInteractable(true, false);
                 }
-                _player.CardHand.RevealCardsTweened(allPlayers[i].Scores, 0.1f);
+                _player.CardHand.RevealCardsTweened(allPlayers[i].Cards, 0.1f);
                 // Only a full 13-card hand can be an instant-win pattern. The checks run in
                 // priority order, and the break also stops the loop, so any later players in the
                 // list keep their earlier results state.
-                if (allPlayers[i].Scores.Length == 13)
+                if (allPlayers[i].Cards.Length == 13)
                 {
-                    bool isGetPoint = DeckPlayRules.HasFiveGroups(allPlayers[i].Scores);
+                    bool isGetPoint = DeckPlayRules.HasFiveGroups(allPlayers[i].Cards);
                     if (isGetPoint)
                     {
                         typeCardTxt.gameObject.SetActive(true);
@@ -910,7 +910,7 @@ public class SamView : BaseAppScript
                         break;
                     }
 
-                    isGetPoint = DeckPlayRules.StartsWithTwo(allPlayers[i].Scores);
+                    isGetPoint = DeckPlayRules.StartsWithTwo(allPlayers[i].Cards);
                     if (isGetPoint)
                     {
                         typeCardTxt.gameObject.SetActive(true);
@@ -918,7 +918,7 @@ public class SamView : BaseAppScript
                         break;
                     }
 
-                    isGetPoint = DeckPlayRules.HasThreeLongGroups(allPlayers[i].Scores);
+                    isGetPoint = DeckPlayRules.HasThreeLongGroups(allPlayers[i].Cards);
                     if (isGetPoint)
                     {
                         typeCardTxt.gameObject.SetActive(true);

@@ -145,7 +145,7 @@ public class TLMNViewScript : BaseAppScript
         List<TableStateData> lstGameUsers = (List<TableStateData>)arrObjs[0];
         for (int i = 0; i < lstGameUsers.Count; i++)
         {
-            PlayersViewScript playersViewScript = FindPlayerViewInList(lstGameUsers[i].Label);
+            PlayersViewScript playersViewScript = FindPlayerViewInList(lstGameUsers[i].Name);
             if (playersViewScript == null)
             {
                 GameObject objPlayerViewTL = Instantiate(PopupAndLoadingScript.instance.objPlayer);
@@ -159,20 +159,20 @@ public class TLMNViewScript : BaseAppScript
                 playersViewScript = objPlayerViewTL.GetComponent<PlayersViewScript>();
                 if (playersViewScript != null)
                 {
-                    playersViewScript.SetPlayerInfo(lstGameUsers[i].Label, lstGameUsers[i].EndTicks.ToString(), lstGameUsers[i].Rank, lstGameUsers[i].Title, lstGameUsers[i].Subtitle);
-                    playersViewScript.SetMaster(lstGameUsers[i].IsHidden);
+                    playersViewScript.SetPlayerInfo(lstGameUsers[i].Name, lstGameUsers[i].Money.ToString(), lstGameUsers[i].Vip, lstGameUsers[i].Avatar, lstGameUsers[i].FacebookId);
+                    playersViewScript.SetMaster(lstGameUsers[i].IsMaster);
                     playersViewScript.CardHand.CreateHandHidden();
                     playersViewScript.CardHand.SetStatus(false);
                     playersViewScript.gameObject.SetActive(false);
 
-                    if (lstGameUsers[i].IsHidden)
+                    if (lstGameUsers[i].IsMaster)
                     {
                         playersViewScript.SetPassed(true);
                     }
                     else
                     {
-                        playersViewScript.SetReady(lstGameUsers[i].IsActive);
-                        playersViewScript.SetPassed(lstGameUsers[i].IsActive);
+                        playersViewScript.SetReady(lstGameUsers[i].IsReady);
+                        playersViewScript.SetPassed(lstGameUsers[i].IsReady);
                     }
 
                     if (playersViewScript.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
@@ -212,17 +212,17 @@ public class TLMNViewScript : BaseAppScript
             }
             else
             {
-                playersViewScript.SetPlayerInfo(lstGameUsers[i].Label, lstGameUsers[i].EndTicks.ToString(), lstGameUsers[i].Rank, lstGameUsers[i].Title, lstGameUsers[i].Subtitle);
-                playersViewScript.SetMaster(lstGameUsers[i].IsHidden);
-                if (lstGameUsers[i].IsHidden)
+                playersViewScript.SetPlayerInfo(lstGameUsers[i].Name, lstGameUsers[i].Money.ToString(), lstGameUsers[i].Vip, lstGameUsers[i].Avatar, lstGameUsers[i].FacebookId);
+                playersViewScript.SetMaster(lstGameUsers[i].IsMaster);
+                if (lstGameUsers[i].IsMaster)
                 {
                     playersViewScript.SetPassed(true);
 
                 }
                 else
                 {
-                    playersViewScript.SetReady(lstGameUsers[i].IsActive);
-                    playersViewScript.SetPassed(lstGameUsers[i].IsActive);
+                    playersViewScript.SetReady(lstGameUsers[i].IsReady);
+                    playersViewScript.SetPassed(lstGameUsers[i].IsReady);
                 }
 
                 if (playersViewScript.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
@@ -286,8 +286,8 @@ public class TLMNViewScript : BaseAppScript
             PlayersViewScript playerInfo = objPlayerViewTL.GetComponent<PlayersViewScript>();
             if (playerInfo != null)
             {
-                playerInfo.SetPlayerInfo(lstGameUsers[i].Label, lstGameUsers[i].EndTicks.ToString(), lstGameUsers[i].Rank, lstGameUsers[i].Title, lstGameUsers[i].Subtitle);
-                playerInfo.SetMaster(lstGameUsers[i].IsHidden);
+                playerInfo.SetPlayerInfo(lstGameUsers[i].Name, lstGameUsers[i].Money.ToString(), lstGameUsers[i].Vip, lstGameUsers[i].Avatar, lstGameUsers[i].FacebookId);
+                playerInfo.SetMaster(lstGameUsers[i].IsMaster);
                 if (playerInfo.IsMaster)
                 {
                     playerInfo.SetPassed(true);
@@ -348,8 +348,8 @@ public class TLMNViewScript : BaseAppScript
                 PlayersViewScript playerInfo = objPlayerViewTL.GetComponent<PlayersViewScript>();
                 if (playerInfo != null)
                 {
-                    playerInfo.SetPlayerInfo(lstGameUsers[i].Label, lstGameUsers[i].EndTicks.ToString(), lstGameUsers[i].Rank, lstGameUsers[i].Title, lstGameUsers[i].Subtitle);
-                    playerInfo.SetMaster(lstGameUsers[i].IsHidden);
+                    playerInfo.SetPlayerInfo(lstGameUsers[i].Name, lstGameUsers[i].Money.ToString(), lstGameUsers[i].Vip, lstGameUsers[i].Avatar, lstGameUsers[i].FacebookId);
+                    playerInfo.SetMaster(lstGameUsers[i].IsMaster);
                     if (playerInfo.IsMaster)
                     {
                         playerInfo.SetPassed(true);
@@ -384,11 +384,11 @@ public class TLMNViewScript : BaseAppScript
             for (int i = 0; i < lstGameUsers.Count; i++)
             {
                 //// update state player
-                PlayersViewScript playersView = FindPlayerViewInList(lstGameUsers[i].Label);
+                PlayersViewScript playersView = FindPlayerViewInList(lstGameUsers[i].Name);
                 if (playersView != null)
                 {
-                    playersView.SetPlayerInfo(lstGameUsers[i].Label, lstGameUsers[i].EndTicks.ToString(), lstGameUsers[i].Rank, lstGameUsers[i].Title, lstGameUsers[i].Subtitle);
-                    playersView.SetMaster(lstGameUsers[i].IsHidden);
+                    playersView.SetPlayerInfo(lstGameUsers[i].Name, lstGameUsers[i].Money.ToString(), lstGameUsers[i].Vip, lstGameUsers[i].Avatar, lstGameUsers[i].FacebookId);
+                    playersView.SetMaster(lstGameUsers[i].IsMaster);
                     if (playersView.IsMaster)
                     {
                         playersView.SetPassed(true);
@@ -402,22 +402,22 @@ public class TLMNViewScript : BaseAppScript
         // in the same order and that lstGameUsers has at least as many entries.
         for (int i = 0; i < listPlayersView.Count; i++)
         {
-            if (lstGameUsers[i].Label.Equals(GameBootstrap.PrefsStore.PlayerName))
+            if (lstGameUsers[i].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
             {
                 // The hand's marks are cleared first, then the sorted cards are shown face up,
                 // then the hand is made touchable.
                 listPlayersView[i].CardHand.SetCardsInteractable(true, false);
-                listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(lstGameUsers[i].Scores), true);
+                listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(lstGameUsers[i].Cards), true);
                 listPlayersView[i].CardHand.SetStatus(true);
 
                 this.listIdxCardHand.Clear();
-				this.listIdxCardHand.AddRange(lstGameUsers[i].Scores);
+				this.listIdxCardHand.AddRange(lstGameUsers[i].Cards);
                 this.trPlayerVS = listPlayersView[i];
             }
             else
             {
                 listPlayersView[i].CardHand.MaxWidth = 390f;
-				listPlayersView[i].CardHand.ApplyCardIds(lstGameUsers[i].Scores, false);
+				listPlayersView[i].CardHand.ApplyCardIds(lstGameUsers[i].Cards, false);
             }
         }
 
@@ -472,8 +472,8 @@ public class TLMNViewScript : BaseAppScript
         PlayersViewScript playerInfo = objPlayerView.GetComponent<PlayersViewScript>();
         if (playerInfo != null)
         {
-            playerInfo.SetPlayerInfo(objUser.Label, objUser.EndTicks.ToString(), objUser.Rank, objUser.Title, objUser.Subtitle);
-            playerInfo.SetMaster(objUser.IsHidden);
+            playerInfo.SetPlayerInfo(objUser.Name, objUser.Money.ToString(), objUser.Vip, objUser.Avatar, objUser.FacebookId);
+            playerInfo.SetMaster(objUser.IsMaster);
             playerInfo.CardHand.CreateHandHidden();
             playerInfo.CardHand.SetStatus(false);
             playerInfo.CardHand.MaxWidth = 390f;
@@ -865,26 +865,26 @@ public class TLMNViewScript : BaseAppScript
         List<TableStateData> lstGameUsers = (List<TableStateData>)arrObjs[0];
         for (int i = 0; i < lstGameUsers.Count; i++)
         {
-            PlayersViewScript pl = FindPlayerViewInList(lstGameUsers[i].Label);
+            PlayersViewScript pl = FindPlayerViewInList(lstGameUsers[i].Name);
             if (pl != null)
             {
-                pl.ShowWinEffect(lstGameUsers[i].Timeout);
-                pl.SetMoney(lstGameUsers[i].EndTicks);
+                pl.ShowWinEffect(lstGameUsers[i].MoneyChange);
+                pl.SetMoney(lstGameUsers[i].Money);
                 pl.StartTurn(false, 20f);
 
                 if (pl.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
-                    GameBootstrap.PrefsStore.ChipBalance = lstGameUsers[i].EndTicks;
+                    GameBootstrap.PrefsStore.ChipBalance = lstGameUsers[i].Money;
                     pl.CardHand.SetStatus(false);
                     pl.CardHand.SetCardsInteractable(true, false);
                 }
 
-                pl.CardHand.RevealCardsTweened(lstGameUsers[i].Scores, 0.1f);
+                pl.CardHand.RevealCardsTweened(lstGameUsers[i].Cards, 0.1f);
                 // Instant-win checks only apply to a full 13-card hand. The first match wins and
                 // stops the loop, so later players get no win or money update.
-                if (lstGameUsers[i].Scores.Length == 13)
+                if (lstGameUsers[i].Cards.Length == 13)
                 {
-					bool result = DeckPlayRules.HasSixGroups(lstGameUsers[i].Scores);
+					bool result = DeckPlayRules.HasSixGroups(lstGameUsers[i].Cards);
                     if (result)
                     {
                         typeCardTxt.gameObject.SetActive(true);
@@ -892,7 +892,7 @@ public class TLMNViewScript : BaseAppScript
                         break;
                     }
 
-                    result = DeckPlayRules.HasFiveGroups(lstGameUsers[i].Scores);
+                    result = DeckPlayRules.HasFiveGroups(lstGameUsers[i].Cards);
                     if (result)
                     {
                         typeCardTxt.gameObject.SetActive(true);
@@ -900,7 +900,7 @@ public class TLMNViewScript : BaseAppScript
                         break;
                     }
 
-                    result = DeckPlayRules.StartsWithTwo(lstGameUsers[i].Scores);
+                    result = DeckPlayRules.StartsWithTwo(lstGameUsers[i].Cards);
                     if (result)
                     {
                         typeCardTxt.gameObject.SetActive(true);

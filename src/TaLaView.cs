@@ -159,7 +159,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		List<TableStateData> listPlayerInfo = (List<TableStateData>)param[0];
 		for (int i = 0; i < listPlayerInfo.Count; i++)
 		{
-			PlayerViewTaLa _playerView = FindPlayer(listPlayerInfo[i].Label);
+			PlayerViewTaLa _playerView = FindPlayer(listPlayerInfo[i].Name);
 			if (_playerView == null)
 			{
 				GameObject gj = Instantiate(PopupAndLoadingScript.instance.objPlayerTaLa) as GameObject;
@@ -172,14 +172,14 @@ public class TaLaView : BaseAppScript, IHasChanged
 				_playerView = gj.GetComponent<PlayerViewTaLa>();
 				if (_playerView != null)
 				{
-					_playerView.Setup(listPlayerInfo[i].Label, listPlayerInfo[i].EndTicks.ToString(), listPlayerInfo[i].Rank, listPlayerInfo[i].Title, listPlayerInfo[i].Subtitle, null, null);
-					_playerView.SetMaster(listPlayerInfo[i].IsHidden);
-					if (listPlayerInfo[i].IsHidden)
+					_playerView.Setup(listPlayerInfo[i].Name, listPlayerInfo[i].Money.ToString(), listPlayerInfo[i].Vip, listPlayerInfo[i].Avatar, listPlayerInfo[i].FacebookId, null, null);
+					_playerView.SetMaster(listPlayerInfo[i].IsMaster);
+					if (listPlayerInfo[i].IsMaster)
 						_playerView.SetFocused(true);
 					else
 					{
-						_playerView.SetReadyVisible(listPlayerInfo[i].IsActive);
-						_playerView.SetFocused(listPlayerInfo[i].IsActive);
+						_playerView.SetReadyVisible(listPlayerInfo[i].IsReady);
+						_playerView.SetFocused(listPlayerInfo[i].IsReady);
 					}
 					_playerView.gameObject.SetActive(false);
 
@@ -217,14 +217,14 @@ public class TaLaView : BaseAppScript, IHasChanged
 			}
 			else
 			{
-				_playerView.Setup(listPlayerInfo[i].Label, listPlayerInfo[i].EndTicks.ToString(), listPlayerInfo[i].Rank, listPlayerInfo[i].Title, listPlayerInfo[i].Subtitle, null, null);
-				_playerView.SetMaster(listPlayerInfo[i].IsHidden);
-				if (listPlayerInfo[i].IsHidden)
+				_playerView.Setup(listPlayerInfo[i].Name, listPlayerInfo[i].Money.ToString(), listPlayerInfo[i].Vip, listPlayerInfo[i].Avatar, listPlayerInfo[i].FacebookId, null, null);
+				_playerView.SetMaster(listPlayerInfo[i].IsMaster);
+				if (listPlayerInfo[i].IsMaster)
 					_playerView.SetFocused(true);
 				else
 				{
-					_playerView.SetReadyVisible(listPlayerInfo[i].IsActive);
-					_playerView.SetFocused(listPlayerInfo[i].IsActive);
+					_playerView.SetReadyVisible(listPlayerInfo[i].IsReady);
+					_playerView.SetFocused(listPlayerInfo[i].IsReady);
 				}
 
 				if (_playerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
@@ -278,8 +278,8 @@ public class TaLaView : BaseAppScript, IHasChanged
 
 			if (_playerView != null)
 			{
-				_playerView.Setup(listPlayerInfo[i].Label, listPlayerInfo[i].EndTicks.ToString(), listPlayerInfo[i].Rank, listPlayerInfo[i].Title, listPlayerInfo[i].Subtitle, listPlayerInfo[i].Levels, listPlayerInfo[i].Grid);
-				_playerView.SetMaster(listPlayerInfo[i].IsHidden);
+				_playerView.Setup(listPlayerInfo[i].Name, listPlayerInfo[i].Money.ToString(), listPlayerInfo[i].Vip, listPlayerInfo[i].Avatar, listPlayerInfo[i].FacebookId, listPlayerInfo[i].DiscardedCards, listPlayerInfo[i].Melds);
+				_playerView.SetMaster(listPlayerInfo[i].IsMaster);
 				if (_playerView.IsMaster)
 					_playerView.SetFocused(true);
 				_playerView.gameObject.SetActive(false);
@@ -290,8 +290,8 @@ public class TaLaView : BaseAppScript, IHasChanged
                 if (isCurrentUser)
 					myPlayerView = _playerView;
 				_playerView.cardTaLaManager.ApplyLayout(isCurrentUser);
-				if (listPlayerInfo[i].Levels != null)
-					tongBaiDaHaBai += listPlayerInfo[i].Levels.Length;
+				if (listPlayerInfo[i].DiscardedCards != null)
+					tongBaiDaHaBai += listPlayerInfo[i].DiscardedCards.Length;
 				
 				if (!listPlayersView.Contains(_playerView) && listPlayersView.Count < maxPlayers)
 					listPlayersView.Add(_playerView);
@@ -309,8 +309,8 @@ public class TaLaView : BaseAppScript, IHasChanged
 			{
 				// Melds and discard piles are drawn only after the seats are placed, so the cards
 				// start from the final seat positions.
-				PlayerViewTaLa _playerView = FindPlayer(listPlayerInfo[i].Label);
-				_playerView.cardTaLaManager.RestoreCardState(listPlayerInfo[i].Levels, listPlayerInfo[i].Grid, _playerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName));
+				PlayerViewTaLa _playerView = FindPlayer(listPlayerInfo[i].Name);
+				_playerView.cardTaLaManager.RestoreCardState(listPlayerInfo[i].DiscardedCards, listPlayerInfo[i].Melds, _playerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName));
 			}
 		});
 	}
@@ -339,8 +339,8 @@ public class TaLaView : BaseAppScript, IHasChanged
 				PlayerViewTaLa _playerView = gObj.GetComponent<PlayerViewTaLa>();
 				if (_playerView != null)
 				{
-					_playerView.Setup(listPlayerInfo[i].Label, listPlayerInfo[i].EndTicks.ToString(), listPlayerInfo[i].Rank, listPlayerInfo[i].Title, listPlayerInfo[i].Subtitle, listPlayerInfo[i].Levels, listPlayerInfo[i].Grid);
-					_playerView.SetMaster(listPlayerInfo[i].IsHidden);
+					_playerView.Setup(listPlayerInfo[i].Name, listPlayerInfo[i].Money.ToString(), listPlayerInfo[i].Vip, listPlayerInfo[i].Avatar, listPlayerInfo[i].FacebookId, listPlayerInfo[i].DiscardedCards, listPlayerInfo[i].Melds);
+					_playerView.SetMaster(listPlayerInfo[i].IsMaster);
 					if (_playerView.IsMaster)
 						_playerView.SetFocused(true);
 					bool isCurrent = _playerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName);
@@ -365,11 +365,11 @@ public class TaLaView : BaseAppScript, IHasChanged
 		{
 			for (int i = 0; i < listPlayerInfo.Count; i++)
 			{
-				PlayerViewTaLa _playerView = FindPlayer(listPlayerInfo[i].Label);
+				PlayerViewTaLa _playerView = FindPlayer(listPlayerInfo[i].Name);
 				if (_playerView != null)
 				{
-					_playerView.Setup(listPlayerInfo[i].Label, listPlayerInfo[i].EndTicks.ToString(), listPlayerInfo[i].Rank, listPlayerInfo[i].Title, listPlayerInfo[i].Subtitle, listPlayerInfo[i].Levels, listPlayerInfo[i].Grid);
-					_playerView.SetMaster(listPlayerInfo[i].IsHidden);
+					_playerView.Setup(listPlayerInfo[i].Name, listPlayerInfo[i].Money.ToString(), listPlayerInfo[i].Vip, listPlayerInfo[i].Avatar, listPlayerInfo[i].FacebookId, listPlayerInfo[i].DiscardedCards, listPlayerInfo[i].Melds);
+					_playerView.SetMaster(listPlayerInfo[i].IsMaster);
 					if (_playerView.IsMaster)
 						_playerView.SetFocused(true);
 				}
@@ -378,19 +378,19 @@ public class TaLaView : BaseAppScript, IHasChanged
 
 		for (int i = 0; i < listPlayerInfo.Count; i++)
 		{
-			PlayerViewTaLa _playerView = FindPlayer(listPlayerInfo[i].Label);
+			PlayerViewTaLa _playerView = FindPlayer(listPlayerInfo[i].Name);
 			if (_playerView != null)
 			{
 				// Seat 0 is the local seat: its hand is shown face up, while the other hands are
 				// cleared and set face down.
 				if (_playerView.sitNumber != 0)
 					_playerView.cardTaLaManager.ArrayCardHand.ResetCards();
-				_playerView.cardTaLaManager.ArrayCardHand.ApplyCardIds(listPlayerInfo[i].Scores, _playerView.sitNumber == 0);
-				_playerView.cardTaLaManager.ArrayCardFire.ApplyCardIds(listPlayerInfo[i].Levels, false);
-				// Grid must hold no more rows than the seat has meld rows in ArrayCardPhom.
-				for (int j = 0; j < listPlayerInfo[i].Grid.Length; j++)
+				_playerView.cardTaLaManager.ArrayCardHand.ApplyCardIds(listPlayerInfo[i].Cards, _playerView.sitNumber == 0);
+				_playerView.cardTaLaManager.ArrayCardFire.ApplyCardIds(listPlayerInfo[i].DiscardedCards, false);
+				// Melds must hold no more rows than the seat has meld rows in ArrayCardPhom.
+				for (int j = 0; j < listPlayerInfo[i].Melds.Length; j++)
 				{
-					_playerView.cardTaLaManager.ArrayCardPhom[j].ApplyCardIds(listPlayerInfo[i].Grid[j], false);
+					_playerView.cardTaLaManager.ArrayCardPhom[j].ApplyCardIds(listPlayerInfo[i].Melds[j], false);
 				}
 			}
 		}
@@ -433,8 +433,8 @@ public class TaLaView : BaseAppScript, IHasChanged
 		PlayerViewTaLa _playerView = go.GetComponent<PlayerViewTaLa>();
 		if (_playerView != null)
 		{
-			_playerView.Setup(playerInfo.Label, playerInfo.EndTicks.ToString(), playerInfo.Rank, playerInfo.Title, playerInfo.Subtitle, null, null);
-			_playerView.SetMaster(playerInfo.IsHidden);
+			_playerView.Setup(playerInfo.Name, playerInfo.Money.ToString(), playerInfo.Vip, playerInfo.Avatar, playerInfo.FacebookId, null, null);
+			_playerView.SetMaster(playerInfo.IsMaster);
 			_playerView.cardTaLaManager.ApplyLayout(false);
 			_playerView.gameObject.SetActive(false);
 			if (!listPlayersView.Contains(_playerView) && listPlayersView.Count < maxPlayers)
@@ -887,7 +887,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		isPlaying = false;
 		for (int i = 0; i < playerInfos.Count; i++)
 		{
-			PlayerViewTaLa _playerView = FindPlayer(playerInfos[i].Label);
+			PlayerViewTaLa _playerView = FindPlayer(playerInfos[i].Name);
 			if (_playerView != null)
 			{
 				_playerView.SetTurn(false, 20);
@@ -909,17 +909,17 @@ public class TaLaView : BaseAppScript, IHasChanged
 		var countPlayerInfo = players.Count;
 		for (int i = 0; i < countPlayerInfo; i++)
 		{
-			PlayerViewTaLa _playerView = FindPlayer(players[i].Label);
+			PlayerViewTaLa _playerView = FindPlayer(players[i].Name);
 			if (_playerView != null)
 			{
-				_playerView.ShowWinEffect(players[i].Timeout);
-				_playerView.SetMoney(players[i].EndTicks);
-				_playerView.Money = players[i].EndTicks;
+				_playerView.ShowWinEffect(players[i].MoneyChange);
+				_playerView.SetMoney(players[i].Money);
+				_playerView.Money = players[i].Money;
 				if(_playerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
 				{
-					GameBootstrap.PrefsStore.ChipBalance = players[i].EndTicks;
+					GameBootstrap.PrefsStore.ChipBalance = players[i].Money;
 				}
-				_playerView.cardTaLaManager.ArrangeHandCards(players[i].Scores);
+				_playerView.cardTaLaManager.ArrangeHandCards(players[i].Cards);
 				_playerView.UpdateReadyState(players[i].Priority, countPlayerInfo, isNewRound);
 			}
 		}

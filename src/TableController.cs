@@ -352,13 +352,13 @@ public class TableController : BaseAppController
                 cardList[j] = int.Parse(listPoker[j].ToString());
             }
             TableStateData item = new TableStateData();
-            item.Label = name;
-            // The result fields are reused as carriers: Timeout holds the money change "M",
-            // EndTicks the new balance "AG", and Scores the final cards. Both values are parsed as
+            item.Name = name;
+            // The result fields are reused as carriers: MoneyChange holds the money change "M",
+            // Money the new balance "AG", and Cards the final cards. Both values are parsed as
             // long, so a non-numeric value throws here and aborts the whole result list.
-            item.Timeout = long.Parse(moneyChange);
-            item.EndTicks = long.Parse(newMoney);
-            item.Scores = cardList;
+            item.MoneyChange = long.Parse(moneyChange);
+            item.Money = long.Parse(newMoney);
+            item.Cards = cardList;
             lstKetqua.Add(item);
         }
 
@@ -436,15 +436,15 @@ public class TableController : BaseAppController
         JObject json = JObject.Parse(str["data"].ToString());
 
         TableStateData item = new TableStateData();
-        item.Label = json["N"].ToString();
-        item.Title = json["Av"].ToString();
-        item.Subtitle = json["FId"].ToString();
-        item.EndTicks = long.Parse(json["AG"].ToString());
-        item.Rank = int.Parse(json["VIP"].ToString());
-        item.IsActive = bool.Parse(json["isStart"].ToString());
+        item.Name = json["N"].ToString();
+        item.Avatar = json["Av"].ToString();
+        item.FacebookId = json["FId"].ToString();
+        item.Money = long.Parse(json["AG"].ToString());
+        item.Vip = int.Parse(json["VIP"].ToString());
+        item.IsReady = bool.Parse(json["isStart"].ToString());
         // A player who joins mid-session is always shown as visible, unlike the first entry of a
         // snapshot.
-        item.IsHidden = false;
+        item.IsMaster = false;
         View.OnUpdateView("HandleNguoiChoiKhacVaoBan", item);
     }
 
@@ -466,18 +466,18 @@ public class TableController : BaseAppController
             for (int i = 0; i < arrayPlayer.Count; i++)
             {
                 TableStateData playerInfo = new TableStateData();
-                playerInfo.Label = arrayPlayer[i]["N"].ToString();
-                playerInfo.Title = arrayPlayer[i]["Av"].ToString();
-                playerInfo.Subtitle = arrayPlayer[i]["FId"].ToString();
-                playerInfo.EndTicks = long.Parse(arrayPlayer[i]["AG"].ToString());
-                playerInfo.Rank = int.Parse(arrayPlayer[i]["VIP"].ToString());
-                playerInfo.IsActive = bool.Parse(arrayPlayer[i]["isStart"].ToString());
-                playerInfo.IsHidden = false;
+                playerInfo.Name = arrayPlayer[i]["N"].ToString();
+                playerInfo.Avatar = arrayPlayer[i]["Av"].ToString();
+                playerInfo.FacebookId = arrayPlayer[i]["FId"].ToString();
+                playerInfo.Money = long.Parse(arrayPlayer[i]["AG"].ToString());
+                playerInfo.Vip = int.Parse(arrayPlayer[i]["VIP"].ToString());
+                playerInfo.IsReady = bool.Parse(arrayPlayer[i]["isStart"].ToString());
+                playerInfo.IsMaster = false;
                 // The first player in ArrP is always marked hidden and every other player visible;
                 // the view relies on this ordering.
                 if (i == 0)
                 {
-                    playerInfo.IsHidden = true;
+                    playerInfo.IsMaster = true;
                 }
 
                 arrayData.Add(playerInfo);
@@ -494,7 +494,7 @@ public class TableController : BaseAppController
                     for (int k = 0; k < arrayData.Count; k++)
                     {
                         TableStateData tempItem = arrayData[k];
-                        if (tempItem.Label.Equals(leftPlayerNames[j]))
+                        if (tempItem.Name.Equals(leftPlayerNames[j]))
                         {
                             arrayData.Remove(tempItem);
                         }
@@ -527,16 +527,16 @@ public class TableController : BaseAppController
             for (int i = 0; i < arrayPlayer.Count; i++)
             {
                 TableStateData playerInfo = new TableStateData();
-                playerInfo.Label = arrayPlayer[i]["N"].ToString();
-                playerInfo.Title = arrayPlayer[i]["Av"].ToString();
-                playerInfo.EndTicks = long.Parse(arrayPlayer[i]["AG"].ToString());
-                playerInfo.Rank = int.Parse(arrayPlayer[i]["VIP"].ToString());
-                playerInfo.IsActive = bool.Parse(arrayPlayer[i]["isStart"].ToString());
-                playerInfo.Stage = int.Parse(arrayPlayer[i]["AGC"].ToString());
-                playerInfo.Subtitle = arrayPlayer[i]["FId"].ToString();
-                // Only the mid-game snapshot sets IsVisible (from "A"), Stage (from "AGC") and
+                playerInfo.Name = arrayPlayer[i]["N"].ToString();
+                playerInfo.Avatar = arrayPlayer[i]["Av"].ToString();
+                playerInfo.Money = long.Parse(arrayPlayer[i]["AG"].ToString());
+                playerInfo.Vip = int.Parse(arrayPlayer[i]["VIP"].ToString());
+                playerInfo.IsReady = bool.Parse(arrayPlayer[i]["isStart"].ToString());
+                playerInfo.BetAmount = int.Parse(arrayPlayer[i]["AGC"].ToString());
+                playerInfo.FacebookId = arrayPlayer[i]["FId"].ToString();
+                // Only the mid-game snapshot sets IsActive (from "A"), BetAmount (from "AGC") and
                 // each player's current cards.
-                playerInfo.IsVisible = bool.Parse(arrayPlayer[i]["A"].ToString());
+                playerInfo.IsActive = bool.Parse(arrayPlayer[i]["A"].ToString());
                 JArray arrNDau = JArray.Parse(arrayPlayer[i]["Arr"].ToString());
                 List<int> cards = new List<int>();
                 foreach (JToken tok in arrNDau)
@@ -544,11 +544,11 @@ public class TableController : BaseAppController
                     cards.Add(int.Parse(tok.ToString()));
                 }
                 Logger.LogMessage("Count: " + cards.Count);
-                playerInfo.Scores = cards.ToArray();
-                playerInfo.IsHidden = false;
+                playerInfo.Cards = cards.ToArray();
+                playerInfo.IsMaster = false;
                 if (i == 0)
                 {
-                    playerInfo.IsHidden = true;
+                    playerInfo.IsMaster = true;
                 }
                 arrayData.Add(playerInfo);
             }
@@ -559,12 +559,12 @@ public class TableController : BaseAppController
             if (arrayPlayer.Count < 5)
             {
                 TableStateData emptyItem = new TableStateData();
-                emptyItem.Label = GameBootstrap.PrefsStore.PlayerName;
-                emptyItem.Title = GameBootstrap.PrefsStore.AvatarId;
-                emptyItem.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
-                emptyItem.Rank = GameBootstrap.PrefsStore.Vip;
-                emptyItem.IsActive = false;
-                emptyItem.IsHidden = false;
+                emptyItem.Name = GameBootstrap.PrefsStore.PlayerName;
+                emptyItem.Avatar = GameBootstrap.PrefsStore.AvatarId;
+                emptyItem.Money = GameBootstrap.PrefsStore.ChipBalance;
+                emptyItem.Vip = GameBootstrap.PrefsStore.Vip;
+                emptyItem.IsReady = false;
+                emptyItem.IsMaster = false;
                 arrayData.Add(emptyItem);
             }
 
@@ -577,7 +577,7 @@ public class TableController : BaseAppController
                     for (int k = 0; k < arrayData.Count; k++)
                     {
                         TableStateData tempItem = arrayData[k];
-                        if (tempItem.Label.Equals(leftPlayerNames[j]))
+                        if (tempItem.Name.Equals(leftPlayerNames[j]))
                         {
                             arrayData.Remove(tempItem);
                         }

@@ -300,24 +300,24 @@ public class TableController2 : BaseAppController
             for (int i = 0; i < jsArr.Count; i++)
             {
                 TableStateData model = new TableStateData();
-                model.Label = jsArr[i]["N"].ToString();
-                model.Title = jsArr[i]["Av"].ToString();
-                model.EndTicks = long.Parse(jsArr[i]["AG"].ToString());
-                model.Rank = int.Parse(jsArr[i]["VIP"].ToString());
-                model.IsActive = bool.Parse(jsArr[i]["isStart"].ToString());
+                model.Name = jsArr[i]["N"].ToString();
+                model.Avatar = jsArr[i]["Av"].ToString();
+                model.Money = long.Parse(jsArr[i]["AG"].ToString());
+                model.Vip = int.Parse(jsArr[i]["VIP"].ToString());
+                model.IsReady = bool.Parse(jsArr[i]["isStart"].ToString());
 
                 JArray jsArrCard = JArray.Parse(jsArr[i]["Arr"].ToString());
-                model.Scores = new int[jsArrCard.Count];
+                model.Cards = new int[jsArrCard.Count];
                 for (int j = 0; j < jsArrCard.Count; j++)
                 {
-                    model.Scores[j] = int.Parse(jsArrCard[j].ToString());
+                    model.Cards[j] = int.Parse(jsArrCard[j].ToString());
                 }
-                model.IsHidden = false;
+                model.IsMaster = false;
                 // The first entry of the seat array is the only one marked hidden. The view relies
                 // on that ordering, so the server must keep sending that player first.
                 if (i == 0)
                 {
-                    model.IsHidden = true;
+                    model.IsMaster = true;
                 }
                 playerModel.Add(model);
             }
@@ -357,16 +357,16 @@ public class TableController2 : BaseAppController
             for (int i = 0; i < jsArrP.Count; i++)
             {
                 TableStateData model = new TableStateData();
-                model.Label = jsArrP[i]["N"].ToString();
-                model.Title = jsArrP[i]["Av"].ToString();
-                model.Subtitle = jsArrP[i]["FId"].ToString();
-                model.EndTicks = long.Parse(jsArrP[i]["AG"].ToString());
-                model.Rank = int.Parse(jsArrP[i]["VIP"].ToString());
-                model.IsActive = bool.Parse(jsArrP[i]["isStart"].ToString());
-                model.IsHidden = false;
+                model.Name = jsArrP[i]["N"].ToString();
+                model.Avatar = jsArrP[i]["Av"].ToString();
+                model.FacebookId = jsArrP[i]["FId"].ToString();
+                model.Money = long.Parse(jsArrP[i]["AG"].ToString());
+                model.Vip = int.Parse(jsArrP[i]["VIP"].ToString());
+                model.IsReady = bool.Parse(jsArrP[i]["isStart"].ToString());
+                model.IsMaster = false;
                 if (i == 0)
                 {
-                    model.IsHidden = true;
+                    model.IsMaster = true;
                 }
 
                 playerModel.Add(model);
@@ -382,7 +382,7 @@ public class TableController2 : BaseAppController
                     for (int j = 0; j < playerModel.Count; j++)
                     {
                         TableStateData model = playerModel[j];
-                        if (model.Label.Equals(leftPlayerNames[i]))
+                        if (model.Name.Equals(leftPlayerNames[i]))
                         {
                             // Removing inside the forward loop shifts later entries down one
                             // index, so the entry right after a removed one is not checked on this
@@ -417,16 +417,16 @@ public class TableController2 : BaseAppController
             for (int i = 0; i < jsArrP.Count; i++)
             {
                 TableStateData model = new TableStateData();
-                model.Label = jsArrP[i]["N"].ToString();
-                model.Title = jsArrP[i]["Av"].ToString();
-                model.EndTicks = long.Parse(jsArrP[i]["AG"].ToString());
-                model.Rank = int.Parse(jsArrP[i]["VIP"].ToString());
-                model.IsActive = bool.Parse(jsArrP[i]["isStart"].ToString());
-                model.Subtitle = jsArrP[i]["FId"].ToString();
-                model.IsHidden = false;
+                model.Name = jsArrP[i]["N"].ToString();
+                model.Avatar = jsArrP[i]["Av"].ToString();
+                model.Money = long.Parse(jsArrP[i]["AG"].ToString());
+                model.Vip = int.Parse(jsArrP[i]["VIP"].ToString());
+                model.IsReady = bool.Parse(jsArrP[i]["isStart"].ToString());
+                model.FacebookId = jsArrP[i]["FId"].ToString();
+                model.IsMaster = false;
                 if(i==0)
                 {
-                    model.IsHidden = true;
+                    model.IsMaster = true;
                 }
 
                 playerModel.Add(model);
@@ -441,12 +441,12 @@ public class TableController2 : BaseAppController
                 TableStateData self = new TableStateData();
                 // The local entry takes its balance from ChipBalance and its rank from Vip,
                 // the same field that a VIP payout sets to 1.
-                self.Label = GameBootstrap.PrefsStore.PlayerName;
-                self.Title = GameBootstrap.PrefsStore.AvatarId;
-                self.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
-                self.Rank = GameBootstrap.PrefsStore.Vip;
-                self.IsActive = false;
-                self.IsHidden = false;
+                self.Name = GameBootstrap.PrefsStore.PlayerName;
+                self.Avatar = GameBootstrap.PrefsStore.AvatarId;
+                self.Money = GameBootstrap.PrefsStore.ChipBalance;
+                self.Vip = GameBootstrap.PrefsStore.Vip;
+                self.IsReady = false;
+                self.IsMaster = false;
                 playerModel.Add(self);
             }
 
@@ -457,7 +457,7 @@ public class TableController2 : BaseAppController
                     for (int j = 0; j < playerModel.Count; j++)
                     {
                         TableStateData model = playerModel[j];
-                        if (model.Label.Equals(leftPlayerNames[i]))
+                        if (model.Name.Equals(leftPlayerNames[i]))
                         {
                             playerModel.Remove(model);
                         }
@@ -480,13 +480,13 @@ public class TableController2 : BaseAppController
         JObject jsData = JObject.Parse(jsonMessage["data"].ToString());
 
         TableStateData model = new TableStateData();
-        model.Label = jsData["N"].ToString();
-        model.Title = jsData["Av"].ToString();
-        model.Subtitle = jsData["FId"].ToString();
-        model.EndTicks = long.Parse(jsData["AG"].ToString());
-        model.Rank = int.Parse(jsData["VIP"].ToString());
-        model.IsActive = bool.Parse(jsData["isStart"].ToString());
-        model.IsHidden = false;
+        model.Name = jsData["N"].ToString();
+        model.Avatar = jsData["Av"].ToString();
+        model.FacebookId = jsData["FId"].ToString();
+        model.Money = long.Parse(jsData["AG"].ToString());
+        model.Vip = int.Parse(jsData["VIP"].ToString());
+        model.IsReady = bool.Parse(jsData["isStart"].ToString());
+        model.IsMaster = false;
 
 
         View.OnUpdateView("HandleNguoiChoiKhacVaoBan", model);
@@ -571,12 +571,12 @@ public class TableController2 : BaseAppController
                 cards[j] = int.Parse(jsArrCard[j].ToString());
             }
             TableStateData model = new TableStateData();
-            model.Label = name;
-            // Timeout holds the money change for the round and EndTicks the balance after it. The
+            model.Name = name;
+            // MoneyChange holds the money change for the round and Money the balance after it. The
             // view reads both fields under these names.
-            model.Timeout = long.Parse(money);
-            model.EndTicks = long.Parse(AG);
-            model.Scores = cards;
+            model.MoneyChange = long.Parse(money);
+            model.Money = long.Parse(AG);
+            model.Cards = cards;
             playerModel.Add(model);
         }
 

@@ -290,8 +290,8 @@ public class TableController3 : BaseAppController {
 	}
 
 	/// <summary>
-	/// Each result entry's M and AG go into Timeout and EndTicks, ArrCard into Scores and ArrWin
-	/// into Codes.
+	/// Each result entry's M and AG go into MoneyChange and Money, ArrCard into Cards and ArrWin
+	/// into WinCards.
 	/// </summary>
 	private void HandleGameOver (JObject packetObj) {
         Newtonsoft.Json.Linq.JArray messWinOj = Newtonsoft.Json.Linq.JArray.Parse(packetObj["data"].ToString());
@@ -316,12 +316,12 @@ public class TableController3 : BaseAppController {
             }
 
             TableStateData player = new TableStateData();
-            player.Label = nameNg;
-            player.Timeout = long.Parse(fArg);
-            player.EndTicks = long.Parse(fRAg);
-            player.Scores = iCards;
+            player.Name = nameNg;
+            player.MoneyChange = long.Parse(fArg);
+            player.Money = long.Parse(fRAg);
+            player.Cards = iCards;
             player.Priority = int.Parse(messWinOj[i]["S"].ToString());
-            player.Codes = iArrWin;
+            player.WinCards = iArrWin;
             messWinDetail.Add(player);
 
         }
@@ -378,13 +378,13 @@ public class TableController3 : BaseAppController {
 	private void OnAnotherLogin (JObject packetObj) {
 		JObject dataObj = JObject.Parse (packetObj ["data"].ToString ());
 		TableStateData playerEntity = new TableStateData ();
-		playerEntity.Label = dataObj ["N"].ToString (); 
-		playerEntity.Title = dataObj ["Av"].ToString (); 
-		playerEntity.Subtitle = dataObj ["FId"].ToString ();
-		playerEntity.EndTicks = long.Parse (dataObj ["AG"].ToString ()); 
-		playerEntity.Rank = int.Parse (dataObj ["VIP"].ToString ()); 
-        playerEntity.IsActive = bool.Parse(dataObj["isStart"].ToString());
-		playerEntity.IsHidden = false;
+		playerEntity.Name = dataObj ["N"].ToString (); 
+		playerEntity.Avatar = dataObj ["Av"].ToString (); 
+		playerEntity.FacebookId = dataObj ["FId"].ToString ();
+		playerEntity.Money = long.Parse (dataObj ["AG"].ToString ()); 
+		playerEntity.Vip = int.Parse (dataObj ["VIP"].ToString ()); 
+        playerEntity.IsReady = bool.Parse(dataObj["isStart"].ToString());
+		playerEntity.IsMaster = false;
 
 		this.View.OnUpdateView ("HandleNguoiChoiKhacVaoBan", playerEntity);
 	}
@@ -403,16 +403,16 @@ public class TableController3 : BaseAppController {
 
 			for (int i = 0; i < arrPlayer.Count; i++) {
 				TableStateData playerEntity = new TableStateData ();
-				playerEntity.Label = arrPlayer [i] ["N"].ToString ();
-				playerEntity.Title = arrPlayer [i] ["Av"].ToString ();
-				playerEntity.Subtitle = arrPlayer [i] ["FId"].ToString (); 
-				playerEntity.EndTicks = long.Parse (arrPlayer [i] ["AG"].ToString ()); 
-				playerEntity.Rank = int.Parse (arrPlayer [i] ["VIP"].ToString ()); 
-                playerEntity.IsActive = bool.Parse(arrPlayer[i]["isStart"].ToString());
-				playerEntity.IsHidden = false;
+				playerEntity.Name = arrPlayer [i] ["N"].ToString ();
+				playerEntity.Avatar = arrPlayer [i] ["Av"].ToString ();
+				playerEntity.FacebookId = arrPlayer [i] ["FId"].ToString (); 
+				playerEntity.Money = long.Parse (arrPlayer [i] ["AG"].ToString ()); 
+				playerEntity.Vip = int.Parse (arrPlayer [i] ["VIP"].ToString ()); 
+                playerEntity.IsReady = bool.Parse(arrPlayer[i]["isStart"].ToString());
+				playerEntity.IsMaster = false;
 				// The first player in the snapshot is always flagged hidden.
 				if (i == 0) {
-					playerEntity.IsHidden = true;
+					playerEntity.IsMaster = true;
 				}
 				playerEntities.Add (playerEntity);
 			}
@@ -422,7 +422,7 @@ public class TableController3 : BaseAppController {
 				for (int k = 0; k < listRemove.Count; k++) {
 					for (int j = 0; j < playerEntities.Count; j++) {
 						TableStateData playerEntity = playerEntities [j];
-						if (playerEntity.Label.Equals (this.listRemove [k])) {
+						if (playerEntity.Name.Equals (this.listRemove [k])) {
 							// Removing while counting up skips the next entry, so two matching
 							// neighbours leave one behind.
 							playerEntities.Remove (playerEntity);
@@ -455,38 +455,38 @@ public class TableController3 : BaseAppController {
 
 		for (int i = 0; i < arrPlayer.Count; i++) {
 			TableStateData playerEntity = new TableStateData ();
-			playerEntity.Label = arrPlayer [i] ["N"].ToString ();
-			playerEntity.Title = arrPlayer [i] ["Av"].ToString ();
-			playerEntity.EndTicks = long.Parse (arrPlayer [i] ["AG"].ToString ()); 
-			playerEntity.Rank = int.Parse (arrPlayer [i] ["VIP"].ToString ());
-            playerEntity.IsActive = bool.Parse(arrPlayer[i]["isStart"].ToString());
-			playerEntity.Stage = int.Parse (arrPlayer [i] ["AGC"].ToString ());
-			playerEntity.Subtitle = arrPlayer [i] ["FId"].ToString (); 
-			playerEntity.IsVisible = bool.Parse (arrPlayer [i] ["A"].ToString ());
-			playerEntity.IsHidden = false;
+			playerEntity.Name = arrPlayer [i] ["N"].ToString ();
+			playerEntity.Avatar = arrPlayer [i] ["Av"].ToString ();
+			playerEntity.Money = long.Parse (arrPlayer [i] ["AG"].ToString ()); 
+			playerEntity.Vip = int.Parse (arrPlayer [i] ["VIP"].ToString ());
+            playerEntity.IsReady = bool.Parse(arrPlayer[i]["isStart"].ToString());
+			playerEntity.BetAmount = int.Parse (arrPlayer [i] ["AGC"].ToString ());
+			playerEntity.FacebookId = arrPlayer [i] ["FId"].ToString (); 
+			playerEntity.IsActive = bool.Parse (arrPlayer [i] ["A"].ToString ());
+			playerEntity.IsMaster = false;
 			if (i == 0) {
-				playerEntity.IsHidden = true;
+				playerEntity.IsMaster = true;
 			}
 
 			playerEntities.Add (playerEntity);
 		}
 		// With fewer than nine players sent, the local player is added from stored prefs at the
-		// end, with no Subtitle, Stage or IsVisible set.
+		// end, with no FacebookId, BetAmount or IsActive set.
 		if (arrPlayer.Count < 9) {
 			TableStateData playerEntity = new TableStateData ();
-			playerEntity.Label = GameBootstrap.PrefsStore.PlayerName;
-            playerEntity.Title = GameBootstrap.PrefsStore.AvatarId;
-			playerEntity.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
-			playerEntity.Rank = GameBootstrap.PrefsStore.Vip;
-            playerEntity.IsActive = false;
-			playerEntity.IsHidden = false;
+			playerEntity.Name = GameBootstrap.PrefsStore.PlayerName;
+            playerEntity.Avatar = GameBootstrap.PrefsStore.AvatarId;
+			playerEntity.Money = GameBootstrap.PrefsStore.ChipBalance;
+			playerEntity.Vip = GameBootstrap.PrefsStore.Vip;
+            playerEntity.IsReady = false;
+			playerEntity.IsMaster = false;
 			playerEntities.Add (playerEntity);
 		}
 		if (this.listRemove.Count > 0) {
 			for (int k = 0; k < listRemove.Count; k++) {
 				for (int j = 0; j < playerEntities.Count; j++) {
 					TableStateData playerEntity = playerEntities [j];
-					if (playerEntity.Label.Equals (this.listRemove [k])) {
+					if (playerEntity.Name.Equals (this.listRemove [k])) {
 						playerEntities.Remove (playerEntity);
 					}
 				}

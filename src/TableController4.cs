@@ -366,22 +366,22 @@ public class TableController4 : BaseAppController
             for (int i = 0; i < arrPlayer.Count; i++)
             {
                 TableStateData u = new TableStateData();
-                u.Label = arrPlayer[i]["N"].ToString();
-                u.Title = arrPlayer[i]["Av"].ToString();
-                u.EndTicks = long.Parse(arrPlayer[i]["AG"].ToString());
-                u.Rank = int.Parse(arrPlayer[i]["VIP"].ToString());
+                u.Name = arrPlayer[i]["N"].ToString();
+                u.Avatar = arrPlayer[i]["Av"].ToString();
+                u.Money = long.Parse(arrPlayer[i]["AG"].ToString());
+                u.Vip = int.Parse(arrPlayer[i]["VIP"].ToString());
                 // isStart must be the text "True" or "False" (any case), or bool.Parse throws and
                 // the whole rejoin is dropped.
-                u.IsActive = bool.Parse(arrPlayer[i]["isStart"].ToString());
+                u.IsReady = bool.Parse(arrPlayer[i]["isStart"].ToString());
                 JArray arrCards = JArray.Parse(arrPlayer[i]["Arr"].ToString());
-                u.Scores = new int[arrCards.Count];
+                u.Cards = new int[arrCards.Count];
                 for (int j = 0; j < arrCards.Count; j++)
                 {
-                    u.Scores[j] = int.Parse(arrCards[j].ToString());
+                    u.Cards[j] = int.Parse(arrCards[j].ToString());
                 }
-                u.IsHidden = false;
+                u.IsMaster = false;
                 // As with a normal join, only the first player entry is hidden.
-                if (i == 0) u.IsHidden = true;
+                if (i == 0) u.IsMaster = true;
                 users.Add(u);
             }
 
@@ -416,15 +416,15 @@ public class TableController4 : BaseAppController
             for (int i = 0; i < allPlayer.Count; i++)
             {
                 TableStateData u = new TableStateData();
-                u.Label = allPlayer[i]["N"].ToString();
-                u.Title = allPlayer[i]["Av"].ToString();
-                u.Subtitle = allPlayer[i]["FId"].ToString();
-                u.EndTicks = long.Parse(allPlayer[i]["AG"].ToString());
-                u.Rank = int.Parse(allPlayer[i]["VIP"].ToString());
-                u.IsActive = bool.Parse(allPlayer[i]["isStart"].ToString());
-                u.IsHidden = false;
+                u.Name = allPlayer[i]["N"].ToString();
+                u.Avatar = allPlayer[i]["Av"].ToString();
+                u.FacebookId = allPlayer[i]["FId"].ToString();
+                u.Money = long.Parse(allPlayer[i]["AG"].ToString());
+                u.Vip = int.Parse(allPlayer[i]["VIP"].ToString());
+                u.IsReady = bool.Parse(allPlayer[i]["isStart"].ToString());
+                u.IsMaster = false;
                 // The first entry of ArrP is always flagged hidden, and every other entry is not.
-                if (i == 0) u.IsHidden = true;
+                if (i == 0) u.IsMaster = true;
                 users.Add(u);
             }
 
@@ -437,7 +437,7 @@ public class TableController4 : BaseAppController
                     for (int j = 0; j < users.Count; j++)
                     {
                         TableStateData user = users[j];
-                        if (user.Label.Equals(leaveTable[i]))
+                        if (user.Name.Equals(leaveTable[i]))
                         {
                             users.Remove(user);
                         }
@@ -469,14 +469,14 @@ public class TableController4 : BaseAppController
             for (int i = 0; i < allPlayer.Count; i++)
             {
                 TableStateData u = new TableStateData();
-                u.Label = allPlayer[i]["N"].ToString();
-                u.Title = allPlayer[i]["Av"].ToString();
-                u.EndTicks = long.Parse(allPlayer[i]["AG"].ToString());
-                u.Rank = int.Parse(allPlayer[i]["VIP"].ToString());
-                u.IsActive = bool.Parse(allPlayer[i]["isStart"].ToString());
-                u.Subtitle = allPlayer[i]["FId"].ToString();
-                u.IsHidden = false;
-                if (i == 0) u.IsHidden = true;
+                u.Name = allPlayer[i]["N"].ToString();
+                u.Avatar = allPlayer[i]["Av"].ToString();
+                u.Money = long.Parse(allPlayer[i]["AG"].ToString());
+                u.Vip = int.Parse(allPlayer[i]["VIP"].ToString());
+                u.IsReady = bool.Parse(allPlayer[i]["isStart"].ToString());
+                u.FacebookId = allPlayer[i]["FId"].ToString();
+                u.IsMaster = false;
+                if (i == 0) u.IsMaster = true;
                 users.Add(u);
             }
 
@@ -487,13 +487,13 @@ public class TableController4 : BaseAppController
             if (users.Count < 5)
             {
                 TableStateData visual = new TableStateData();
-                visual.Label = GameBootstrap.PrefsStore.PlayerName;
-                visual.Title = GameBootstrap.PrefsStore.AvatarId;
-                visual.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
+                visual.Name = GameBootstrap.PrefsStore.PlayerName;
+                visual.Avatar = GameBootstrap.PrefsStore.AvatarId;
+                visual.Money = GameBootstrap.PrefsStore.ChipBalance;
                 // Vip is shown as this seat's rank. UpVip sets it to 1.
-                visual.Rank = GameBootstrap.PrefsStore.Vip;
-                visual.IsActive = false;
-                visual.IsHidden = false;
+                visual.Vip = GameBootstrap.PrefsStore.Vip;
+                visual.IsReady = false;
+                visual.IsMaster = false;
                 users.Add(visual);
             }
             // The same departure filter as in HandleVaoBan, applied after the local seat is added.
@@ -504,7 +504,7 @@ public class TableController4 : BaseAppController
                     for (int j = 0; j < users.Count; j++)
                     {
                         TableStateData user = users[j];
-                        if (user.Label.Equals(leaveTable[i]))
+                        if (user.Name.Equals(leaveTable[i]))
                         {
                             users.Remove(user);
                         }
@@ -526,13 +526,13 @@ public class TableController4 : BaseAppController
     {
         JObject data = JObject.Parse(jObject["data"].ToString());
         TableStateData u = new TableStateData();
-        u.Label = data["N"].ToString();
-        u.Title = data["Av"].ToString();
-        u.Subtitle = data["FId"].ToString();
-        u.EndTicks = long.Parse(data["AG"].ToString());
-        u.Rank = int.Parse(data["VIP"].ToString());
-        u.IsActive = bool.Parse(data["isStart"].ToString());
-        u.IsHidden = false;
+        u.Name = data["N"].ToString();
+        u.Avatar = data["Av"].ToString();
+        u.FacebookId = data["FId"].ToString();
+        u.Money = long.Parse(data["AG"].ToString());
+        u.Vip = int.Parse(data["VIP"].ToString());
+        u.IsReady = bool.Parse(data["isStart"].ToString());
+        u.IsMaster = false;
         this.View.OnUpdateView("HandleNguoiChoiKhacVaoBan",u);
     }
 
@@ -654,8 +654,8 @@ public class TableController4 : BaseAppController
     }
 
     /// <summary>
-    /// For each result entry, M (the round's chip change) is stored in Timeout and AG (the balance)
-    /// in EndTicks. Both must parse as long.
+    /// For each result entry, M (the round's chip change) is stored in MoneyChange and AG (the balance)
+    /// in Money. Both must parse as long.
     /// </summary>
     private void HandleKetThucGameRoiGameMoiThoi(JObject jObject)
     {
@@ -673,10 +673,10 @@ public class TableController4 : BaseAppController
                 cards[j] = int.Parse(arrCard[j].ToString());
             }
             TableStateData u = new TableStateData();
-            u.Label = name;
-            u.Timeout = long.Parse(coin);
-            u.EndTicks = long.Parse(AG);
-            u.Scores = cards;
+            u.Name = name;
+            u.MoneyChange = long.Parse(coin);
+            u.Money = long.Parse(AG);
+            u.Cards = cards;
             users.Add(u);
         }
         this.View.OnUpdateView("KetThucGameRoiGameMoiThoi",users);

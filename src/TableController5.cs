@@ -326,13 +326,13 @@ public class TableController5 : BaseAppController
             }
 
             TableStateData user = new TableStateData();
-            user.Label = name;
-            // M is parsed into Timeout and AG into EndTicks. Both use long.Parse, so a non-numeric
+            user.Name = name;
+            // M is parsed into MoneyChange and AG into Money. Both use long.Parse, so a non-numeric
             // value throws and no result is shown.
-            user.Timeout = long.Parse(m);
-            user.EndTicks = long.Parse(AG);
+            user.MoneyChange = long.Parse(m);
+            user.Money = long.Parse(AG);
             
-            user.Scores = mCards;
+            user.Cards = mCards;
             users.Add(user);
         }
         View.OnUpdateView("KetThucGameRoiGameMoiThoi", users);
@@ -394,13 +394,13 @@ public class TableController5 : BaseAppController
     {
         JObject data = JObject.Parse(recvObj["data"].ToString());
         TableStateData userOut = new TableStateData();
-        userOut.Label = data["N"].ToString();
-        userOut.Title = data["Av"].ToString();
-        userOut.Subtitle = data["FId"].ToString();
-        userOut.EndTicks = long.Parse(data["AG"].ToString());
-        userOut.Rank = int.Parse(data["VIP"].ToString());
-        userOut.IsActive = bool.Parse(data["isStart"].ToString());
-        userOut.IsHidden = false;
+        userOut.Name = data["N"].ToString();
+        userOut.Avatar = data["Av"].ToString();
+        userOut.FacebookId = data["FId"].ToString();
+        userOut.Money = long.Parse(data["AG"].ToString());
+        userOut.Vip = int.Parse(data["VIP"].ToString());
+        userOut.IsReady = bool.Parse(data["isStart"].ToString());
+        userOut.IsMaster = false;
 
         View.OnUpdateView("HandleNguoiChoiKhacVaoBan", userOut);
     }
@@ -420,18 +420,18 @@ public class TableController5 : BaseAppController
             for (int i = 0; i < array.Count; i++)
             {
                 TableStateData user = new TableStateData();
-                user.Label = array[i]["N"].ToString();
-                user.Title = array[i]["Av"].ToString();
-                user.Subtitle = array[i]["FId"].ToString();
-                user.EndTicks = long.Parse(array[i]["AG"].ToString());
-                user.Rank = int.Parse(array[i]["VIP"].ToString());
-                user.IsActive = bool.Parse(array[i]["isStart"].ToString());
-                user.IsHidden = false;
-                // The first entry of ArrP is marked hidden. The view receives it with IsHidden
-                // set, while every other seat is left visible.
+                user.Name = array[i]["N"].ToString();
+                user.Avatar = array[i]["Av"].ToString();
+                user.FacebookId = array[i]["FId"].ToString();
+                user.Money = long.Parse(array[i]["AG"].ToString());
+                user.Vip = int.Parse(array[i]["VIP"].ToString());
+                user.IsReady = bool.Parse(array[i]["isStart"].ToString());
+                user.IsMaster = false;
+                // The first entry of ArrP is marked as master. The view receives it with IsMaster
+                // set, while every other seat is not.
                 if (i == 0)
                 {
-                    user.IsHidden = true;
+                    user.IsMaster = true;
                 }
                 users.Add(user);
             }
@@ -446,7 +446,7 @@ public class TableController5 : BaseAppController
                     for (int j = 0; j < users.Count; j++)
                     {
                         TableStateData us = users[j];
-                        if (us.Label.Equals(leftPlayerNames[i]))
+                        if (us.Name.Equals(leftPlayerNames[i]))
                         {
                             // Removing while indexing forward skips the entry that slides into
                             // slot j. Two consecutive seats with the same name would leave the
@@ -481,17 +481,17 @@ public class TableController5 : BaseAppController
             for (int i = 0; i < arrPlayers.Count; i++)
             {
                 TableStateData user = new TableStateData();
-                user.Label = arrPlayers[i]["N"].ToString();
-                user.Title = arrPlayers[i]["Av"].ToString();
-                user.EndTicks = long.Parse(arrPlayers[i]["AG"].ToString());
-                user.Rank = int.Parse(arrPlayers[i]["VIP"].ToString());
-                user.IsActive = bool.Parse(arrPlayers[i]["isStart"].ToString());
-                user.Stage = int.Parse(arrPlayers[i]["AGC"].ToString());
-                user.Subtitle = arrPlayers[i]["FId"].ToString();
-                user.IsHidden = false;
+                user.Name = arrPlayers[i]["N"].ToString();
+                user.Avatar = arrPlayers[i]["Av"].ToString();
+                user.Money = long.Parse(arrPlayers[i]["AG"].ToString());
+                user.Vip = int.Parse(arrPlayers[i]["VIP"].ToString());
+                user.IsReady = bool.Parse(arrPlayers[i]["isStart"].ToString());
+                user.BetAmount = int.Parse(arrPlayers[i]["AGC"].ToString());
+                user.FacebookId = arrPlayers[i]["FId"].ToString();
+                user.IsMaster = false;
                 if (i == 0)
                 {
-                    user.IsHidden = true;
+                    user.IsMaster = true;
                 }
                 users.Add(user);
             }
@@ -501,14 +501,14 @@ public class TableController5 : BaseAppController
             if (arrPlayers.Count < 9)
             {
                 TableStateData user = new TableStateData();
-                user.Label = GameBootstrap.PrefsStore.PlayerName;
-                user.Title = GameBootstrap.PrefsStore.AvatarId;
-                user.EndTicks = GameBootstrap.PrefsStore.ChipBalance;
-                // Vip is the value the view receives as Rank for the local player.
+                user.Name = GameBootstrap.PrefsStore.PlayerName;
+                user.Avatar = GameBootstrap.PrefsStore.AvatarId;
+                user.Money = GameBootstrap.PrefsStore.ChipBalance;
+                // PrefsStore.Vip is the value the view receives as Vip for the local player.
                 // HandleKetThucGame checks the same field.
-                user.Rank = GameBootstrap.PrefsStore.Vip;
-                user.IsActive = false;
-                user.IsHidden = false;
+                user.Vip = GameBootstrap.PrefsStore.Vip;
+                user.IsReady = false;
+                user.IsMaster = false;
                 users.Add(user);
             }
 
@@ -521,7 +521,7 @@ public class TableController5 : BaseAppController
                     for (int j = 0; j < users.Count; j++)
                     {
                         TableStateData us = users[j];
-                        if (us.Label.Equals(leftPlayerNames[i]))
+                        if (us.Name.Equals(leftPlayerNames[i]))
                         {
                             users.Remove(us);
                         }

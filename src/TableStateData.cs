@@ -16,16 +16,16 @@ public class TableStateData {
         set { ordinal = value; }
     }
 
-    string label;
+    string name;
 
-    internal string Label {
-        get { return label; }
-        set { label = value; }
+    internal string Name {
+        get { return name; }
+        set { name = value; }
     }
 
     /// <summary>
-    /// StartTicks, EndTicks and Timeout are raw longs. Nothing here fixes their unit or checks that
-    /// start comes before end.
+    /// StartTicks, Money and MoneyChange are raw longs. Nothing here fixes their unit or checks
+    /// them.
     /// </summary>
     long startTicks;
 
@@ -34,60 +34,60 @@ public class TableStateData {
         set { startTicks = value; }
     }
 
-    long endTicks;
+    long money;
 
-    internal long EndTicks {
-        get { return endTicks; }
-        set { endTicks = value; }
+    internal long Money {
+        get { return money; }
+        set { money = value; }
     }
 
-    int rank;
+    int vip;
 
-    internal int Rank {
-        get { return rank; }
-        set { rank = value; }
+    internal int Vip {
+        get { return vip; }
+        set { vip = value; }
     }
 
-    string title;
+    string avatar;
 
-    internal string Title {
-        get { return title; }
-        set { title = value; }
+    internal string Avatar {
+        get { return avatar; }
+        set { avatar = value; }
     }
 
-    string subtitle;
+    string facebookId;
 
-    internal string Subtitle {
-        get { return subtitle; }
-        set { subtitle = value; }
+    internal string FacebookId {
+        get { return facebookId; }
+        set { facebookId = value; }
     }
 
-    bool isActive;
+    bool isReady;
 
-    internal bool IsActive {
-        get { return isActive; }
-        set { isActive = value; }
+    internal bool IsReady {
+        get { return isReady; }
+        set { isReady = value; }
     }
 
-    bool isHidden;
+    bool isMaster;
 
-    internal bool IsHidden {
-        get { return isHidden; }
-        set { isHidden = value; }
+    internal bool IsMaster {
+        get { return isMaster; }
+        set { isMaster = value; }
     }
 
-    long timeout;
+    long moneyChange;
 
-    internal long Timeout {
-        get { return timeout; }
-        set { timeout = value; }
+    internal long MoneyChange {
+        get { return moneyChange; }
+        set { moneyChange = value; }
     }
 
-    int[] scores;
+    int[] cards;
 
-    internal int[] Scores {
-        get { return scores; }
-        set { scores = value; }
+    internal int[] Cards {
+        get { return cards; }
+        set { cards = value; }
     }
 
     string[] names;
@@ -104,53 +104,53 @@ public class TableStateData {
         set { tags = value; }
     }
 
-    int[] levels;
+    int[] discardedCards;
 
-    internal int[] Levels {
-        get { return levels; }
-        set { levels = value; }
+    internal int[] DiscardedCards {
+        get { return discardedCards; }
+        set { discardedCards = value; }
     }
 
-    int[][] grid;
+    int[][] melds;
 
-    internal int[][] Grid {
-        get { return grid; }
-        set { grid = value; }
+    internal int[][] Melds {
+        get { return melds; }
+        set { melds = value; }
     }
 
-    bool isEnabled;
+    bool isBinhLung;
 
-    internal bool IsEnabled {
-        get { return isEnabled; }
-        set { isEnabled = value; }
+    internal bool IsBinhLung {
+        get { return isBinhLung; }
+        set { isBinhLung = value; }
     }
 
-    int version;
+    int specialHandType;
 
-    internal int Version {
-        get { return version; }
-        set { version = value; }
+    internal int SpecialHandType {
+        get { return specialHandType; }
+        set { specialHandType = value; }
     }
 
-    int[] slots;
+    int[] chiFactors;
 
-    internal int[] Slots {
-        get { return slots; }
-        set { slots = value; }
+    internal int[] ChiFactors {
+        get { return chiFactors; }
+        set { chiFactors = value; }
     }
 
-    int[] indices;
+    int[] chiBonuses;
 
-    internal int[] Indices {
-        get { return indices; }
-        set { indices = value; }
+    internal int[] ChiBonuses {
+        get { return chiBonuses; }
+        set { chiBonuses = value; }
     }
 
-    bool isFinished;
+    bool isSapLang;
 
-    internal bool IsFinished {
-        get { return isFinished; }
-        set { isFinished = value; }
+    internal bool IsSapLang {
+        get { return isSapLang; }
+        set { isSapLang = value; }
     }
 
     /// <summary>
@@ -166,25 +166,25 @@ public class TableStateData {
         set { priority = value; }
     }
 
-    int stage;
+    int betAmount;
 
-    internal int Stage {
-        get { return stage; }
-        set { stage = value; }
+    internal int BetAmount {
+        get { return betAmount; }
+        set { betAmount = value; }
     }
 
-    bool isVisible;
+    bool isActive;
 
-    internal bool IsVisible {
-        get { return isVisible; }
-        set { isVisible = value; }
+    internal bool IsActive {
+        get { return isActive; }
+        set { isActive = value; }
     }
 
-    int[] codes;
+    int[] winCards;
 
-    internal int[] Codes {
-        get { return codes; }
-        set { codes = value; }
+    internal int[] WinCards {
+        get { return winCards; }
+        set { winCards = value; }
     }
 
     /// <summary>

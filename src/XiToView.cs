@@ -231,7 +231,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		List<TableStateData> list = (List<TableStateData>)args[0];
 		for (int i = 0; i < list.Count; i++)
 		{
-			PlayersViewScript player = FindPlayer(list[i].Label);
+			PlayersViewScript player = FindPlayer(list[i].Name);
 			if ((bool)player)
 			{
 				continue;
@@ -249,15 +249,15 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			component.SetMoneyPanel(false);
 			if ((bool)player)
 			{
-				player.SetPlayerInfo(list[i].Label, list[i].EndTicks.ToString(), list[i].Rank, list[i].Title, list[i].Subtitle);
-				player.SetMaster(list[i].IsHidden);
+				player.SetPlayerInfo(list[i].Name, list[i].Money.ToString(), list[i].Vip, list[i].Avatar, list[i].FacebookId);
+				player.SetMaster(list[i].IsMaster);
 				player.CardHand.CreateHandHidden();
 				player.CardHand.SetStatus(false);
 				player.gameObject.SetActive(false);
-				player.SetPassed(list[i].IsActive);
-				if (!list[i].IsHidden)
+				player.SetPassed(list[i].IsReady);
+				if (!list[i].IsMaster)
 				{
-					player.SetReady(list[i].IsActive);
+					player.SetReady(list[i].IsReady);
 				}
 				// The player whose name matches the stored PlayerName becomes localPlayer. The
 				// host sees Start only when at least two players are listed.
@@ -339,24 +339,24 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			if ((bool)component)
 			{
 				component2.Reset();
-				component.SetPlayerInfo(list[num].Label, list[num].EndTicks.ToString(), list[num].Rank, list[num].Title, list[num].Subtitle);
-				// A positive Stage is the player's stake so far. A stack at or below zero shows as
+				component.SetPlayerInfo(list[num].Name, list[num].Money.ToString(), list[num].Vip, list[num].Avatar, list[num].FacebookId);
+				// A positive BetAmount is the player's stake so far. A stack at or below zero shows as
 				// all-in, and not visible shows as folded.
-				if (list[num].Stage > 0)
+				if (list[num].BetAmount > 0)
 				{
-					component2.AddBet(list[num].Stage, list[num].Stage);
+					component2.AddBet(list[num].BetAmount, list[num].BetAmount);
 					component2.SetStatus(PlayerPokerDisplay.PlayerStatus.THEO);
-					if (list[num].EndTicks <= 0L)
+					if (list[num].Money <= 0L)
 					{
 						component2.SetStatus(PlayerPokerDisplay.PlayerStatus.CUOC_ALL);
 					}
-					if (!list[num].IsVisible)
+					if (!list[num].IsActive)
 					{
 						component2.SetStatus(PlayerPokerDisplay.PlayerStatus.UP_BAI);
 						foldedCount++;
 					}
 				}
-				component.SetMaster(list[num].IsHidden);
+				component.SetMaster(list[num].IsMaster);
 				if (component.IsMaster)
 				{
 					component.SetPassed(true);
@@ -368,7 +368,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 					component.CardHand.isSmall = true;
 					if (!playerCards.ContainsKey(component))
 					{
-						playerCards.Add(component, list[num].Scores);
+						playerCards.Add(component, list[num].Cards);
 					}
 					component.CardHand.SetStatus(false);
 				}
@@ -424,8 +424,8 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 				PlayersViewScript component = gameObject.GetComponent<PlayersViewScript>();
 				if ((bool)component)
 				{
-					component.SetPlayerInfo(list[i].Label, list[i].EndTicks.ToString(), list[i].Rank, list[i].Title, list[i].Subtitle);
-					component.SetMaster(list[i].IsHidden);
+					component.SetPlayerInfo(list[i].Name, list[i].Money.ToString(), list[i].Vip, list[i].Avatar, list[i].FacebookId);
+					component.SetMaster(list[i].IsMaster);
 					if (component.IsMaster)
 					{
 						component.SetPassed(true);
@@ -452,11 +452,11 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		{
 			for (int j = 0; j < list.Count; j++)
 			{
-				PlayersViewScript playersViewScript = FindPlayer(list[j].Label);
+				PlayersViewScript playersViewScript = FindPlayer(list[j].Name);
 				if ((bool)playersViewScript)
 				{
-					playersViewScript.SetPlayerInfo(list[j].Label, list[j].EndTicks.ToString(), list[j].Rank, list[j].Title, list[j].Subtitle);
-					playersViewScript.SetMaster(list[j].IsHidden);
+					playersViewScript.SetPlayerInfo(list[j].Name, list[j].Money.ToString(), list[j].Vip, list[j].Avatar, list[j].FacebookId);
+					playersViewScript.SetMaster(list[j].IsMaster);
 					if (playersViewScript.IsMaster)
 					{
 						playersViewScript.SetPassed(true);
@@ -469,18 +469,18 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		{
 			// The server list and the seat list are read by the same index here. This assumes both
 			// are in the same order.
-			if (list[k].Label.Equals(GameBootstrap.PrefsStore.PlayerName))
+			if (list[k].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
 			{
 				listPlayersView[k].CardHand.SetCardsInteractable(true, false);
-				listPlayersView[k].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(list[k].Scores), true);
+				listPlayersView[k].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(list[k].Cards), true);
 				listPlayersView[k].CardHand.SetStatus(true);
 				myCardIds.Clear();
-				myCardIds.AddRange(list[k].Scores);
+				myCardIds.AddRange(list[k].Cards);
 			}
 			else
 			{
 				listPlayersView[k].CardHand.MaxWidth = 390f;
-				listPlayersView[k].CardHand.ApplyCardIds(list[k].Scores, false);
+				listPlayersView[k].CardHand.ApplyCardIds(list[k].Cards, false);
 			}
 		}
 		PlayersViewScript playersViewScript2 = FindPlayer(text);
@@ -537,15 +537,15 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		PlayersViewScript component = gameObject.GetComponent<PlayersViewScript>();
 		if ((bool)component)
 		{
-			component.SetPlayerInfo(playerInfo.Label, playerInfo.EndTicks.ToString(), playerInfo.Rank, playerInfo.Title, playerInfo.Subtitle);
-			component.SetMaster(playerInfo.IsHidden);
+			component.SetPlayerInfo(playerInfo.Name, playerInfo.Money.ToString(), playerInfo.Vip, playerInfo.Avatar, playerInfo.FacebookId);
+			component.SetMaster(playerInfo.IsMaster);
 			component.CardHand.CreateHandHidden();
 			component.CardHand.SetStatus(false);
 			component.CardHand.MaxWidth = 390f;
 			component.gameObject.SetActive(false);
 			// A name that is already seated, or a full table of maxPlayers seats, discards the new
 			// view.
-			if ((bool)FindPlayer(playerInfo.Label) || listPlayersView.Count >= maxPlayers)
+			if ((bool)FindPlayer(playerInfo.Name) || listPlayersView.Count >= maxPlayers)
 			{
 				UnityEngine.Object.Destroy(component.gameObject);
 			}
@@ -995,13 +995,13 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		// out to the winners.
 		yield return BetChipInTable.instance.GatherBetsRoutine(totalPot);
 		// This counts as a draw only when no listed player who is still seated has a nonzero
-		// Timeout. Timeout is used as the win marker here.
+		// MoneyChange. MoneyChange is used as the win marker here.
 		bool isDraw = true;
 		List<Transform> winnerTransforms = new List<Transform>();
 		for (int i = 0; i < results.Count; i++)
 		{
-			PlayersViewScript playersViewScript = FindPlayer(results[i].Label);
-			if ((bool)playersViewScript && results[i].Timeout != 0L)
+			PlayersViewScript playersViewScript = FindPlayer(results[i].Name);
+			if ((bool)playersViewScript && results[i].MoneyChange != 0L)
 			{
 				isDraw = false;
 				break;
@@ -1009,15 +1009,15 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		}
 		for (int j = 0; j < results.Count; j++)
 		{
-			PlayersViewScript playersViewScript2 = FindPlayer(results[j].Label);
+			PlayersViewScript playersViewScript2 = FindPlayer(results[j].Name);
 			if ((bool)playersViewScript2)
 			{
-				playersViewScript2.SetMoney(results[j].EndTicks);
+				playersViewScript2.SetMoney(results[j].Money);
 				PokerHandEvaluator handEvaluator = new PokerHandEvaluator();
-				string text = handEvaluator.Evaluate(results[j].Scores).ToString();
-				// A positive Timeout marks a winner. The winner is sent chips, and gets the
+				string text = handEvaluator.Evaluate(results[j].Cards).ToString();
+				// A positive MoneyChange marks a winner. The winner is sent chips, and gets the
 				// generic win text when the hand evaluator gives an empty name.
-				if (results[j].Timeout > 0)
+				if (results[j].MoneyChange > 0)
 				{
 					if (text == string.Empty)
 					{
@@ -1039,10 +1039,10 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 					// win or lose text instead of a hand name.
 					if (roundPlayerCount - 1 <= foldedCount)
 					{
-						text2 = ((results[j].Timeout > 0) ? GameBootstrap.Localization.Translate("lieng_win") : GameBootstrap.Localization.Translate("lieng_lose"));
+						text2 = ((results[j].MoneyChange > 0) ? GameBootstrap.Localization.Translate("lieng_win") : GameBootstrap.Localization.Translate("lieng_lose"));
 						playersViewScript2.GetComponent<PlayerPokerDisplay>().ShowAction(text2);
 					}
-					GameBootstrap.PrefsStore.ChipBalance = results[j].EndTicks;
+					GameBootstrap.PrefsStore.ChipBalance = results[j].Money;
 					if (text2 != string.Empty)
 					{
 						messagePanel.SetActive(true);
@@ -1055,7 +1055,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 				}
 				else if (playersViewScript2.GetComponent<PlayerPokerDisplay>().MyStatus != 0)
 				{
-					playersViewScript2.CardHand.RevealCardsTweened(results[j].Scores, 0.1f);
+					playersViewScript2.CardHand.RevealCardsTweened(results[j].Cards, 0.1f);
 				}
 				else
 				{
@@ -1071,9 +1071,9 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		yield return new WaitForSeconds(BetChipInTable.instance.totalWaitTime);
 		for (int k = 0; k < results.Count; k++)
 		{
-			PlayersViewScript playersViewScript3 = FindPlayer(results[k].Label);
-			playersViewScript3.ShowWinEffect(results[k].Timeout);
-			StartCoroutine(AnimateMoneyRoutine(playersViewScript3, (int)results[k].EndTicks, 0f));
+			PlayersViewScript playersViewScript3 = FindPlayer(results[k].Name);
+			playersViewScript3.ShowWinEffect(results[k].MoneyChange);
+			StartCoroutine(AnimateMoneyRoutine(playersViewScript3, (int)results[k].Money, 0f));
 		}
 		yield return new WaitForSeconds(0.5f);
 		isPlaying = false;

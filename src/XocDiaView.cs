@@ -348,7 +348,7 @@ public class XocDiaView : BaseAppScript
 		listPlayersView = new List<PlayersViewScript> ();
 		List<TableStateData> players = (List<TableStateData>)args [0];
 		for (int i = 0; i < players.Count; i++) {
-			PlayersViewScript playerView = FindPlayer (players [i].Label);
+			PlayersViewScript playerView = FindPlayer (players [i].Name);
 			if (playerView != null) {
 				continue;
 			}
@@ -359,8 +359,8 @@ public class XocDiaView : BaseAppScript
 			playerObjects.Add (playerObject);
 			playerView = playerObject.GetComponent<PlayersViewScript> ();
 			if (playerView != null) {
-				playerView.SetPlayerInfo (players [i].Label, players [i].EndTicks.ToString(), players [i].Rank, players [i].Title, players [i].Subtitle);
-				playerView.SetPassed (players [i].IsActive);
+				playerView.SetPlayerInfo (players [i].Name, players [i].Money.ToString(), players [i].Vip, players [i].Avatar, players [i].FacebookId);
+				playerView.SetPassed (players [i].IsReady);
 				listPlayersView.Add (playerView);
 			}
 		}
@@ -417,8 +417,8 @@ public class XocDiaView : BaseAppScript
 		newPlayerObject.transform.localScale = Vector3.zero;
 		PlayersViewScript playerView = newPlayerObject.GetComponent<PlayersViewScript> ();
 		if (playerView != null) {
-			playerView.SetPlayerInfo (data.Label, data.EndTicks.ToString(), data.Rank, data.Title, data.Subtitle);
-			playerView.SetMaster (data.IsHidden);
+			playerView.SetPlayerInfo (data.Name, data.Money.ToString(), data.Vip, data.Avatar, data.FacebookId);
+			playerView.SetMaster (data.IsMaster);
 			listPlayersView.Add (playerView);
 		}
 		GameControl.instance.ArrangePlayersSeats (listPlayersView, tf_pos_player, false, () => {
@@ -690,26 +690,26 @@ public class XocDiaView : BaseAppScript
 		betAmounts.Clear ();
 		for (int i = 0; i < results.Count; i++) {
 			TableStateData result = results [i];
-			// Timeout carries the round's win or loss shown as a delta, and EndTicks is the
+			// MoneyChange carries the round's win or loss shown as a delta, and Money is the
 			// authoritative new balance.
-			long moneyChange = result.Timeout;
-			PlayersViewScript player = FindPlayer (result.Label);
+			long moneyChange = result.MoneyChange;
+			PlayersViewScript player = FindPlayer (result.Name);
 			if (player != null) {
 				player.Bet = 0;
-				player.Money = result.EndTicks;
+				player.Money = result.Money;
 				player.ShowMoneyDelta (moneyChange);
-				if (result.Label.Equals (GameBootstrap.PrefsStore.PlayerName)) {
+				if (result.Name.Equals (GameBootstrap.PrefsStore.PlayerName)) {
 					if (moneyChange > 0) {
 						SoundControl.instance.PlaySound ("win");
 					} else {
 						SoundControl.instance.PlaySound ("bet");
 					}
 				}
-				player.SetMoney (result.EndTicks);
+				player.SetMoney (result.Money);
 				player.listChip.Clear ();
 			}
-			if (result.Label.Equals (GameBootstrap.PrefsStore.PlayerName)) {
-				GameBootstrap.PrefsStore.ChipBalance = result.EndTicks;
+			if (result.Name.Equals (GameBootstrap.PrefsStore.PlayerName)) {
+				GameBootstrap.PrefsStore.ChipBalance = result.Money;
 			}
 		}
 		isGameRunning = false;
