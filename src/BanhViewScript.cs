@@ -41,7 +41,7 @@ public class BanhViewScript : BaseAppScript
         tg_nhangold.onValueChanged.AddListener(tg_nhangold_onValueChanged);
         tg_chuyengold.onValueChanged.AddListener(tg_chuyengold_onValueChanged);
         tg_ketbac.onValueChanged.AddListener(tg_ketbac_onValueChanged);
-        txt_msg_using_tool.text = string.Format(GameBootstrap.Localization.Translate("banh_vip_min_su_dung"), PlayerState.seatCount);
+        txt_msg_using_tool.text = string.Format(GameBootstrap.Localization.Translate("banh_vip_min_su_dung"), PlayerState.vipMin);
     }
     bool is_first_1 = false;
     public IEnumerator ShowPanelRutCoroutine()
@@ -60,9 +60,9 @@ public class BanhViewScript : BaseAppScript
     private void OnEnable()
     {
         txt_chip.text = MoneyFormatter.FormatInteger(GameBootstrap.PrefsStore.ChipBalance);
-        // While Vip is below seatCount, the transfer and safe toggles are disabled and
+        // While Vip is below vipMin, the transfer and safe toggles are disabled and
         // their overlay buttons are shown in their place. This check runs on every enable.
-        if (GameBootstrap.PrefsStore.Vip < PlayerState.seatCount)
+        if (GameBootstrap.PrefsStore.Vip < PlayerState.vipMin)
         {
             tg_chuyengold.enabled = false;
             btn_chuyen_vang.SetActive(true);
@@ -206,22 +206,22 @@ public class BanhViewScript : BaseAppScript
 
     void UpdateItemChuyenTien()
     {
-        // Clamps Vip to the last index of recentScores so the fee lookup cannot go out of
+        // Clamps Vip to the last index of safeFees so the fee lookup cannot go out of
         // range. For example, with a Vip of 9 and 4 entries, type becomes 3.
         int type = GameBootstrap.PrefsStore.Vip;
-        if (type > PlayerState.recentScores.Count - 1)
+        if (type > PlayerState.safeFees.Count - 1)
         {
-            type = PlayerState.recentScores.Count - 1;
+            type = PlayerState.safeFees.Count - 1;
         }
-        txt_rate.text = string.Format(GameBootstrap.Localization.Translate("banh_phi_chuyen_gold"), PlayerState.recentScores[type]);
+        txt_rate.text = string.Format(GameBootstrap.Localization.Translate("banh_phi_chuyen_gold"), PlayerState.safeFees[type]);
         LoadAssetBundle.LoadPrefab("prefabs", "ItemValueGold", delegate (GameObject ob)
         {
-            for (int i = 0; i < PlayerState.joinedRoomIds.Count; i++)
+            for (int i = 0; i < PlayerState.safeValues.Count; i++)
             {
                 GameObject item = Instantiate(ob);
                 item.transform.SetParent(tf_parent_value_gold);
                 item.transform.localScale = Vector3.one;
-                item.GetComponent<ItemValueGold>().SetValue(PlayerState.joinedRoomIds[i]);
+                item.GetComponent<ItemValueGold>().SetValue(PlayerState.safeValues[i]);
                 list_itemValueGold.Add(item.GetComponent<ItemValueGold>());
                 item.GetComponent<UIButton>()._onClick.AddListener(delegate ()
                 {

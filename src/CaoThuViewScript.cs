@@ -122,14 +122,14 @@ public class CaoThuViewScript : BaseAppScript
                 isPlaySound = true;
 
                 pPlayer = list_rank_users[curIndexTab][start_index];
-                if (pPlayer.Tier <= 0)
-                    www = new WWW(UrlBuilder.GetImageUrl(pPlayer.AvatarUrl));
+                if (pPlayer.AvatarId <= 0)
+                    www = new WWW(UrlBuilder.GetImageUrl(pPlayer.FacebookId));
                 else
                 {
-                    Texture2D texture = GameConfig.avatarTextures[pPlayer.Tier - 1];
+                    Texture2D texture = GameConfig.avatarTextures[pPlayer.AvatarId - 1];
                     if (texture != null)
                     {
-                        // A tier avatar that is already cached is reused without a request. The
+                        // A numbered avatar that is already cached is reused without a request. The
                         // entry is marked done in this same frame, and the next entry is handled
                         // on the next frame.
                         texture_avatas[pPlayer.CategoryIndex].Add(texture);
@@ -139,7 +139,7 @@ public class CaoThuViewScript : BaseAppScript
                         isPlaySound = false;
                     }
                     else
-                        www = new WWW(UrlBuilder.GetAvatarUrl(pPlayer.Tier + string.Empty));
+                        www = new WWW(UrlBuilder.GetAvatarUrl(pPlayer.AvatarId + string.Empty));
 
                 }
             }
@@ -165,10 +165,10 @@ public class CaoThuViewScript : BaseAppScript
                 if (pPlayer != null)
                 {
                     texture_avatas[pPlayer.CategoryIndex].Add(_avt);
-                    // Tier avatars are stored in the shared GameConfig cache, so later rows and
-                    // later tabs with the same tier skip the download.
-                    if (pPlayer.Tier > 0)
-                        GameConfig.avatarTextures[pPlayer.Tier - 1] = _avt;
+                    // Numbered avatars are stored in the shared GameConfig cache, so later rows and
+                    // later tabs with the same avatar id skip the download.
+                    if (pPlayer.AvatarId > 0)
+                        GameConfig.avatarTextures[pPlayer.AvatarId - 1] = _avt;
                     pPlayer.IsMe = true;
                     www = null;
                     start_index++;
@@ -220,16 +220,16 @@ public class CaoThuViewScript : BaseAppScript
                         else
                             player.Score = int.Parse(resultArr[i]["A"].ToString());
 
-                        // A missing "Av" gets a random tier, so that player shows a random stock
+                        // A missing "Av" gets a random avatar id, so that player shows a random stock
                         // avatar.
                         if (resultArr[i]["Av"] != null)
-                            player.Tier = int.Parse(resultArr[i]["Av"].ToString());
+                            player.AvatarId = int.Parse(resultArr[i]["Av"].ToString());
                         else
-                            player.Tier = UnityEngine.Random.Range(1, 30);
+                            player.AvatarId = UnityEngine.Random.Range(1, 30);
 
                         if (resultArr[i]["Faid"] != null)
                         {
-                            player.AvatarUrl = resultArr[i]["Faid"].ToString();
+                            player.FacebookId = resultArr[i]["Faid"].ToString();
                         }
                         else if (resultArr[i]["Url"] != null)
                         {
@@ -237,7 +237,7 @@ public class CaoThuViewScript : BaseAppScript
                             // A "Url" value is used only when it contains "fb.", and its first two
                             // characters are dropped.
                             if (stUrl.Contains("fb."))
-                                player.AvatarUrl = stUrl.Substring(2);
+                                player.FacebookId = stUrl.Substring(2);
                         }
 
                         player.IsExpert = true;
@@ -271,19 +271,19 @@ public class CaoThuViewScript : BaseAppScript
                         player.Score = int.Parse(resultArr[i]["A"].ToString());
 
                     if (resultArr[i]["Av"] != null)
-                        player.Tier = int.Parse(resultArr[i]["Av"].ToString());
+                        player.AvatarId = int.Parse(resultArr[i]["Av"].ToString());
                     else
-                        player.Tier = UnityEngine.Random.Range(1, GameConfig.avatarCount);
+                        player.AvatarId = UnityEngine.Random.Range(1, GameConfig.avatarCount);
 
                     if (resultArr[i]["Faid"] != null)
                     {
-                        player.AvatarUrl = resultArr[i]["Faid"].ToString();
+                        player.FacebookId = resultArr[i]["Faid"].ToString();
                     }
                     else if (resultArr[i]["Url"] != null)
                     {
                         string stUrl = resultArr[i]["Url"].ToString();
                         if (stUrl.Contains("fb."))
-                            player.AvatarUrl = stUrl.Substring(2);
+                            player.FacebookId = stUrl.Substring(2);
                     }
 
                     player.IsExpert = true;

@@ -466,7 +466,7 @@ public class CardMauBinh : MonoBehaviour
             for (int i = 0; i < resultLog.SpecialHands.Count; i++)
             {
                 SpecialHandEntry _endGameResult = resultLog.SpecialHands[i];
-                MauBinhViewScript.instance.PlayEmoteOnPlayer(player, _endGameResult.Index, () =>
+                MauBinhViewScript.instance.PlayEmoteOnPlayer(player, _endGameResult.Name, () =>
                 {
                     sum += _endGameResult.ScoreEarn;
                     sumScore(sum, isMyCard);

@@ -122,7 +122,7 @@ public class CreateTableViewScript : BaseAppScript
     {
 
         // A whole-number slider makes the cast an exact index, from 0 to lItemBet.Count - 1.
-        defaultBet = (int)(GameControl.instance.lItemBet[(int)float_index].StartGold);
+        defaultBet = (int)(GameControl.instance.lItemBet[(int)float_index].Mark);
         txt_bet.text = MoneyFormatter.FormatInteger(defaultBet);
 
         // Only `enabled` changes here, so the buttons may still look active while their component

@@ -358,12 +358,12 @@ public class ToggleSettings
 }
 public class PlayerState
 {
-    internal static int roomCount = 0;
-    internal static int seatCount = 0;
+    internal static int vipMinSafe = 0;
+    internal static int vipMin = 0;
     internal static System.Collections.Generic.List<long>
-        joinedRoomIds = new System.Collections.Generic.List<long>();
+        safeValues = new System.Collections.Generic.List<long>();
     internal static System.Collections.Generic.List<int>
-        recentScores = new System.Collections.Generic.List<int>();
+        safeFees = new System.Collections.Generic.List<int>();
 }
 
 public class EmoteNames

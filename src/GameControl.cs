@@ -157,9 +157,9 @@ public class GameControl : MonoBehaviour
             for (int i = 0; i < jaMC.Count; i++)
             {
                 TimestampSet item = new TimestampSet();
-                item.FirstValue = long.Parse(jaMC[i].ToString());
-                item.SecondValue = long.Parse(jaTL[i].ToString());
-                item.ThirdValue = long.Parse(jaGOLD[i].ToString());
+                item.Stake = long.Parse(jaMC[i].ToString());
+                item.Rate = long.Parse(jaTL[i].ToString());
+                item.Gold = long.Parse(jaGOLD[i].ToString());
                 ListItemHelpHu.Add(item);
             }
 
@@ -540,23 +540,23 @@ public class GameControl : MonoBehaviour
 
     void GenerateSafeScore(string _str)
     {
-        PlayerState.joinedRoomIds.Clear();
-        PlayerState.recentScores.Clear();
+        PlayerState.safeValues.Clear();
+        PlayerState.safeFees.Clear();
 
         // The bank object supplies two thresholds and two parallel lists. Both lists are cleared
         // first so that a reparse replaces them.
         JObject param = JObject.Parse(_str);
-        PlayerState.roomCount = int.Parse(param["vipminsafe"].ToString());
-        PlayerState.seatCount = int.Parse(param["vipmin"].ToString());
+        PlayerState.vipMinSafe = int.Parse(param["vipminsafe"].ToString());
+        PlayerState.vipMin = int.Parse(param["vipmin"].ToString());
         JArray jaValues = JArray.Parse(param["value"].ToString());
         for (int i = 0; i < jaValues.Count; i++)
         {
-            PlayerState.joinedRoomIds.Add(long.Parse(jaValues[i].ToString()));
+            PlayerState.safeValues.Add(long.Parse(jaValues[i].ToString()));
         }
         JArray jaFees = JArray.Parse(param["fee"].ToString());
         for (int i = 0; i < jaFees.Count; i++)
         {
-            PlayerState.recentScores.Add(int.Parse(jaFees[i].ToString()));
+            PlayerState.safeFees.Add(int.Parse(jaFees[i].ToString()));
         }
     }
 
@@ -948,16 +948,16 @@ public class GameControl : MonoBehaviour
             RewardData item = new RewardData();
             // Missing keys leave the corresponding RewardData field at its default.
             if (jarLtv[i]["mark"] != null)
-                item.StartGold = long.Parse(jarLtv[i]["mark"].ToString());
+                item.Mark = long.Parse(jarLtv[i]["mark"].ToString());
 
             if (jarLtv[i]["ag"] != null)
-                item.EndGold = long.Parse(jarLtv[i]["ag"].ToString());
+                item.MinGold = long.Parse(jarLtv[i]["ag"].ToString());
 
             if (jarLtv[i]["condition"] != null)
-                item.BonusGold = long.Parse(jarLtv[i]["condition"].ToString());
+                item.Condition = long.Parse(jarLtv[i]["condition"].ToString());
 
             if (jarLtv[i]["currplay"] != null)
-                item.TotalGold = long.Parse(jarLtv[i]["currplay"].ToString());
+                item.CurrentPlayers = long.Parse(jarLtv[i]["currplay"].ToString());
 
             instance.lItemBet.Add(item);
         }

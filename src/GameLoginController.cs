@@ -337,22 +337,22 @@ public class GameLoginController : BaseAppController
                         // non-numeric field throws and aborts the rest of the list.
                         if (jarr[i]["mark"] != null)
                         {
-                            itemBet.StartGold = long.Parse(jarr[i]["mark"].ToString());
+                            itemBet.Mark = long.Parse(jarr[i]["mark"].ToString());
                         }
 
                         if (jarr[i]["ag"] != null)
                         {
-                            itemBet.EndGold = long.Parse(jarr[i]["ag"].ToString());
+                            itemBet.MinGold = long.Parse(jarr[i]["ag"].ToString());
                         }
 
                         if (jarr[i]["condition"] != null)
                         {
-                            itemBet.BonusGold = long.Parse(jarr[i]["condition"].ToString());
+                            itemBet.Condition = long.Parse(jarr[i]["condition"].ToString());
                         }
 
                         if (jarr[i]["currplay"] != null)
                         {
-                            itemBet.TotalGold = long.Parse(jarr[i]["currplay"].ToString());
+                            itemBet.CurrentPlayers = long.Parse(jarr[i]["currplay"].ToString());
                         }
                         GameControl.instance.lItemBet.Add(itemBet);
                     }

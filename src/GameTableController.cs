@@ -484,7 +484,7 @@ public class GameTableController : BaseAppController {
 			listUser [i].Id = int.Parse (user ["Id"].ToString ());
 			listUser [i].Name = user ["N"].ToString ();
 			listUser [i].Balance = long.Parse (user ["AG"].ToString ());
-			listUser [i].Level = int.Parse (user ["V"].ToString ());
+			listUser [i].Vip = int.Parse (user ["V"].ToString ());
 		}
 
 		View.OnUpdateView ("HandleInvite", listUser);
@@ -578,7 +578,7 @@ public class GameTableController : BaseAppController {
 			for (int j = 0; j < arrWin.Count; ++j) {
 				SpecialHandEntry pack;
 				pack = new SpecialHandEntry ();
-				pack.Index = arrWin [j] ["Name"].ToString ();
+				pack.Name = arrWin [j] ["Name"].ToString ();
 				pack.ScoreEarn = int.Parse (arrWin [j] ["Score"].ToString ());
 				user.SpecialHands.Add (pack);
 			}

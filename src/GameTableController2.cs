@@ -554,7 +554,7 @@ public class GameTableController2 : Us.Mobile.CoreBase.Controller.BaseAppControl
             listInvite[i].Id = int.Parse(jomember["Id"].ToString());
             listInvite[i].Name = jomember["N"].ToString();
             listInvite[i].Balance = long.Parse(jomember["AG"].ToString());
-            listInvite[i].Level = int.Parse(jomember["V"].ToString());
+            listInvite[i].Vip = int.Parse(jomember["V"].ToString());
         }
 
         this.View.OnUpdateView("HandleInvite", new object[] { listInvite });

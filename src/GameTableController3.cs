@@ -720,7 +720,7 @@ public class GameTableController3 : BaseAppController
 				arrR [i].Id = int.Parse (jo2 ["Id"].ToString ());
 				arrR [i].Name = jo2 ["N"].ToString ();
 				arrR [i].Balance = long.Parse (jo2 ["AG"].ToString ());
-				arrR [i].Level = int.Parse (jo2 ["V"].ToString ());
+				arrR [i].Vip = int.Parse (jo2 ["V"].ToString ());
 			}
 			this.View.OnUpdateView ("HandleInvite", arrR);
 		}

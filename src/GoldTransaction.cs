@@ -5,13 +5,13 @@ public class GoldTransaction {
 
 	internal int Id { get; set; }
 
-	internal int Kind { get; set; }
+	internal int Vip { get; set; }
 
-	internal string Reason { get; set; }
+	internal string Sender { get; set; }
 
-	internal string Note { get; set; }
+	internal string Message { get; set; }
 
-	internal bool IsIncome { get; set; }
+	internal bool IsRead { get; set; }
 
 	string createDate;
 	internal string Date {

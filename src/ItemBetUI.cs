@@ -22,31 +22,31 @@ public class ItemBetUI : MonoBehaviour
         // Picks one of eight background tiles by bet size. The upper bounds are inclusive: 100
         // gives tile 1, 101 gives tile 2, and anything above 100000 gives tile 8.
         int idxBkg = 1;
-        if (BetInfo.StartGold <= 100)
+        if (BetInfo.Mark <= 100)
         {
             idxBkg = 1;
         }
-        else if (BetInfo.StartGold <= 500)
+        else if (BetInfo.Mark <= 500)
         {
             idxBkg = 2;
         }
-        else if (BetInfo.StartGold <= 1000)
+        else if (BetInfo.Mark <= 1000)
         {
             idxBkg = 3;
         }
-        else if (BetInfo.StartGold <= 5000)
+        else if (BetInfo.Mark <= 5000)
         {
             idxBkg = 4;
         }
-        else if (BetInfo.StartGold <= 10000)
+        else if (BetInfo.Mark <= 10000)
         {
             idxBkg = 5;
         }
-        else if (BetInfo.StartGold <= 50000)
+        else if (BetInfo.Mark <= 50000)
         {
             idxBkg = 6;
         }
-        else if (BetInfo.StartGold <= 100000)
+        else if (BetInfo.Mark <= 100000)
         {
             idxBkg = 7;
         }
@@ -54,9 +54,9 @@ public class ItemBetUI : MonoBehaviour
         {
             idxBkg = 8;
         }
-        txt_bet.text = MoneyFormatter.FormatAbbreviated(BetInfo.StartGold);
-        txt_nUser.text = "" + BetInfo.TotalGold;
-        showNhapNhay(BetInfo.IsClaimed);
+        txt_bet.text = MoneyFormatter.FormatAbbreviated(BetInfo.Mark);
+        txt_nUser.text = "" + BetInfo.CurrentPlayers;
+        showNhapNhay(BetInfo.IsSuggested);
         LoadAssetBundle.LoadSpriteToImage(img_bkg, "ui", "chonmuccuoc_" + idxBkg);
     }
 

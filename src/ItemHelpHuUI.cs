@@ -13,8 +13,8 @@ public class ItemHelpHuUI : MonoBehaviour
     public void ShowHelpData(TimestampSet helpData)
     {
         // All three values are shown in the same USD money format.
-        this.txt_bet.text = MoneyFormatter.FormatShortSpaced(helpData.FirstValue);
-        this.txt_score.text = MoneyFormatter.FormatShortSpaced(helpData.SecondValue);
-        this.txt_gold.text = MoneyFormatter.FormatShortSpaced(helpData.ThirdValue);
+        this.txt_bet.text = MoneyFormatter.FormatShortSpaced(helpData.Stake);
+        this.txt_score.text = MoneyFormatter.FormatShortSpaced(helpData.Rate);
+        this.txt_gold.text = MoneyFormatter.FormatShortSpaced(helpData.Gold);
     }
 }

@@ -26,17 +26,17 @@ public class ItemHistoryJackpotUI : MonoBehaviour
     public MetricsSnapshot JackpotData { get; set; }
     public void ShowJackpot()
     {
-        this.txt_tk.text = JackpotData.Description;
-        this.txt_mc.text = MoneyFormatter.FormatShortSpaced(JackpotData.StartTicks);
-        this.txt_thang.text = MoneyFormatter.FormatShortSpaced(JackpotData.EndTicks);
-        this.txt_tg.text = JackpotData.Code;
-        int id = JackpotData.Rank;
+        this.txt_tk.text = JackpotData.UserName;
+        this.txt_mc.text = MoneyFormatter.FormatShortSpaced(JackpotData.MarkUnit);
+        this.txt_thang.text = MoneyFormatter.FormatShortSpaced(JackpotData.MarkWin);
+        this.txt_tg.text = JackpotData.Time;
+        int id = JackpotData.Avatar;
         // Rank 0 means no avatar, so a random one is picked and written back into the data,
         // keeping the same face if the row is shown again.
         if (id == 0)
         {
             id = UnityEngine.Random.Range(1, GameConfig.avatarCount);
-            JackpotData.Rank = id;
+            JackpotData.Avatar = id;
         }
         if (GameConfig.avatarTextures[id - 1] != null)
         {

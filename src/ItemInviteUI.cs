@@ -23,7 +23,7 @@ public class ItemInviteUI : MonoBehaviour
     {
         this.txt_name.text = InviteData.Name;
         this.txt_money.text = MoneyFormatter.FormatAbbreviated(InviteData.Balance);
-        this.txt_vip.text = "V" + InviteData.Level;
+        this.txt_vip.text = "V" + InviteData.Vip;
     }
 
     public void OnClick()

@@ -22,11 +22,11 @@ public class ItemMailUI : MonoBehaviour
     public void SetMail(GoldTransaction mail)
     {
         this.MailData = mail;
-        this.txt_from.text = mail.Reason;
+        this.txt_from.text = mail.Sender;
         this.txt_date.text = mail.Date;
-        this.txt_content.text = mail.Note;
-        // IsIncome is used here as the read flag: false shows the unread marker.
-        this.img_isRead.SetActive(!mail.IsIncome);
+        this.txt_content.text = mail.Message;
+        // IsRead false shows the unread marker.
+        this.img_isRead.SetActive(!mail.IsRead);
     }
 
     public void OnClickDelete()
@@ -51,12 +51,12 @@ public class ItemMailUI : MonoBehaviour
         }
         // Marks the mail read locally even when no read handler is set.
         this.img_isRead.SetActive(false);
-        MailData.IsIncome = true;
+        MailData.IsRead = true;
     }
 
     public void OnClickReply()
     {
-        MailViewScript.instance.SetRecipient(MailData.Reason);
+        MailViewScript.instance.SetRecipient(MailData.Sender);
     }
 
     /// <summary>

@@ -19,15 +19,15 @@ public class ItemRankTXUI : MonoBehaviour {
 
 		// Only the top three ranks get a medal image, loaded as "rank_1" to "rank_3"; any lower
 		// rank hides it.
-		if (rank.Index <= 3) {
+		if (rank.Rank <= 3) {
 			this.img_rank.gameObject.SetActive (true);
-			LoadAssetBundle.LoadSpriteToImage (this.img_rank, "ui", "rank_" + rank.Index);
+			LoadAssetBundle.LoadSpriteToImage (this.img_rank, "ui", "rank_" + rank.Rank);
 		} else {
 			this.img_rank.gameObject.SetActive (false);
 		}
 
-		this.txt_rank.text = rank.Index + "";
-		this.txt_acc.text = rank.Label;
-		this.txt_money_win.text = MoneyFormatter.FormatInteger (rank.Duration);
+		this.txt_rank.text = rank.Rank + "";
+		this.txt_acc.text = rank.Name;
+		this.txt_money_win.text = MoneyFormatter.FormatInteger (rank.Money);
 	}
 }

@@ -430,19 +430,19 @@ public partial class LobbyController : BaseAppController {
 			RewardData itembet = new RewardData ();
 			if(lItemBet_data[i]["mark"]!=null)
 			{
-				itembet.StartGold = long.Parse (lItemBet_data[i]["mark"].ToString());
+				itembet.Mark = long.Parse (lItemBet_data[i]["mark"].ToString());
 			}
 			if(lItemBet_data[i]["ag"]!=null)
 			{
-				itembet.EndGold= long.Parse (lItemBet_data[i]["ag"].ToString());
+				itembet.MinGold= long.Parse (lItemBet_data[i]["ag"].ToString());
 			}
 			if(lItemBet_data[i]["condition"]!=null)
 			{
-				itembet.BonusGold = long.Parse (lItemBet_data[i]["condition"].ToString());
+				itembet.Condition = long.Parse (lItemBet_data[i]["condition"].ToString());
 			}
 			if(lItemBet_data[i]["currplay"]!=null)
 			{
-				itembet.TotalGold = long.Parse (lItemBet_data[i]["currplay"].ToString());
+				itembet.CurrentPlayers = long.Parse (lItemBet_data[i]["currplay"].ToString());
 			}
 			GameControl.instance.lItemBet.Add(itembet);
 		}
@@ -567,22 +567,22 @@ public partial class LobbyController : BaseAppController {
 		{
 			GoldTransaction mail = new GoldTransaction ();
 			mail.Id = int.Parse (items[i]["Id"].ToString());
-			mail.Kind = int.Parse (items[i]["Vip"].ToString());
-			mail.Reason = items[i]["From"].ToString();
-			mail.Note = items[i]["Msg"].ToString();
+			mail.Vip = int.Parse (items[i]["Vip"].ToString());
+			mail.Sender = items[i]["From"].ToString();
+			mail.Message = items[i]["Msg"].ToString();
 			mail.Date = items[i]["Time"].ToString();
-			mail.IsIncome = bool.Parse (items[i]["S"].ToString());
+			mail.IsRead = bool.Parse (items[i]["S"].ToString());
 			// The admin flag picks only senders containing "ADMIN", in any case. The other call
 			// keeps only the rest. Contains depends on GoldTransaction equality, so with reference
 			// equality no duplicates are filtered.
 			if(isAdmin)
 			{
-				if(!mails.Contains(mail) && mail.Reason.ToUpper().Contains("ADMIN"))
+				if(!mails.Contains(mail) && mail.Sender.ToUpper().Contains("ADMIN"))
 				{
 					mails.Add(mail);
 				}
 			}
-			else if(!mails.Contains(mail) && !mail.Reason.ToUpper().Contains("ADMIN"))
+			else if(!mails.Contains(mail) && !mail.Sender.ToUpper().Contains("ADMIN"))
 			{
 				mails.Add(mail);
 			}
@@ -642,17 +642,17 @@ public partial class LobbyController : BaseAppController {
 				for(int i=0;i<wins.Count;i++)
 				{
 					MetricsSnapshot item = new MetricsSnapshot ();
-					item.Title = wins[i]["userid"].ToString();
-					item.Description = wins[i]["username"].ToString();
-					item.Rank = int.Parse (wins[i]["avatar"].ToString());
-					item.StartTicks = long.Parse (wins[i]["markUnit"].ToString());
-					item.EndTicks = long.Parse (wins[i]["markWin"].ToString());
+					item.UserId = wins[i]["userid"].ToString();
+					item.UserName = wins[i]["username"].ToString();
+					item.Avatar = int.Parse (wins[i]["avatar"].ToString());
+					item.MarkUnit = long.Parse (wins[i]["markUnit"].ToString());
+					item.MarkWin = long.Parse (wins[i]["markWin"].ToString());
 					double time = double.Parse (wins[i]["timeWin"].ToString());
 					// This uses the same epoch conversion as the gold messages, with the time put
 					// on a second line.
-					item.Code = new DateTime (1970, 1, 1).AddMilliseconds (time).ToLocalTime ().ToString ("dd/MM/yyyy\nHH:mm:ss");
-					item.Priority = int.Parse (wins[i]["vip"].ToString());
-					item.Flags = int.Parse (wins[i]["diamondType"].ToString());
+					item.Time = new DateTime (1970, 1, 1).AddMilliseconds (time).ToLocalTime ().ToString ("dd/MM/yyyy\nHH:mm:ss");
+					item.Vip = int.Parse (wins[i]["vip"].ToString());
+					item.DiamondType = int.Parse (wins[i]["diamondType"].ToString());
 					history.Add(item);
 				}
 			}

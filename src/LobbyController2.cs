@@ -64,7 +64,7 @@ public class LobbyController2 : BaseAppController
 
         data["evt"] = "playnow";
         data["D"] = GameConfig.sessionCounter;
-        data["M"] = tbet.StartGold;
+        data["M"] = tbet.Mark;
         data["S"] = GameConfig.typePlayGame;
 
         GameControl.instance.cubeia.SendServiceTransport(data);
@@ -403,11 +403,11 @@ public class LobbyController2 : BaseAppController
         {
             GoldTransaction objMg = new GoldTransaction();
             objMg.Id = int.Parse(jdata1[i]["Id"].ToString());
-            objMg.Kind = int.Parse(jdata1[i]["Vip"].ToString());
-            objMg.Reason = jdata1[i]["From"].ToString();
-            objMg.Note = jdata1[i]["Msg"].ToString();
+            objMg.Vip = int.Parse(jdata1[i]["Vip"].ToString());
+            objMg.Sender = jdata1[i]["From"].ToString();
+            objMg.Message = jdata1[i]["Msg"].ToString();
             objMg.Date = jdata1[i]["Time"].ToString();
-            objMg.IsIncome = bool.Parse(jdata1[i]["S"].ToString());
+            objMg.IsRead = bool.Parse(jdata1[i]["S"].ToString());
             // Contains relies on GoldTransaction equality; with reference equality every new
             // object counts as distinct and nothing is filtered out.
             if (!listData.Contains(objMg))
@@ -475,22 +475,22 @@ public class LobbyController2 : BaseAppController
                 for (int i = 0; i < jdata2.Count; i++)
                 {
                     MetricsSnapshot item = new MetricsSnapshot();
-                    item.Title = jdata2[i]["userid"].ToString();
-                    item.Description = jdata2[i]["username"].ToString();
-                    item.Rank = int.Parse(jdata2[i]["avatar"].ToString());
-                    item.StartTicks = long.Parse(jdata2[i]["markUnit"].ToString());
-                    item.EndTicks = long.Parse(jdata2[i]["markWin"].ToString());
+                    item.UserId = jdata2[i]["userid"].ToString();
+                    item.UserName = jdata2[i]["username"].ToString();
+                    item.Avatar = int.Parse(jdata2[i]["avatar"].ToString());
+                    item.MarkUnit = long.Parse(jdata2[i]["markUnit"].ToString());
+                    item.MarkWin = long.Parse(jdata2[i]["markWin"].ToString());
                     double mlSecond = double.Parse(jdata2[i]["timeWin"].ToString());
 
                     // The format string embeds a newline so the date and time display on two
                     // lines, e.g. "01/02/2024\n13:05:00".
                     String TimeData = new DateTime(1970, 1, 1).AddMilliseconds(mlSecond).ToLocalTime().ToString("dd/MM/yyyy\nHH:mm:ss");
-                    item.Code = TimeData;
+                    item.Time = TimeData;
 
 
 
-                    item.Priority = int.Parse(jdata2[i]["vip"].ToString());
-                    item.Flags = int.Parse(jdata2[i]["diamondType"].ToString());
+                    item.Vip = int.Parse(jdata2[i]["vip"].ToString());
+                    item.DiamondType = int.Parse(jdata2[i]["diamondType"].ToString());
 
                     historyList.Add(item);
                 }
@@ -534,19 +534,19 @@ public class LobbyController2 : BaseAppController
             // Missing keys leave the matching field at its default value rather than throwing.
             if (resSys[i]["mark"] != null)
             {
-                item.StartGold = long.Parse(resSys[i]["mark"].ToString());
+                item.Mark = long.Parse(resSys[i]["mark"].ToString());
             }
             if (resSys[i]["ag"] != null)
             {
-                item.EndGold = long.Parse(resSys[i]["ag"].ToString());
+                item.MinGold = long.Parse(resSys[i]["ag"].ToString());
             }
             if (resSys[i]["condition"] != null)
             {
-                item.BonusGold = long.Parse(resSys[i]["condition"].ToString());
+                item.Condition = long.Parse(resSys[i]["condition"].ToString());
             }
             if (resSys[i]["currplay"] != null)
             {
-                item.TotalGold = long.Parse(resSys[i]["currplay"].ToString());
+                item.CurrentPlayers = long.Parse(resSys[i]["currplay"].ToString());
             }
             GameControl.instance.lItemBet.Add(item);
         }

@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// A snapshot of one event's metrics. Every setter stores its value unchanged, so callers must keep
-/// EndTicks at or after StartTicks and enforce any range for Priority, Rank and Flags.
+/// A jackpot winner. Every setter stores its value unchanged, so callers must enforce any range for
+/// Vip, Avatar and DiamondType.
 /// </summary>
 public class MetricsSnapshot
 {
@@ -11,129 +11,128 @@ public class MetricsSnapshot
 	/// instead.
 	/// </summary>
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private string title;
+	private string userId;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private string description;
+	private string userName;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private long startTicks;
+	private long markUnit;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private long endTicks;
+	private long markWin;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private int priority;
+	private int vip;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private int rank;
+	private int avatar;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private string code;
+	private string time;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private int flags;
+	private int diamondType;
 
-	internal string Title
+	internal string UserId
 	{
 		get
 		{
-			return title;
+			return userId;
 		}
 		set
 		{
-			title = value;
+			userId = value;
 		}
 	}
 
-	internal string Description
+	internal string UserName
 	{
 		get
 		{
-			return description;
+			return userName;
 		}
 		set
 		{
-			description = value;
-		}
-	}
-
-	/// <summary>
-	/// The unit of StartTicks and EndTicks is not converted here, so both must come from the same
-	/// clock and unit before a span is taken from them.
-	/// </summary>
-	internal long StartTicks
-	{
-		get
-		{
-			return startTicks;
-		}
-		set
-		{
-			startTicks = value;
-		}
-	}
-
-	internal long EndTicks
-	{
-		get
-		{
-			return endTicks;
-		}
-		set
-		{
-			endTicks = value;
-		}
-	}
-
-	internal int Priority
-	{
-		get
-		{
-			return priority;
-		}
-		set
-		{
-			priority = value;
-		}
-	}
-
-	internal int Rank
-	{
-		get
-		{
-			return rank;
-		}
-		set
-		{
-			rank = value;
-		}
-	}
-
-	internal string Code
-	{
-		get
-		{
-			return code;
-		}
-		set
-		{
-			code = value;
+			userName = value;
 		}
 	}
 
 	/// <summary>
-	/// Flags is stored as a plain int, with no mask or check on which bits are set.
+	/// MarkUnit and MarkWin are stored as given, with no unit converted.
 	/// </summary>
-	internal int Flags
+	internal long MarkUnit
 	{
 		get
 		{
-			return flags;
+			return markUnit;
 		}
 		set
 		{
-			flags = value;
+			markUnit = value;
+		}
+	}
+
+	internal long MarkWin
+	{
+		get
+		{
+			return markWin;
+		}
+		set
+		{
+			markWin = value;
+		}
+	}
+
+	internal int Vip
+	{
+		get
+		{
+			return vip;
+		}
+		set
+		{
+			vip = value;
+		}
+	}
+
+	internal int Avatar
+	{
+		get
+		{
+			return avatar;
+		}
+		set
+		{
+			avatar = value;
+		}
+	}
+
+	internal string Time
+	{
+		get
+		{
+			return time;
+		}
+		set
+		{
+			time = value;
+		}
+	}
+
+	/// <summary>
+	/// DiamondType is stored as a plain int, with no check on its value.
+	/// </summary>
+	internal int DiamondType
+	{
+		get
+		{
+			return diamondType;
+		}
+		set
+		{
+			diamondType = value;
 		}
 	}
 }

@@ -69,7 +69,7 @@ public class PanelChangeBetViewScript : Us.Mobile.CoreBase.BaseAppScript
     private void _EventOnSliderChange(float value)
     {
         // Converts the slider index into its gold amount; the index must stay within lItemBet.
-        value_select = (int)GameControl.instance.lItemBet[(int)value].StartGold;
+        value_select = (int)GameControl.instance.lItemBet[(int)value].Mark;
         txt_bet.text = MoneyFormatter.FormatInteger(value_select);
 
         if (value >= MaxValueBet)

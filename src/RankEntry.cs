@@ -9,9 +9,9 @@ public class RankEntry {
 
 	internal string Name {get; set; }
 
-	internal int Tier {get; set; }
+	internal int AvatarId {get; set; }
 
-	internal string AvatarUrl {get; set; }
+	internal string FacebookId {get; set; }
 
 	internal int Level {get; set; }
 

@@ -47,7 +47,7 @@ public class ReadMailViewScript : Us.Mobile.CoreBase.BaseAppScript
     {
         isMail = isClaim;
         // True is the claim mode, which shows the sender, the gold amount and the message; false
-        // is the reply mode, which shows Reason and Note.
+        // is the reply mode, which shows Sender and Message.
         if (isMail)
         {
             txt_btn.text = GameBootstrap.Localization.Translate("read_mail_nhan");
@@ -57,8 +57,8 @@ public class ReadMailViewScript : Us.Mobile.CoreBase.BaseAppScript
         else
         {
             txt_btn.text = GameBootstrap.Localization.Translate("read_mail_tra_loi");
-            txt_from.text = ReplyMailInfo.Reason;
-            txt_content.text = ReplyMailInfo.Note;
+            txt_from.text = ReplyMailInfo.Sender;
+            txt_content.text = ReplyMailInfo.Message;
         }
     }
     public void OnClick()
@@ -73,7 +73,7 @@ public class ReadMailViewScript : Us.Mobile.CoreBase.BaseAppScript
         else
         {
             if (MailViewScript.instance!=null)
-                MailViewScript.instance.SetRecipient(ReplyMailInfo.Reason);
+                MailViewScript.instance.SetRecipient(ReplyMailInfo.Sender);
         }
         ui.HideDialog();
     }

@@ -1,29 +1,30 @@
 /// <summary>
-/// Gold amounts for a reward and whether it was claimed.
+/// A room's stake: its mark, the gold it needs, its condition, its players and whether it is the
+/// suggested one.
 /// </summary>
 public class RewardData {
 
-	internal long StartGold {
+	internal long Mark {
 		get;
 		set;
 	}
 
-	internal long EndGold {
+	internal long MinGold {
 		get;
 		set;
 	}
 
-	internal long BonusGold {
+	internal long Condition {
 		get;
 		set;
 	}
 
-	internal long TotalGold {
+	internal long CurrentPlayers {
 		get;
 		set;
 	}
 
-	internal bool IsClaimed {
+	internal bool IsSuggested {
 		get;
 		set;
 	}

@@ -164,11 +164,11 @@ public class RoomViewScripts : BaseAppScript
 	private void LoadListBet(params object[] args)
 	{
 		List<RewardData> list = new List<RewardData>();
-		// Sort the stakes ascending by StartGold, then rebuild lItemBet from the sorted copy. The
+		// Sort the stakes ascending by Mark, then rebuild lItemBet from the sorted copy. The
 		// list is cleared first, so every entry must come from the copy.
 		list.AddRange(GameControl.instance.lItemBet.OrderBy((RewardData item) =>
 		{
-			return item.StartGold;
+			return item.Mark;
 		}).ToList());
 		GameControl.instance.lItemBet.Clear();
 		// With more than eight stakes the order is rearranged. For 10 stakes sorted 0..9, the
@@ -207,17 +207,17 @@ public class RoomViewScripts : BaseAppScript
 		{
 			GameControl.instance.lItemBet.AddRange(list);
 		}
-		// Only one stake is marked as suggested (IsClaimed), because each loop breaks at its first
+		// Only one stake is marked as suggested (IsSuggested), because each loop breaks at its first
 		// match. CurrentGameId must parse as an integer here, or int.Parse throws.
 		if (int.Parse(GameBootstrap.PrefsStore.CurrentGameId) == 8013 || int.Parse(GameBootstrap.PrefsStore.CurrentGameId) == 8027)
 		{
 			// For these two ids, the suggestion is the first stake in display order whose
-			// StartGold is strictly below the chip balance.
+			// Mark is strictly below the chip balance.
 			for (int k = 0; k < GameControl.instance.lItemBet.Count; k++)
 			{
-				if (GameControl.instance.lItemBet[k].StartGold < GameBootstrap.PrefsStore.ChipBalance)
+				if (GameControl.instance.lItemBet[k].Mark < GameBootstrap.PrefsStore.ChipBalance)
 				{
-					GameControl.instance.lItemBet[k].IsClaimed = true;
+					GameControl.instance.lItemBet[k].IsSuggested = true;
 					break;
 				}
 			}
@@ -230,9 +230,9 @@ public class RoomViewScripts : BaseAppScript
 			// stake qualifies, none is marked.
 			for (int num3 = GameControl.instance.lItemBet.Count - 1; num3 >= 0; num3--)
 			{
-				if (GameControl.instance.lItemBet[num3].StartGold * 20L <= GameBootstrap.PrefsStore.ChipBalance)
+				if (GameControl.instance.lItemBet[num3].Mark * 20L <= GameBootstrap.PrefsStore.ChipBalance)
 				{
-					GameControl.instance.lItemBet[num3].IsClaimed = true;
+					GameControl.instance.lItemBet[num3].IsSuggested = true;
 					break;
 				}
 			}
@@ -381,9 +381,9 @@ public class RoomViewScripts : BaseAppScript
 		reconnectAttempts = 0;
 		selectedBetObject = null;
 		selectedBetObject = betObject;
-		// Joining needs a balance of at least ten times the stake's StartGold. The suggestion rule
+		// Joining needs a balance of at least ten times the stake's Mark. The suggestion rule
 		// uses a stricter twenty-times test.
-		if (GameBootstrap.PrefsStore.ChipBalance < selectedBetObject.GetComponent<ItemBetUI>().BetInfo.StartGold * 10)
+		if (GameBootstrap.PrefsStore.ChipBalance < selectedBetObject.GetComponent<ItemBetUI>().BetInfo.Mark * 10)
 		{
 			PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_msg_emty_money"));
 		}

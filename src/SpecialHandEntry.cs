@@ -4,6 +4,6 @@
 /// </summary>
 public class SpecialHandEntry
 {
-    public string Index;
+    public string Name;
     public int ScoreEarn;
 }

@@ -1,71 +1,71 @@
 using System;
 
 /// <summary>
-/// A ranked summary entry. Index, Label, Duration and Level are stored unchanged, so ordering and
-/// any unit for Duration come from the caller.
+/// A Tai Xiu rank row. Rank, Name, Money and TypeId are stored unchanged, so ordering and any unit
+/// for Money come from the caller.
 /// </summary>
 public class SummaryRecord
 {
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private int index;
+	private int rank;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private string label;
+	private string name;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private long duration;
+	private long money;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private int level;
+	private int typeId;
 
 	/// <summary>
-	/// Index is not checked against any range, so zero and negative values pass through.
+	/// Rank is not checked against any range, so zero and negative values pass through.
 	/// </summary>
-	internal int Index
+	internal int Rank
 	{
 		get
 		{
-			return index;
+			return rank;
 		}
 		set
 		{
-			index = value;
+			rank = value;
 		}
 	}
 
-	internal string Label
+	internal string Name
 	{
 		get
 		{
-			return label;
+			return name;
 		}
 		set
 		{
-			label = value;
+			name = value;
 		}
 	}
 
-	internal long Duration
+	internal long Money
 	{
 		get
 		{
-			return duration;
+			return money;
 		}
 		set
 		{
-			duration = value;
+			money = value;
 		}
 	}
 
-	internal int Level
+	internal int TypeId
 	{
 		get
 		{
-			return level;
+			return typeId;
 		}
 		set
 		{
-			level = value;
+			typeId = value;
 		}
 	}
 }

@@ -606,7 +606,7 @@ public class TableController : BaseAppController
             data[i].Id = int.Parse(obj["Id"].ToString());
             data[i].Name = obj["N"].ToString();
             data[i].Balance = long.Parse(obj["AG"].ToString());
-            data[i].Level = int.Parse(obj["V"].ToString());
+            data[i].Vip = int.Parse(obj["V"].ToString());
         }
         // The array is wrapped in object[] so the params call passes it as one argument, not
         // spread out as separate arguments.

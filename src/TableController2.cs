@@ -628,7 +628,7 @@ public class TableController2 : BaseAppController
             dataArr[i].Id = int.Parse(obj["Id"].ToString());
             dataArr[i].Name = obj["N"].ToString();
             dataArr[i].Balance = long.Parse(obj["AG"].ToString());
-            dataArr[i].Level = int.Parse(obj["V"].ToString());
+            dataArr[i].Vip = int.Parse(obj["V"].ToString());
         }
         View.OnUpdateView("HandleInvite", dataArr);
     }

@@ -539,7 +539,7 @@ public class TableController3 : BaseAppController {
 			inviteList [i].Id = int.Parse (o ["Id"].ToString ());
 			inviteList [i].Name = o ["N"].ToString ();
 			inviteList [i].Balance = long.Parse (o ["AG"].ToString ());
-			inviteList [i].Level = int.Parse (o ["V"].ToString ());
+			inviteList [i].Vip = int.Parse (o ["V"].ToString ());
 		}
 
 		this.View.OnUpdateView ("HandleInvite", inviteList);

@@ -236,7 +236,7 @@ public class TableController4 : BaseAppController
             invites[i].Id = int.Parse(user["Id"].ToString());
             invites[i].Name = user["N"].ToString();
             invites[i].Balance = long.Parse(user["AG"].ToString());
-            invites[i].Level = int.Parse(user["V"].ToString());
+            invites[i].Vip = int.Parse(user["V"].ToString());
         }
 
         this.View.OnUpdateView("HandleInvite", invites);

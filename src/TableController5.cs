@@ -571,7 +571,7 @@ public class TableController5 : BaseAppController
             arrInvites[i].Name = jobj["N"].ToString();
             arrInvites[i].Balance = long.Parse(jobj["AG"].ToString());
 
-            arrInvites[i].Level = int.Parse(jobj["V"].ToString());
+            arrInvites[i].Vip = int.Parse(jobj["V"].ToString());
         }
         View.OnUpdateView("HandleInvite", arrInvites);
     }

@@ -247,10 +247,10 @@ public class TaiXiuController : BaseAppController
         {
             SummaryRecord top = new SummaryRecord();
             // Index is 1-based and follows the server's array order.
-            top.Index = i+1;
-            top.Label = arr[i]["N"].ToString();
-            top.Duration = Int64.Parse(arr[i]["M"].ToString());
-            top.Level = int.Parse(arr[i]["Typeid"].ToString());
+            top.Rank = i+1;
+            top.Name = arr[i]["N"].ToString();
+            top.Money = Int64.Parse(arr[i]["M"].ToString());
+            top.TypeId = int.Parse(arr[i]["Typeid"].ToString());
             listTop.Add(top);
         }
         View.OnUpdateView("HighLowRank", listTop);

@@ -1,51 +1,51 @@
 /// <summary>
-/// Three raw long values with no ordering or unit imposed here. Any relation between them is up to
-/// the code that fills and reads them.
+/// One row of the jackpot help: a stake, its rate and its gold, as raw longs with no unit imposed
+/// here.
 /// </summary>
 public class TimestampSet
 {
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private long firstValue;
+	private long stake;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private long secondValue;
+	private long rate;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private long thirdValue;
+	private long gold;
 
-	internal long FirstValue
+	internal long Stake
 	{
 		get
 		{
-			return firstValue;
+			return stake;
 		}
 		set
 		{
-			firstValue = value;
+			stake = value;
 		}
 	}
 
-	internal long SecondValue
+	internal long Rate
 	{
 		get
 		{
-			return secondValue;
+			return rate;
 		}
 		set
 		{
-			secondValue = value;
+			rate = value;
 		}
 	}
 
-	internal long ThirdValue
+	internal long Gold
 	{
 		get
 		{
-			return thirdValue;
+			return gold;
 		}
 		set
 		{
-			thirdValue = value;
+			gold = value;
 		}
 	}
 }

@@ -1,5 +1,5 @@
 /// <summary>
-/// Short summary of a user's id, name, balance and level.
+/// Short summary of a user's id, name, balance and VIP level.
 /// </summary>
 public class UserSummary {
 	
@@ -9,5 +9,5 @@ public class UserSummary {
 	
 	internal long Balance {get; set; }
 	
-	internal int Level {get; set; }
+	internal int Vip {get; set; }
 }

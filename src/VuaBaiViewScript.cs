@@ -193,18 +193,18 @@ public class VuaBaiViewScript : BaseAppScript
         {
             isLoadingAvatar = true;
             item1 = listRank[index][indexItem];
-            // A tier of zero or less uses a Facebook avatar; a positive tier uses a shared default
-            // avatar cached at index Tier - 1.
-            if (item1.Tier <= 0)
+            // An AvatarId of zero or less uses a Facebook avatar; a positive one uses a shared default
+            // avatar cached at index AvatarId - 1.
+            if (item1.AvatarId <= 0)
             {
-                _www1 = new WWW(UrlBuilder.GetImageUrl(item1.AvatarUrl));
+                _www1 = new WWW(UrlBuilder.GetImageUrl(item1.FacebookId));
             }
             else
             {
-                if (GameConfig.avatarTextures[item1.Tier - 1] != null)
+                if (GameConfig.avatarTextures[item1.AvatarId - 1] != null)
                 {
                     // A cached texture is used at once, so no download is made.
-                    texture_avatas[item1.CategoryIndex].Add(GameConfig.avatarTextures[item1.Tier - 1]);
+                    texture_avatas[item1.CategoryIndex].Add(GameConfig.avatarTextures[item1.AvatarId - 1]);
                     item1.IsMe = true;
                     _www1 = null;
                     indexItem++;
@@ -212,7 +212,7 @@ public class VuaBaiViewScript : BaseAppScript
                 }
                 else
                 {
-                    _www1 = new WWW(UrlBuilder.GetAvatarUrl(item1.Tier + ""));
+                    _www1 = new WWW(UrlBuilder.GetAvatarUrl(item1.AvatarId + ""));
                 }
             }
         }
@@ -236,11 +236,11 @@ public class VuaBaiViewScript : BaseAppScript
                     if (item1 != null)
                     {
                         texture_avatas[item1.CategoryIndex].Add(tex);
-                        if (item1.Tier > 0)
+                        if (item1.AvatarId > 0)
                         {
-                            // The first download for each tier is saved to the cache so later
-                            // entries with that tier reuse it.
-                            GameConfig.avatarTextures[item1.Tier - 1] = tex;
+                            // The first download for each avatar id is saved to the cache so later
+                            // entries with that avatar id reuse it.
+                            GameConfig.avatarTextures[item1.AvatarId - 1] = tex;
                         }
                         item1.IsMe = true;
                         _www1.Dispose();
@@ -295,8 +295,8 @@ public class VuaBaiViewScript : BaseAppScript
                         rankVuaBai.Rank = i + 1;
                         rankVuaBai.Name = list_json[i]["N"].ToString();
                         rankVuaBai.Score = int.Parse(list_json[i]["A"].ToString());
-                        rankVuaBai.Tier = int.Parse(list_json[i]["Av"].ToString());
-                        rankVuaBai.AvatarUrl = list_json[i]["Faid"].ToString();
+                        rankVuaBai.AvatarId = int.Parse(list_json[i]["Av"].ToString());
+                        rankVuaBai.FacebookId = list_json[i]["Faid"].ToString();
                         rankVuaBai.IsExpert = false;
                         rankVuaBai.IsMe = false;
                         // CategoryIndex records which tab's avatar list the entry's texture goes
@@ -322,8 +322,8 @@ public class VuaBaiViewScript : BaseAppScript
                     rankVuaBai.Rank = i + 1;
                     rankVuaBai.Name = list_json[i]["N"].ToString();
                     rankVuaBai.Score = int.Parse(list_json[i]["A"].ToString());
-                    rankVuaBai.Tier = int.Parse(list_json[i]["Av"].ToString());
-                    rankVuaBai.AvatarUrl = list_json[i]["Faid"].ToString();
+                    rankVuaBai.AvatarId = int.Parse(list_json[i]["Av"].ToString());
+                    rankVuaBai.FacebookId = list_json[i]["Faid"].ToString();
                     rankVuaBai.IsExpert = false;
                     rankVuaBai.IsMe = false;
                     rankVuaBai.CategoryIndex = index;

@@ -45,7 +45,7 @@ namespace Game.Tests
             EnterRoom("8005");
             Server.Push("service {\"evt\":\"ltv\",\"data\":[" + string.Join(",", Enumerable.Range(1, 11).Select(i => "{\"mark\":" + i * 100 + "}")) + "]}");
             Assert.True(Until(() => GameControl.instance.lItemBet.Count == 11));
-            Assert.Equal(11, GameControl.instance.lItemBet.Select(b => b.StartGold).Distinct().Count());
+            Assert.Equal(11, GameControl.instance.lItemBet.Select(b => b.Mark).Distinct().Count());
             Assert.Empty(Exceptions());
         }
 

@@ -240,7 +240,7 @@ namespace Game.Tests
             InLobby();
             Device.Click("OnClickHu");
             Assert.True(Until(() => Count<ItemHistoryJackpotUI>("history_hu") == 2 && Shown("txt_tk") == "Minh"));
-            Assert.Equal("Lan", GameObject.Find("history_hu").GetComponentsInChildren<ItemHistoryJackpotUI>()[0].JackpotData.Description);
+            Assert.Equal("Lan", GameObject.Find("history_hu").GetComponentsInChildren<ItemHistoryJackpotUI>()[0].JackpotData.UserName);
             Assert.Empty(Exceptions());
         }
 
