@@ -174,7 +174,7 @@ public class BetTableController : BaseAppController
     /// </summary>
     private IEnumerator OnGameTransport(ProtocolObject packet)
     {
-        GameTransportPacket gameTransportPacket = (GameTransportPacket)(object)packet;
+        GameTransportPacket gameTransportPacket = (GameTransportPacket)packet;
         string gameDataText = Encoding.UTF8.GetString(gameTransportPacket.gamedata);
         JObject gameMessage = JObject.Parse(gameDataText);
         HandleGameEvent(gameMessage);
@@ -183,7 +183,7 @@ public class BetTableController : BaseAppController
 
     private IEnumerator OnServiceTransport(ProtocolObject packet)
     {
-        ServiceTransportPacket servicePacket = (ServiceTransportPacket)(object)packet;
+        ServiceTransportPacket servicePacket = (ServiceTransportPacket)packet;
         string serviceDataText = Encoding.UTF8.GetString(servicePacket.servicedata);
         yield return null;
     }
@@ -193,7 +193,7 @@ public class BetTableController : BaseAppController
     /// </summary>
     private IEnumerator OnLeaveResponse(ProtocolObject packet)
     {
-        LeaveResponsePacket leavePacket = (LeaveResponsePacket)(object)packet;
+        LeaveResponsePacket leavePacket = (LeaveResponsePacket)packet;
         string tableId = leavePacket.tableid.ToString();
         if (leavePacket.status == ResponseStatus.OK)
         {

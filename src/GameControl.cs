@@ -98,7 +98,7 @@ public class GameControl : MonoBehaviour
     IEnumerator DoUpdate()
     {
         yield return new WaitForEndOfFrame();
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         // This polls the socket every 0.02 s, starting after the first frame ends. Events are
         // processed only while connected.
         InvokeRepeating("UpdateCubeia", 0f, 0.02f);
@@ -1844,7 +1844,7 @@ public class GameControl : MonoBehaviour
                         prefabLoaded.name = key;
                         prefabLoaded.SetActive(false);
                         instance.ListItemChatAction.Add(prefabLoaded);
-                        GameObject prefabclone = Instantiate(prefabLoaded) as GameObject;
+                        GameObject prefabclone = Instantiate(prefabLoaded);
                         prefabclone.SetActive(true);
                         // The target seat can be destroyed during the flight or the load. In that
                         // case the effect is discarded instead of being parented.

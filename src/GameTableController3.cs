@@ -284,7 +284,7 @@ public class GameTableController3 : BaseAppController
 
 	void HandleShowMessage(JObject jo)
 	{
-		string data = (string)jo ["data"].ToString();
+		string data = jo ["data"].ToString();
 		this.View.OnUpdateView("ShowMessage", new object[]{data});
 	}
 
@@ -358,7 +358,7 @@ public class GameTableController3 : BaseAppController
 	void OnReceivedMoney(JObject jo)
 	{
 		try{
-			string name = (string)(jo ["N"].ToString ());
+			string name = jo ["N"].ToString ();
 			long userMoney = long.Parse(jo ["M"].ToString ());
 			this.View.OnUpdateView ("NhanTienTuSV" , name, userMoney);
 		}catch(Exception err){

@@ -170,7 +170,7 @@ public class LiengView : BaseAppScript
                 newPlayerView.SetMaster(pendingPlayer[i].IsMaster);
                 newPlayerView.CardHand.CreateHandHidden();
                 newPlayerView.CardHand.SetStatus(false);
-                ((Component)newPlayerView).gameObject.SetActive(false);
+                newPlayerView.gameObject.SetActive(false);
                 newPlayerView.SetPassed(pendingPlayer[i].IsReady);
                 if (!pendingPlayer[i].IsMaster) { newPlayerView.SetReady(pendingPlayer[i].IsReady); }
                 if (newPlayerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
@@ -189,7 +189,7 @@ public class LiengView : BaseAppScript
                 }
                 else
                 {
-                    Destroy(((Component)newPlayerView).gameObject);
+                    Destroy(newPlayerView.gameObject);
                 }
             }
         }
@@ -214,7 +214,7 @@ public class LiengView : BaseAppScript
         {
             for (int i = 0; i < listPlayersView.Count; i++)
             {
-                GameObject obj = ((Component)listPlayersView[i]).gameObject;
+                GameObject obj = listPlayersView[i].gameObject;
                 Destroy(obj);
             }
             listPlayersView.Clear();
@@ -255,7 +255,7 @@ public class LiengView : BaseAppScript
                 {
                     newPlayerView.SetPassed(true);
                 }
-                ((Component)newPlayerView).gameObject.SetActive(false);
+                newPlayerView.gameObject.SetActive(false);
 
                 if (!newPlayerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
                 {
@@ -274,7 +274,7 @@ public class LiengView : BaseAppScript
                 }
                 else
                 {
-                    Destroy(((Component)newPlayerView).gameObject);
+                    Destroy(newPlayerView.gameObject);
                 }
             }
         }
@@ -297,10 +297,10 @@ public class LiengView : BaseAppScript
             if (!item.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
             {
                 item.CardHand.ShowInitialCards(2);
-                PlayerPokerDisplay display = ((Component)item).GetComponent<PlayerPokerDisplay>();
+                PlayerPokerDisplay display = item.GetComponent<PlayerPokerDisplay>();
                 if (display != null && display.currAg > 0)
                 {
-                    ((Component)item).GetComponentInChildren<ArrayChip>().AddBetChips(display.currAg, false);
+                    item.GetComponentInChildren<ArrayChip>().AddBetChips(display.currAg, false);
                 }
             }
         }
@@ -333,7 +333,7 @@ public class LiengView : BaseAppScript
                     }
                     newPlayerView.CardHand.CreateHandHidden();
                     newPlayerView.CardHand.SetStatus(false);
-                    ((Component)newPlayerView).gameObject.SetActive(false);
+                    newPlayerView.gameObject.SetActive(false);
 
                     if (!listPlayersView.Contains(newPlayerView) && listPlayersView.Count < soChoNgoiToiDa)
                     {
@@ -341,7 +341,7 @@ public class LiengView : BaseAppScript
                     }
                     else
                     {
-                        Destroy(((Component)newPlayerView).gameObject);
+                        Destroy(newPlayerView.gameObject);
                     }
                 }
             }
@@ -450,7 +450,7 @@ public class LiengView : BaseAppScript
             playerView.CardHand.CreateHandHidden();
             playerView.CardHand.SetStatus(false);
             playerView.CardHand.MaxWidth = 390;
-            ((Component)playerView).gameObject.SetActive(false);
+            playerView.gameObject.SetActive(false);
             // A name already seated, or a table already at soChoNgoiToiDa seats, means the new
             // view is destroyed and not added.
             if (GetPlayerViewByName(player.Name) == null && listPlayersView.Count < soChoNgoiToiDa)
@@ -459,7 +459,7 @@ public class LiengView : BaseAppScript
             }
             else
             {
-                Destroy(((Component)playerView).gameObject);
+                Destroy(playerView.gameObject);
             }
             Logger.LogMessage("count:" + listPlayersView.Count, null);
         }
@@ -484,7 +484,7 @@ public class LiengView : BaseAppScript
         EventExtensions.Publish(this, ChatEventType.RESET_BET_PANEL);
         foreach (Card item in objCardPoolPlay)
         {
-            Destroy(((Component)item).gameObject);
+            Destroy(item.gameObject);
         }
         objCardPoolPlay.Clear();
         SetActiveCardHand();
@@ -554,7 +554,7 @@ public class LiengView : BaseAppScript
         for (int i = 0; i < listPlayersView.Count; i++)
         {
             listPlayersView[i].SetReady(false);
-            PlayerPokerDisplay PokerDisplay = ((Component)listPlayersView[i]).GetComponent<PlayerPokerDisplay>();
+            PlayerPokerDisplay PokerDisplay = listPlayersView[i].GetComponent<PlayerPokerDisplay>();
             PokerDisplay.Reset();
             if (listPlayersView[i].GetPlayerName().ToLower().Equals(GameBootstrap.PrefsStore.PlayerName.ToLower()))
             {
@@ -576,7 +576,7 @@ public class LiengView : BaseAppScript
             }
 
             BetController(listPlayersView[i], System.Convert.ToInt32(GameConfig.tableBet));
-            ((Component)listPlayersView[i]).GetComponentInChildren<ArrayChip>().AddBetChips(GameConfig.tableBet, false);
+            listPlayersView[i].GetComponentInChildren<ArrayChip>().AddBetChips(GameConfig.tableBet, false);
 
         }
         if (matlatitien != -1)
@@ -612,8 +612,8 @@ public class LiengView : BaseAppScript
             }
 
             PlayersViewScript nguoi_dat_cuoc = GetPlayerViewByName(su_kien_cua_ai);
-            PlayerPokerDisplay pokerDisplayOfPlayer = ((Component)nguoi_dat_cuoc).GetComponent<PlayerPokerDisplay>();
-            ArrayChip arrayChip = ((Component)nguoi_dat_cuoc).GetComponentInChildren<ArrayChip>();
+            PlayerPokerDisplay pokerDisplayOfPlayer = nguoi_dat_cuoc.GetComponent<PlayerPokerDisplay>();
+            ArrayChip arrayChip = nguoi_dat_cuoc.GetComponentInChildren<ArrayChip>();
 
             if (pokerDisplayOfPlayer != null)
             {
@@ -759,7 +759,7 @@ public class LiengView : BaseAppScript
                 PlayersViewScript playerto = GetPlayerViewByName(to);
                 if (playerto != null)
                 {
-                    GameControl.instance.SpawnEmojiEffect(((Component)player).transform, ((Component)playerto).transform, iconStr, objItemChatAction);
+                    GameControl.instance.SpawnEmojiEffect(player.transform, playerto.transform, iconStr, objItemChatAction);
                 }
             }
             else
@@ -816,15 +816,15 @@ public class LiengView : BaseAppScript
                 // DistributeChips.
                 if (pendingPlayer[i].MoneyChange > 0)
                 {
-                    HanoiPos.Add(((Component)PlayerView).gameObject.transform);
+                    HanoiPos.Add(PlayerView.gameObject.transform);
                 }
                 if (allRoughboat)
                 {
                     message = GameBootstrap.Localization.Translate("poker_hoa_bai");
-                    HanoiPos.Add(((Component)PlayerView).gameObject.transform);
+                    HanoiPos.Add(PlayerView.gameObject.transform);
                 }
 
-                ((Component)PlayerView).GetComponent<PlayerPokerDisplay>().ShowAction(message);
+                PlayerView.GetComponent<PlayerPokerDisplay>().ShowAction(message);
                 PlayerView.StartTurn(false, 20f);
 
                 if (PlayerView.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))
@@ -843,13 +843,13 @@ public class LiengView : BaseAppScript
                 }
                 else
                 {
-                    if (((Component)PlayerView).GetComponent<PlayerPokerDisplay>().MyStatus != PlayerPokerDisplay.PlayerStatus.UP_BAI)
+                    if (PlayerView.GetComponent<PlayerPokerDisplay>().MyStatus != PlayerPokerDisplay.PlayerStatus.UP_BAI)
                     {
                         PlayerView.CardHand.RevealCardsTweened(pendingPlayer[i].Cards, 0.1f);
                     }
                     else
                     {
-                        ((Component)PlayerView).GetComponent<PlayerPokerDisplay>().ShowAction(GameBootstrap.Localization.Translate("lieng_lose"));
+                        PlayerView.GetComponent<PlayerPokerDisplay>().ShowAction(GameBootstrap.Localization.Translate("lieng_lose"));
                     }
                 }
             }
@@ -921,7 +921,7 @@ public class LiengView : BaseAppScript
         // same number.
         player.SetMoney(player.Money - value);
         player.Money -= value;
-        PlayerPokerDisplay pokerDisplay = ((Component)player).GetComponent<PlayerPokerDisplay>();
+        PlayerPokerDisplay pokerDisplay = player.GetComponent<PlayerPokerDisplay>();
         pokerDisplay.AddBet(value, value);
         pokerDisplay.SetStatus(PlayerPokerDisplay.PlayerStatus.THEO);
     }
@@ -973,7 +973,7 @@ public class LiengView : BaseAppScript
         Logger.LogMessage("bat dau thoat ban: " + Time.time + "dang choi: " + isInGame + "so thang thoat:" + listOlayerViewOutGame.Count, null);
         foreach (PlayersViewScript player in listOlayerViewOutGame)
         {
-            StartCoroutine(GameControl.instance.FadeOutCoroutine(((Component)player).gameObject, () =>
+            StartCoroutine(GameControl.instance.FadeOutCoroutine(player.gameObject, () =>
             {
                 GameControl.instance.ArrangePlayersSeats(listPlayersView, tf_pos_player, true, null);
             }));
@@ -1136,7 +1136,7 @@ public class LiengView : BaseAppScript
         PlayersViewScript playerView = GetPlayerViewByName(GameBootstrap.PrefsStore.PlayerName);
         if (playerView != null)
         {
-            currAgPlayer = ((Component)playerView).GetComponent<PlayerPokerDisplay>().currAg;
+            currAgPlayer = playerView.GetComponent<PlayerPokerDisplay>().currAg;
         }
 
         // The new total shown is the slider amount added to the higher of the table's top bet and

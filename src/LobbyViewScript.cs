@@ -88,7 +88,7 @@ public class LobbyViewScript : BaseAppScript
             img_star[i].gameObject.SetActive(false);
         }
         slider_level.maxValue = 100;
-        slider_level.value = (float)GameBootstrap.PrefsStore.LevelPercent;
+        slider_level.value = GameBootstrap.PrefsStore.LevelPercent;
         Logger.LogMessage("ClientConfig.UserInfo.LEVEL_PERCENT      " + GameBootstrap.PrefsStore.LevelPercent);
         // Above 10 every star is shown yellow, whatever the array length. At 0 or below, all stars
         // stay hidden from the loop above.

@@ -1320,9 +1320,9 @@ public class PokerView : BaseAppScript
 		moneyBetTexts[0].text = "$ 0";
 		// Integer division first, so the preset amounts round down to whole hundreds of a percent.
 		// Example: money 1050 gives 250, 500, 750.
-		moneyBetTexts[1].text = "$ " + (long)((money / 100) * 25);
-		moneyBetTexts[2].text = "$ " + (long)((money / 100) * 50);
-		moneyBetTexts[3].text = "$ " + (long)((money / 100) * 75);
+		moneyBetTexts[1].text = "$ " + ((money / 100) * 25);
+		moneyBetTexts[2].text = "$ " + ((money / 100) * 50);
+		moneyBetTexts[3].text = "$ " + ((money / 100) * 75);
 		moneyBetTexts[4].text = "$ " + money;
 		betSlider.maxValue = money;
 		betSlider.value = 0;
@@ -1361,7 +1361,7 @@ public class PokerView : BaseAppScript
 
 	public void ClickSubBetBtn()
 	{
-		int val = (int)(Mathf.RoundToInt(betSlider.value) - Convert.ToInt32(GameConfig.tableBet));
+		int val = Mathf.RoundToInt(betSlider.value) - Convert.ToInt32(GameConfig.tableBet);
 		if (val < 0)
 		{
 			val = 0;
@@ -1427,7 +1427,7 @@ public class PokerView : BaseAppScript
 			messagePanel.SetActive(true);
 			if ((tienTo - _player.GetComponent<PlayerPokerDisplay>().currAg) > 0)
 			{
-				int val = (int)(tienTo - _player.GetComponent<PlayerPokerDisplay>().currAg);
+				int val = tienTo - _player.GetComponent<PlayerPokerDisplay>().currAg;
 				theoTxt.text = GameBootstrap.Localization.Translate("ingame_theo") + " $" + MoneyFormatter.FormatInteger(val);
 				message.text = GameBootstrap.Localization.Translate("ingame_theo_message") + val + "?";
 

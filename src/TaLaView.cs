@@ -162,7 +162,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 			PlayerViewTaLa _playerView = FindPlayer(listPlayerInfo[i].Name);
 			if (_playerView == null)
 			{
-				GameObject gj = Instantiate(PopupAndLoadingScript.instance.objPlayerTaLa) as GameObject;
+				GameObject gj = Instantiate(PopupAndLoadingScript.instance.objPlayerTaLa);
 				gj.transform.SetParent(objPanelPlayers.transform);
 				gj.transform.localPosition = Vector3.zero;
 				// New seats begin at scale zero and stay inactive until ArrangeTaLaSeats places
@@ -268,7 +268,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		int tongBaiDaHaBai = 0;
 		for (int i = 0; i < listPlayerInfo.Count; i++)
 		{
-			GameObject go = Instantiate(PopupAndLoadingScript.instance.objPlayerTaLa) as GameObject;
+			GameObject go = Instantiate(PopupAndLoadingScript.instance.objPlayerTaLa);
 			go.transform.SetParent(objPanelPlayers.transform);
 			go.transform.localPosition = Vector3.zero;
 			// These seats start at full scale, unlike the lobby path where seats begin at zero.
@@ -332,7 +332,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		{
 			for (int i = 0; i < listPlayerInfo.Count; i++)
 			{
-				GameObject gObj = Instantiate(PopupAndLoadingScript.instance.objPlayerTaLa) as GameObject;
+				GameObject gObj = Instantiate(PopupAndLoadingScript.instance.objPlayerTaLa);
 				gObj.transform.SetParent(objPanelPlayers.transform);
 				gObj.transform.localScale = Vector3.zero;
 				spawnedPlayers.Add(gObj);
@@ -425,7 +425,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 		// StopCoroutine by name only stops coroutines started by name; the ones started above are
 		// passed as IEnumerator.
 		StopCoroutine("ChoTatCaVaoDa");
-		GameObject go = Instantiate(PopupAndLoadingScript.instance.objPlayerTaLa) as GameObject;
+		GameObject go = Instantiate(PopupAndLoadingScript.instance.objPlayerTaLa);
 
 		go.transform.SetParent(objPanelPlayers.transform);
 		go.transform.localPosition = Vector3.zero;
