@@ -748,7 +748,7 @@ public class GameControl : MonoBehaviour
                 // the counter, so one more failure prompts again.
                 if (countTimeConnect < 6)
                 {
-                    cubeia.Connect(GameConfig.serverIp, 4123);
+                    cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
                     countTimeConnect ++;
                     StartCoroutine(ReConnectedCubeia());
                 }
@@ -1925,7 +1925,7 @@ public class GameControl : MonoBehaviour
         tags.Add("uservip", GameBootstrap.PrefsStore.Vip + "");
         tags.Add("userid", GameBootstrap.PrefsStore.UserId + "");
         tags.Add("usergold", GameBootstrap.PrefsStore.ChipBalance + "");
-        tags.Add("gameport", 5200 + "");
+        tags.Add("gameport", GameConfig.ConnectionPortSecondary + "");
         tags.Add("userlq", GameBootstrap.PrefsStore.UserLq + "");
         OneSignal.SendTags(tags);
     }

@@ -106,7 +106,7 @@ public class GameLoginController : BaseAppController
                     // empty when a login is rejected.
                     GameConfig.serverIp = ip;
                     Logger.LogMessage("ip " + GameConfig.serverIp, null);
-                    GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+                    GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
 
                     // Only the connect path starts the wait view. The connected path stops it
                     // after sending.

@@ -109,8 +109,8 @@ public class GameTableController : BaseAppController {
 			_object.tableid = GameConfig.tableId;
 			GameControl.instance.cubeia.SendPacket (_object);
 		} else {
-			// 4123 is passed through unchanged alongside the session key.
-			GameControl.instance.cubeia.Connect (GameConfig.serverIp, 4123);
+			// ConnectionPortPrimary is passed through unchanged alongside the server address.
+			GameControl.instance.cubeia.Connect (GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
 			View.OnUpdateView ("WaitConnectToLeaveTable");
 		}
 	}

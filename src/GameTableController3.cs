@@ -161,15 +161,15 @@ public class GameTableController3 : BaseAppController
 	[HandleUIEvent(EventType=HandlerType.EVN_VIEW_HANDLER)]
 	void LeaveTableRequest(params object[] parameter)
 	{
-		// When disconnected, no leave is sent. The client reconnects with the pending session key
-		// on port 4123, and the view is told to wait, so the leave must be requested again after
+		// When disconnected, no leave is sent. The client reconnects to serverIp
+		// on ConnectionPortPrimary, and the view is told to wait, so the leave must be requested again after
 		// connecting.
 		if (GameControl.instance.cubeia.IsConnected()) {
 			LeaveRequestPacket packet = new LeaveRequestPacket();
 			packet.tableid = GameConfig.tableId;
 			GameControl.instance.cubeia.SendPacket(packet); 
 		} else {
-			GameControl.instance.cubeia.Connect (GameConfig.serverIp, 4123);
+			GameControl.instance.cubeia.Connect (GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
 			this.View.OnUpdateView("WaitConnectToLeaveTable", new object[]{});
 		}
 	}

@@ -1186,7 +1186,7 @@ public class LiengView : BaseAppScript
         }
         else if (retryPhomCycle < 4)
         {
-            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
             retryPhomCycle++;
             StartCoroutine(WaitConnect());
         }

@@ -56,7 +56,7 @@ public partial class LobbyController : BaseAppController {
 				// A different host means the current session is dropped and a logout is sent.
 				// SendLogout then queues a fresh login, so the select happens after the new login
 				// succeeds.
-				GameControl.instance.cubeia.Connect (GameConfig.serverIp, 4123);
+				GameControl.instance.cubeia.Connect (GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
 				View.OnUpdateView("SendLogout");
 			}
 			else {

@@ -299,8 +299,8 @@ public class LobbyViewScript : BaseAppScript
 					}
                 }
            
-                // 5200 is the default port, and only game id 8027 uses 1000.
-                int port = 5200;
+                // ConnectionPortSecondary is the default port, and only game id 8027 uses 1000.
+                int port = GameConfig.ConnectionPortSecondary;
                 if (gameId.Equals(8027.ToString()))
                 {
                     port = 1000;
@@ -326,7 +326,7 @@ public class LobbyViewScript : BaseAppScript
             // retry by hand.
             if (LogoutReconnectCount < 4)
             {
-                GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+                GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
                 StartCoroutine(RetryLogout());
                 LogoutReconnectCount++;
             }
@@ -378,7 +378,7 @@ public class LobbyViewScript : BaseAppScript
             // each get their own four attempts.
             if (ReconnectCount < 4)
             {
-                GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+                GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
                 StartCoroutine(RetryLogout());
                 ReconnectCount++;
             }

@@ -239,7 +239,7 @@ public class LoginViewScript : BaseAppScript
                     {
                         if (!GameControl.instance.cubeia.IsConnected())
                         {                           
-                            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+                            GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
                         }
                         else {
                             GameBootstrap.PrefsStore.IsLoadedConfig = 0;

@@ -1106,7 +1106,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         }
         else if (countReconnect < 4)
         {
-            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
             countReconnect++;
             StartCoroutine(DelayWaitConnectToLeaveTable());
         }

@@ -1498,7 +1498,7 @@ public class PokerView : BaseAppScript
 			// starts the cycle again with the counter reset.
 			if (checkReconnect < 4)
 			{
-				GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+				GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
 				checkReconnect++;
 				StartCoroutine(ReconnectRoutine());
 			}

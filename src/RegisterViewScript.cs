@@ -58,7 +58,7 @@ public class RegisterViewScript : BaseAppScript {
             StopCoroutine(TryLinkConnect());
 		}
 		else{
-            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
             StartCoroutine(TryLinkConnect());
         }
 	}

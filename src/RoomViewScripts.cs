@@ -362,7 +362,7 @@ public class RoomViewScripts : BaseAppScript
 			// asked before trying again.
 			if (reconnectAttempts < 4)
 			{
-				GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+				GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
 				StartCoroutine(RetryBetRoutine(betObject));
 				reconnectAttempts++;
 				return;

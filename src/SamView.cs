@@ -1236,7 +1236,7 @@ public class SamView : BaseAppScript
         }
         else if (numReconect < 4)
         {
-            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
             numReconect++;
             StartCoroutine(WaitConnectToLeave());
         }

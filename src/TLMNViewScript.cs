@@ -1360,7 +1360,7 @@ public class TLMNViewScript : BaseAppScript
             // retry. Confirming starts a new set of four.
             if (idx_reconnect < 4)
             {
-                GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+                GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
                 idx_reconnect += 1;
                 StartCoroutine(WaitReconnectToLeaveTable());
             }

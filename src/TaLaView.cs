@@ -1386,7 +1386,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 			// confirming starts the cycle again.
 			if (reconnectAttempts < 4)//joint lại k quá 4 lần
 			{
-				GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);//nhap lai board
+				GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);//nhap lai board
 				reconnectAttempts++;
 				StartCoroutine(RetryLeaveRoutine());
 			}

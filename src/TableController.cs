@@ -65,7 +65,7 @@ public class TableController : BaseAppController
         {
             // While disconnected, a leave cannot be sent. The client reconnects with the pending
             // session key, and the view waits for the connection before it leaves.
-            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
             View.OnUpdateView("WaitConnectToLeaveTable");
         }
     }

@@ -132,7 +132,7 @@ public class TableController2 : BaseAppController
         }
         else
         {
-            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
             View.OnUpdateView("WaitConnectToLeaveTable");
         }
         

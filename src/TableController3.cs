@@ -59,9 +59,9 @@ public class TableController3 : BaseAppController {
 			GameControl.instance.cubeia.SendPacket (requestToLeaveTable);
 		} else {
 			
-			// 4123 is handed to the login call as the action to run once login is done.
+			// The game server's port is handed to the reconnect call.
 			GameControl.instance.cubeia.Connect (GameConfig.serverIp, 
-				4123
+				GameConfig.ConnectionPortPrimary
 			);
 
 			this.View.OnUpdateView ("WaitConnectToLeaveTable");

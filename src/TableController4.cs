@@ -160,8 +160,8 @@ public class TableController4 : BaseAppController
         }
         else
         {
-            // 4123 is passed to the reconnect call unchanged.
-            GameControl.instance.cubeia.Connect(GameConfig.serverIp,4123);
+            // ConnectionPortPrimary is passed to the reconnect call unchanged.
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp,GameConfig.ConnectionPortPrimary);
             this.View.OnUpdateView("WaitConnectToLeaveTable");
         }
         

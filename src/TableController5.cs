@@ -87,7 +87,7 @@ public class TableController5 : BaseAppController
         }
         else
         {
-            GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+            GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
             View.OnUpdateView("WaitConnectToLeaveTable");
         }
     }

@@ -1453,7 +1453,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		}
 		else if (reconnectAttempts < 4)
 		{
-			GameControl.instance.cubeia.Connect(GameConfig.serverIp, 4123);
+			GameControl.instance.cubeia.Connect(GameConfig.serverIp, GameConfig.ConnectionPortPrimary);
 			reconnectAttempts++;
 			StartCoroutine(RetryConnectRoutine());
 		}
