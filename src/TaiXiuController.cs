@@ -269,22 +269,22 @@ public class TaiXiuController : BaseAppController
 			for(int i = arr.Count-1; i>=0;i--)
 			{
 				TimestampedEntry item = new TimestampedEntry();
-				item.Body = arr[i]["TStop"].ToString();
-				item.Size = Int64.Parse(arr[i]["W"].ToString());
-				item.UpdatedAt = Int64.Parse(arr[i]["R"].ToString());
+				item.StopTime = arr[i]["TStop"].ToString();
+				item.Win = Int64.Parse(arr[i]["W"].ToString());
+				item.Refund = Int64.Parse(arr[i]["R"].ToString());
 				long bet_Xiu =  Int64.Parse(arr[i]["L"].ToString());
 				long bet_Tai = Int64.Parse(arr[i]["H"].ToString());
 				// If both sides are positive, H wins because it is assigned last. If neither is,
-				// Subject stays null and CreatedAt stays 0.
+				// Side stays null and Bet stays 0.
 				if(bet_Xiu >0)
 				{
-					item.Subject= GameBootstrap.Localization.Translate("tai_xiu_xiu");
-					item.CreatedAt= bet_Xiu;
+					item.Side= GameBootstrap.Localization.Translate("tai_xiu_xiu");
+					item.Bet= bet_Xiu;
 				}
 				if(bet_Tai >0)
 				{
-					item.Subject= GameBootstrap.Localization.Translate("tai_xiu_tai");
-					item.CreatedAt= bet_Tai;
+					item.Side= GameBootstrap.Localization.Translate("tai_xiu_tai");
+					item.Bet= bet_Tai;
 				}
 
 				JArray arrResult =  JArray.Parse(arr[i]["Arr"].ToString());
@@ -300,30 +300,30 @@ public class TaiXiuController : BaseAppController
 
 				// A total above 10 gets the tai label, and 10 or less gets xiu. A total of 12
 				// gives the tai text followed by " 3-4-5".
-				item.Source =  (total>10?GameBootstrap.Localization.Translate("tai_xiu_tai"):GameBootstrap.Localization.Translate("tai_xiu_xiu"))+ rsStr;
+				item.Result =  (total>10?GameBootstrap.Localization.Translate("tai_xiu_tai"):GameBootstrap.Localization.Translate("tai_xiu_xiu"))+ rsStr;
 
 				list.Add (item);
 			}
 			// Entries with the same TStop value are merged into one row.
-			IEnumerable<IGrouping<string,TimestampedEntry>> q = list.GroupBy(hisX => hisX.Body);
+			IEnumerable<IGrouping<string,TimestampedEntry>> q = list.GroupBy(hisX => hisX.StopTime);
 			foreach(IGrouping<string, TimestampedEntry> his in q)
 			{
 				TimestampedEntry itemGr = new TimestampedEntry();
 				int i = 0;
 				foreach(TimestampedEntry j in his)
 				{
-					// The first entry supplies the text fields. Size, UpdatedAt and CreatedAt are
+					// The first entry supplies the text fields. Win, Refund and Bet are
 					// summed over the whole group.
 					if(i==0)
 					{
-						itemGr.LocalDate = j.Body;
-						itemGr.Body = j.Body;
-						itemGr.Subject = j.Subject;
-						itemGr.Source = j.Source;
+						itemGr.LocalDate = j.StopTime;
+						itemGr.StopTime = j.StopTime;
+						itemGr.Side = j.Side;
+						itemGr.Result = j.Result;
 					}
-					itemGr.Size += j.Size;
-					itemGr.UpdatedAt += j.UpdatedAt;
-					itemGr.CreatedAt += j.CreatedAt;
+					itemGr.Win += j.Win;
+					itemGr.Refund += j.Refund;
+					itemGr.Bet += j.Bet;
 					i++;
 				}
 				listGroup.Add(itemGr);

@@ -5,22 +5,22 @@ public class TimestampedEntry
 	private string localDate;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private string subject;
+	private string side;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private string body;
+	private string stopTime;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private long createdAt;
+	private long bet;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private long updatedAt;
+	private long refund;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private string source;
+	private string result;
 
 	[System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private long size;
+	private long win;
 
 	/// <summary>
 	/// The getter returns a formatted date string, but the setter expects milliseconds since 1970
@@ -44,75 +44,75 @@ public class TimestampedEntry
 		}
 	}
 
-	internal string Subject
+	internal string Side
 	{
 		get
 		{
-			return subject;
+			return side;
 		}
 		set
 		{
-			subject = value;
+			side = value;
 		}
 	}
 
-	internal string Body
+	internal string StopTime
 	{
 		get
 		{
-			return body;
+			return stopTime;
 		}
 		set
 		{
-			body = value;
+			stopTime = value;
 		}
 	}
 
-	internal long CreatedAt
+	internal long Bet
 	{
 		get
 		{
-			return createdAt;
+			return bet;
 		}
 		set
 		{
-			createdAt = value;
+			bet = value;
 		}
 	}
 
-	internal long UpdatedAt
+	internal long Refund
 	{
 		get
 		{
-			return updatedAt;
+			return refund;
 		}
 		set
 		{
-			updatedAt = value;
+			refund = value;
 		}
 	}
 
-	internal string Source
+	internal string Result
 	{
 		get
 		{
-			return source;
+			return result;
 		}
 		set
 		{
-			source = value;
+			result = value;
 		}
 	}
 
-	internal long Size
+	internal long Win
 	{
 		get
 		{
-			return size;
+			return win;
 		}
 		set
 		{
-			size = value;
+			win = value;
 		}
 	}
 }
