@@ -91,7 +91,6 @@ public class BanhViewScript : BaseAppScript
         PopupAndLoadingScript.instance.ShowLoading();
         Controller.OnHandleUIEvent("SendReceiveGoldRequest");
     }
-    int _safes;
     /// <summary>
     /// Mail nhận vàng có reset dữ liệu
     /// </summary>
@@ -118,8 +117,6 @@ public class BanhViewScript : BaseAppScript
             PopupAndLoadingScript.instance.HideLoading();
             return;
         }
-
-        _safes = list.Count;
 
         // Destroy runs at the end of the frame, so childCount does not change while this loop
         // iterates.
