@@ -600,13 +600,13 @@ public class ArrayCard : MonoBehaviour
 			_onStartHide();
 			_onStartHide = null;
 		}
-		StartCoroutine(ShowCardKhiChiaXong(isShowStart));
+		StartCoroutine(ShowCardKhiChiaXong(isShowStart, value_id_Mang.Length));
 	}
 
-	private IEnumerator ShowCardKhiChiaXong(bool isShowStart)
+	private IEnumerator ShowCardKhiChiaXong(bool isShowStart, int dealtCount)
 	{
 		// In the show-start case, only cards holding a real id (not 53) are revealed. Face-down
-		// deals reveal every slot, including the unused ones.
+		// deals reveal the dealt slots only.
 		yield return new WaitForSeconds((float)listCardHand.Count * 0.1f + 1f);
 		for (int i = 0; i < listCardHand.Count; i++)
 		{
@@ -618,7 +618,7 @@ public class ArrayCard : MonoBehaviour
 					card.SetActive(true);
 				}
 			}
-			else
+			else if (i < dealtCount)
 			{
 				card.SetActive(true);
 			}

@@ -1326,7 +1326,7 @@ public class CardHintEngine
             {
                 if (card.id_Card == value)
                 {
-                    IndexTemp = i;
+                    IndexTemp = cache1.Count;
                 }
 
                 cache1.Add(card);

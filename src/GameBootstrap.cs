@@ -34,17 +34,12 @@ public class GameBootstrap
             displayName = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.DispNameKey, string.Empty);
             userId = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.UserIdKey, 0);
             accountToken = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.LipKey, string.Empty);
-            password = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.PasswordKey, string.Empty);
             avatarId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.MarkidKey, string.Empty);
             sessionId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.SessionKey, string.Empty);
-            // Balances are stored as floats, which hold whole numbers exactly only up to
-            // 16,777,216; a stored 123,456,789 reads back as 123,456,792, so large balances drift
-            // after a save and reload.
-            goldBalance = (long)UnityEngine.PlayerPrefs.GetFloat(PreferenceKeys.CashGoldKey, 0);
-            chipBalance = (long)UnityEngine.PlayerPrefs.GetFloat(PreferenceKeys.CashSilverKey, 0);
-            // The same float storage applies here, so large tick or epoch values lose their low
-            // digits.
-            userLq = (long)UnityEngine.PlayerPrefs.GetFloat(PreferenceKeys.UserLqKey, 0);
+            // Balances and the LQ value are stored as decimal text, so they read back whole.
+            goldBalance = long.Parse(UnityEngine.PlayerPrefs.GetString(PreferenceKeys.CashGoldKey, "0"));
+            chipBalance = long.Parse(UnityEngine.PlayerPrefs.GetString(PreferenceKeys.CashSilverKey, "0"));
+            userLq = long.Parse(UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UserLqKey, "0"));
             vip = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.LevelKey, 0);
             levelName = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.LevelNameKey, string.Empty);
             facebookAvatarId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.FacebookIdSnakeKey, string.Empty);
@@ -106,8 +101,7 @@ public class GameBootstrap
             set
             {
                 userLq = value;
-                // Narrowed to float before saving; see the precision note in LoadAll.
-                UnityEngine.PlayerPrefs.SetFloat(PreferenceKeys.UserLqKey, (float)userLq);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.UserLqKey, userLq.ToString());
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -143,6 +137,10 @@ public class GameBootstrap
         }
 
         private static string password = string.Empty;
+        /// <summary>
+        /// Held in memory only: the key a password was once saved under is deleted, so no password
+        /// is kept on the device.
+        /// </summary>
         public static string Password
         {
             get
@@ -152,7 +150,7 @@ public class GameBootstrap
             set
             {
                 password = value;
-                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.PasswordKey, password);
+                UnityEngine.PlayerPrefs.DeleteKey(PreferenceKeys.PasswordKey);
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -190,8 +188,7 @@ public class GameBootstrap
             set
             {
                 goldBalance = value;
-                // Saved as float, so balances above 2^24 lose precision when they are reloaded.
-                UnityEngine.PlayerPrefs.SetFloat(PreferenceKeys.CashGoldKey, (float)goldBalance);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.CashGoldKey, goldBalance.ToString());
                 UnityEngine.PlayerPrefs.Save();
             }
         }
@@ -206,7 +203,7 @@ public class GameBootstrap
             set
             {
                 chipBalance = value;
-                UnityEngine.PlayerPrefs.SetFloat(PreferenceKeys.CashSilverKey, (float)chipBalance);
+                UnityEngine.PlayerPrefs.SetString(PreferenceKeys.CashSilverKey, chipBalance.ToString());
                 UnityEngine.PlayerPrefs.Save();
             }
         }

@@ -6,6 +6,7 @@ using com.cubeia.firebase.io.protocol;
 using UnityEngine.SceneManagement;
 using System.Linq;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using System.Collections;
 using Newtonsoft.Json.Linq;
@@ -22,7 +23,7 @@ public class GameSocketClient
 	public Socket ActiveSocket;
 	private ManualResetEvent allDone;
 	private StyxSerializer serializer;
-	private volatile Queue<ProtocolObject> queue;
+	private volatile ConcurrentQueue<ProtocolObject> queue;
 	private volatile bool _isPause = false;
 	private volatile bool isConnecting = false;
 	public DataListener ConnectionListener;
@@ -42,7 +43,7 @@ public class GameSocketClient
 	public GameSocketClient ()
 	{
 		allDone = new ManualResetEvent (false);
-		queue = new Queue<ProtocolObject> ();
+		queue = new ConcurrentQueue<ProtocolObject> ();
 		ActiveSocket = new Socket (AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 		serializer = new StyxSerializer (new ProtocolObjectFactory ());
 
@@ -84,8 +85,10 @@ public class GameSocketClient
 	public void ProcessEvents ()
 	{
 		try {
-			if (queue.Any() && !_isPause) {
-				ProtocolObject o = queue.Dequeue ();
+			// The receive thread adds packets while this thread takes them, so the queue is a
+			// concurrent one.
+			ProtocolObject o;
+			if (!_isPause && queue.TryDequeue (out o)) {
                 switch(o.classId())
                 {
                     case 7:

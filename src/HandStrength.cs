@@ -638,7 +638,9 @@ public class HandStrength : MonoBehaviour
         //Converted Cards
         List<Card2> cardsDrawConverted = new List<Card2>();
 
-        foreach (Card2 draw in cardsDraw)
+        // With a made flush, the run is looked for among the flush's own cards, so a run found
+        // there is a straight flush and a flush beside another run stays a flush.
+        foreach (Card2 draw in isDongChat && !isCheckDraw ? listCardShape : cardsDraw)
         {
             Card2 drawConverted = new Card2();
             drawConverted.Value = GetCardRank(draw.Value);
@@ -655,7 +657,7 @@ public class HandStrength : MonoBehaviour
         }
 
         // Adds the top five ranks. The only way to reach 60 is 10 + 11 + 12 + 13 + 14, so
-        // isPhaSanh marks holding those five ranks. It does not check that they share a suit. With
+        // isPhaSanh marks holding those five ranks, of one suit only where a made flush gave them. With
         // fewer than five cards the start index is negative and the access throws.
         for (int index = sortedCardConverted.Count - 5; index < sortedCardConverted.Count; index++)
         {
@@ -746,7 +748,7 @@ public class HandStrength : MonoBehaviour
             }
             else
             {
-                if (arrNumber[index].Count == 5)
+                if (arrNumber[index].Count >= 5)
                 {
                     cardTemp.AddRange(arrNumber[index]);
                     break;
@@ -790,14 +792,14 @@ public class HandStrength : MonoBehaviour
         }
 
         //Nếu 5 lá không liên tục giống nhau luôn là thùng
-        if (isDongChat)
+        else if (isDongChat)
         {
             result.Rank = HandRank.THUNG;
             result.Cards = listCardShape;
         }
 
         //Nếu 5 lá liên tục thì là sảnh
-        if (cardTemp.Count >= defaultCardForThungSanh)
+        else if (cardTemp.Count >= defaultCardForThungSanh)
         {
             result.Rank = HandRank.SANH;
             result.Cards = cardTemp;

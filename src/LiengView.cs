@@ -283,6 +283,7 @@ public class LiengView : BaseAppScript
         {
             StartCoroutine(GameControl.instance.PlayersHighlightCoroutine(listPlayersView));
             StartCoroutine(IENemChipVaoBanDangDanh());
+            isSeatsArranged = true;
         });
 
         isInGame = true;
@@ -349,6 +350,7 @@ public class LiengView : BaseAppScript
             GameControl.instance.ArrangePlayersSeats(listPlayersView, tf_pos_player, false, () =>
             {
                 StartCoroutine(GameControl.instance.PlayersHighlightCoroutine(listPlayersView));
+                isSeatsArranged = true;
             });
         }
         else
@@ -370,22 +372,24 @@ public class LiengView : BaseAppScript
             }
         }
 
-        // pendingPlayer and listPlayersView are matched by index. This assumes the server list is
-        // in the same order as the seated views and holds at least as many entries.
+        // Each seated view takes the server entry bearing its name; a view with none is left as
+        // it is.
         for (int i = 0; i < listPlayersView.Count; i++)
         {
-            if (pendingPlayer[i].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
+            int k = pendingPlayer.FindIndex(p => p.Name.Equals(listPlayersView[i].GetPlayerName()));
+            if (k < 0) continue;
+            if (pendingPlayer[k].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
             {
                 listPlayersView[i].CardHand.SetCardsInteractable(true, false);
-                listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(pendingPlayer[i].Cards), true);
+                listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(pendingPlayer[k].Cards), true);
                 listPlayersView[i].CardHand.SetStatus(true);
                 giabaimoi.Clear();
-                giabaimoi.AddRange(pendingPlayer[i].Cards);
+                giabaimoi.AddRange(pendingPlayer[k].Cards);
             }
             else
             {
                 listPlayersView[i].CardHand.MaxWidth = 390;
-                listPlayersView[i].CardHand.ApplyCardIds(pendingPlayer[i].Cards,  false);
+                listPlayersView[i].CardHand.ApplyCardIds(pendingPlayer[k].Cards,  false);
             }
         }
 
@@ -782,9 +786,11 @@ public class LiengView : BaseAppScript
     [HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
     void KetThucGameRoiGameMoiThoi(params object[] args)
     {
-        tongDatCuaVongNay = 0;
         List<TableStateData> pendingPlayer = (List<TableStateData>)args[0];
+        // The coroutine hands the round total to the gather before its first wait, so the total
+        // is cleared only after it has been started.
         StartCoroutine(KetThucGameHieuUng(pendingPlayer));
+        tongDatCuaVongNay = 0;
     }
 
     IEnumerator KetThucGameHieuUng(List<TableStateData> pendingPlayer)

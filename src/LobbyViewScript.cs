@@ -288,12 +288,13 @@ public class LobbyViewScript : BaseAppScript
 				Logger.LogMessage("IP:   " + serverIp + "\n Current IP:   "+ GameConfig.serverIp);
 				if (TaiXiuViewScript.instance != null) {
 					// While the player has a stake on either side here, switching to a server
-					// other than serverIp is refused. The return keeps conectionMMO set,
-					// so later connect attempts are ignored until a login response resets it.
+					// other than serverIp is refused. The flag is reset before returning, as
+					// no login response follows to reset it.
 					if (TaiXiuViewScript.instance.money_me_xiu > 0 || TaiXiuViewScript.instance.money_me_tai > 0) {
 						if(serverIp.Equals(GameConfig.serverIp)==false)
 						{
                             PopupAndLoadingScript.instance.messageSytem.ShowMessage(GameBootstrap.Localization.Translate("popup_msg_chuyen_game_tx"));
+							conectionMMO = false;
 							return;
 						}
 					}

@@ -392,7 +392,10 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
                     {
                         tscr.SetActiveTurn(true);
                     }
-                    tscr.SetActiveTurn(users[i].IsReady);
+                    else
+                    {
+                        tscr.SetActiveTurn(users[i].IsReady);
+                    }
                     tscr.cardMauBinh.InitializeHands();
                     tmpObj.SetActive(false);
                     if (tscr.GetPlayerName().Equals(GameBootstrap.PrefsStore.PlayerName))

@@ -529,24 +529,26 @@ public class PokerView : BaseAppScript
 				}
 			}
 		}
-		// Uses the same index on listPlayersView and _listPlayer, so both must be in the same
-		// order and the server list must be at least as long.
+		// Each seated view takes the server entry bearing its name; a view with none is left as it
+		// is.
 		for (int i = 0; i < listPlayersView.Count; i++)
 		{
-			if (_listPlayer[i].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
+			int k = _listPlayer.FindIndex(p => p.Name.Equals(listPlayersView[i].GetPlayerName()));
+			if (k < 0) continue;
+			if (_listPlayer[k].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
 			{
 				listPlayersView[i].CardHand.SetCardsInteractable(true, false);
 				// Only this client's hole cards are converted to display indexes; other seats take
 				// the raw Cards.
-				listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(_listPlayer[i].Cards), true);
+				listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(_listPlayer[k].Cards), true);
 				listPlayersView[i].CardHand.SetStatus(true);
 				cardFinish.Clear();
-				cardFinish.AddRange(_listPlayer[i].Cards);
+				cardFinish.AddRange(_listPlayer[k].Cards);
 			}
 			else
 			{
 				listPlayersView[i].CardHand.MaxWidth = 390;
-				listPlayersView[i].CardHand.ApplyCardIds(_listPlayer[i].Cards, false);
+				listPlayersView[i].CardHand.ApplyCardIds(_listPlayer[k].Cards, false);
 			}
 		}
 		PlayersViewScript player = GetPlayerExist(currDealPlayer);
@@ -983,13 +985,15 @@ public class PokerView : BaseAppScript
 	[HandleUpdateEvent(EventType = HandlerType.EVN_UPDATEUI_HANDLER)]
 	private void KetThucGameRoiGameMoiThoi(params object[] array)
 	{
-		tienCuoc = 0;
 		List<TableStateData> playerStates = (List<TableStateData>)array[0];
 		tgGroup.SetAllTogglesOff();
 		SetAutoButtons(false);
 		autoType = 0;
 		miniChatPanel.SetActive(true);
+		// The routine hands the round total to the gather before its first wait, so the total is
+		// cleared only after it has been started.
 		StartCoroutine(ShowdownRoutine(playerStates));
+		tienCuoc = 0;
 	}
 	private IEnumerator ShowdownRoutine(List<TableStateData> _listPlayer)
 	{

@@ -387,28 +387,30 @@ public class SamView : BaseAppScript
             }
         }
 
-        // This indexes players by the position in listPlayersView. It assumes both lists are in
-        // the same order and that players has at least as many entries.
+        // Each seated view takes the server entry bearing its name; a view with none is left as
+        // it is.
         for (int i = 0; i < listPlayersView.Count; i++)
         {
-            if (players[i].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
+            int k = players.FindIndex(p => p.Name.Equals(listPlayersView[i].GetPlayerName()));
+            if (k < 0) continue;
+            if (players[k].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
             {
                 listPlayersView[i].CardHand.SetCardsInteractable(true, false);
                 // For the reconnect path, Cards carries each player's card ids, so their length
                 // is the cards left.
-                listPlayersView[i].CardHand.ApplyCardIds(CardHintEngine.SortByRank(players[i].Cards), true);
+                listPlayersView[i].CardHand.ApplyCardIds(CardHintEngine.SortByRank(players[k].Cards), true);
                 listPlayersView[i].CardHand.SetStatus(true);
                 cardHands.Clear();
-                cardHands.AddRange(players[i].Cards);
-                GameBootstrap.PrefsStore.IsTableMaster = players[i].IsMaster;
+                cardHands.AddRange(players[k].Cards);
+                GameBootstrap.PrefsStore.IsTableMaster = players[k].IsMaster;
             }
             else
             {
                 listPlayersView[i].CardHand.SetStatus(false);
                 listPlayersView[i].CardHand.MaxWidth = 300;
-                listPlayersView[i].CardHand.ApplyCardIds(players[i].Cards, false);
+                listPlayersView[i].CardHand.ApplyCardIds(players[k].Cards, false);
             }
-            listPlayersView[i].CardCount = players[i].Cards.Length;
+            listPlayersView[i].CardCount = players[k].Cards.Length;
         }
 
         PlayersViewScript player_next = GetPlayerView(nameCurentUser);
@@ -898,8 +900,7 @@ public class SamView : BaseAppScript
                 }
                 _player.CardHand.RevealCardsTweened(allPlayers[i].Cards, 0.1f);
                 // Only a full 13-card hand can be an instant-win pattern. The checks run in
-                // priority order, and the break also stops the loop, so any later players in the
-                // list keep their earlier results state.
+                // priority order, and the first match ends this player's checks.
                 if (allPlayers[i].Cards.Length == 13)
                 {
                     bool isGetPoint = DeckPlayRules.HasFiveGroups(allPlayers[i].Cards);
@@ -907,7 +908,7 @@ public class SamView : BaseAppScript
                     {
                         typeCardTxt.gameObject.SetActive(true);
                         typeCardTxt.text = GameBootstrap.Localization.Translate("ingame_win_5doi");
-                        break;
+                        continue;
                     }
 
                     isGetPoint = DeckPlayRules.StartsWithTwo(allPlayers[i].Cards);
@@ -915,7 +916,7 @@ public class SamView : BaseAppScript
                     {
                         typeCardTxt.gameObject.SetActive(true);
                         typeCardTxt.text = GameBootstrap.Localization.Translate("ingame_win_tuquy_2");
-                        break;
+                        continue;
                     }
 
                     isGetPoint = DeckPlayRules.HasThreeLongGroups(allPlayers[i].Cards);
@@ -923,7 +924,7 @@ public class SamView : BaseAppScript
                     {
                         typeCardTxt.gameObject.SetActive(true);
                         typeCardTxt.text = GameBootstrap.Localization.Translate("ingame_win_3xam");
-                        break;
+                        continue;
                     }
                 }
             }

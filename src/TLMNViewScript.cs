@@ -398,26 +398,28 @@ public class TLMNViewScript : BaseAppScript
             }
         }
 
-        // This pairs listPlayersView[i] with lstGameUsers[i] by index. It assumes both lists are
-        // in the same order and that lstGameUsers has at least as many entries.
+        // Each seated view takes the server entry bearing its name; a view with none is left as
+        // it is.
         for (int i = 0; i < listPlayersView.Count; i++)
         {
-            if (lstGameUsers[i].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
+            int k = lstGameUsers.FindIndex(p => p.Name.Equals(listPlayersView[i].GetPlayerName()));
+            if (k < 0) continue;
+            if (lstGameUsers[k].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
             {
                 // The hand's marks are cleared first, then the sorted cards are shown face up,
                 // then the hand is made touchable.
                 listPlayersView[i].CardHand.SetCardsInteractable(true, false);
-                listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(lstGameUsers[i].Cards), true);
+                listPlayersView[i].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(lstGameUsers[k].Cards), true);
                 listPlayersView[i].CardHand.SetStatus(true);
 
                 this.listIdxCardHand.Clear();
-				this.listIdxCardHand.AddRange(lstGameUsers[i].Cards);
+				this.listIdxCardHand.AddRange(lstGameUsers[k].Cards);
                 this.trPlayerVS = listPlayersView[i];
             }
             else
             {
                 listPlayersView[i].CardHand.MaxWidth = 390f;
-				listPlayersView[i].CardHand.ApplyCardIds(lstGameUsers[i].Cards, false);
+				listPlayersView[i].CardHand.ApplyCardIds(lstGameUsers[k].Cards, false);
             }
         }
 
@@ -880,8 +882,8 @@ public class TLMNViewScript : BaseAppScript
                 }
 
                 pl.CardHand.RevealCardsTweened(lstGameUsers[i].Cards, 0.1f);
-                // Instant-win checks only apply to a full 13-card hand. The first match wins and
-                // stops the loop, so later players get no win or money update.
+                // Instant-win checks only apply to a full 13-card hand. The first match ends this
+                // player's checks.
                 if (lstGameUsers[i].Cards.Length == 13)
                 {
 					bool result = DeckPlayRules.HasSixGroups(lstGameUsers[i].Cards);
@@ -889,7 +891,7 @@ public class TLMNViewScript : BaseAppScript
                     {
                         typeCardTxt.gameObject.SetActive(true);
                         typeCardTxt.text = GameBootstrap.Localization.Translate("ingame_win_6doi");
-                        break;
+                        continue;
                     }
 
                     result = DeckPlayRules.HasFiveGroups(lstGameUsers[i].Cards);
@@ -897,7 +899,7 @@ public class TLMNViewScript : BaseAppScript
                     {
                         typeCardTxt.gameObject.SetActive(true);
                         typeCardTxt.text = GameBootstrap.Localization.Translate("ingame_win_5doithong");
-                        break;
+                        continue;
                     }
 
                     result = DeckPlayRules.StartsWithTwo(lstGameUsers[i].Cards);
@@ -905,7 +907,7 @@ public class TLMNViewScript : BaseAppScript
                     {
                         typeCardTxt.gameObject.SetActive(true);
                         typeCardTxt.text = GameBootstrap.Localization.Translate("ingame_win_tuquy_2");
-                        break;
+                        continue;
                     }
                 }
             }

@@ -32,10 +32,6 @@ public class TypeCardLieng : MonoBehaviour {
 			return GameBootstrap.Localization.Translate ("lieng_sap");
 		}
 
-		if (cardnumber_1 > 10 && cardnumber_2 > 10 && cardnumber_3 > 10) {//ba tay bai goc
-			return GameBootstrap.Localization.Translate ("lieng_di");
-		}
-
 		//ba lieng
 		int[] temp= {cardnumber_1,cardnumber_2,cardnumber_3};
 		Array.Sort(temp);
@@ -52,6 +48,11 @@ public class TypeCardLieng : MonoBehaviour {
 				Logger.LogMessage ("lieng qka", null);
 				return GameBootstrap.Localization.Translate ("lieng_lieng");
 			}
+		}
+
+		// Checked after the runs, so J-Q-K counts as a run.
+		if (cardnumber_1 > 10 && cardnumber_2 > 10 && cardnumber_3 > 10) {//ba tay bai goc
+			return GameBootstrap.Localization.Translate ("lieng_di");
 		}
 
 		if (cardnumber_1 > 10) {

@@ -467,20 +467,22 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		}
 		for (int k = 0; k < listPlayersView.Count; k++)
 		{
-			// The server list and the seat list are read by the same index here. This assumes both
-			// are in the same order.
-			if (list[k].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
+			// Each seated view takes the server entry bearing its name; a view with none is left
+			// as it is.
+			int m = list.FindIndex(p => p.Name.Equals(listPlayersView[k].GetPlayerName()));
+			if (m < 0) continue;
+			if (list[m].Name.Equals(GameBootstrap.PrefsStore.PlayerName))
 			{
 				listPlayersView[k].CardHand.SetCardsInteractable(true, false);
-				listPlayersView[k].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(list[k].Cards), true);
+				listPlayersView[k].CardHand.ApplyCardIds(DeckPlayRules.SortByRank(list[m].Cards), true);
 				listPlayersView[k].CardHand.SetStatus(true);
 				myCardIds.Clear();
-				myCardIds.AddRange(list[k].Cards);
+				myCardIds.AddRange(list[m].Cards);
 			}
 			else
 			{
 				listPlayersView[k].CardHand.MaxWidth = 390f;
-				listPlayersView[k].CardHand.ApplyCardIds(list[k].Cards, false);
+				listPlayersView[k].CardHand.ApplyCardIds(list[m].Cards, false);
 			}
 		}
 		PlayersViewScript playersViewScript2 = FindPlayer(text);
@@ -984,9 +986,11 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		// Starting is blocked until the results finish. DisplayButtonAfterFinish sets canStart
 		// back to true.
 		canStart = false;
-		totalPot = 0;
 		List<TableStateData> results = (List<TableStateData>)args[0];
+		// The routine hands the pot to the gather before its first wait, so the pot is cleared
+		// only after it has been started.
 		StartCoroutine(ShowdownRoutine(results));
+		totalPot = 0;
 	}
 
 	private IEnumerator ShowdownRoutine(List<TableStateData> results)

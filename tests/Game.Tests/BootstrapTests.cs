@@ -43,6 +43,14 @@ namespace Game.Tests
             GameBootstrap.PrefsStore.LoadAll();
             Assert.Equal("alice01", GameBootstrap.PrefsStore.PlayerName);
             Assert.Equal(25000, GameBootstrap.PrefsStore.ChipBalance);
+
+            // A balance past a float's whole numbers reads back exactly, and a password is not kept.
+            GameBootstrap.PrefsStore.GoldBalance = 123456789;
+            GameBootstrap.PrefsStore.Password = "secret12";
+            PlayerPrefs.Reload();
+            GameBootstrap.PrefsStore.LoadAll();
+            Assert.Equal(123456789, GameBootstrap.PrefsStore.GoldBalance);
+            Assert.False(PlayerPrefs.HasKey(PreferenceKeys.PasswordKey));
         }
     }
 }

@@ -122,6 +122,13 @@ namespace Game.Tests
             Device.Click("OnClickHistory");
             Assert.True(Until(() => TaiXiuViewScript.instance.GetComponentsInChildren<ItemHistoryTXUI>().Length == 2));
             Assert.Equal(GameBootstrap.Localization.Translate("tai_xiu_tai") + " 6-4-3", Shown("txt_ket_qua"));
+
+            // With the stake standing, a game on another server is refused, and one on this server
+            // still opens.
+            Device.Click("ConnectToGame", "8005", "other-server");
+            Assert.Equal(GameBootstrap.Localization.Translate("popup_msg_chuyen_game_tx"), Shown("txt_message"));
+            Device.Click("0", "ClickItemGame");
+            Assert.True(Until(() => Loaded("room")), "the room");
             Assert.Empty(Exceptions());
         }
 

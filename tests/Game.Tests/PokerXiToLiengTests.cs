@@ -168,6 +168,7 @@ namespace Game.Tests
             Assert.Contains("5" + T("lieng_diem"), Tree("Lan"));
             Assert.True(Wait(() => Tree("alice01").Contains("\"700K\"")), "the new balance");
             Assert.Equal(700000, GameBootstrap.PrefsStore.ChipBalance);
+            Assert.True(Wait(() => Shown("chipTxt") == "$ 700K"), "the pot gathered");
             Assert.Empty(Exceptions());
         }
     }

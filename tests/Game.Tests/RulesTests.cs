@@ -60,6 +60,13 @@ namespace Game.Tests
             Assert.Equal(new[] { 6 }, CardHintEngine.GetSuggestedResponse(new[] { 2, 6, 18 }));
             CardHintEngine.TablePlayedValues.Clear();
             Assert.Null(CardHintEngine.GetSuggestedResponse(new[] { 2, 6 }));
+
+            // Against three 3s, tapping the first of four 5s selects it and the next two.
+            CardHintEngine.TablePlayedValues = new System.Collections.Generic.List<int> { 1, 14, 27 };
+            var hand = new[] { NewCard(7), NewCard(8), NewCard(3), NewCard(16), NewCard(29), NewCard(42) };
+            CardHintEngine.SelectSameValue(hand[2], hand);
+            Assert.Equal(new[] { false, false, true, true, true, false }, hand.Select(c => c.isSelectCard));
+            CardHintEngine.TablePlayedValues.Clear();
         }
 
         [Fact]
@@ -115,6 +122,23 @@ namespace Game.Tests
             meter.AddCommunityCard(15);                               // a third ace and a pair of 3s
             Assert.Equal(6, meter.EvaluateMadeHandStrength());
             Assert.Equal(GameBootstrap.Localization.Translate("poker_cu_lu"), meter.GetComponentInChildren<UnityEngine.UI.Text>().text);
+
+            // Six ranks in a row make a straight; a flush beside another run stays a flush; a run
+            // within the flush is a straight flush.
+            Assert.Equal((GameBootstrap.Localization.Translate("poker_sanh"), 5), MadeHand(1, 15, 29, 43, 5, 19, 35));
+            Assert.Equal((GameBootstrap.Localization.Translate("poker_thung"), 5), MadeHand(1, 4, 6, 8, 10, 20, 22));
+            Assert.Equal((GameBootstrap.Localization.Translate("poker_sanh_dong_chat"), 7), MadeHand(2, 3, 4, 5, 6, 20, 40));
+        }
+
+        private static (string, int) MadeHand(params int[] holeThenBoard)
+        {
+            var meter = Engine.AddSceneComponent<HandStrength>(new GameObject("meter"));
+            meter.AddPlayerCard(holeThenBoard[0]);
+            meter.AddPlayerCard(holeThenBoard[1]);
+            foreach (int card in holeThenBoard.Skip(2))
+                meter.AddCommunityCard(card);
+            int strength = meter.EvaluateMadeHandStrength();
+            return (meter.GetComponentInChildren<UnityEngine.UI.Text>().text, strength);
         }
 
         [Fact]
@@ -122,7 +146,8 @@ namespace Game.Tests
         {
             Assert.Equal(GameBootstrap.Localization.Translate("lieng_sap"), TypeCardLieng.EvaluateHand(new[] { 11, 24, 37 }));
             Assert.Equal(GameBootstrap.Localization.Translate("lieng_lieng"), TypeCardLieng.EvaluateHand(new[] { 11, 12, 13 }));
-            Assert.Equal(GameBootstrap.Localization.Translate("lieng_di"), TypeCardLieng.EvaluateHand(new[] { 10, 24, 12 }));
+            Assert.Equal(GameBootstrap.Localization.Translate("lieng_lieng"), TypeCardLieng.EvaluateHand(new[] { 10, 24, 12 }));   // J-Q-K
+            Assert.Equal(GameBootstrap.Localization.Translate("lieng_di"), TypeCardLieng.EvaluateHand(new[] { 10, 23, 12 }));      // J-J-K
             Assert.Equal("5" + GameBootstrap.Localization.Translate("lieng_diem"), TypeCardLieng.EvaluateHand(new[] { 6, 20, 12 }));
         }
 

@@ -131,6 +131,12 @@ namespace Game.Tests
             Push("{'evt':'dc','N':'Lan','NN':'alice01','C':39,'A':1}");
             Assert.True(Until(() => Cards(TaLaSeat("Lan").cardTaLaManager.ArrayCardFire).Contains(39)));
             Assert.Equal(Hand(), Offered());
+
+            // A deal that Lan leads gives the player nine cards, and Lan's seat shows nine backs.
+            Run(3f);
+            Push("{'evt':'lc','Arr':[52,34,46,31,44,15,16,9,10],'NName':'Lan'}");
+            Run(3f);
+            Assert.Equal(9, Cards(TaLaSeat("Lan").cardTaLaManager.ArrayCardHand).Length);
         }
 
         [Fact]

@@ -83,6 +83,16 @@ namespace Game.Tests
             int[] dealt = game == "8005" ? new[] { 1, 2, 29, 4, 18, 5, 32, 7, 47, 22, 10, 37, 25 } : new[] { 1, 2, 29, 4, 18, 5, 32, 7, 47, 22 };
             Assert.Equal(dealt, Hand());
 
+            // A rejoin that lists the seats in another order, and no longer Minh, gives each listed
+            // seat its own entry: Lan has one card fewer.
+            string backs = "[" + string.Join(",", dealt.Skip(1).Select(_ => 53)) + "]";
+            string lan = "{\"N\":\"Lan\",\"Av\":\"2\",\"AG\":200000,\"VIP\":0,\"isStart\":true,\"Arr\":" + backs + "}";
+            string me = "{\"N\":\"alice01\",\"Av\":\"1\",\"AG\":500000,\"VIP\":1,\"isStart\":false,\"Arr\":[" + string.Join(",", dealt) + "]}";
+            Server.Push("game {\"evt\":\"rjtable\",\"data\":{\"M\":100,\"Id\":" + (game == "8005" ? 101 : 102) + ",\"CN\":\"alice01\",\"LC\":[],\"ArrP\":[" + (game == "8005" ? lan + "," + me : me + "," + lan) + "]}}");
+            Assert.True(Until(() => Seat("Lan").CardHand.listCardHand.Count(c => c.isBatHayChua && c.id_Card == 53) == dealt.Length - 1), "the rejoined hands");
+            Assert.Equal(dealt.OrderBy(id => id), Hand().OrderBy(id => id));
+            Assert.Empty(Exceptions());
+
             // Lan's pair of 5s shows on the table; the suggestion is my pair of 7s, and tapping one
             // of them raises both.
             LeadThenLanPlays("[3,16]");
@@ -94,10 +104,12 @@ namespace Game.Tests
             Assert.True(Until(() => Table().Contains(18) && !Hand().Contains(5)), "my 7s on the table");
             Assert.True(ServerSaw("{\"evt\":\"dc\",\"Arr\":[18,5]}"));
 
-            Server.Push("game {\"evt\":\"finish\",\"data\":[{\"N\":\"Lan\",\"M\":2000,\"AG\":202000,\"ArrCard\":[]},{\"N\":\"alice01\",\"M\":-1000,\"AG\":499000,\"ArrCard\":[2,29]},{\"N\":\"Minh\",\"M\":-1000,\"AG\":299000,\"ArrCard\":[6,8]}]}");
+            // Lan, listed first, holds four 2s among thirteen cards: an instant win.
+            Server.Push("game {\"evt\":\"finish\",\"data\":[{\"N\":\"Lan\",\"M\":2000,\"AG\":202000,\"ArrCard\":[13,26,39,52,1,2,3,4,5,6,7,8,9]},{\"N\":\"alice01\",\"M\":-1000,\"AG\":499000,\"ArrCard\":[2,29]},{\"N\":\"Minh\",\"M\":-1000,\"AG\":299000,\"ArrCard\":[6,8]}]}");
             Assert.True(Until(() => GameBootstrap.PrefsStore.ChipBalance == 499000), "the new balance");
             Assert.Equal(new[] { "202K", "499K", "299K" }, new[] { "Lan", "alice01", "Minh" }.Select(n => Text(Seat(n), "moneyTxt")));
             Assert.Equal(new[] { 6, 8 }, Seat("Minh").CardHand.listCardHand.Where(c => c.isBatHayChua).Select(c => c.id_Card));
+            Assert.Equal(GameBootstrap.Localization.Translate("ingame_win_tuquy_2"), Shown("typeCardTxt"));
             Assert.Empty(Exceptions());
         }
 
