@@ -662,7 +662,7 @@ public class CardHintEngine
 
         if (cache1 != null)
         {
-            if (RankOf(cache1[cache1.Count - 1]) > cache || cache1.Count >= 8)
+            if (RankOf(cache1[cache1.Count - 1]) > cache)
             {
                 for (int index = 0; index < cache1.Count; index++)
                 {

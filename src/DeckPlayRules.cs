@@ -827,9 +827,9 @@ public class DeckPlayRules
         List<int> threePairs = FindConsecutiveGroups(hand, 3);
         if (threePairs != null)
         {
-            // A run of three consecutive pairs whose top card beats the table is offered. A result
-            // with 8 or more cards is offered whatever its top card is.
-            if (GetRank(threePairs[threePairs.Count - 1]) * 10 + GetSuit(threePairs[threePairs.Count - 1]) > num4 || threePairs.Count >= 8)
+            // A run of three consecutive pairs whose top card beats the table is offered; trips in
+            // the run don't make it stronger.
+            if (GetRank(threePairs[threePairs.Count - 1]) * 10 + GetSuit(threePairs[threePairs.Count - 1]) > num4)
                 for (int j = 0; j < threePairs.Count; j++)
                 {
                     if (!pair.Contains(threePairs[j]))

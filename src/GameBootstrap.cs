@@ -41,6 +41,7 @@ public class GameBootstrap
             chipBalance = long.Parse(UnityEngine.PlayerPrefs.GetString(PreferenceKeys.CashSilverKey, "0"));
             userLq = long.Parse(UnityEngine.PlayerPrefs.GetString(PreferenceKeys.UserLqKey, "0"));
             vip = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.LevelKey, 0);
+            levelPercent = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.LevelPercentKey, 0);
             levelName = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.LevelNameKey, string.Empty);
             facebookAvatarId = UnityEngine.PlayerPrefs.GetString(PreferenceKeys.FacebookIdSnakeKey, string.Empty);
             loginType = UnityEngine.PlayerPrefs.GetInt(PreferenceKeys.IsFirstTimeLoginFacebookKey, 0);
@@ -223,9 +224,6 @@ public class GameBootstrap
             }
         }
 
-        /// <summary>
-        /// LoadAll never reads this value, so it stays 0 after a restart until something sets it.
-        /// </summary>
         private static int levelPercent;
         public static int LevelPercent
         {

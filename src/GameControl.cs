@@ -270,13 +270,15 @@ public class GameControl : MonoBehaviour
             {
                 GameBootstrap.PrefsStore.CurrentGameId = GameConfig.gameIds[0];
             }
-            // This runs last, so isUpdatedData becomes true only after the whole config above has
+            // This runs last, so the IP table is rebuilt only after the whole config above has
             // parsed without an exception.
             ProcessGetListIPSuccess(jsonParse);
         }
         catch (Exception e)
         {
             Logger.LogException(e, null);
+            // A stored copy that fails to parse is still followed by the fresh download.
+            isUpdatedData = true;
         }
     }
 
@@ -304,8 +306,8 @@ public class GameControl : MonoBehaviour
 
     IEnumerator ReloadConfigWhenReady()
     {
-        // This waits until a cached config has been fully applied by ProcessGetListIPSuccess. It
-        // then resets the counter and fetches a fresh copy over the network.
+        // This waits until a cached config has been fully applied by ProcessGetListIPSuccess, or
+        // has failed to parse. It then resets the counter and fetches a fresh copy over the network.
         yield return new WaitUntil(() => { return isUpdatedData; });
         countUpdateConfig = 0;
         StartCoroutine(RetryConfigDownload(0f));

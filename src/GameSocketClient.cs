@@ -226,6 +226,7 @@ public class GameSocketClient
 		} catch (Exception e) {
 			Debug.LogException (e);
 		} finally {
+			isConnecting = false;
 			allDone.Set ();
 		}
 	}
@@ -281,6 +282,12 @@ public class GameSocketClient
 		
 		if (bytesReceived > 0) {
 			if (packetInfo.state == StyxPacketInfo.STATE.RECEIVING_HEAD) {
+				// Until the 5 header bytes are in, bytesLeft counts those read; readHeader then sets it.
+				packetInfo.bytesLeft += bytesReceived;
+				if (packetInfo.bytesLeft < 5) {
+					s.BeginReceive (packetInfo.headerBuffer, packetInfo.bytesLeft, 5 - packetInfo.bytesLeft, SocketFlags.None, asyncReceive, packetInfo);
+					return;
+				}
 				packetInfo.readHeader ();
 				packetInfo.state = StyxPacketInfo.STATE.RECEIVING_PACKET;
 				s.BeginReceive (packetInfo.packetBuffer, 5, packetInfo.packetLength - 5, SocketFlags.None, asyncReceive, packetInfo);

@@ -520,8 +520,8 @@ public class HandStrength : MonoBehaviour
         int pair = 0;
         int three = 0;
 
-        // Every group of two or more is kept as the hand's cards. Two trips count as three == 2,
-        // which none of the checks below match, so only a four-of-a-kind group would set the rank.
+        // Every group of two or more is kept as the hand's cards. Four of a kind keeps its rank
+        // whatever else is there, and two trips, or trips with any pair, make a full house.
         foreach (KeyValuePair<int, List<Card2>> group in groups)
         {
             if (group.Value.Count >= 2)
@@ -542,9 +542,9 @@ public class HandStrength : MonoBehaviour
             }
         }
 
-        if (pair == 1)
+        if (pair == 1 && result.Rank != HandRank.TU_QUY)
         {
-            if (three == 1)
+            if (three >= 1)
             {
                 result.Rank = HandRank.CU_LU;
             }
@@ -554,16 +554,15 @@ public class HandStrength : MonoBehaviour
             }
         }
 
-        // Three or more pairs also count as THU. Pair plus trips counts as CU_LU only when there
-        // is exactly one pair.
-        if (pair >= 2)
+        // Three or more pairs also count as THU.
+        if (pair >= 2 && result.Rank != HandRank.TU_QUY)
         {
-            result.Rank = HandRank.THU;
+            result.Rank = three >= 1 ? HandRank.CU_LU : HandRank.THU;
         }
 
-        if (three == 1 && pair == 0)
+        if (three >= 1 && pair == 0 && result.Rank != HandRank.TU_QUY)
         {
-            result.Rank = HandRank.XAM;
+            result.Rank = three >= 2 ? HandRank.CU_LU : HandRank.XAM;
         }
         Logger.LogMessage("check group ket qua:" + result.Rank.ToString(), null);
         return result;
@@ -699,6 +698,7 @@ public class HandStrength : MonoBehaviour
                     continue;
                 }
                 Logger.LogMessage("trung hop r, bo qua thang" + sortedCardConverted[index - 1].Value + " nay di, mang hien tai la: " + indexArr, null);
+                continue;
             }
             if (sortedCardConverted[index].Value - 1 == sortedCardConverted[index - 1].Value)
             {

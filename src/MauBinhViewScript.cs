@@ -513,7 +513,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
             // ControlViewPlayerLeaveTable seats it after the hand ends.
             if (!isCountEnteredTable)
             {
-                if (!listPlayersView.Contains(tmpView))
+                if (GetPlayersViewScript(users.Name) == null)
                 {
                     if (listPlayersView.Count < MAX_NGUOI_CHOI)
                     {
@@ -1198,7 +1198,7 @@ public class MauBinhViewScript : BaseAppScript, IHasChanged
         tempPlayersLeave.Clear();
         for (int i = 0; i < objPlayersViewTemps.Count; i++)
         {
-            if (!listPlayersView.Contains(objPlayersViewTemps[i]))
+            if (GetPlayersViewScript(objPlayersViewTemps[i].GetPlayerName()) == null)
             {
                 if (listPlayersView.Count < MAX_NGUOI_CHOI)
                 {

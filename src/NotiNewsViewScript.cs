@@ -97,9 +97,9 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
         else
         {
             // Stored positions are offsets from the centre, so x = 0 maps to the middle and x =
-            // 0.5 maps to the right edge; for example, 0.25 on a width of 1080 gives 810.
-            float _x = m_resoulution.x * (newsItems.posButtonClose.x + 0.5f);
-            float _y = m_resoulution.y * (newsItems.posButtonClose.y + 0.5f);
+            // 0.5 maps to the right edge; for example, 0.25 on a width of 1080 gives 270.
+            float _x = m_resoulution.x * newsItems.posButtonClose.x;
+            float _y = m_resoulution.y * newsItems.posButtonClose.y;
 
             btn_close.transform.localPosition = new Vector2(_x, _y);
         }
@@ -112,8 +112,8 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
             uiPopup.ShowDialog();
         }));
 
-        // Buttons are pooled in m_listBtn and reused between news items; extra pooled buttons
-        // beyond CreativeData.Count keep their old state.
+        // Buttons are pooled in m_listBtn and reused between news items; pooled buttons beyond
+        // this item's count are hidden after the loop.
         for (int itemIndex = 0; itemIndex < newsItems.arrButton.Count; itemIndex++)
         {
             UIButton itemButton;
@@ -146,13 +146,17 @@ public class NotiNewsViewScript : Us.Mobile.CoreBase.BaseAppScript
             string itemSpriteUrl = newsItems.arrButton[itemIndex].btn;
             yield return StartCoroutine(_LoadImageEnumerator(itemImage, itemSpriteUrl, () =>
             {
-                // A listener is added each time a pooled button is reused, so reusing a button
-                // stacks several OnClick calls on it.
+                // A reused button drops the listener it got for the earlier item.
+                itemButton._onClick.RemoveAllListeners();
                 itemButton._onClick.AddListener(() =>
                 {
                     OnClick(itemButton.gameObject);
                 });
             }));
+        }
+        for (int itemIndex = newsItems.arrButton.Count; itemIndex < m_listBtn.Count; itemIndex++)
+        {
+            m_listBtn[itemIndex].gameObject.SetActive(false);
         }
         // Keeps the web view hidden until a "showwebview" creative is clicked.
         uniWebView.Hide(string.Empty, false, UniWebViewTransitionEdge.None, 0.4f, null);

@@ -483,7 +483,7 @@ public class TLMNViewScript : BaseAppScript
 
             // At most numberCount (4) seats are kept. A duplicate name or a fifth player is
             // destroyed right away.
-            if (!listPlayersView.Contains(playerInfo) && listPlayersView.Count < numberCount)
+            if (FindPlayerViewInList(objUser.Name) == null && listPlayersView.Count < numberCount)
             {
                 listPlayersView.Add(playerInfo);
             }

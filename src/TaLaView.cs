@@ -437,7 +437,7 @@ public class TaLaView : BaseAppScript, IHasChanged
 			_playerView.SetMaster(playerInfo.IsMaster);
 			_playerView.cardTaLaManager.ApplyLayout(false);
 			_playerView.gameObject.SetActive(false);
-			if (!listPlayersView.Contains(_playerView) && listPlayersView.Count < maxPlayers)
+			if (FindPlayer(playerInfo.Name) == null && listPlayersView.Count < maxPlayers)
 				listPlayersView.Add(_playerView);
 			else
 				Destroy(_playerView.gameObject);

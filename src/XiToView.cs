@@ -786,8 +786,8 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 			totalPot = (int)args[3];
 		}
 		PlayersViewScript playersViewScript = FindPlayer(text);
-		PlayerPokerDisplay component = playersViewScript.GetComponent<PlayerPokerDisplay>();
-		ArrayChip arrayChip = playersViewScript.GetComponentInChildren<ArrayChip>();
+		PlayerPokerDisplay component = (bool)playersViewScript ? playersViewScript.GetComponent<PlayerPokerDisplay>() : null;
+		ArrayChip arrayChip = (bool)playersViewScript ? playersViewScript.GetComponentInChildren<ArrayChip>() : null;
 		if ((bool)component)
 		{
 			if (num == 0)
@@ -1076,8 +1076,11 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		for (int k = 0; k < results.Count; k++)
 		{
 			PlayersViewScript playersViewScript3 = FindPlayer(results[k].Name);
-			playersViewScript3.ShowWinEffect(results[k].MoneyChange);
-			StartCoroutine(AnimateMoneyRoutine(playersViewScript3, (int)results[k].Money, 0f));
+			if ((bool)playersViewScript3)
+			{
+				playersViewScript3.ShowWinEffect(results[k].MoneyChange);
+				StartCoroutine(AnimateMoneyRoutine(playersViewScript3, (int)results[k].Money, 0f));
+			}
 		}
 		yield return new WaitForSeconds(0.5f);
 		isPlaying = false;
@@ -1500,6 +1503,7 @@ public class XiToView : Us.Mobile.CoreBase.BaseAppScript
 		if ((bool)targetPlayer)
 		{
 			newMoney += targetPlayer.Money;
+			targetPlayer.Money = newMoney;
 			targetPlayer.SetMoney(newMoney);
 		}
 	}

@@ -51,6 +51,10 @@ namespace Game.Tests
             GameBootstrap.PrefsStore.LoadAll();
             Assert.Equal(123456789, GameBootstrap.PrefsStore.GoldBalance);
             Assert.False(PlayerPrefs.HasKey(PreferenceKeys.PasswordKey));
+
+            PlayerPrefs.SetInt(PreferenceKeys.LevelPercentKey, 40);
+            GameBootstrap.PrefsStore.LoadAll();
+            Assert.Equal(40, GameBootstrap.PrefsStore.LevelPercent);
         }
     }
 }

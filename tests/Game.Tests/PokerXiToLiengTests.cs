@@ -112,6 +112,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void XiToGoesOnPastAPlayerWithoutASeatAndAddsMoneyReturnedAfterTheHand()
+        {
+            EnterTable("8003");
+            Assert.True(Wait(() => Shown("idTableTxt") == "ID 103"), "the table");
+            Device.Click("ClickSanSang");
+            Assert.True(Wait(() => Tree("centerTable").Contains("15 {Card}")), "the two cards to choose from");
+            Server.Push("game {\"evt\":\"bm\",\"N\":\"Minh\",\"NN\":\"alice01\",\"AG\":100,\"TotalAG\":300}");
+            Assert.True(Wait(() => Shown("message") == T("ingame_theo_hay_to")), "alice01's turn");
+            Server.Push("game {\"evt\":\"finish\",\"data\":[{\"N\":\"Minh\",\"M\":0,\"AG\":90000,\"ArrCard\":[]},"
+                + "{\"N\":\"alice01\",\"M\":200,\"AG\":500100,\"ArrCard\":[7,15]},{\"N\":\"Lan\",\"M\":-200,\"AG\":1000,\"ArrCard\":[8,16]}]}");
+            Assert.True(Wait(() => Tree("alice01").Contains("\"500,1K\"")), "the winner's new balance");
+            Server.Push("game {\"evt\":\"am\",\"N\":\"Lan\",\"M\":1000}");
+            Server.Push("game {\"evt\":\"am\",\"N\":\"Lan\",\"M\":1000}");
+            Assert.True(Wait(() => Tree("Lan").Contains("moneyTxt \"3K\"")), "Lan's returned money");
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
         public void XiToSendsTheChosenCardAndNamesEachHandAtTheEnd()
         {
             EnterTable("8003");

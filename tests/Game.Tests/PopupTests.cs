@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -256,6 +257,8 @@ namespace Game.Tests
             buttons[4].urllink = http + "/event.html";
             buttons[5].suggestBet = 500;
             GameControl.instance.ListNotiViewDataNew.Add(new NewsData { type = 20, url = http + "/unity/news.png", posButtonClose = new Vector2(-10, -10), arrButton = buttons });
+            var next = new NotiButton { type = "openlink", btn = http + "/unity/btn.png", urllink = http + "/next" };
+            GameControl.instance.ListNotiViewDataNew.Add(new NewsData { type = 20, url = http + "/unity/news.png", posButtonClose = new Vector2(0.25f, 0.25f), arrButton = new List<NotiButton> { next } });
             LoadAssetBundle.LoadScene("noti_news", "noti_news", () => NotiNewsViewScript.instance.ShowNews(0));
             Assert.True(Until(() => GameObject.Find("share") != null), "the news buttons");
 
@@ -273,6 +276,14 @@ namespace Game.Tests
             Assert.True(Until(() => ServerSaw("{\"evt\":\"playnow\",\"D\":\"0\",\"M\":500,\"S\":\"0\"}")));
             Device.Click("share");
             Assert.Contains("ShareLink Error: Facebook is not available on this device", Log);
+
+            // The next item's one button takes the first pooled one alone, and its close button
+            // sits a quarter of the area up and right of the centre.
+            NotiNewsViewScript.instance.ShowNextNews();
+            Assert.True(Until(() => GameObject.Find("share") == null && GameObject.Find("openlink") != null), "only the next item's button");
+            Assert.Equal(Screen.width * 1080 / 1280 * 0.25f, GameObject.Find("btn_close").transform.localPosition.x);
+            Device.Click("openlink");
+            Assert.Single(Log, l => l == "[device] open URL " + http + "/next");
         }
     }
 }

@@ -42,6 +42,9 @@ namespace Game.Tests
             // are lower, whatever their suits.
             DeckPlayRules.tableCards = new System.Collections.Generic.List<int> { 28, 41, 3, 16, 4, 17 };
             Assert.Empty(DeckPlayRules.ComputeResponse(new[] { 1, 14, 2, 15, 29, 42 }));
+            // Trips in a lower run don't lift it over the table's pairs of 8s, 9s and 10s.
+            DeckPlayRules.tableCards = new System.Collections.Generic.List<int> { 6, 19, 7, 20, 8, 21 };
+            Assert.Empty(DeckPlayRules.ComputeResponse(new[] { 1, 14, 27, 2, 15, 28, 3, 16 }));
         }
 
         [Fact]
@@ -66,6 +69,10 @@ namespace Game.Tests
             var hand = new[] { NewCard(7), NewCard(8), NewCard(3), NewCard(16), NewCard(29), NewCard(42) };
             CardHintEngine.SelectSameValue(hand[2], hand);
             Assert.Equal(new[] { false, false, true, true, true, false }, hand.Select(c => c.isSelectCard));
+
+            // Trips in a lower run don't lift it over pairs of 8s, 9s and 10s.
+            CardHintEngine.TablePlayedValues = new System.Collections.Generic.List<int> { 6, 19, 7, 20, 8, 21 };
+            Assert.Empty(CardHintEngine.GetSuggestedResponse(new[] { 1, 14, 27, 2, 15, 28, 3, 16 }));
             CardHintEngine.TablePlayedValues.Clear();
         }
 
@@ -128,6 +135,13 @@ namespace Game.Tests
             Assert.Equal((GameBootstrap.Localization.Translate("poker_sanh"), 5), MadeHand(1, 15, 29, 43, 5, 19, 35));
             Assert.Equal((GameBootstrap.Localization.Translate("poker_thung"), 5), MadeHand(1, 4, 6, 8, 10, 20, 22));
             Assert.Equal((GameBootstrap.Localization.Translate("poker_sanh_dong_chat"), 7), MadeHand(2, 3, 4, 5, 6, 20, 40));
+
+            // Four 2s beside a pair stay four of a kind; two trips, or trips and two pairs, are a
+            // full house; a hole 4 that pairs the board's 4 inside 3-4-5-6-7 still makes the straight.
+            Assert.Equal((GameBootstrap.Localization.Translate("poker_tu_quy"), 7), MadeHand(1, 14, 27, 40, 5, 18, 33));
+            Assert.Equal((GameBootstrap.Localization.Translate("poker_cu_lu"), 6), MadeHand(1, 14, 27, 5, 18, 31, 33));
+            Assert.Equal((GameBootstrap.Localization.Translate("poker_cu_lu"), 6), MadeHand(1, 14, 27, 5, 18, 7, 20));
+            Assert.Equal((GameBootstrap.Localization.Translate("poker_sanh"), 5), MadeHand(29, 22, 2, 16, 4, 5, 6));
         }
 
         private static (string, int) MadeHand(params int[] holeThenBoard)

@@ -32,7 +32,7 @@ namespace Game.Tests
         // before the first test ran, as a new process would have them.
         private static Dictionary<System.Reflection.FieldInfo, object> initialStatics;
 
-        private static void ResetStatics()
+        protected static void ResetStatics()
         {
             if (initialStatics == null)
             {
@@ -152,6 +152,17 @@ namespace Game.Tests
             ServerMark = server.Mark();
             Program.Boot(StandInServer.ConfigUrl, trackingUrl ?? "http://" + StandInServer.Host + ":3000");
             Assert.True(Until(() => LoginViewScript.instance != null && GameConfig.serverIp == StandInServer.Host), "the login screen with the served config");
+        }
+
+        /// <summary>Starts the program again, as a new process would, on the prefs stored so far.</summary>
+        protected static void Restart()
+        {
+            SocketIOController.instance?.CloseSocket();
+            Engine.Reset();
+            ResetStatics();
+            PlayerPrefs.Reload();
+            GameBootstrap.InitializeAll();
+            Program.Boot(StandInServer.ConfigUrl, "http://" + StandInServer.Host + ":3000");
         }
 
         protected static bool Until(Func<bool> condition, float seconds = 10f) => Engine.RunUntil(condition, seconds);

@@ -1,4 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +23,17 @@ namespace Game.Tests
             Assert.Equal(1, GameBootstrap.PrefsStore.IsLoadedConfig);
             Assert.True(ServerSaw("GET /update_info.json"));
             Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void AStoredConfigThatFailsToParseIsDownloadedAgainAtTheNextStart()
+        {
+            // The start's second download, which refreshes the stored copy, is let through first.
+            Assert.True(Until(() => Server.Since(ServerMark).Count(l => l.Contains("GET /update_info.json")) >= 2));
+            Run(0.5f);
+            GameBootstrap.PrefsStore.ConfigJson = GameBootstrap.PrefsStore.ConfigJson.Replace("\"hotline\"", "\"no_hotline\"");
+            Restart();
+            Assert.True(Until(() => GameControl.instance.isLoadedConfig && GameConfig.hotline == "0123456789"), "the downloaded config");
         }
 
         [Fact]
@@ -82,6 +97,29 @@ namespace Game.Tests
             Assert.Equal("alice01", Shown("txt_name"));
             Assert.Equal("500.000", Shown("chipTxt"));
             Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void AFrameWhoseHeaderArrivesInTwoPiecesIsReadWhole()
+        {
+            LogIn();
+            Assert.True(Until(() => Loaded("lobby")));
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            GameControl.instance.cubeia.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            using Socket peer = listener.AcceptSocket();
+            listener.Stop();
+            // A ping (class 7, id 42), its length's four bytes sent first; the game answers it.
+            byte[] ping = { 0, 0, 0, 9, 7, 0, 0, 0, 42 };
+            peer.Send(ping, 0, 4, SocketFlags.None);
+            Thread.Sleep(200);
+            peer.Send(ping, 4, 5, SocketFlags.None);
+            var received = new List<byte>();
+            Assert.True(Until(() =>
+            {
+                while (peer.Available > 0) { var b = new byte[peer.Available]; received.AddRange(b.Take(peer.Receive(b))); }
+                return string.Join(",", received).Contains(string.Join(",", ping));
+            }), "the ping's answer");
         }
 
         [Fact]

@@ -137,6 +137,12 @@ namespace Game.Tests
             Push("{'evt':'lc','Arr':[52,34,46,31,44,15,16,9,10],'NName':'Lan'}");
             Run(3f);
             Assert.Equal(9, Cards(TaLaSeat("Lan").cardTaLaManager.ArrayCardHand).Length);
+
+            // Lan's arrival sent again keeps Lan in one seat.
+            Push("{'evt':'jtable','data':{'N':'Lan','Av':'2','FId':'','AG':200000,'VIP':0,'isStart':false}}");
+            Push("{'evt':'jtable','data':{'N':'Minh','Av':'3','FId':'','AG':300000,'VIP':0,'isStart':false}}");
+            Assert.True(Until(() => TaLaView.instance.listPlayersView.Any(p => p.GetPlayerName() == "Minh")));
+            Assert.Equal(3, TaLaView.instance.listPlayersView.Count);
         }
 
         [Fact]
@@ -201,6 +207,12 @@ namespace Game.Tests
             // The two submits by hand were all: the round's end submits nothing by itself.
             Assert.Equal(2, Server.Since(ServerMark).Count(l => l.Contains("{\"evt\":\"fsc\",\"Arr\"")));
             Assert.False(Showing("objXepLai"));
+
+            // Arrivals as the hand ends wait for it; Lan's sent again still keeps Lan in one seat.
+            Push("{'evt':'jtable','data':{'N':'Lan','Av':'2','FId':'','AG':199700,'VIP':0,'isStart':false}}");
+            Push("{'evt':'jtable','data':{'N':'Minh','Av':'3','FId':'','AG':300000,'VIP':0,'isStart':false}}");
+            Assert.True(Until(() => MauBinhViewScript.instance.listPlayersView.Any(p => p.GetPlayerName() == "Minh")));
+            Assert.Equal(3, MauBinhViewScript.instance.listPlayersView.Count);
             Assert.Empty(Exceptions());
         }
 
@@ -248,6 +260,12 @@ namespace Game.Tests
             Push("{'evt':'jackpotwin','N':'Lan','M':2500000}");
             Assert.True(Until(() => Shown(MauBinhSeat("Lan"), "effect_txt").Contains("+ 2.500.000")));
             Assert.True(Until(() => Server.Since(ServerMark).Count(l => l.Contains("{\"evt\":\"jackpot\",\"D\":0}")) > asked));
+
+            // Between hands too, Lan's arrival sent again keeps Lan in one seat.
+            Push("{'evt':'jtable','data':{'N':'Lan','Av':'2','FId':'','AG':200000,'VIP':0,'isStart':false}}");
+            Push("{'evt':'jtable','data':{'N':'Minh','Av':'3','FId':'','AG':300000,'VIP':0,'isStart':false}}");
+            Assert.True(Until(() => MauBinhViewScript.instance.listPlayersView.Any(p => p.GetPlayerName() == "Minh")));
+            Assert.Equal(3, MauBinhViewScript.instance.listPlayersView.Count);
 
             Device.Click("Click_HU_Help");
             Assert.True(Until(() => Loaded("hu_help") && GameObject.Find("hu_help").GetComponentsInChildren<ItemHelpHuUI>().Length == 3));

@@ -44,8 +44,11 @@ namespace Game.Tests
                 Device.Click("ClickBatDau");
                 Assert.Equal(GameBootstrap.Localization.Translate("popup_tat_ca_san_sang"), Shown("txt_message"));
                 Assert.False(ServerSaw("sgame"));
+                // Minh's arrival sent again keeps Minh in one seat.
+                Server.Push("game {\"evt\":\"jtable\",\"data\":{\"N\":\"Minh\",\"Av\":\"3\",\"FId\":\"\",\"AG\":300000,\"VIP\":0,\"isStart\":false}}");
                 Server.Push("game {\"evt\":\"rtable\",\"Name\":\"Minh\"}");
                 Assert.True(Until(() => Seat("Minh").IsPassed), "Minh ready");
+                Assert.Equal(3, Seats.Count);
                 PopupAndLoadingScript.instance.messageSytem.HideAlert();
             }
             Device.Click(game == "8005" ? "ClickBatDau" : "ClickSanSang");
